@@ -18,10 +18,5 @@ namespace Sfs2X.Core
 		public string Type { get; set; }
 		public IDictionary Params { get; set; }
 		public object Target { get; set; }
-
-		public override string ToString()
-		{
-			return Type + " [" + Params.Count + " params]";
-		}
 	}
 }

@@ -17,10 +17,6 @@ namespace Sfs2X.Core
 		public const string ROOM_JOIN_ERROR = "roomJoinError";
 		public const string EXTENSION_RESPONSE = "extensionResponse";
 
-		public SFSEvent(string type) : base(type)
-		{
-		}
-
 		public SFSEvent(string type, Hashtable args) : base(type, args)
 		{
 		}

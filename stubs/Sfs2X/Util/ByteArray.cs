@@ -14,7 +14,5 @@ namespace Sfs2X.Util
 		}
 
 		public byte[] Bytes { get; set; }
-
-		public int Length { get { return Bytes.Length; } }
 	}
 }
