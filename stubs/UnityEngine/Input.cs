@@ -1,0 +1,66 @@
+// Stand-in for UnityEngine.Input, Touch and TouchPhase (Unity engine): reports no input unless Engine.Touch/Release
+// inject one; each injected event takes effect at the start of a frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public int tapCount { get; set; }
+		public TouchPhase phase { get; set; }
+	}
+
+	public static class Input
+	{
+		static Queue<KeyValuePair<Vector2, bool>> events = new Queue<KeyValuePair<Vector2, bool>>();
+		static bool touching;
+		static Touch touch;
+
+		internal static void Clear() { events.Clear(); touching = false; touch = new Touch(); }
+		internal static void Queue(Vector2 pos, bool down) { events.Enqueue(new KeyValuePair<Vector2, bool>(pos, down)); }
+
+		internal static void Advance()
+		{
+			if (touching && touch.phase == TouchPhase.Began) touch.phase = TouchPhase.Stationary;
+			else if (touching && touch.phase == TouchPhase.Ended) touching = false;
+			if (events.Count == 0) return;
+			KeyValuePair<Vector2, bool> e = events.Dequeue();
+			if (e.Value) { touching = true; touch = new Touch { position = e.Key, phase = TouchPhase.Began, tapCount = 1 }; }
+			else if (touching) touch.phase = TouchPhase.Ended;
+		}
+
+		public static bool multiTouchEnabled { get; set; }
+		public static bool touchSupported { get { return true; } }
+		public static int touchCount { get { return touching ? 1 : 0; } }
+		public static Touch GetTouch(int index) { return touch; }
+		public static Touch[] touches { get { return touching ? new[] { touch } : new Touch[0]; } }
+		public static Vector3 mousePosition { get { return touch.position; } }
+		public static bool GetMouseButton(int button) { return button == 0 && touching && touch.phase != TouchPhase.Ended; }
+		public static bool GetMouseButtonDown(int button) { return button == 0 && touching && touch.phase == TouchPhase.Began; }
+		public static bool GetMouseButtonUp(int button) { return button == 0 && touching && touch.phase == TouchPhase.Ended; }
+		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyUp(KeyCode key) { return false; }
+	}
+
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
+
+	public static class Screen
+	{
+		public static int width { get { return 1280; } }
+		public static int height { get { return 720; } }
+		public static float dpi { get { return 160f; } }
+		public static int sleepTimeout { get; set; }
+	}
+
+	public static class SleepTimeout
+	{
+		public const int NeverSleep = -1;
+		public const int SystemSetting = -2;
+	}
+}

@@ -1,0 +1,46 @@
+// Stand-in for UnityEngine.MonoBehaviour (Unity engine): life-cycle messages are called by Engine; coroutines
+// and Invoke by method name run on Engine's simulated time.
+using System;
+using System.Collections;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool awoken, started;
+
+		public bool useGUILayout = true;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (routine == null) throw new NullReferenceException("routine is null");
+			if (!gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			return Engine.StartCoroutine(this, routine, null);
+		}
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			IEnumerator routine = Engine.Call(this, methodName, value) as IEnumerator;
+			if (routine == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+			return Engine.StartCoroutine(this, routine, methodName);
+		}
+		public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
+		public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
+		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
+		public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
+
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+		public void CancelInvoke() { Engine.invokes.RemoveAll(i => i.owner == this); }
+		public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName); }
+		public bool IsInvoking() { return Engine.invokes.Any(i => i.owner == this); }
+		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == this && i.method == methodName); }
+
+		public static void print(object message) { Debug.Log(message); }
+	}
+}
