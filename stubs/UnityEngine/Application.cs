@@ -7,7 +7,6 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum SystemLanguage { English = 10, Spanish = 34, Unknown = 42 }
 
 	public static class Application
 	{
@@ -15,17 +14,10 @@ namespace UnityEngine
 
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return false; } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static string version { get { return "1.0"; } }
-		public static string unityVersion { get { return "2018.4.0f1"; } }
 		public static string identifier { get { return "com.taldario.parchis"; } }
-		public static string bundleIdentifier { get { return identifier; } }
-		public static string productName { get { return "Parchis"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Spanish; } }
 		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
-		public static int targetFrameRate { get; set; }
-		public static bool runInBackground { get; set; }
 		public static string persistentDataPath
 		{
 			get
@@ -38,7 +30,6 @@ namespace UnityEngine
 				return dataPath;
 			}
 		}
-		public static string temporaryCachePath { get { return persistentDataPath; } }
 
 		public static void Quit() { Engine.QuitRequested = true; }
 		public static void OpenURL(string url) { Engine.OpenedUrls.Add(url); }
@@ -48,7 +39,6 @@ namespace UnityEngine
 	{
 		public static string deviceUniqueIdentifier { get { return Environment.MachineName.GetHashCode().ToString("x8"); } }
 		public static string deviceModel { get { return "PC"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 	}
 }

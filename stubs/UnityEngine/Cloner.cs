@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Serialization;
 
 namespace UnityEngine
 {
@@ -70,7 +69,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != null && t != stop && t != typeof(object); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 				{
-					if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || f.IsLiteral) continue;
 					if (!f.IsPublic && t.Assembly != stubs && !f.IsDefined(typeof(SerializeField), false)) continue;
 					object v = Copy(f.GetValue(src), f.FieldType, map, depth);
 					if (v != Skip) f.SetValue(dst, v);
@@ -105,10 +104,10 @@ namespace UnityEngine
 				}
 				return l;
 			}
-			if (t.IsSerializable && t.Assembly != typeof(object).Assembly && !(t.Namespace ?? "").StartsWith("System"))
+			if (t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && !(t.Namespace ?? "").StartsWith("System"))
 			{
 				object c = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
-					? Activator.CreateInstance(t, true) : FormatterServices.GetUninitializedObject(t);
+					? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				CopyFields(v, c, map, typeof(object), depth + 1);
 				return c;
 			}

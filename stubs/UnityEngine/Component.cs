@@ -14,8 +14,6 @@ namespace UnityEngine
 			get { return m_GameObject == null ? base.name : m_GameObject.name; }
 			set { if (m_GameObject == null) base.name = value; else m_GameObject.name = value; }
 		}
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
-		public bool CompareTag(string tag) { return gameObject.CompareTag(tag); }
 
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
@@ -29,8 +27,6 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 		public T[] GetComponentsInParent<T>() { return gameObject.GetComponentsInParent<T>(); }
 		public T[] GetComponentsInParent<T>(bool includeInactive) { return gameObject.GetComponentsInParent<T>(includeInactive); }
-		public void SendMessage(string methodName) { gameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Behaviour : Component

@@ -27,7 +27,6 @@ namespace UnityEngine
 	}
 
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -65,14 +64,10 @@ namespace UnityEngine
 		float m_Progress;
 		public bool isDone { get { return m_Done; } }
 		public float progress { get { return m_Done ? 1f : m_Progress; } }
-		public bool allowSceneActivation { get; set; }
-		public int priority { get; set; }
-		public event Action<AsyncOperation> completed;
 		internal void SetProgress(float value) { m_Progress = value; }
 		internal void Complete()
 		{
 			m_Done = true;
-			Engine.Post(() => { if (completed != null) completed(this); });
 		}
 	}
 }

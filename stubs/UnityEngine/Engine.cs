@@ -2,7 +2,6 @@
 // player drive frames through it: Reset, Frame, Frames, RunUntil, Touch/Release, QuitRequested, OpenedUrls.
 using System;
 using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
@@ -29,15 +28,12 @@ namespace UnityEngine
 		internal static List<Invocation> invokes = new List<Invocation>();
 		static List<KeyValuePair<Object, float>> destroys = new List<KeyValuePair<Object, float>>();
 		static HashSet<Object> dying = new HashSet<Object>();
-		static ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
 		internal static string pendingScene, activeScene = "";
 
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); dying.Clear();
-			Action a;
-			while (posted.TryDequeue(out a)) { }
 			pendingScene = null;
 			activeScene = "";
 			time = unscaledTime = 0;
@@ -78,8 +74,6 @@ namespace UnityEngine
 					IEnumerator routine = Call(mb, "Start", null) as IEnumerator;
 					if (routine != null) StartCoroutine(mb, routine, null);
 				}
-			Action action;
-			while (posted.TryDequeue(out action)) Guard(action);
 			foreach (Coroutine co in coroutines.ToList())
 				if (!co.done && co.steppedFrame != frameCount && Ready(co)) Step(co);
 			foreach (Invocation inv in invokes.ToList())
@@ -103,12 +97,6 @@ namespace UnityEngine
 		{
 			foreach (MonoBehaviour mb in behaviours.ToList())
 				if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, message, null);
-		}
-
-		static void Guard(Action action)
-		{
-			try { action(); }
-			catch (Exception e) { Debug.LogException(e); }
 		}
 
 		// ---- objects and life cycle ----
@@ -327,9 +315,6 @@ namespace UnityEngine
 				return;
 			}
 		}
-
-		// Runs an action on the main loop at the next frame (network stand-ins hand results over this way).
-		internal static void Post(Action action) { posted.Enqueue(action); }
 
 		// ---- scenes ----
 

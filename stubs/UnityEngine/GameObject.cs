@@ -37,8 +37,6 @@ namespace UnityEngine
 		{
 			get { return m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
 		}
-		public bool isStatic { get; set; }
-		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public void SetActive(bool value)
 		{
@@ -116,13 +114,6 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 
-		public void SendMessage(string methodName) { SendMessage(methodName, null); }
-		public void SendMessage(string methodName, object value)
-		{
-			foreach (Component c in components.ToList())
-				if (c is MonoBehaviour) Engine.Call((MonoBehaviour)c, methodName, value);
-		}
-
 		public static GameObject Find(string name)
 		{
 			if (name.Contains("/"))
@@ -139,8 +130,6 @@ namespace UnityEngine
 			}
 			return Engine.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
 			return Engine.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();

@@ -8,10 +8,7 @@ namespace UnityEngine
 
 	public struct Touch
 	{
-		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -30,37 +27,22 @@ namespace UnityEngine
 			else if (touching && touch.phase == TouchPhase.Ended) touching = false;
 			if (events.Count == 0) return;
 			KeyValuePair<Vector2, bool> e = events.Dequeue();
-			if (e.Value) { touching = true; touch = new Touch { position = e.Key, phase = TouchPhase.Began, tapCount = 1 }; }
+			if (e.Value) { touching = true; touch = new Touch { position = e.Key, phase = TouchPhase.Began }; }
 			else if (touching) touch.phase = TouchPhase.Ended;
 		}
 
-		public static bool multiTouchEnabled { get; set; }
-		public static bool touchSupported { get { return true; } }
 		public static int touchCount { get { return touching ? 1 : 0; } }
 		public static Touch GetTouch(int index) { return touch; }
-		public static Touch[] touches { get { return touching ? new[] { touch } : new Touch[0]; } }
 		public static Vector3 mousePosition { get { return touch.position; } }
 		public static bool GetMouseButton(int button) { return button == 0 && touching && touch.phase != TouchPhase.Ended; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && touching && touch.phase == TouchPhase.Began; }
 		public static bool GetMouseButtonUp(int button) { return button == 0 && touching && touch.phase == TouchPhase.Ended; }
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
 	}
 
-	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32 }
 
 	public static class Screen
 	{
 		public static int width { get { return 1280; } }
 		public static int height { get { return 720; } }
-		public static float dpi { get { return 160f; } }
-		public static int sleepTimeout { get; set; }
-	}
-
-	public static class SleepTimeout
-	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
 	}
 }

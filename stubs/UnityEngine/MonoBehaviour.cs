@@ -10,7 +10,6 @@ namespace UnityEngine
 	{
 		[NonSerialized] internal bool awoken, started;
 
-		public bool useGUILayout = true;
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -41,6 +40,5 @@ namespace UnityEngine
 		public bool IsInvoking() { return Engine.invokes.Any(i => i.owner == this); }
 		public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => i.owner == this && i.method == methodName); }
 
-		public static void print(object message) { Debug.Log(message); }
 	}
 }

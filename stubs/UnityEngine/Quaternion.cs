@@ -11,7 +11,7 @@ namespace UnityEngine
 
 		public static Quaternion AngleAxis(float angle, Vector3 axis)
 		{
-			Vector3 n = axis.normalized;
+			Vector3 n = axis / axis.magnitude;
 			double h = angle * Mathf.Deg2Rad / 2;
 			float s = (float)Math.Sin(h);
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));

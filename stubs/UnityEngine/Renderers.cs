@@ -10,8 +10,6 @@ namespace UnityEngine
 		public Bounds bounds;
 		Material m_Material;
 		public Material material { get { return m_Material ?? (m_Material = new Material()); } set { m_Material = value; } }
-		public Material sharedMaterial { get { return material; } set { material = value; } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public sealed class SpriteRenderer : Renderer
@@ -37,8 +35,6 @@ namespace UnityEngine
 	{
 		public bool isPlaying { get; private set; }
 		public bool Play() { isPlaying = true; return true; }
-		public bool Play(string animation) { return Play(); }
-		public void Stop() { isPlaying = false; }
 	}
 
 	public class Texture : Object
@@ -58,7 +54,6 @@ namespace UnityEngine
 			pixels = new Color[width * height];
 		}
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = color; }
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void Apply() { }
 		// Reads the size from PNG or JPEG data; the pixels stay blank (nothing is drawn).
 		public bool LoadImage(byte[] data)
@@ -91,7 +86,6 @@ namespace UnityEngine
 		public Rect rect { get; private set; }
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
@@ -102,8 +96,6 @@ namespace UnityEngine
 	public sealed class Material : Object
 	{
 		public Material() { }
-		public Material(Material source) { mainTexture = source.mainTexture; color = source.color; }
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; }
 	}
 }

@@ -47,8 +47,6 @@ namespace UnityEngine
 			return t.IsInstanceOfType(roots[0]) ? roots[0] : null;
 		}
 
-		public static void UnloadUnusedAssets() { }
-		public static void UnloadAsset(Object assetToUnload) { }
 
 		// Parses <ResourcesPath>/<path>.txt: one object a line, two spaces per level, "Name: Component, Component";
 		// ".Field = path" sets that field of the enclosing object's component (a view path for GameObject fields).

@@ -7,10 +7,7 @@ namespace UnityEngine
 		public static float time { get { return (float)Engine.time; } }
 		public static float deltaTime { get { return Engine.FrameStep * timeScale; } }
 		public static float unscaledTime { get { return (float)Engine.unscaledTime; } }
-		public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return (float)Engine.time; } }
-		public static float fixedDeltaTime = 0.02f;
 		public static int frameCount { get { return Engine.frameCount; } }
 	}
 }

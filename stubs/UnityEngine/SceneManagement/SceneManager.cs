@@ -6,16 +6,12 @@ namespace UnityEngine.SceneManagement
 	{
 		internal string m_Name;
 		public string name { get { return m_Name; } }
-		public bool isLoaded { get { return !string.IsNullOrEmpty(m_Name); } }
-		public bool IsValid() { return isLoaded; }
 	}
 
-	public enum LoadSceneMode { Single, Additive }
 
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) { Engine.pendingScene = sceneName; }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
 		public static Scene GetActiveScene() { return new Scene { m_Name = Engine.activeScene }; }
 	}
 }

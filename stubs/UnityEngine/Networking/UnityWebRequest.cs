@@ -1,0 +1,122 @@
+// Stand-in for UnityEngine.Networking.UnityWebRequest and its handlers (Unity engine): the request runs on
+// System.Net.Http on another thread; SendWebRequest's AsyncOperation is done when the reply has arrived.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+	public class UploadHandler : IDisposable
+	{
+		internal byte[] m_Data;
+		public byte[] data { get { return m_Data; } }
+		public string contentType { get; set; }
+		public void Dispose() { }
+	}
+
+	public sealed class UploadHandlerRaw : UploadHandler
+	{
+		public UploadHandlerRaw(byte[] data) { m_Data = data; }
+	}
+
+	public class DownloadHandler : IDisposable
+	{
+		internal byte[] m_Data = new byte[0];
+		public byte[] data { get { return m_Data; } }
+		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Data); } }
+		public bool isDone { get; internal set; }
+		public void Dispose() { }
+	}
+
+	public sealed class DownloadHandlerBuffer : DownloadHandler { }
+
+	public sealed class UnityWebRequestAsyncOperation : AsyncOperation
+	{
+		public UnityWebRequest webRequest { get; internal set; }
+	}
+
+	public class UnityWebRequest : IDisposable
+	{
+		public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
+
+		Dictionary<string, string> requestHeaders = new Dictionary<string, string>();
+		Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
+		UnityWebRequestAsyncOperation operation;
+		bool networkError;
+
+		public UnityWebRequest() { }
+		public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
+		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
+		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
+		{
+			this.downloadHandler = downloadHandler;
+			this.uploadHandler = uploadHandler;
+		}
+
+		public string url { get; set; }
+		public string method { get; set; }
+		public int timeout { get; set; }
+		public UploadHandler uploadHandler { get; set; }
+		public DownloadHandler downloadHandler { get; set; }
+		public long responseCode { get; private set; }
+		public string error { get; private set; }
+		public bool isDone { get { return operation != null && operation.isDone; } }
+		public bool isNetworkError { get { return networkError; } }
+		public bool isHttpError { get { return responseCode >= 400; } }
+
+		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
+		public static UnityWebRequest Post(string uri, string postData)
+		{
+			UploadHandlerRaw upload = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(postData)) { contentType = "application/x-www-form-urlencoded" };
+			return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
+		}
+
+		public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
+		public string GetResponseHeader(string name) { string v; return responseHeaders.TryGetValue(name.ToUpperInvariant(), out v) ? v : null; }
+		public Dictionary<string, string> GetResponseHeaders() { return isDone ? new Dictionary<string, string>(responseHeaders) : null; }
+
+		public UnityWebRequestAsyncOperation SendWebRequest()
+		{
+			operation = new UnityWebRequestAsyncOperation { webRequest = this };
+			HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), url);
+			if (uploadHandler != null && uploadHandler.data != null)
+			{
+				request.Content = new ByteArrayContent(uploadHandler.data);
+				if (uploadHandler.contentType != null) request.Content.Headers.TryAddWithoutValidation("Content-Type", uploadHandler.contentType);
+			}
+			foreach (KeyValuePair<string, string> h in requestHeaders)
+				if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
+				{
+					request.Content.Headers.Remove(h.Key);
+					request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
+				}
+			Task.Run(() => Send(request));
+			return operation;
+		}
+
+		async Task Send(HttpRequestMessage request)
+		{
+			CancellationTokenSource cts = timeout > 0 ? new CancellationTokenSource(timeout * 1000) : new CancellationTokenSource();
+			try
+			{
+				using (HttpResponseMessage response = await WWW.http.SendAsync(request, cts.Token))
+				{
+					byte[] data = await response.Content.ReadAsByteArrayAsync();
+					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers.Concat(response.Content.Headers))
+						responseHeaders[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
+					responseCode = (long)response.StatusCode;
+					if (downloadHandler != null) { downloadHandler.m_Data = data; downloadHandler.isDone = true; }
+					if (responseCode >= 400) error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+				}
+			}
+			catch (OperationCanceledException) { networkError = true; error = "Request timeout"; }
+			catch (Exception e) { networkError = true; error = e.GetBaseException().Message; }
+			operation.Complete();
+		}
+
+		public void Dispose() { }
+	}
+}
