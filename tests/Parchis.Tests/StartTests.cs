@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using TaldaRio;
+using TaldaRio.Events;
+using TaldaRio.UI.UITypes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartTests
+{
+	private class CountingHandler : IUpdateHandler
+	{
+		public int Order;
+		public List<string> Log;
+		public System.Action OnUpdate;
+
+		public bool CanUpdate() { return true; }
+		public int GetUpdateOrder() { return Order; }
+		public void HandleUpdate() { Log.Add("update " + Order); if (OnUpdate != null) OnUpdate(); }
+		public void HandleLateUpdate() { Log.Add("late " + Order); }
+	}
+
+	[Fact]
+	public void GameControllerAwakesFromTheEntryViewAndCallsRegisteredHandlersEachFrame()
+	{
+		Engine.Reset();
+		SceneManager.LoadScene("EntryScene");
+		Engine.Frame();
+		var controller = GameController.Instance;
+		Assert.NotNull(controller);
+		Assert.Same(controller, PersistentSingleton<GameController>.Instance);
+
+		var log = new List<string>();
+		var late = new CountingHandler { Order = 5, Log = log };
+		var first = new CountingHandler { Order = 1, Log = log };
+		var removed = new CountingHandler { Order = 9, Log = log };
+		late.OnUpdate = () => GameController.UnregisterUpdateCallback(removed);
+		GameController.RegisterUpdateCallback(late, false);
+		GameController.RegisterUpdateCallback(removed, false);
+		GameController.RegisterUpdateCallback(first, false);
+		GameController.RegisterUpdateCallback(late, true);
+		Engine.Frames(2);
+		GameController.UnregisterUpdateCallback(late);
+		GameController.UnregisterUpdateCallback(first);
+		GameController.UnregisterUpdateCallback(late, true);
+		Engine.Frame();
+
+		Assert.Equal(new[] { "update 1", "update 5", "late 5", "update 1", "update 5", "late 5" }, log);
+
+		SceneManager.LoadScene("EntryScene");
+		Engine.Frames(2);
+		Assert.Same(controller, GameController.Instance);
+		Assert.Single(Object.FindObjectsOfType<GameController>());
+	}
+
+	[Fact]
+	public void StoreInitializedListenersRunOnceOrUntilRemoved()
+	{
+		Engine.Reset();
+		int once = 0, always = 0;
+		System.Action<StoreControllerInitializedEvent> onAlways = e => always++;
+		GlobalEventManager.AddListenerOnce<StoreControllerInitializedEvent>(delegate { once++; });
+		GlobalEventManager.AddListener(onAlways);
+
+		GlobalEventManager.TriggerEvent(new StoreControllerInitializedEvent());
+		GlobalEventManager.TriggerEvent(new StoreControllerInitializedEvent());
+		GlobalEventManager.RemoveListener(onAlways);
+		GlobalEventManager.TriggerEvent(new StoreControllerInitializedEvent());
+
+		Assert.Equal(1, once);
+		Assert.Equal(2, always);
+	}
+}
