@@ -120,9 +120,9 @@ public class DataModelTests
 		Assert.Equal(new[] { "B", "C" }, fromList.ConvertAll(r => r.Title));
 		Assert.Equal(3, fromList[0].MaxLvl);
 
-		var warnings = new List<string>();
-		Application.LogCallback onLog = (message, stack, type) => { if (type == LogType.Warning) warnings.Add(message); };
-		Application.logMessageReceived += onLog;
+		var stderr = System.Console.Error;
+		var log = new System.IO.StringWriter();
+		System.Console.SetError(log);
 		try
 		{
 			foreach (var invalid in new object[] { 42, "not json" })
@@ -134,9 +134,10 @@ public class DataModelTests
 		}
 		finally
 		{
-			Application.logMessageReceived -= onLog;
+			System.Console.SetError(stderr);
 		}
-		Assert.Equal(2, warnings.Count);
-		Assert.Contains("invalid data", warnings[0]);
+		var warnings = log.ToString().Split('\n', System.StringSplitOptions.RemoveEmptyEntries);
+		Assert.Equal(2, warnings.Length);
+		Assert.All(warnings, w => Assert.Contains("Warning: SFSObjectWrapper<TaldaRio.RangeInfo> can not be loaded from invalid data", w));
 	}
 }

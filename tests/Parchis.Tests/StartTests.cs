@@ -21,16 +21,25 @@ public class StartTests
 	}
 
 	[Fact]
-	public void GameControllerAwakesFromTheEntryViewAndCallsRegisteredHandlersEachFrame()
+	public void TheStartBootsTheEntryViewRunsRegisteredHandlersEachFrameAndEndsWhenItsTimeIsUp()
 	{
 		Engine.Reset();
-		SceneManager.LoadScene("EntryScene");
-		Engine.Frame();
+		var log = new List<string>();
+		var counted = new CountingHandler { Order = 0, Log = log };
+		GameController.RegisterUpdateCallback(counted, false);
+		var main = System.Reflection.Assembly.Load("Player").GetType("Program")
+			.GetMethod("Main", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		Assert.Equal(0, main.Invoke(null, new object[] { new[] { "1" } }));
+		Assert.InRange(clock.Elapsed.TotalSeconds, 1, 6);
+		GameController.UnregisterUpdateCallback(counted);
 		var controller = GameController.Instance;
 		Assert.NotNull(controller);
 		Assert.Same(controller, PersistentSingleton<GameController>.Instance);
+		Assert.True(Time.frameCount > 1);
+		Assert.Equal(Time.frameCount, log.Count);
 
-		var log = new List<string>();
+		log.Clear();
 		var late = new CountingHandler { Order = 5, Log = log };
 		var first = new CountingHandler { Order = 1, Log = log };
 		var removed = new CountingHandler { Order = 9, Log = log };
@@ -44,7 +53,6 @@ public class StartTests
 		GameController.UnregisterUpdateCallback(first);
 		GameController.UnregisterUpdateCallback(late, true);
 		Engine.Frame();
-
 		Assert.Equal(new[] { "update 1", "update 5", "late 5", "update 1", "update 5", "late 5" }, log);
 
 		SceneManager.LoadScene("EntryScene");
