@@ -101,7 +101,9 @@ namespace UnityEngine
 					if (f == null) continue;
 					Type ft = f.FieldType;
 					object v;
-					if (ft == typeof(GameObject)) v = Load<GameObject>(value);
+					Transform child = value.StartsWith("./") ? owner.transform.Find(value.Substring(2)) : null;
+					if (child != null) v = ft == typeof(GameObject) ? (object)child.gameObject : child.GetComponent(ft);
+					else if (ft == typeof(GameObject)) v = Load<GameObject>(value);
 					else if (typeof(Object).IsAssignableFrom(ft)) v = Load(value, ft);
 					else if (ft.IsEnum) v = Enum.Parse(ft, value);
 					else v = Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture);
