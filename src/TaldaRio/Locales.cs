@@ -1,0 +1,38 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using UnityEngine;
+
+namespace TaldaRio
+{
+	/// <summary>
+	/// The game's texts by key, read from the locale file Resources/Locales/LocaleCode.
+	/// </summary>
+	public class Locales : Singleton<Locales, SingletonNoFeatures>
+	{
+		public string LocaleCode { get; private set; }
+
+		private Dictionary<string, string> texts = new Dictionary<string, string>();
+
+		protected override void Initialize()
+		{
+			base.Initialize();
+			LocaleCode = "en";
+			TextAsset file = Resources.Load<TextAsset>("Locales/" + LocaleCode);
+			if (file != null)
+			{
+				texts = JsonConvert.DeserializeObject<Dictionary<string, string>>(file.text);
+			}
+		}
+
+		// The text of the key with the arguments put in, or the key itself when it has no text
+		public string Get(string key, params object[] args)
+		{
+			string text;
+			if (!texts.TryGetValue(key, out text))
+			{
+				return key;
+			}
+			return args.Length == 0 ? text : string.Format(text, args);
+		}
+	}
+}

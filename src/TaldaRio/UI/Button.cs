@@ -1,0 +1,47 @@
+using TaldaRio.UI.UITypes;
+
+namespace TaldaRio
+{
+	/// <summary>
+	/// A widget that calls OnBeginTouch when a touch begins on it and OnTouched when the touch ends on it.
+	/// </summary>
+	public class Button : Widget
+	{
+		public delegate void OnTouchedDelegate(Button b);
+
+		public OnTouchedDelegate OnTouched;
+
+		public OnTouchedDelegate OnBeginTouch;
+
+		public bool Disabled { get; private set; }
+
+		public void Disable()
+		{
+			Disabled = true;
+		}
+
+		public void SetActive(bool active)
+		{
+			gameObject.SetActive(active);
+		}
+
+		public override void OnTouchBegan(InputData input)
+		{
+			base.OnTouchBegan(input);
+			BreakInputChain();
+			if (!Disabled && OnBeginTouch != null)
+			{
+				OnBeginTouch(this);
+			}
+		}
+
+		public override void OnTouchEnded(InputData input)
+		{
+			base.OnTouchEnded(input);
+			if (!Disabled && OnTouched != null && ContainsPoint(input.TouchPos))
+			{
+				OnTouched(this);
+			}
+		}
+	}
+}

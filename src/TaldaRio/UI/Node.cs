@@ -1,0 +1,247 @@
+using System;
+using System.Collections.Generic;
+using TaldaRio.UI.UITypes;
+using UnityEngine;
+
+namespace TaldaRio
+{
+	/// <summary>
+	/// Base of every scene, popup and widget: life cycle hooks, child lookups, popups and messages.
+	/// </summary>
+	public class Node : MonoBehaviour, IUpdateHandler
+	{
+		public static Scene CurrentScene { get; protected set; }
+
+		// Containers that take input, the topmost last
+		public static List<WidgetContainer> openWidgetContainers = new List<WidgetContainer>();
+
+		public static event Action<Popup, bool> OnPopupVisibilityChanged;
+
+		protected GameClient gameClient
+		{
+			get { return GameClient.Instance; }
+		}
+
+		#region LIFE CYCLE
+
+		void Awake()
+		{
+			OnAwake();
+		}
+
+		void Start()
+		{
+			OnStart();
+		}
+
+		void Update()
+		{
+			WidgetContainer.ProcessInput();
+			OnUpdate();
+		}
+
+		void OnEnable()
+		{
+			RegisterServerCommands();
+			RegisterDelegates();
+		}
+
+		void OnDisable()
+		{
+			UnregisterDelegates();
+		}
+
+		void OnDestroy()
+		{
+			OnDie();
+		}
+
+		protected virtual void OnAwake()
+		{
+		}
+
+		protected virtual void OnStart()
+		{
+		}
+
+		protected virtual void OnUpdate()
+		{
+		}
+
+		protected virtual void OnDie()
+		{
+		}
+
+		protected virtual void RegisterServerCommands()
+		{
+		}
+
+		protected virtual void RegisterDelegates()
+		{
+		}
+
+		protected virtual void UnregisterDelegates()
+		{
+		}
+
+		#endregion
+
+		#region UPDATE CALLBACKS
+
+		public void HandleUpdate()
+		{
+			OnUpdate();
+		}
+
+		public void HandleLateUpdate()
+		{
+		}
+
+		#endregion
+
+		#region CHILDREN
+
+		// A name with "/" is a path from this node, a plain name is looked up at any depth, the nearest first
+		public Transform GetChildTransform(string name)
+		{
+			if (name.Contains("/"))
+			{
+				return transform.Find(name);
+			}
+			Queue<Transform> pending = new Queue<Transform>();
+			pending.Enqueue(transform);
+			while (pending.Count > 0)
+			{
+				Transform parent = pending.Dequeue();
+				for (int i = 0; i < parent.childCount; i++)
+				{
+					Transform child = parent.GetChild(i);
+					if (child.name == name)
+					{
+						return child;
+					}
+					pending.Enqueue(child);
+				}
+			}
+			return null;
+		}
+
+		public GameObject GetChildGameObject(string name)
+		{
+			Transform child = GetChildTransform(name);
+			return child == null ? null : child.gameObject;
+		}
+
+		public T GetChildWidget<T>(string name)
+		{
+			Transform child = GetChildTransform(name);
+			return child == null ? default(T) : GetWidget<T>(child);
+		}
+
+		public tk2dTextMesh GetChildLabel(string name)
+		{
+			return GetChildWidget<tk2dTextMesh>(name);
+		}
+
+		public tk2dSprite GetChildSprite(string name)
+		{
+			return GetChildWidget<tk2dSprite>(name);
+		}
+
+		public Button GetChildButton(string name)
+		{
+			return GetChildWidget<Button>(name);
+		}
+
+		public CheckBox GetChildCheckBox(string name)
+		{
+			return GetChildWidget<CheckBox>(name);
+		}
+
+		public List<T> GetAllChildrenWidget<T>(GameObject parent)
+		{
+			List<T> widgets = new List<T>();
+			AddChildrenWidgets(parent.transform, widgets);
+			return widgets;
+		}
+
+		private static void AddChildrenWidgets<T>(Transform parent, List<T> widgets)
+		{
+			for (int i = 0; i < parent.childCount; i++)
+			{
+				Transform child = parent.GetChild(i);
+				T widget = GetWidget<T>(child);
+				if (widget != null)
+				{
+					widgets.Add(widget);
+				}
+				AddChildrenWidgets(child, widgets);
+			}
+		}
+
+		private static T GetWidget<T>(Transform target)
+		{
+			Component component = target.GetComponent(typeof(T));
+			return component == null ? default(T) : (T)(object)component;
+		}
+
+		#endregion
+
+		#region POPUPS
+
+		public T OpenPopup<T>(Action<T> init = null, Transform parent = null, string tag = null) where T : Popup
+		{
+			return Popup.Open(init, parent, tag);
+		}
+
+		public T OpenPopupUnique<T>(Action<T> init = null, Transform parent = null, string tag = null) where T : Popup
+		{
+			T open = Popup.Find<T>(tag);
+			return open != null ? open : Popup.Open(init, parent, tag);
+		}
+
+		public void ClosePopup<T>() where T : Popup
+		{
+			Popup.CloseAll<T>(null);
+		}
+
+		public void ClosePopup<T>(string tag) where T : Popup
+		{
+			Popup.CloseAll<T>(tag);
+		}
+
+		public bool IsPopupOpen<T>() where T : Popup
+		{
+			return Popup.Find<T>(null) != null;
+		}
+
+		protected static void NotifyPopupVisibility(Popup popup, bool visible)
+		{
+			if (OnPopupVisibilityChanged != null)
+			{
+				OnPopupVisibilityChanged(popup, visible);
+			}
+		}
+
+		#endregion
+
+		#region MESSAGES
+
+		public void ShowErrorMessage(string text, PopupError.FeedbackType type, bool isLocaleKey = true, Action<Popup> onClose = null)
+		{
+			OpenPopup<PopupError>(delegate(PopupError p)
+			{
+				p.SetText(isLocaleKey ? Locales.Instance.Get(text) : text);
+				p.SetFeedback(type);
+				p.OnPreDestroy += onClose;
+			});
+		}
+
+		public void ShowMessage(string text)
+		{
+			ShowErrorMessage(text, PopupError.FeedbackType.Neutral, false);
+		}
+
+		#endregion
+	}
+}

@@ -1,0 +1,148 @@
+using System;
+using TaldaRio.UI.UITypes;
+using UnityEngine;
+
+namespace TaldaRio
+{
+	/// <summary>
+	/// A container opened from its view "Popups/ClassName" over the current scene; the last opened takes the input.
+	/// </summary>
+	public class Popup : WidgetContainer
+	{
+		public static int popusVisibleCount;
+
+		public Action<Popup> OnPreDestroy;
+
+		// Whether a touch on the background closes it
+		public bool Closable { get; set; }
+
+		public bool IsClosing { get; private set; }
+
+		private string popupTag;
+
+		private bool open;
+
+		private bool counted;
+
+		public Popup()
+		{
+			Closable = true;
+		}
+
+		internal static T Open<T>(Action<T> init, Transform parent, string tag) where T : Popup
+		{
+			GameObject view = (GameObject)Instantiate(Resources.Load<GameObject>("Popups/" + typeof(T).Name));
+			if (parent == null && CurrentScene != null)
+			{
+				parent = CurrentScene.transform;
+			}
+			view.transform.parent = parent;
+			T popup = view.GetComponent<T>();
+			popup.popupTag = tag;
+			popup.open = true;
+			openWidgetContainers.Add(popup);
+			if (popup.ShouldAddToPopupCount())
+			{
+				popup.counted = true;
+				popusVisibleCount++;
+			}
+			if (init != null)
+			{
+				init(popup);
+			}
+			popup.IntroTween();
+			NotifyPopupVisibility(popup, true);
+			return popup;
+		}
+
+		// The topmost open popup of type T (and tag, if given)
+		internal static T Find<T>(string tag) where T : Popup
+		{
+			for (int i = openWidgetContainers.Count - 1; i >= 0; i--)
+			{
+				T popup = openWidgetContainers[i] as T;
+				if (popup != null && (tag == null || popup.popupTag == tag))
+				{
+					return popup;
+				}
+			}
+			return null;
+		}
+
+		internal static void CloseAll<T>(string tag) where T : Popup
+		{
+			foreach (WidgetContainer container in openWidgetContainers.ToArray())
+			{
+				T popup = container as T;
+				if (popup != null && (tag == null || popup.popupTag == tag))
+				{
+					popup.Close();
+				}
+			}
+		}
+
+		public virtual void Close()
+		{
+			if (IsClosing)
+			{
+				return;
+			}
+			IsClosing = true;
+			Remove();
+			OutroTween();
+		}
+
+		public virtual void IntroTween()
+		{
+		}
+
+		public virtual void OutroTween()
+		{
+			if (OnPreDestroy != null)
+			{
+				OnPreDestroy(this);
+			}
+			Utils.Destroy(gameObject);
+		}
+
+		public virtual bool ShouldAddToPopupCount()
+		{
+			return true;
+		}
+
+		protected override void OnTouchBegan(InputData input)
+		{
+			base.OnTouchBegan(input);
+			if (Closable)
+			{
+				Close();
+			}
+		}
+
+		// Destroyed without Close (e.g. with its scene)
+		protected override void OnDie()
+		{
+			if (!IsClosing && OnPreDestroy != null)
+			{
+				OnPreDestroy(this);
+			}
+			Remove();
+			base.OnDie();
+		}
+
+		private void Remove()
+		{
+			if (!open)
+			{
+				return;
+			}
+			open = false;
+			openWidgetContainers.Remove(this);
+			if (counted)
+			{
+				popusVisibleCount--;
+			}
+			NotifyPopupVisibility(this, false);
+		}
+	}
+}

@@ -1,0 +1,49 @@
+using System.Collections.Generic;
+using TaldaRio.UI.UITypes;
+using UnityEngine;
+
+namespace TaldaRio
+{
+	/// <summary>
+	/// A node that takes touches from the input chain of its container.
+	/// </summary>
+	public class Widget : Node, IInputHandler
+	{
+		// The widgets under this one that take input after it
+		public virtual List<IInputHandler> GetInputWidgetList()
+		{
+			List<IInputHandler> handlers = new List<IInputHandler>();
+			WidgetContainer.CollectInputHandlers(transform, handlers);
+			return handlers;
+		}
+
+		// Inside the bounds of the widget's sprite
+		public virtual bool ContainsPoint(Vector2 point)
+		{
+			tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
+			if (sprite == null)
+			{
+				return false;
+			}
+			Bounds bounds = sprite.GetBounds();
+			Vector3 min = transform.position + bounds.min;
+			Vector3 max = transform.position + bounds.max;
+			return min.x < max.x && min.y < max.y
+				&& point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
+		}
+
+		public virtual void OnTouchBegan(InputData input)
+		{
+		}
+
+		public virtual void OnTouchEnded(InputData input)
+		{
+		}
+
+		// No widget below this one, nor the container, gets the touch
+		protected void BreakInputChain()
+		{
+			WidgetContainer.inputChainBroken = true;
+		}
+	}
+}
