@@ -1,0 +1,120 @@
+using System.Linq;
+using TaldaRio;
+using UnityEngine;
+using Xunit;
+
+public class PopupTests
+{
+	static Scene NewScene()
+	{
+		Engine.Reset();
+		Scene scene = new GameObject("Scene").AddComponent<Scene>();
+		Engine.Frame();
+		return scene;
+	}
+
+	static void Tap()
+	{
+		Engine.Touch(Vector2.zero);
+		Engine.Frame();
+		Engine.Release();
+		Engine.Frames(2);
+	}
+
+	[Fact]
+	public void ErrorPopupShowsTextInColourOfItsTypeWithIconAndClosesOnNextTouch()
+	{
+		Scene scene = NewScene();
+		var cases = new[] {
+			(PopupError.FeedbackType.Error, "cross", new Color(0.98f, 0.05f, 0.033f)),
+			(PopupError.FeedbackType.Ok, "visto", new Color(0.455f, 0.70f, 0.000f)),
+			(PopupError.FeedbackType.Neutral, "info-checked", new Color(0.42f, 0.71f, 0.855f)) };
+		foreach (var (type, icon, colour) in cases)
+		{
+			scene.ShowErrorMessage("RankingPlayerWidget.RoomNotAvailable", type);
+			Engine.Frame();
+			tk2dTextMesh label = scene.GetChildLabel("LabelText");
+			Assert.Equal("The room is not available", label.text);
+			Assert.Equal(colour, label.color);
+			Assert.Equal(icon, scene.GetChildSprite("IconError").spriteName);
+			Tap();
+			Assert.False(scene.IsPopupOpen<PopupError>());
+			Assert.Null(scene.GetChildLabel("LabelText"));
+		}
+	}
+
+	[Fact]
+	public void MaintenancePopupRetriesAndClosesExitsAndIgnoresTouchOutside()
+	{
+		Scene scene = NewScene();
+		int retries = 0;
+		PopupMaintenance popup = scene.OpenPopup<PopupMaintenance>(p => p.Init(() => retries++));
+		Tap();
+		Assert.True(scene.IsPopupOpen<PopupMaintenance>());
+		popup.GetChildButton("ButtonExit").OnTouched(null);
+		Assert.True(Engine.QuitRequested);
+		Button retry = popup.GetChildButton("ButtonRetry");
+		retry.OnTouched(retry);
+		Engine.Frame();
+		Assert.Equal(1, retries);
+		Assert.False(scene.IsPopupOpen<PopupMaintenance>());
+		Assert.True(popup == null);
+	}
+
+	[Fact]
+	public void UpdateVersionPopupOpensStorePageExitsAndIsNotClosable()
+	{
+		Scene scene = NewScene();
+		PopupUpdateVersion popup = scene.OpenPopup<PopupUpdateVersion>(x => x.Init());
+		Tap();
+		Assert.True(scene.IsPopupOpen<PopupUpdateVersion>());
+		popup.GetChildButton("ButtonUpdate").OnTouched(null);
+		Assert.Equal(new[] { "market://details?id=" + Application.identifier }, Engine.OpenedUrls);
+		popup.GetChildButton("ButtonExit").OnTouched(null);
+		Assert.True(Engine.QuitRequested);
+	}
+
+	[Fact]
+	public void PopupsStackAndCloseByTypeAndTag()
+	{
+		Scene scene = NewScene();
+		PopupMaintenance first = scene.OpenPopup<PopupMaintenance>(p => p.Init(() => { }), null, "a");
+		scene.OpenPopup<PopupMaintenance>(p => p.Init(() => { }), null, "b");
+		PopupUpdateVersion top = scene.OpenPopup<PopupUpdateVersion>(x => x.Init());
+		Assert.Equal(3, Popup.popusVisibleCount);
+		top.Close();
+		Engine.Frame();
+		Assert.False(scene.IsPopupOpen<PopupUpdateVersion>());
+		Assert.True(scene.IsPopupOpen<PopupMaintenance>());
+		scene.ClosePopup<PopupMaintenance>("a");
+		Engine.Frame();
+		Assert.True(first == null);
+		Assert.True(scene.IsPopupOpen<PopupMaintenance>());
+		scene.ClosePopup<PopupMaintenance>();
+		Engine.Frame();
+		Assert.False(scene.IsPopupOpen<PopupMaintenance>());
+		Assert.Equal(0, Popup.popusVisibleCount);
+		Assert.Equal(new WidgetContainer[] { scene }, Node.openWidgetContainers);
+	}
+
+	[Fact]
+	public void TravelLoadsSceneViewEndsOldNodesAndKeepsGameController()
+	{
+		Engine.Reset();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("EntryScene");
+		Engine.Frame();
+		Scene entry = Node.CurrentScene;
+		GameController controller = Object.FindObjectOfType<GameController>();
+		entry.OpenPopup<PopupMaintenance>(p => p.Init(() => { }));
+		entry.TravelToScene("EntryScene");
+		Assert.True(Traveler.IsTraveling);
+		Engine.Frames(2);
+		Assert.False(Traveler.IsTraveling);
+		Assert.True(entry == null);
+		Assert.True(Node.CurrentScene.IsEntry);
+		Assert.Equal(new WidgetContainer[] { Node.CurrentScene }, Node.openWidgetContainers);
+		Assert.Equal(0, Popup.popusVisibleCount);
+		Assert.Same(controller, Object.FindObjectOfType<GameController>());
+		Assert.True(controller != null);
+	}
+}
