@@ -12,6 +12,11 @@ namespace TaldaRio
         private static readonly List<IUpdateHandler> updateHandlers = new List<IUpdateHandler>();
         private static readonly List<IUpdateHandler> lateUpdateHandlers = new List<IUpdateHandler>();
 
+        public static void AppExit()
+        {
+            UnityEngine.Application.Quit();
+        }
+
         public static void RegisterUpdateCallback(IUpdateHandler handler, bool late = false)
         {
             var handlers = late ? lateUpdateHandlers : updateHandlers;

@@ -36,7 +36,7 @@ public class PopupTests
 			tk2dTextMesh label = scene.GetChildLabel("LabelText");
 			Assert.Equal("The room is not available", label.text);
 			Assert.Equal(colour, label.color);
-			Assert.Equal(icon, scene.GetChildSprite("IconError").spriteName);
+			Assert.Equal(icon, scene.GetChildSprite("IconError").CurrentSprite.name);
 			Tap();
 			Assert.False(scene.IsPopupOpen<PopupError>());
 			Assert.Null(scene.GetChildLabel("LabelText"));
@@ -116,5 +116,44 @@ public class PopupTests
 		Assert.Equal(0, Popup.popusVisibleCount);
 		Assert.Same(controller, Object.FindObjectOfType<GameController>());
 		Assert.True(controller != null);
+	}
+
+	[Fact]
+	public void TouchReachesOnlyTheButtonUnderItInTheTopmostContainer()
+	{
+		Scene scene = NewScene();
+		int retries = 0;
+		PopupMaintenance popup = scene.OpenPopup<PopupMaintenance>(p => p.Init(() => retries++));
+		popup.GetChildButton("ButtonRetry").gameObject.AddComponent<tk2dSprite>();
+		PopupUpdateVersion top = scene.OpenPopup<PopupUpdateVersion>(x => x.Init());
+		Tap();
+		Assert.Equal(0, retries);
+		top.Close();
+		Engine.Frame();
+		Engine.Touch(new Vector2(3f, 3f));
+		Engine.Frame();
+		Engine.Release();
+		Engine.Frames(2);
+		Assert.Equal(0, retries);
+		Tap();
+		Assert.Equal(1, retries);
+		Assert.False(scene.IsPopupOpen<PopupMaintenance>());
+	}
+
+	[Fact]
+	public void ChildrenAreFoundByNameAtAnyDepthOrByPathAndMissingOnesAreNull()
+	{
+		Engine.Reset();
+		Node node = new GameObject("Root").AddComponent<Node>();
+		GameObject a = new GameObject("A");
+		a.transform.parent = node.transform;
+		GameObject label = new GameObject("Label");
+		label.transform.parent = a.transform;
+		label.AddComponent<tk2dTextMesh>();
+		Assert.Same(label.GetComponent<tk2dTextMesh>(), node.GetChildLabel("Label"));
+		Assert.Same(label.transform, node.GetChildTransform("A/Label"));
+		Assert.Null(node.GetChildTransform("Label/A"));
+		Assert.Null(node.GetChildButton("Label"));
+		Assert.Null(node.GetChildGameObject("Missing"));
 	}
 }
