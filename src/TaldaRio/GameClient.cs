@@ -1,3 +1,9 @@
+using System;
+using System.Collections.Generic;
+using Sfs2X;
+using Sfs2X.Core;
+using Sfs2X.Requests;
+
 namespace TaldaRio
 {
     /// <summary>
@@ -5,9 +11,161 @@ namespace TaldaRio
     /// </summary>
     public class GameClient : PersistentSingleton<GameClient, ShowInHierarchyNoSpawn>
     {
+        // SmartFox events that reach the server listeners by their type name; extension responses reach them by cmd.
+        private static readonly string[] smartfoxEvents =
+        {
+            SFSEvent.SOCKET_ERROR, SFSEvent.CONNECTION, SFSEvent.CONNECTION_LOST, SFSEvent.CONNECTION_RETRY,
+            SFSEvent.CONNECTION_RESUME, SFSEvent.LOGIN, SFSEvent.LOGIN_ERROR, SFSEvent.LOGOUT,
+            SFSEvent.ROOM_JOIN, SFSEvent.ROOM_JOIN_ERROR, SFSEvent.EXTENSION_RESPONSE
+        };
+
+        private class ServerListener
+        {
+            public object Owner;
+            public Action<ServerCommand> Handler;
+        }
+
+        private readonly Dictionary<string, List<ServerListener>> serverListeners = new Dictionary<string, List<ServerListener>>();
+
+        protected SmartFox smartfox;
+
         /// <summary>
         /// Id of this game among the maker's games.
         /// </summary>
         public int IdVideoGame;
+
+        /// <summary>
+        /// SmartFox server and zone to connect to (the SmartFox configuration fills them).
+        /// </summary>
+        public string Host { get; set; }
+        public int Port { get; set; }
+        public string Zone { get; set; }
+
+        /// <summary>
+        /// The player's TalsaVik token (the credentials fill it); the login and the game host's api use it.
+        /// </summary>
+        public string TalsavikToken { get; set; }
+
+        public bool IsConnected { get { return smartfox != null && smartfox.IsConnected; } }
+        public bool IsLoggedIn { get; private set; }
+        public bool IsInRoom { get { return IsLoggedIn && smartfox.LastJoinedRoom != null; } }
+
+        private void Start()
+        {
+            OnStart();
+        }
+
+        private void Update()
+        {
+            if (smartfox != null)
+                smartfox.ProcessEvents();
+        }
+
+        private void OnDestroy()
+        {
+            OnShutdown();
+        }
+
+        protected virtual void OnStart()
+        {
+            smartfox = new SmartFox();
+            foreach (var type in smartfoxEvents)
+                smartfox.AddEventListener(type, OnSmartFoxEvent);
+        }
+
+        protected virtual void OnShutdown()
+        {
+            if (smartfox == null)
+                return;
+            smartfox.RemoveAllEventListeners();
+            if (smartfox.IsConnected)
+                smartfox.Disconnect();
+            smartfox = null;
+        }
+
+        public void Connect()
+        {
+            smartfox.Connect(Host, Port);
+        }
+
+        public void Disconnect()
+        {
+            if (IsConnected)
+                smartfox.Disconnect();
+        }
+
+        public bool SendLogin()
+        {
+            if (!IsConnected)
+                return false;
+            smartfox.Send(new LoginRequest(TalsavikToken, string.Empty, Zone));
+            return true;
+        }
+
+        public bool SendLogout()
+        {
+            if (!IsLoggedIn)
+                return false;
+            smartfox.Send(new LogoutRequest());
+            return true;
+        }
+
+        protected virtual void OnLogin(BaseEvent evt)
+        {
+            IsLoggedIn = true;
+        }
+
+        public void RegisterServerListener(object owner, string name, Action<ServerCommand> handler)
+        {
+            List<ServerListener> listeners;
+            if (!serverListeners.TryGetValue(name, out listeners))
+                serverListeners[name] = listeners = new List<ServerListener>();
+
+            var listener = listeners.Find(l => l.Owner == owner);
+            if (listener == null)
+                listeners.Add(new ServerListener { Owner = owner, Handler = handler });
+            else
+                listener.Handler = handler;
+        }
+
+        public void UnregisterServerListener(object owner, string name)
+        {
+            List<ServerListener> listeners;
+            if (serverListeners.TryGetValue(name, out listeners))
+                listeners.RemoveAll(l => l.Owner == owner);
+        }
+
+        /// <summary>
+        /// Hands the command to each listener subscribed to its name.
+        /// </summary>
+        public void AddServerCommand(ServerCommand command)
+        {
+            List<ServerListener> listeners;
+            if (!serverListeners.TryGetValue(command.Name, out listeners))
+                return;
+
+            foreach (var listener in listeners.ToArray())
+            {
+                if (listeners.Contains(listener))
+                    listener.Handler(command);
+            }
+        }
+
+        private void OnSmartFoxEvent(BaseEvent evt)
+        {
+            switch (evt.Type)
+            {
+                case SFSEvent.LOGIN:
+                    OnLogin(evt);
+                    break;
+                case SFSEvent.LOGOUT:
+                case SFSEvent.CONNECTION_LOST:
+                    IsLoggedIn = false;
+                    break;
+            }
+
+            string name = evt.Type == SFSEvent.EXTENSION_RESPONSE ? (string)evt.Params["cmd"] : evt.Type;
+            AddServerCommand(new ServerCommand(name, evt));
+        }
     }
 }

@@ -12,6 +12,16 @@ namespace TaldaRio
         private static readonly List<IUpdateHandler> updateHandlers = new List<IUpdateHandler>();
         private static readonly List<IUpdateHandler> lateUpdateHandlers = new List<IUpdateHandler>();
 
+        /// <summary>
+        /// The game's HTTP host (the project settings give it for the current environment).
+        /// </summary>
+        public string GameHost { get; set; }
+
+        public GameClient Client
+        {
+            get { return GameClient.Instance; }
+        }
+
         public static void RegisterUpdateCallback(IUpdateHandler handler, bool late = false)
         {
             var handlers = late ? lateUpdateHandlers : updateHandlers;

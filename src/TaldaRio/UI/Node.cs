@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Sfs2X.Entities.Data;
 using TaldaRio.UI.UITypes;
 using UnityEngine;
 
@@ -21,6 +22,9 @@ namespace TaldaRio
 		{
 			get { return GameClient.Instance; }
 		}
+
+		// Names this node listens to on the game client, until it is disabled or destroyed
+		private readonly List<string> serverSubscriptions = new List<string>();
 
 		#region LIFE CYCLE
 
@@ -49,10 +53,12 @@ namespace TaldaRio
 		void OnDisable()
 		{
 			UnregisterDelegates();
+			UnsubscribeFromServer();
 		}
 
 		void OnDestroy()
 		{
+			UnsubscribeFromServer();
 			OnDie();
 		}
 
@@ -86,7 +92,44 @@ namespace TaldaRio
 
 		#endregion
 
+		#region SERVER COMMANDS
+
+		protected void SubscribeToServerEvent(string name, Action<ServerCommand> handler)
+		{
+			gameClient.RegisterServerListener(this, name, handler);
+			if (!serverSubscriptions.Contains(name))
+				serverSubscriptions.Add(name);
+		}
+
+		protected void SubscribeToServerExtension(string cmd, Action<ISFSObject> handler)
+		{
+			SubscribeToServerEvent(cmd, command => handler((ISFSObject)command.SmartFoxEvent.Params["params"]));
+		}
+
+		private void UnsubscribeFromServer()
+		{
+			GameClient client = gameClient;
+			if (client != null)
+			{
+				foreach (string name in serverSubscriptions)
+					client.UnregisterServerListener(this, name);
+			}
+			serverSubscriptions.Clear();
+		}
+
+		#endregion
+
 		#region UPDATE CALLBACKS
+
+		public bool CanUpdate()
+		{
+			return isActiveAndEnabled;
+		}
+
+		public int GetUpdateOrder()
+		{
+			return 0;
+		}
 
 		public void HandleUpdate()
 		{
