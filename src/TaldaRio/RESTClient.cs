@@ -69,7 +69,7 @@ namespace TaldaRio
             Action<string> onError, string data = null)
         {
             var empty = new Dictionary<string, string>();
-            Post(extraUrl, empty, empty, onSuccess, onError, data);
+            Post(extraUrl, empty, new Dictionary<string, string>(), onSuccess, onError, data);
         }
 
 
@@ -119,7 +119,7 @@ namespace TaldaRio
             Action<string> onError)
         {
             var empty = new Dictionary<string, string>();
-            Put(extraUrl, empty, empty, onSuccess, onError);
+            Put(extraUrl, empty, new Dictionary<string, string>(), onSuccess, onError);
         }
 
         public virtual void Put(string extraUrl, Dictionary<string, string> headers, Dictionary<string, string> extraParams, Action<string> onSuccess, Action<string> onError)
@@ -136,7 +136,7 @@ namespace TaldaRio
             Action<string> onError)
         {
             var empty = new Dictionary<string, string>();
-            Delete(extraUrl, empty, empty, onSuccess, onError);
+            Delete(extraUrl, empty, new Dictionary<string, string>(), onSuccess, onError);
         }
 
         public virtual void Delete(
