@@ -22,6 +22,11 @@ namespace TaldaRio
             get { return GameClient.Instance; }
         }
 
+        public static void AppExit()
+        {
+            UnityEngine.Application.Quit();
+        }
+
         public static void RegisterUpdateCallback(IUpdateHandler handler, bool late = false)
         {
             var handlers = late ? lateUpdateHandlers : updateHandlers;
