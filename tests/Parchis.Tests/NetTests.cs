@@ -140,7 +140,8 @@ public class NetTests
 			Assert.True(client.SendLogin());
 			Assert.True(Engine.RunUntil(() => client.IsInRoom));
 			Assert.True(client.IsLoggedIn);
-			Assert.Equal("Parchis", server.GetUser("tok").Zone);
+			var user = Assert.Single(server.Users);
+			Assert.Equal("Parchis", user.Zone);
 
 			var eventNode = new GameObject("EventNode").AddComponent<EventNode>();
 			var extensionNode = new GameObject("ExtensionNode").AddComponent<ExtensionNode>();
@@ -148,7 +149,7 @@ public class NetTests
 			client.RegisterServerListener(this, "p.s", cmd => pushes++);
 			var step = new SFSObject();
 			step.PutInt("step", 4);
-			server.Push(server.GetUser("tok"), "p.s", step);
+			server.Push(user, "p.s", step);
 			Assert.True(Engine.RunUntil(() => pushes == 1));
 
 			Assert.Equal("p.s", eventNode.Commands[0].Name);
@@ -158,7 +159,7 @@ public class NetTests
 			client.UnregisterServerListener(extensionNode, "p.s");
 			UnityEngine.Object.Destroy(eventNode.gameObject);
 			Engine.Frame();
-			server.Push(server.GetUser("tok"), "p.s", step);
+			server.Push(user, "p.s", step);
 			Assert.True(Engine.RunUntil(() => pushes == 2));
 			Assert.Single(eventNode.Commands);
 			Assert.Single(extensionNode.Params);
