@@ -27,9 +27,9 @@ namespace TaldaRio
 
 		static AdminMenu instance;
 
-		Button closeButton;
-		Button hideButton;
-		Button showButton;
+		UnityEngine.UI.Button closeButton;
+		UnityEngine.UI.Button hideButton;
+		UnityEngine.UI.Button showButton;
 		ScrollRect categoryPanel;
 		RectTransform contentPanel;
 		Text categoryTitle;
@@ -54,12 +54,12 @@ namespace TaldaRio
 
             mainPanel = this.GetChild<RectTransform>("MainPanel");
 
-            closeButton = this.GetChild<Button>("CloseButton");
+            closeButton = this.GetChild<UnityEngine.UI.Button>("CloseButton");
 			closeButton.onClick.AddListener(() => { Close(); });
 
-			hideButton = this.GetChild<Button>("HideButton");
+			hideButton = this.GetChild<UnityEngine.UI.Button>("HideButton");
 			hideButton.onClick.AddListener(() => { Show(false); });
-            showButton = this.GetChild<Button>("ShowButton");
+            showButton = this.GetChild<UnityEngine.UI.Button>("ShowButton");
 			showButton.onClick.AddListener(() => { Show(true); });
 
 			categoryPanel = this.GetChild<ScrollRect>("CategoryPanel");
@@ -68,6 +68,7 @@ namespace TaldaRio
 
 			ProjectSettings.AdminMenuSettingsEntry menuSettings = BaseSettings<ProjectSettings>.GetInstance().GameSettings.AdminMenuSettings;
 
+            List<Category> categories = new List<Category>(AdminMenu.categories);
             categories.AddRange(menuSettings.Categories.GenerateListCopy());
 
 			for (int c = 0; c < categories.Count; ++c)
@@ -76,7 +77,7 @@ namespace TaldaRio
 
                 if (!category.AdminOnly || PersistentSingleton<GameClient>.Instance.IsPlayerAdmin())
                 {
-                    Button categoryButton = Instantiate(CategoryButtonPrefab).GetComponent<Button>();
+                    UnityEngine.UI.Button categoryButton = Instantiate(CategoryButtonPrefab).GetComponent<UnityEngine.UI.Button>();
                     categoryButton.transform.SetParent(categoryPanel.content, false);
                     categoryButton.GetComponentInChildren<Text>().text = category.GetDisplayTitle();
 
@@ -212,7 +213,7 @@ namespace TaldaRio
             public bool AdminOnly;
 
             [NonSerialized, HideInInspector]
-            public Button CategoryButton;
+            public UnityEngine.UI.Button CategoryButton;
 
             public string GetDisplayTitle()
             {
@@ -443,15 +444,15 @@ namespace TaldaRio
 
         public Dropdown environmentDropdown;
         public InputField environmentHost;
-        public Button environmentSaveButton;
-        public Button environmentResetButton;
+        public UnityEngine.UI.Button environmentSaveButton;
+        public UnityEngine.UI.Button environmentResetButton;
 
         const string THEME_PROP = "theme.override";
 
         public Dropdown themeDropdown;
         public InputField themeCustom;
-        public Button themeSaveButton;
-        public Button themeResetButton;
+        public UnityEngine.UI.Button themeSaveButton;
+        public UnityEngine.UI.Button themeResetButton;
 
         public static AdminMenu.Category CreateCategory()
         {
@@ -491,7 +492,7 @@ namespace TaldaRio
             themeDropdown.AddOptions(TaldaRio.Extensions.MiscExt.EnumNames(typeof(ThemeManager.PredefinedThemes)).ToList());
             try
             {
-                themeDropdown.value = (int)Singleton<ThemeManager>.Instance.CurrentTheme.ToEnum<ThemeManager.PredefinedThemes>();
+                themeDropdown.value = (int)Singleton<ThemeManager, SingletonNoFeatures>.Instance.CurrentTheme.ToEnum<ThemeManager.PredefinedThemes>();
             }
             catch (Exception e)
             {
@@ -499,7 +500,7 @@ namespace TaldaRio
             }
 
             themeDropdown.onValueChanged.AddListener(OnThemeChanged);
-            themeCustom.text = Singleton<ThemeManager>.Instance.CurrentTheme;
+            themeCustom.text = Singleton<ThemeManager, SingletonNoFeatures>.Instance.CurrentTheme;
             themeSaveButton.onClick.AddListener(SaveTheme);
             themeResetButton.onClick.AddListener(ResetTheme);
         }
@@ -527,7 +528,7 @@ namespace TaldaRio
 
         private void ReloadGame()
         {
-            PersistentSingleton<GameController>.Instance.Connection.ForceDisconnect(DisconnectionFlag.GoToLogin.Yes, DisconnectionFlag.ClearToken.Yes, DisconnectionFlag.SfsOnly.No, (success) => { Application.Quit(); });
+            PersistentSingleton<GameController>.Instance.Connection.ForceDisconnect(DisconnectionFlag.GoToLogin.True, DisconnectionFlag.ClearToken.True, DisconnectionFlag.SfsOnly.False, (success) => { Application.Quit(); });
         }
 
         private void OnThemeChanged(int value)
@@ -546,7 +547,7 @@ namespace TaldaRio
 
             try
             {
-                themeDropdown.value = (int)Singleton<ThemeManager>.Instance.CurrentTheme.ToEnum<ThemeManager.PredefinedThemes>();
+                themeDropdown.value = (int)Singleton<ThemeManager, SingletonNoFeatures>.Instance.CurrentTheme.ToEnum<ThemeManager.PredefinedThemes>();
             }
             catch (Exception e)
             {
@@ -570,7 +571,7 @@ namespace TaldaRio
 
             if (Application.isPlaying)
             {
-                Singleton<ThemeManager>.Instance.UpdateTheme(theme);
+                Singleton<ThemeManager, SingletonNoFeatures>.Instance.UpdateTheme(theme);
                 GameController.GetCurrentScene().RefreshBackgroundMusic();
             }
         }
@@ -581,7 +582,7 @@ namespace TaldaRio
 
             if (Application.isPlaying)
             {
-                Singleton<ThemeManager>.Instance.UpdateTheme("default");
+                Singleton<ThemeManager, SingletonNoFeatures>.Instance.UpdateTheme("default");
                 GameController.GetCurrentScene().RefreshBackgroundMusic();
             }
         }

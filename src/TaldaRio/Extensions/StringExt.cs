@@ -1,0 +1,28 @@
+using System;
+
+namespace TaldaRio.Extensions
+{
+    public static class StringExt
+    {
+        /// <summary>
+        /// A copy of the string (null stays null).
+        /// </summary>
+        public static string Copy(this string str)
+        {
+            return str == null ? null : string.Copy(str);
+        }
+
+        public static bool EqualsIgnoreCase(this string str, string other)
+        {
+            return string.Equals(str, other, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The enum member named by the string; throws when there is none.
+        /// </summary>
+        public static TEnum ToEnum<TEnum>(this string str) where TEnum : struct
+        {
+            return (TEnum)Enum.Parse(typeof(TEnum), str, true);
+        }
+    }
+}

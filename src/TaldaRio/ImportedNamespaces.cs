@@ -1,0 +1,8 @@
+// Namespaces that ProjectSettings imports; none of their types is part of this build.
+namespace TaldaRio.MultithreadingUtils
+{
+}
+
+namespace TaldaRio.UI.Panel
+{
+}

@@ -1,0 +1,7 @@
+namespace TaldaRio
+{
+    public interface ICopyable<T>
+    {
+        T GenerateCopy();
+    }
+}

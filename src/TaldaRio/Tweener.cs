@@ -1,0 +1,10 @@
+namespace TaldaRio
+{
+    public class Tweener
+    {
+        public enum EasingFunction
+        {
+            Circ,
+        }
+    }
+}
