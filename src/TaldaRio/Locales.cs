@@ -11,12 +11,15 @@ namespace TaldaRio
 	{
 		public string LocaleCode { get; private set; }
 
+		public string LocaleCultureCode { get; private set; }
+
 		private Dictionary<string, string> texts = new Dictionary<string, string>();
 
 		protected override void Initialize()
 		{
 			base.Initialize();
 			LocaleCode = "en";
+			LocaleCultureCode = "en_GB";
 			TextAsset file = Resources.Load<TextAsset>("Locales/" + LocaleCode);
 			if (file != null)
 			{

@@ -12,6 +12,39 @@ namespace TaldaRio
 			}
 		}
 
+		public static void Destroy(GameObject target, float delay)
+		{
+			if (target != null)
+			{
+				Object.Destroy(target, delay);
+			}
+		}
+
+		public static void DestroyNow(GameObject target)
+		{
+			if (target != null)
+			{
+				Object.DestroyImmediate(target);
+			}
+		}
+
+		// Resource or file path of the parts, joined by "/" (empty parts left out)
+		public static string CombinePaths(params string[] parts)
+		{
+			return string.Join("/", System.Array.FindAll(parts, p => !string.IsNullOrEmpty(p)));
+		}
+
+		// URL of the parts, one "/" between each two
+		public static string CombineURL(params string[] parts)
+		{
+			string url = string.Empty;
+			foreach (string part in parts)
+			{
+				url = url.Length == 0 ? part : url.TrimEnd('/') + "/" + part.TrimStart('/');
+			}
+			return url;
+		}
+
 		// The store page of the game itself
 		public static void OpenAppPage()
 		{
