@@ -50,6 +50,11 @@ namespace TaldaRio
 			base.OnDie();
 		}
 
+		// Plays the scene's background music again after a change of theme; this build plays no audio.
+		public void RefreshBackgroundMusic()
+		{
+		}
+
 		public void TravelToScene(string sceneName)
 		{
 			Traveler.TravelToScene(new Traveler.TravelConfig(sceneName));

@@ -371,6 +371,7 @@ namespace TaldaRio
 		public static void ResetCache()
 		{
 			cachedEnvironmentType = -1;
+			cachedEnvironmentLabel = null;
 			cachedFacebookAppId = null;
 			cachedFacebookRuntimeAppId = null;
 			cachedHameHost = null;
