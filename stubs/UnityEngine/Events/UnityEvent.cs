@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Events (Unity engine): the UnityAction delegates and UnityEvent, a list of listeners that
-// Invoke calls in the order they were added. Not serialized: a clone made by Instantiate starts with no listeners.
+// Stand-in for UnityEngine.Events (Unity engine): UnityAction delegates and UnityEvent listener lists.
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
@@ -9,17 +8,19 @@ namespace UnityEngine.Events
 
 	public class UnityEvent
 	{
-		readonly List<UnityAction> m_Listeners = new List<UnityAction>();
-
-		public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-		public void Invoke() { foreach (UnityAction call in m_Listeners.ToArray()) call(); }
+		List<UnityAction> listeners = new List<UnityAction>();
+		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void RemoveListener(UnityAction call) { listeners.Remove(call); }
+		public void RemoveAllListeners() { listeners.Clear(); }
+		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 
-	public abstract class UnityEvent<T0>
+	public class UnityEvent<T0>
 	{
-		readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
-
-		public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in m_Listeners.ToArray()) call(arg0); }
+		List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+		public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
+		public void RemoveAllListeners() { listeners.Clear(); }
+		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in listeners.ToArray()) a(arg0); }
 	}
 }

@@ -1,14 +1,9 @@
-// Stand-in for UnityEngine.UI.Selectable and Button (Unity UI): value holders; nothing is drawn and no pointer
-// reaches them, so a click is the button's onClick.Invoke().
+// Stand-in for UnityEngine.UI.Button (uGUI): holds its onClick listeners; nothing is drawn and no pointer reaches
+// it, so a click is onClick.Invoke().
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-	public class Selectable : MonoBehaviour
-	{
-		public bool interactable = true;
-	}
-
 	public class Button : Selectable
 	{
 		public class ButtonClickedEvent : UnityEvent { }
