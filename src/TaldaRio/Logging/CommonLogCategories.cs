@@ -1,0 +1,16 @@
+namespace TaldaRio
+{
+    public enum CommonLogCategories
+    {
+        Core,
+        UI,
+        Connection,
+        GlobalProperties,
+        Auth,
+        AuthSecret,
+        Facebook,
+        FacebookAuth,
+        FacebookDeepLink,
+        DownloadController
+    }
+}
