@@ -1,10 +1,12 @@
 // Stands in for the game host's start-up and login endpoints (part of the game server stand-in): global properties,
-// maintenance, the SmartFox configuration, and credentials for TalsaVik, Facebook, AccountKit and Google logins.
+// maintenance, the SmartFox configuration, and credentials for TalsaVik, Facebook, AccountKit and Google logins;
+// and for the SmartFox zone's login (a session's talsavikToken as password), its user variables and the lobby.
 // It answers from the request and from the accounts and flags handed to it in Data.
 using System;
 using System.Collections.Generic;
 using System.Security;
 using Newtonsoft.Json;
+using Sfs2X.Entities.Data;
 
 namespace GameServer
 {
@@ -38,8 +40,22 @@ namespace GameServer
 		private const int INVALID_TOKEN = 1;
 		private const int INVALID_USER_PASSWORD = 5;
 
+		public const string LOBBY_ROOM = "Lobby";
+
+		// SmartFox login refusals the client knows (ConnectionUI.NotifySFSLoginError).
+		private const short BANNED = 4;
+		private const short SERVER_FULL = 5;
+		private const short ALREADY_LOGGED_IN = 6;
+
 		private void AddConnectionRoutes()
 		{
+			OnLogin = ZoneLogin;
+			OnLoggedIn = user => PushEvent(user, "UserVariablesInitialized", new SFSObject());
+			OnExtension = (user, cmd, p) =>
+			{
+				if (cmd == "lobby.clientready") JoinRoom(user, LOBBY_ROOM);
+			};
+
 			Route("GET", "/facebook/game/{game}/deviceProperty/{device}", r =>
 			{
 				var list = new List<object>();
@@ -76,6 +92,24 @@ namespace GameServer
 			Route("GET", "/facebook/game/token/{token}/{expires}", r => PlatformLogin(Data.FacebookTokens, r));
 			Route("GET", "/accountkit/game/token/{token}", r => PlatformLogin(Data.AccountKitCodes, r));
 			Route("GET", "/gplus/game/token/{token}", r => PlatformLogin(Data.GoogleTokens, r));
+		}
+
+		// The session's account logs in; its data tells the least game version the zone takes.
+		private ISFSObject ZoneLogin(SfsUser user, string password, ISFSObject loginParams)
+		{
+			string name;
+			if (password == null || !Data.Tokens.TryGetValue(password, out name))
+				throw new LoginRefused(2, "Invalid session");
+			if (Data.Banned.Contains(name))
+				throw new LoginRefused(BANNED, "Banned");
+			if (users.Exists(u => u.Name == name))
+				throw new LoginRefused(ALREADY_LOGGED_IN, "Already logged in");
+			if (Data.MaxUsers > 0 && users.Count >= Data.MaxUsers)
+				throw new LoginRefused(SERVER_FULL, "Server full");
+			user.Name = name;
+			var data = new SFSObject();
+			data.PutInt("minDeviceGameVersion", Data.MinDeviceGameVersion);
+			return data;
 		}
 
 		// A platform login: the account its token belongs to; with a talsavikToken, the token is linked to that session's account.

@@ -29,6 +29,7 @@ namespace GameServer
 			HttpPort = httpPort;
 			SfsPort = sfsPort;
 			AddUserConfigRoutes();
+			AddConnectionRoutes();
 		}
 
 		public int HttpPort { get; private set; }
