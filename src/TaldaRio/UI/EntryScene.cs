@@ -9,5 +9,12 @@ namespace TaldaRio
 		{
 			return SceneType.Entry;
 		}
+
+		// The first connection starts with the game
+		protected override void OnStart()
+		{
+			base.OnStart();
+			GameController.Instance.Connection.Retry(TalsavikConnection.LoginType.TalsaVik);
+		}
 	}
 }

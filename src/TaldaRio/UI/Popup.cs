@@ -13,6 +13,11 @@ namespace TaldaRio
 
 		public Action<Popup> OnPreDestroy;
 
+		public Action<Popup> OnOpen;
+
+		// Stays above the popups opened after it
+		public bool AlwaysOnTop { get; set; }
+
 		// Whether a touch on the background closes it
 		public bool Closable { get; set; }
 
@@ -40,7 +45,12 @@ namespace TaldaRio
 			T popup = view.GetComponent<T>();
 			popup.popupTag = tag;
 			popup.open = true;
-			openWidgetContainers.Add(popup);
+			int index = openWidgetContainers.Count;
+			while (index > 0 && openWidgetContainers[index - 1] is Popup && ((Popup)openWidgetContainers[index - 1]).AlwaysOnTop)
+			{
+				index--;
+			}
+			openWidgetContainers.Insert(index, popup);
 			if (popup.ShouldAddToPopupCount())
 			{
 				popup.counted = true;
@@ -52,6 +62,10 @@ namespace TaldaRio
 			}
 			popup.IntroTween();
 			NotifyPopupVisibility(popup, true);
+			if (popup.OnOpen != null)
+			{
+				popup.OnOpen(popup);
+			}
 			return popup;
 		}
 

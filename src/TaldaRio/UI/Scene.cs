@@ -1,4 +1,5 @@
 using System;
+using UnityEngine.SceneManagement;
 
 namespace TaldaRio
 {
@@ -27,6 +28,12 @@ namespace TaldaRio
 			get { return GetSceneType() == SceneType.Entry; }
 		}
 
+		// A pause popup is on screen (the game does not reconnect behind it)
+		public bool IsPaused { get; set; }
+
+		// The error the login scene shows once it is up
+		private static string frontendError;
+
 		public virtual SceneType GetSceneType()
 		{
 			return SceneType.None;
@@ -53,6 +60,51 @@ namespace TaldaRio
 		public void TravelToScene(string sceneName)
 		{
 			Traveler.TravelToScene(new Traveler.TravelConfig(sceneName));
+		}
+
+		// Loads the current scene again
+		public static void ReloadScene()
+		{
+			CurrentScene.TravelToScene(SceneManager.GetActiveScene().name);
+		}
+
+		// No input reaches the scene until the next one is up
+		public void BlockInputMutex()
+		{
+			InputBlocked = true;
+		}
+
+		public bool IsPopupOpen<T>(string tag) where T : Popup
+		{
+			return Popup.Find<T>(tag) != null;
+		}
+
+		/// <summary>
+		/// An error for the player on the login scene: shown now when show is set, otherwise when the next scene is up
+		/// </summary>
+		public void SetFrontendError(string message, int code, bool isLocaleKey, bool show)
+		{
+			frontendError = isLocaleKey ? Locales.Instance.Get(message) : message;
+			if (show)
+			{
+				ShowFrontendError();
+			}
+		}
+
+		protected override void OnStart()
+		{
+			base.OnStart();
+			if (frontendError != null && IsLogin)
+			{
+				ShowFrontendError();
+			}
+		}
+
+		private void ShowFrontendError()
+		{
+			string text = frontendError;
+			frontendError = null;
+			ShowErrorMessage(text, PopupError.FeedbackType.Error, false);
 		}
 	}
 }

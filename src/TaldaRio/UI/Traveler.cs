@@ -1,3 +1,4 @@
+using System;
 using UnityEngine.SceneManagement;
 
 namespace TaldaRio
@@ -11,23 +12,50 @@ namespace TaldaRio
 		{
 			public readonly string SceneName;
 
-			public TravelConfig(string sceneName)
+			public readonly bool Forced;
+
+			public readonly Action OnArrived;
+
+			public TravelConfig(string sceneName) : this(sceneName, false, null)
+			{
+			}
+
+			TravelConfig(string sceneName, bool forced, Action onArrived)
 			{
 				SceneName = sceneName;
+				Forced = forced;
+				OnArrived = onArrived;
+			}
+
+			// A travel that goes even while another is on its way; onArrived runs once the scene is up
+			public static TravelConfig Force(string sceneName, Action onArrived)
+			{
+				return new TravelConfig(sceneName, true, onArrived);
 			}
 		}
+
+		private static Action onArrived;
 
 		public static bool IsTraveling { get; private set; }
 
 		public static void TravelToScene(TravelConfig config)
 		{
-			if (IsTraveling)
+			if (IsTraveling && !config.Forced)
 			{
 				return;
 			}
 			IsTraveling = true;
+			onArrived = config.OnArrived;
 			WidgetContainer.InputBlocked = true;
 			SceneManager.LoadScene(config.SceneName);
+		}
+
+		// Stops waiting for the travel under way: input goes to the current scene again
+		public static void Interrrupt()
+		{
+			IsTraveling = false;
+			onArrived = null;
+			WidgetContainer.InputBlocked = false;
 		}
 
 		// The next scene has awoken
@@ -35,6 +63,12 @@ namespace TaldaRio
 		{
 			IsTraveling = false;
 			WidgetContainer.InputBlocked = false;
+			Action arrived = onArrived;
+			onArrived = null;
+			if (arrived != null)
+			{
+				arrived();
+			}
 		}
 	}
 }
