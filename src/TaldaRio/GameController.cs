@@ -1,6 +1,11 @@
+using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using TaldaRio.FacebookSDK;
 using TaldaRio.UI.UITypes;
+using XUPorterJSON;
 
 namespace TaldaRio
 {
@@ -22,6 +27,119 @@ namespace TaldaRio
         public static void UnregisterUpdateCallback(IUpdateHandler handler, bool late = false)
         {
             (late ? lateUpdateHandlers : updateHandlers).Remove(handler);
+        }
+
+        // The device properties the game host sent: name -> value
+        private static Hashtable globalProperties = new Hashtable();
+
+        public static GameController PersistentInstance
+        {
+            get { return Instance; }
+        }
+
+        public TalsavikConnection Connection { get; private set; }
+
+        public FacebookController FBController { get; private set; }
+
+        public string Platform
+        {
+            get { return ProjectSettings.GetPlatformLabel(); }
+        }
+
+        public string FacebookAppId
+        {
+            get { return ProjectSettings.GetFacebookAppId(); }
+        }
+
+        public Scene CurrentScene
+        {
+            get { return Node.CurrentScene; }
+        }
+
+        public static Scene GetCurrentScene()
+        {
+            return Instance.CurrentScene;
+        }
+
+        protected override void Awake()
+        {
+            base.Awake();
+            if (Instance != this)
+                return;
+            Connection = gameObject.AddComponent<TalsavikConnection>();
+            FBController = gameObject.AddComponent<FacebookController>();
+        }
+
+        private void Start()
+        {
+            Connection.SetupCallbacks();
+        }
+
+        // A connection job started or ended: once the connection is ready, the player's prefs are loaded
+        public void OnConnectionJobChanged()
+        {
+            if (!Connection.HasRunningJob() && Connection.IsConnectionReady())
+                UserConfigManager.Instance.InitUserConfig();
+        }
+
+        public void OnReceivedGlobalProperties(ArrayList properties)
+        {
+            Hashtable received = new Hashtable();
+            foreach (object item in properties)
+            {
+                Hashtable property = item as Hashtable;
+                if (property != null && property["name"] != null)
+                    received[property["name"]] = property["value"];
+            }
+            globalProperties = received;
+        }
+
+        // A global property, or the key inside the property named group (and inside its member subgroup)
+        private static object GetGlobal(string key, string group, string subgroup)
+        {
+            Hashtable scope = globalProperties;
+            foreach (string name in new[] { group, subgroup })
+            {
+                if (name == null)
+                    continue;
+                object value = scope[name];
+                scope = value as Hashtable ?? (value is string ? ((string)value).hashtableFromJson() : null);
+                if (scope == null)
+                    return null;
+            }
+            return scope[key];
+        }
+
+        public static string GetGlobalString(string key, string def = null, string group = null, string subgroup = null)
+        {
+            object value = GetGlobal(key, group, subgroup);
+            return value == null ? def : Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+
+        public static int GetGlobalInt(string key, int def = 0, string group = null, string subgroup = null)
+        {
+            object value = GetGlobal(key, group, subgroup);
+            double number;
+            return value != null && double.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? (int)number : def;
+        }
+
+        public static bool GetGlobalFlag(string key, bool def = false, string group = null, string subgroup = null)
+        {
+            object value = GetGlobal(key, group, subgroup);
+            if (value is bool)
+                return (bool)value;
+            string text = value == null ? null : Convert.ToString(value, CultureInfo.InvariantCulture);
+            bool flag;
+            if (bool.TryParse(text, out flag))
+                return flag;
+            double number;
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out number) ? number != 0 : def;
+        }
+
+        public static ArrayList GetGlobalArray(string key, ArrayList def = null, string group = null, string subgroup = null)
+        {
+            object value = GetGlobal(key, group, subgroup);
+            return value as ArrayList ?? (value is string ? ((string)value).arrayListFromJson() : null) ?? def;
         }
 
         private void Update()

@@ -8,8 +8,21 @@ namespace UnityEngine
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+
 	public static class Application
 	{
+		public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+		// Each Debug log line, as the player reports it
+		public static event LogCallback logMessageReceived;
+
+		internal static void Logged(object message, string stackTrace, LogType type)
+		{
+			LogCallback callback = logMessageReceived;
+			if (callback != null) callback(message == null ? "Null" : message.ToString(), stackTrace, type);
+		}
+
 		static string dataPath;
 
 		public static bool isPlaying { get { return true; } }

@@ -33,6 +33,11 @@ namespace TaldaRio.Extensions
             }
         }
 
+        public static T GetOrDefault<T>(this Hashtable hash, object key, T def)
+        {
+            return hash == null ? def : Get(hash, key, def);
+        }
+
         public static string ToJSONString(this Hashtable hash)
         {
             return JsonConvert.SerializeObject(hash);

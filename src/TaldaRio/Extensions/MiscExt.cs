@@ -1,8 +1,11 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 
 namespace TaldaRio.Extensions
 {
@@ -57,6 +60,73 @@ namespace TaldaRio.Extensions
         {
             if (obj != null)
                 action(obj);
+        }
+    }
+
+        /// <summary>
+        /// The function's result on the object, or the default when the object is null.
+        /// </summary>
+        public static TOut NullChain<TIn, TOut>(this TIn obj, Func<TIn, TOut> f) where TIn : class
+        {
+            return obj == null ? default(TOut) : f(obj);
+        }
+
+        public static TValue GetOrDefault<TKey, TValue>(this IDictionary<TKey, TValue> dict, TKey key, TValue def)
+        {
+            TValue value;
+            return dict.TryGetValue(key, out value) ? value : def;
+        }
+
+        public static T? Box<T>(this T value) where T : struct
+        {
+            return value;
+        }
+
+        public static IEnumerable EnumValues(this Type enumType)
+        {
+            return Enum.GetValues(enumType);
+        }
+
+        /// <summary>
+        /// Whether the enum value holds all the bits of the flag.
+        /// </summary>
+        public static bool Has<T>(this T value, byte flag) where T : struct, IConvertible
+        {
+            return (value.ToByte(CultureInfo.InvariantCulture) & flag) == flag;
+        }
+
+        public static void SafeInvoke<T1, T2>(this Action<T1, T2> action, T1 arg1, T2 arg2)
+        {
+            if (action != null)
+                action(arg1, arg2);
+        }
+
+        /// <summary>
+        /// Runs the action after the given seconds of game time, unless the behaviour is gone by then.
+        /// </summary>
+        public static void WaitForSecondsAndExec(this MonoBehaviour behaviour, float seconds, Action action)
+        {
+            behaviour.StartCoroutine(WaitAndExec(seconds, action));
+        }
+
+        private static IEnumerator WaitAndExec(float seconds, Action action)
+        {
+            yield return new WaitForSeconds(seconds);
+            action();
+        }
+
+        public static void SetSortingLayerRecursively(this GameObject obj, string layer)
+        {
+            foreach (Renderer renderer in obj.GetComponentsInChildren<Renderer>(true))
+                renderer.sortingLayerName = layer;
+        }
+    }
+
+    public static class TimeDateExt
+    {
+        public static TimeSpan Minutes(int minutes)
+        {
+            return TimeSpan.FromMinutes(minutes);
         }
     }
 }

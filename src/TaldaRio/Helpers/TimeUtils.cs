@@ -11,5 +11,18 @@ namespace TaldaRio
         {
             return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
         }
+
+        public static DateTime DateTimeFromUnixTimestampMilliseconds(long millis)
+        {
+            return DateTimeOffset.FromUnixTimeMilliseconds(millis).UtcDateTime;
+        }
+
+        /// <summary>
+        /// Seconds since the Unix epoch of the date.
+        /// </summary>
+        public static long GetStraightOuttaComptom(DateTime date)
+        {
+            return new DateTimeOffset(date.ToUniversalTime()).ToUnixTimeSeconds();
+        }
     }
 }

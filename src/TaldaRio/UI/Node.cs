@@ -88,6 +88,16 @@ namespace TaldaRio
 
 		#region UPDATE CALLBACKS
 
+		public bool CanUpdate()
+		{
+			return isActiveAndEnabled;
+		}
+
+		public int GetUpdateOrder()
+		{
+			return 0;
+		}
+
 		public void HandleUpdate()
 		{
 			OnUpdate();
