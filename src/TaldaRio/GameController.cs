@@ -14,6 +14,13 @@ namespace TaldaRio
     /// </summary>
     public class GameController : PersistentSingleton<GameController, ShowInHierarchyNoSpawn>
     {
+        public enum EnvironmentType
+        {
+            Production,
+            Demo,
+            Dev,
+        }
+
         private static readonly List<IUpdateHandler> updateHandlers = new List<IUpdateHandler>();
         private static readonly List<IUpdateHandler> lateUpdateHandlers = new List<IUpdateHandler>();
 
