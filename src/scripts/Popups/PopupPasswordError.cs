@@ -1,0 +1,6 @@
+/// <summary>
+/// The error popup shown for a wrong password.
+/// </summary>
+public class PopupPasswordError : PopupError
+{
+}
