@@ -51,6 +51,14 @@ namespace TaldaRio.Extensions
         }
 
         /// <summary>
+        /// The names of the enum's members, in the order of their values.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<string> EnumNames(Type enumType)
+        {
+            return Enum.GetNames(enumType);
+        }
+
+        /// <summary>
         /// Runs the action on the object unless it is null.
         /// </summary>
         public static void Map<T>(this T obj, Action<T> action) where T : class
