@@ -69,7 +69,6 @@ namespace TaldaRio.Extensions
             if (obj != null)
                 action(obj);
         }
-    }
 
         /// <summary>
         /// The function's result on the object, or the default when the object is null.
