@@ -1,0 +1,173 @@
+using System;
+using Facebook.Unity;
+using GameServer;
+using TaldaRio;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ConnectionTests : IDisposable
+{
+	private readonly Server server = new Server();
+	private Server other;
+
+	// The game host on a stand-in with the account "ana" saved on the device; the entry scene starts the connection.
+	public ConnectionTests()
+	{
+		Engine.Reset();
+		FacebookStandIn.Reset();
+		server.Start();
+		server.Data.Accounts["ana"] = "secret";
+		server.Data.GlobalProperties["game.cache.version"] = 7;
+		ProjectSettings.GetInstance().GameSettings.DevGameHost = server.HttpUrl;
+		ProjectSettings.ResetCache();
+		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
+		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
+	}
+
+	public void Dispose()
+	{
+		Engine.Reset();
+		server.Stop();
+		if (other != null)
+			other.Stop();
+		ProjectSettings.GetInstance().GameSettings.DevGameHost = "http://127.0.0.1:8765";
+		ProjectSettings.GetInstance().FacebookSettings.DevAppId = "";
+		ProjectSettings.ResetCache();
+	}
+
+	private static TalsavikConnection Connection { get { return GameController.Instance.Connection; } }
+
+	private static bool Ready()
+	{
+		return Connection.IsConnectionReady() && !Connection.HasRunningJob();
+	}
+
+	private static T Open<T>() where T : Popup
+	{
+		return UnityEngine.Object.FindObjectOfType<T>();
+	}
+
+	private static void Start()
+	{
+		SceneManager.LoadScene("EntryScene");
+		Engine.Frames(2);
+	}
+
+	private static void TravelTo(string scene)
+	{
+		GameController.GetCurrentScene().TravelToScene(scene);
+		Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == scene && GameController.GetCurrentScene() != null));
+	}
+
+	[Fact]
+	public void StartConnectsTheSavedAccountToTheLobbyBehindALoadingPopup()
+	{
+		Start();
+		Assert.NotNull(Open<PopupLoading>());
+
+		Assert.True(Engine.RunUntil(Ready));
+		Engine.Frame();
+		Assert.Null(Open<PopupLoading>());
+		Assert.Equal(7, GameController.GetGlobalInt("game.cache.version", 0));
+		Assert.Equal(Server.LOBBY_ROOM, server.GetUser("ana").Room.Name);
+		Assert.Equal(server.Data.Tokens.Keys, new[] { GameClient.Instance.TalsavikToken });
+	}
+
+	[Fact]
+	public void RefusalsShowTheLoginErrorTheUpdatePopupOrTheMaintenancePopup()
+	{
+		server.Data.Banned.Add("ana");
+		Start();
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is LoginScene && Open<PopupError>() != null));
+		Assert.Equal(Locales.Instance.Get("LoginScene.Banned"), Open<PopupError>().GetChildLabel("LabelText").text);
+		server.Data.Banned.Clear();
+
+		server.Data.MinDeviceGameVersion = GameClient.Instance.GameVersion + 1;
+		Connection.Retry();
+		Assert.True(Engine.RunUntil(() => Open<PopupUpdateVersion>() != null && !Connection.HasRunningJob()));
+		Assert.False(GameClient.Instance.IsConnected);
+		server.Data.MinDeviceGameVersion = 0;
+
+		server.Data.Maintenance = true;
+		Connection.Retry();
+		Assert.True(Engine.RunUntil(() => Open<PopupMaintenance>() != null));
+		server.Data.Maintenance = false;
+		Open<PopupMaintenance>().GetChildButton("ButtonRetry").OnTouched(null);
+		Assert.True(Engine.RunUntil(Ready));
+	}
+
+	[Fact]
+	public void ALostConnectionOffersReconnectOrExitToTheLogin()
+	{
+		Start();
+		Assert.True(Engine.RunUntil(Ready));
+		TravelTo("TestScene");
+
+		server.Disconnect(server.GetUser("ana"));
+		Assert.True(Engine.RunUntil(() => Open<PopupGeneric>() != null));
+		Open<PopupGeneric>().buttonAccept.OnTouched(null);
+		Assert.True(Engine.RunUntil(() => Ready() && server.GetUser("ana") != null));
+
+		server.Disconnect(server.GetUser("ana"));
+		Assert.True(Engine.RunUntil(() => Open<PopupGeneric>() != null));
+		Open<PopupGeneric>().buttonCancel.OnTouched(null);
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is LoginScene && !Connection.HasRunningJob()));
+		Assert.False(GameClient.Instance.IsConnected);
+		Assert.False(PlayerPrefs.HasKey(TalsavikAuthentication.TOKEN_KEY));
+	}
+
+	[Fact]
+	public void MigrateHostMovesToTheOtherServerAndForceDisconnectGoesToTheLogin()
+	{
+		other = new Server();
+		other.Data = server.Data;
+		other.Start();
+		server.Data.SfsServers.Add("127.0.0.1:" + server.SfsPort);
+		server.Data.SfsServers.Add("127.0.0.1:" + other.SfsPort);
+		Start();
+		Assert.True(Engine.RunUntil(Ready));
+		Assert.NotNull(server.GetUser("ana"));
+
+		bool? migrated = null;
+		Connection.MigrateHost(new HostItem { Host = "127.0.0.1", Port = other.SfsPort }, ok => migrated = ok);
+		Assert.True(Engine.RunUntil(() => migrated.HasValue && Ready()));
+		Assert.True(migrated.Value);
+		Assert.NotNull(other.GetUser("ana"));
+		Assert.Null(server.GetUser("ana"));
+
+		Connection.ForceDisconnect(DisconnectionFlag.GoToLogin.True);
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is LoginScene && !Connection.HasRunningJob()));
+		Assert.False(GameClient.Instance.IsConnected);
+	}
+
+	[Fact]
+	public void FacebookLoginGetsCredentialsForItsTokenReportsACancelAndLinksTheAccount()
+	{
+		ProjectSettings.GetInstance().FacebookSettings.DevAppId = "4242";
+		ProjectSettings.ResetCache();
+		Start();
+		Assert.True(Engine.RunUntil(Ready));
+		TravelTo("TestScene");
+
+		TalsavikCredentials.Error? error = null;
+		FacebookAuthentication.WithLoggedInAccount(token => { }, e => error = e);
+		Assert.True(Engine.RunUntil(() => error.HasValue));
+		Assert.Equal(TalsavikCredentials.ErrorCode.Cancelled, error.Value.ErrorCode);
+
+		// Linking: the Facebook account is new to the game host, the session is ana's.
+		FacebookStandIn.SetUpAccount("10", "fb-ana", DateTime.UtcNow.AddDays(60));
+		Connection.MatchFacebookAccount();
+		Assert.True(Engine.RunUntil(() => server.Data.FacebookTokens.ContainsKey("fb-ana") && Ready() && SceneManager.GetActiveScene().name == "TestScene"));
+		Assert.Equal("ana", server.Data.FacebookTokens["fb-ana"]);
+		Assert.Equal(TalsavikConnection.LoginType.Facebook, Connection.CurrentLoginType);
+
+		// Switching to another login type while connected reconnects under that account.
+		server.Data.Accounts["bea"] = "pw";
+		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "bea");
+		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "pw");
+		Connection.Retry(TalsavikConnection.LoginType.TalsaVik);
+		Assert.True(Engine.RunUntil(() => Ready() && server.GetUser("bea") != null));
+		Assert.Null(server.GetUser("ana"));
+	}
+}
