@@ -1,6 +1,6 @@
 // Stands in for the game host's start-up and login endpoints (part of the game server stand-in): global properties,
 // maintenance, the SmartFox configuration, and credentials for TalsaVik, Facebook, AccountKit and Google logins;
-// and for the SmartFox zone's login (a session's talsavikToken as password), its user variables and the lobby.
+// and for the SmartFox zone's login (a session's talsavikToken as user name), its user variables and the lobby.
 // It answers from the request and from the accounts and flags handed to it in Data.
 using System;
 using System.Collections.Generic;
@@ -94,11 +94,11 @@ namespace GameServer
 			Route("GET", "/gplus/game/token/{token}", r => PlatformLogin(Data.GoogleTokens, r));
 		}
 
-		// The session's account logs in; its data tells the least game version the zone takes.
+		// The session's account logs in (the user name is its talsavikToken); its data tells the least game version the zone takes.
 		private ISFSObject ZoneLogin(SfsUser user, string password, ISFSObject loginParams)
 		{
 			string name;
-			if (password == null || !Data.Tokens.TryGetValue(password, out name))
+			if (user.Name == null || !Data.Tokens.TryGetValue(user.Name, out name))
 				throw new LoginRefused(2, "Invalid session");
 			if (Data.Banned.Contains(name))
 				throw new LoginRefused(BANNED, "Banned");
