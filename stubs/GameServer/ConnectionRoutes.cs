@@ -47,7 +47,9 @@ namespace GameServer
 		private const short SERVER_FULL = 5;
 		private const short ALREADY_LOGGED_IN = 6;
 
-		private void AddConnectionRoutes()
+		// The zone as the game's lobby runs it: logins by session token (refused as Data says), the user variables
+		// event after the login, and lobby.clientready puts the user in the lobby room.
+		public void UseLobbyZone()
 		{
 			OnLogin = ZoneLogin;
 			OnLoggedIn = user => PushEvent(user, "UserVariablesInitialized", new SFSObject());
@@ -55,6 +57,10 @@ namespace GameServer
 			{
 				if (cmd == "lobby.clientready") JoinRoom(user, LOBBY_ROOM);
 			};
+		}
+
+		private void AddConnectionRoutes()
+		{
 
 			Route("GET", "/facebook/game/{game}/deviceProperty/{device}", r =>
 			{

@@ -16,6 +16,7 @@ public class ConnectionTests : IDisposable
 	{
 		Engine.Reset();
 		FacebookStandIn.Reset();
+		server.UseLobbyZone();
 		server.Start();
 		server.Data.Accounts["ana"] = "secret";
 		server.Data.GlobalProperties["game.cache.version"] = 7;
@@ -122,6 +123,7 @@ public class ConnectionTests : IDisposable
 	{
 		other = new Server();
 		other.Data = server.Data;
+		other.UseLobbyZone();
 		other.Start();
 		server.Data.SfsServers.Add("127.0.0.1:" + server.SfsPort);
 		server.Data.SfsServers.Add("127.0.0.1:" + other.SfsPort);
