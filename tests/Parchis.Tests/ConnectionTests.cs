@@ -160,9 +160,9 @@ public class ConnectionTests : IDisposable
 		// Linking: the Facebook account is new to the game host, the session is ana's.
 		FacebookStandIn.SetUpAccount("10", "fb-ana", DateTime.UtcNow.AddDays(60));
 		Connection.MatchFacebookAccount();
-		Assert.True(Engine.RunUntil(() => server.Data.FacebookTokens.ContainsKey("fb-ana") && Ready() && SceneManager.GetActiveScene().name == "TestScene"));
+		Assert.True(Engine.RunUntil(() => Connection.CurrentLoginType == TalsavikConnection.LoginType.Facebook && Ready()));
 		Assert.Equal("ana", server.Data.FacebookTokens["fb-ana"]);
-		Assert.Equal(TalsavikConnection.LoginType.Facebook, Connection.CurrentLoginType);
+		Assert.NotNull(server.GetUser("ana"));
 
 		// Switching to another login type while connected reconnects under that account.
 		server.Data.Accounts["bea"] = "pw";

@@ -481,11 +481,12 @@ namespace TaldaRio {
 		public void Retry(LoginType loginType) {
 			if (loginType != CurrentLoginType) {
 				CurrentLoginType = loginType;
-				this.currentCredentials = null;
 				if (GetConnectionState() >= ConnectionState.Connected) { 
 					this.StartJob(JobType.Disconnect, _ => this.Retry());
-				} else
+				} else {
+					this.currentCredentials = null;
 					this.StartJob(JobType.Connect);
+				}
 			} else {
 				CurrentLoginType = loginType;
 				Retry();

@@ -285,6 +285,40 @@ namespace TaldaRio
 			ShowErrorMessage(text, PopupError.FeedbackType.Neutral, false);
 		}
 
+		// A message in the system popup; onAccept gets (accepted, remember)
+		public void ShowMessage(string text, string title, Action<bool, bool> onAccept, ShaderPreset buttonPreset, bool hasButton, string tag, bool autoClose)
+		{
+			OpenPopup<PopupSystem>(p => p.Init(text, -1, title, false, onAccept, hasButton, buttonPreset, autoClose), null, tag);
+		}
+
+		// A message in the system popup with the "don't show it again" check box
+		public void ShowMessageRemember(string text, string title, Action<bool, bool> onAccept, string tag)
+		{
+			OpenPopup<PopupSystem>(p => p.Init(text, -1, title, true, onAccept), null, tag);
+		}
+
+		// Runs the action once the player accepts the message, or at once if the player asked not to be asked again
+		public void CheckReminderAndRun(string text, string prefKey, Action action, string title, string tag)
+		{
+			if (PlayerPrefs.GetInt(prefKey, 0) == 1)
+			{
+				action();
+				return;
+			}
+			ShowMessageRemember(text, title, delegate(bool accept, bool remember)
+			{
+				if (!accept)
+				{
+					return;
+				}
+				if (remember)
+				{
+					PlayerPrefs.SetInt(prefKey, 1);
+				}
+				action();
+			}, tag);
+		}
+
 		#endregion
 	}
 }
