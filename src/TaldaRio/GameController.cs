@@ -34,6 +34,11 @@ namespace TaldaRio
             get { return GameClient.Instance; }
         }
 
+        public static void AppExit()
+        {
+            UnityEngine.Application.Quit();
+        }
+
         public static void RegisterUpdateCallback(IUpdateHandler handler, bool late = false)
         {
             var handlers = late ? lateUpdateHandlers : updateHandlers;
