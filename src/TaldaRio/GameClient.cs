@@ -173,6 +173,59 @@ namespace TaldaRio
         protected virtual void OnLogin(BaseEvent evt)
         {
             IsLoggedIn = true;
+            var data = evt.Params["data"] as ISFSObject;
+            isPlayerAdmin = data != null && data.ContainsKey("isAdmin") && data.GetBool("isAdmin");
+        }
+
+        private bool isPlayerAdmin;
+
+        /// <summary>
+        /// Whether the server's login data marks the player as an admin.
+        /// </summary>
+        public bool IsPlayerAdmin()
+        {
+            return isPlayerAdmin;
+        }
+
+        public enum AdminCommandType
+        {
+            KillConnection
+        }
+
+        public class AdminCommand
+        {
+            public AdminCommand(AdminCommandType type)
+            {
+                Type = type;
+            }
+
+            public AdminCommandType Type { get; private set; }
+        }
+
+        public void SendAdminCommand(AdminCommand command)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutUtfString("type", command.Type.ToString());
+            smartfox.Send(new ExtensionRequest("admin.command", parameters));
+        }
+
+        // The remote admin server (through which the maker's tools command a client) is not part of this client:
+        // a flag stands in for it.
+        private bool adminServerActive;
+
+        public void StartAdminServer()
+        {
+            adminServerActive = true;
+        }
+
+        public void StopAdminServer()
+        {
+            adminServerActive = false;
+        }
+
+        public bool IsAdminServerActive()
+        {
+            return adminServerActive;
         }
 
         public void RegisterServerListener(object owner, string name, Action<ServerCommand> handler)
