@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Sfs2X;
 using Sfs2X.Core;
+using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 
 namespace TaldaRio
@@ -16,8 +17,11 @@ namespace TaldaRio
         {
             SFSEvent.SOCKET_ERROR, SFSEvent.CONNECTION, SFSEvent.CONNECTION_LOST, SFSEvent.CONNECTION_RETRY,
             SFSEvent.CONNECTION_RESUME, SFSEvent.LOGIN, SFSEvent.LOGIN_ERROR, SFSEvent.LOGOUT,
-            SFSEvent.ROOM_JOIN, SFSEvent.ROOM_JOIN_ERROR, SFSEvent.EXTENSION_RESPONSE
+            SFSEvent.ROOM_JOIN, SFSEvent.ROOM_JOIN_ERROR, SFSEvent.EXTENSION_RESPONSE, USER_VARIABLES_INITIALIZED
         };
+
+        // The zone's event once the player's user variables are set after the login
+        private const string USER_VARIABLES_INITIALIZED = "UserVariablesInitialized";
 
         private class ServerListener
         {
@@ -49,6 +53,17 @@ namespace TaldaRio
         public bool IsConnected { get { return smartfox != null && smartfox.IsConnected; } }
         public bool IsLoggedIn { get; private set; }
         public bool IsInRoom { get { return IsLoggedIn && smartfox.LastJoinedRoom != null; } }
+        public bool UserVariablesInitialized { get; private set; }
+
+        // The client holds a connection, whether or not the network still carries it
+        public bool IsTheoreticallyConnected { get { return IsConnected; } }
+
+        public int GameVersion { get { return ProjectSettings.GetGameVersion(); } }
+
+        /// <summary>
+        /// Seconds the SmartFox client keeps trying to resume a dropped connection.
+        /// </summary>
+        public float ReconnectionSeconds = 10f;
 
         private void Start()
         {
@@ -100,6 +115,51 @@ namespace TaldaRio
                 return false;
             smartfox.Send(new LoginRequest(TalsavikToken, string.Empty, Zone));
             return true;
+        }
+
+        public void SetCredentials(TalsavikCredentials credentials)
+        {
+            TalsavikToken = credentials.TalsavikToken;
+        }
+
+        public void SetConfiguration(TalsavikConfiguration configuration)
+        {
+            Host = configuration.Host;
+            Port = configuration.Port;
+            Zone = configuration.Zone;
+        }
+
+        public float GetReconnectionSeconds()
+        {
+            return ReconnectionSeconds;
+        }
+
+        // Gives up resuming the dropped connection: the connection is lost
+        public void AbortReconnection()
+        {
+            smartfox.Disconnect();
+        }
+
+        /// <summary>
+        /// Tells the lobby the client is ready; the lobby then puts the player in its room.
+        /// </summary>
+        public bool RequestClientReady()
+        {
+            if (!IsLoggedIn)
+                return false;
+            smartfox.Send(new ExtensionRequest("lobby.clientready", new SFSObject()));
+            return true;
+        }
+
+        public void RequestLobbyAction(string action, int? value, int? target)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutUtfString("action", action);
+            if (value.HasValue)
+                parameters.PutInt("value", value.Value);
+            if (target.HasValue)
+                parameters.PutInt("target", target.Value);
+            smartfox.Send(new ExtensionRequest("lobby.action", parameters));
         }
 
         public bool SendLogout()
@@ -161,6 +221,10 @@ namespace TaldaRio
                 case SFSEvent.LOGOUT:
                 case SFSEvent.CONNECTION_LOST:
                     IsLoggedIn = false;
+                    UserVariablesInitialized = false;
+                    break;
+                case USER_VARIABLES_INITIALIZED:
+                    UserVariablesInitialized = true;
                     break;
             }
 

@@ -1,6 +1,6 @@
 // Stands in for the game host's start-up and login endpoints (part of the game server stand-in): global properties,
 // maintenance, the SmartFox configuration, and credentials for TalsaVik, Facebook, AccountKit and Google logins;
-// and for the SmartFox zone's login (a session's talsavikToken as password), its user variables and the lobby.
+// and for the SmartFox zone's login (a session's talsavikToken as user name), its user variables and the lobby.
 // It answers from the request and from the accounts and flags handed to it in Data.
 using System;
 using System.Collections.Generic;
@@ -47,7 +47,9 @@ namespace GameServer
 		private const short SERVER_FULL = 5;
 		private const short ALREADY_LOGGED_IN = 6;
 
-		private void AddConnectionRoutes()
+		// The zone as the game's lobby runs it: logins by session token (refused as Data says), the user variables
+		// event after the login, and lobby.clientready puts the user in the lobby room.
+		public void UseLobbyZone()
 		{
 			OnLogin = ZoneLogin;
 			OnLoggedIn = user => PushEvent(user, "UserVariablesInitialized", new SFSObject());
@@ -55,6 +57,10 @@ namespace GameServer
 			{
 				if (cmd == "lobby.clientready") JoinRoom(user, LOBBY_ROOM);
 			};
+		}
+
+		private void AddConnectionRoutes()
+		{
 
 			Route("GET", "/facebook/game/{game}/deviceProperty/{device}", r =>
 			{
@@ -94,11 +100,11 @@ namespace GameServer
 			Route("GET", "/gplus/game/token/{token}", r => PlatformLogin(Data.GoogleTokens, r));
 		}
 
-		// The session's account logs in; its data tells the least game version the zone takes.
+		// The session's account logs in (the user name is its talsavikToken); its data tells the least game version the zone takes.
 		private ISFSObject ZoneLogin(SfsUser user, string password, ISFSObject loginParams)
 		{
 			string name;
-			if (password == null || !Data.Tokens.TryGetValue(password, out name))
+			if (user.Name == null || !Data.Tokens.TryGetValue(user.Name, out name))
 				throw new LoginRefused(2, "Invalid session");
 			if (Data.Banned.Contains(name))
 				throw new LoginRefused(BANNED, "Banned");
