@@ -162,6 +162,22 @@ namespace TaldaRio
             smartfox.Send(new ExtensionRequest("lobby.action", parameters));
         }
 
+        /// <summary>
+        /// Asks the store for the packs of a currency; "currency.packs" answers with them.
+        /// </summary>
+        public void RequestCurrencyPacks(CurrencyType currencyType, string pm = null, string country = null, string zone = null)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutInt("currencyType", (int)currencyType);
+            if (pm != null)
+                parameters.PutUtfString("pm", pm);
+            if (country != null)
+                parameters.PutUtfString("country", country);
+            if (zone != null)
+                parameters.PutUtfString("zone", zone);
+            smartfox.Send(new ExtensionRequest("currency.packs", parameters));
+        }
+
         public bool SendLogout()
         {
             if (!IsLoggedIn)

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine.SceneManagement;
 
 namespace TaldaRio
@@ -18,6 +19,13 @@ namespace TaldaRio
 	/// </summary>
 	public class Scene : WidgetContainer
 	{
+		// Where in the game a campaign of the server is shown
+		public enum CampaignZone
+		{
+			NoCoins,
+			NoCredits
+		}
+
 		public bool IsLogin
 		{
 			get { return GetSceneType() == SceneType.Login; }
@@ -65,6 +73,12 @@ namespace TaldaRio
 		public void TravelToScene(string sceneName)
 		{
 			Traveler.TravelToScene(new Traveler.TravelConfig(sceneName));
+		}
+
+		// Shows the server's campaigns for the zone; this build receives no campaigns, so it ends at once.
+		public IEnumerator ShowCampaigns(CampaignZone zone)
+		{
+			yield break;
 		}
 
 		// Loads the current scene again
