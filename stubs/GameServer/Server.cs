@@ -30,7 +30,6 @@ namespace GameServer
 			SfsPort = sfsPort;
 			AddUserConfigRoutes();
 			AddConnectionRoutes();
-			AddStoreHandlers();
 		}
 
 		public int HttpPort { get; private set; }

@@ -11,7 +11,8 @@ namespace GameServer
 		// The packs on sale, each with its "currencyType" and the pack's own data.
 		public readonly List<ISFSObject> CurrencyPacks = new List<ISFSObject>();
 
-		private void AddStoreHandlers()
+		// Adds the store's extension to the zone's handler (after UseLobbyZone).
+		public void UseStore()
 		{
 			Action<SfsUser, string, ISFSObject> other = OnExtension;
 			OnExtension = (user, cmd, p) =>

@@ -43,6 +43,7 @@ public class PopupLogin : Popup
 	private void Login ()
 	{
 		emailOrPhone = GetChildWidget<TextField> ("TextFieldMail").GetText ();
+		isPhone = false;
 		if (LooksLikePhone ()) {
 			isPhone = true;
 			BeforeLoginPlayer ();
@@ -55,7 +56,7 @@ public class PopupLogin : Popup
 
 	private bool LooksLikePhone ()
 	{
-		return emailOrPhone.All (c => Char.IsDigit (c));
+		return IsNotEmpty () && emailOrPhone.All (c => Char.IsDigit (c));
 	}
 
 	private void BeforeLoginPlayer ()
@@ -66,6 +67,7 @@ public class PopupLogin : Popup
 		if (isPhone) {
 			PhoneUtils.GetUsersCountryCode (delegate(string error, string countryCode) {
 				if (!string.IsNullOrEmpty (error)) {
+					CloseLoadingPopup ();
 					OpenErrorPopup (Locales.GetInstance ().Get ("PopupLoading.connecting"));
 					return;
 				}

@@ -1,0 +1,182 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using FacebookAccountKit;
+using Facebook.Unity;
+using GameServer;
+using Sfs2X.Entities.Data;
+using TaldaRio;
+using TaldaRio.Extensions;
+using TaldaRio.UI.UITypes;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class LoginPrefsSystemPopupTests : IDisposable
+{
+	private readonly Server server = new Server();
+	private readonly CultureInfo culture = CultureInfo.CurrentCulture;
+
+	public LoginPrefsSystemPopupTests()
+	{
+		Engine.Reset();
+		FacebookStandIn.Reset();
+		AccountKitStandIn.Codes.Clear();
+		server.UseLobbyZone();
+		server.UseStore();
+		server.Start();
+		server.Data.Accounts["ana"] = "secret";
+		ProjectSettings.GetInstance().GameSettings.DevGameHost = server.HttpUrl;
+		ProjectSettings.ResetCache();
+	}
+
+	public void Dispose()
+	{
+		CultureInfo.CurrentCulture = culture;
+		Engine.Reset();
+		server.Stop();
+		ProjectSettings.GetInstance().GameSettings.DevGameHost = "http://127.0.0.1:8765";
+		ProjectSettings.GetInstance().FacebookSettings.DevAppId = "";
+		ProjectSettings.ResetCache();
+	}
+
+	private static TalsavikConnection Connection { get { return GameController.Instance.Connection; } }
+
+	private static bool Ready()
+	{
+		return Connection.IsConnectionReady() && !Connection.HasRunningJob();
+	}
+
+	// The start with ana's account saved, up to the lobby
+	private static void StartAsAna()
+	{
+		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
+		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
+		SceneManager.LoadScene("EntryScene");
+		Engine.Frames(2);
+		Assert.True(Engine.RunUntil(Ready));
+	}
+
+	// The start with no account saved ends on the login scene, where the login popup opens
+	private static PopupLogin OpenLoginPopup()
+	{
+		SceneManager.LoadScene("EntryScene");
+		Engine.Frames(2);
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is LoginScene && !Connection.HasRunningJob()));
+		GameController.GetCurrentScene().ClosePopup<PopupError>();
+		PopupLogin popup = GameController.GetCurrentScene().OpenPopup<PopupLogin>();
+		Engine.Frame();
+		return popup;
+	}
+
+	private static void Login(PopupLogin popup, string text)
+	{
+		popup.GetChildWidget<TextField>("TextFieldMail").SetText(text);
+		popup.GetChildButton("ButtonLogin").OnTouched(null);
+		Engine.Frame();
+	}
+
+	private static PopupSystem OpenSystemPopup(Action<PopupSystem> init)
+	{
+		PopupSystem popup = GameController.GetCurrentScene().OpenPopup(init);
+		Engine.Frame();
+		return popup;
+	}
+
+	[Fact]
+	public void LoginWithAPhoneSavesItWithTheCountryCodeAndTheConnectionRetriesWithIt()
+	{
+		CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+		AccountKitStandIn.Codes["ES-600000000"] = "ak-1";
+		server.Data.AccountKitCodes["ak-1"] = "cai";
+		PopupLogin popup = OpenLoginPopup();
+
+		Login(popup, "600000000");
+		Assert.Equal("ES-600000000", PlayerPrefs.GetString("savedEmailOrPhone"));
+		Assert.Equal(1, PlayerPrefs.GetInt("savedIsPhone"));
+		Assert.True(Engine.RunUntil(() => Ready() && server.GetUser("cai") != null));
+		Assert.Equal(TalsavikConnection.LoginType.AccountKit, Connection.CurrentLoginType);
+	}
+
+	[Fact]
+	public void LoginRefusesTextsThatAreNoAddressAndForgetsAFailedPhoneAttempt()
+	{
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		PopupLogin popup = OpenLoginPopup();
+
+		foreach (string text in new[] { "", "ana.mail" })
+		{
+			Login(popup, text);
+			PopupError error = UnityEngine.Object.FindObjectOfType<PopupError>();
+			Assert.Equal(Locales.Instance.Get("SignUpErrors.badLogin"), error.GetChildLabel("LabelText").text);
+			error.Close();
+			Engine.Frame();
+		}
+		Assert.False(PlayerPrefs.HasKey("savedEmailOrPhone"));
+
+		// A phone whose country is unknown: an error, and the loading popup does not stay
+		Login(popup, "600000000");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupError>());
+		Assert.Null(UnityEngine.Object.FindObjectOfType<PopupLoading>());
+		Assert.False(PlayerPrefs.HasKey("savedEmailOrPhone"));
+
+		Login(popup, "bea@mail.com");
+		Assert.Equal("bea@mail.com", PlayerPrefs.GetString("savedEmailOrPhone"));
+		Assert.Equal(0, PlayerPrefs.GetInt("savedIsPhone"));
+	}
+
+	[Fact]
+	public void UserPrefsAreLoadedAfterLoginAndAnEmptyAnswerPostsTheDefaults()
+	{
+		StartAsAna();
+		string token = GameClient.Instance.TalsavikToken;
+		Assert.True(Engine.RunUntil(() => server.UserPrefs.ContainsKey(token)));
+		Hashtable posted = (Hashtable)server.UserPrefs[token].FromJSONString();
+		Assert.Equal(UserConfigManager.Instance.UserConfig.GetRawHash().ToJSONString(), server.UserPrefs[token]);
+		Assert.True(posted.ContainsKey("tutorial") && posted.ContainsKey("audio"));
+
+		// Prefs stored on the server are read, not replaced
+		server.UserPrefs[token] = "{\"tutorial\":\"{\\\"step\\\":2}\"}";
+		UserConfigManager.Instance.InitUserConfig();
+		Assert.True(Engine.RunUntil(() => UserConfigManager.Instance.UserConfig.Tutorial.Step == 2));
+		Assert.Equal("{\"tutorial\":\"{\\\"step\\\":2}\"}", server.UserPrefs[token]);
+	}
+
+	[Fact]
+	public void SystemPopupAcceptsAsksForCoinPacksAndLinksFacebook()
+	{
+		ProjectSettings.GetInstance().FacebookSettings.DevAppId = "4242";
+		ProjectSettings.ResetCache();
+		var coins = new SFSObject();
+		coins.PutInt("currencyType", (int)CurrencyType.Coins);
+		coins.PutInt("amount", 1000);
+		var credits = new SFSObject();
+		credits.PutInt("currencyType", (int)CurrencyType.Credits);
+		server.CurrencyPacks.Add(coins);
+		server.CurrencyPacks.Add(credits);
+		StartAsAna();
+
+		bool? accepted = null;
+		PopupSystem popup = OpenSystemPopup(p => p.Init("Hello", PopupSystem.CustomType.SimpleMessage, null, false, (ok, remember) => accepted = ok));
+		Assert.Equal(Locales.Instance.Get("Generic.Accept"), popup.GetChildLabel("ButtonBuyText").text);
+		popup.GetChildButton("ButtonBuy").OnTouched(null);
+		Engine.Frame();
+		Assert.True(accepted);
+		Assert.False(popup);
+
+		ISFSArray packs = null;
+		GameClient.Instance.RegisterServerListener(this, "currency.packs", cmd => packs = ((ISFSObject)cmd.SmartFoxEvent.Params["params"]).GetSFSArray("cp"));
+		popup = OpenSystemPopup(p => p.Init("No coins", 2));
+		popup.GetChildButton("ButtonBuy").OnTouched(null);
+		Assert.True(Engine.RunUntil(() => packs != null));
+		Assert.Equal(1, packs.Size());
+		Assert.Equal(1000, packs.GetSFSObject(0).GetInt("amount"));
+
+		FacebookStandIn.SetUpAccount("10", "fb-ana", DateTime.UtcNow.AddDays(60));
+		popup = OpenSystemPopup(p => p.Init("Use Facebook", PopupSystem.CustomType.FacebookLoginReminer));
+		Assert.False(popup.GetChildButton("ButtonBuy").gameObject.activeSelf);
+		popup.GetChildButton("ButtonFacebook").OnTouched(null);
+		Assert.True(Engine.RunUntil(() => Connection.CurrentLoginType == TalsavikConnection.LoginType.Facebook && Ready()));
+		Assert.Equal("ana", server.Data.FacebookTokens["fb-ana"]);
+	}
+}
