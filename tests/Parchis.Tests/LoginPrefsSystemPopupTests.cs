@@ -179,4 +179,29 @@ public class LoginPrefsSystemPopupTests : IDisposable
 		Assert.True(Engine.RunUntil(() => Connection.CurrentLoginType == TalsavikConnection.LoginType.Facebook && Ready()));
 		Assert.Equal("ana", server.Data.FacebookTokens["fb-ana"]);
 	}
+
+	[Fact]
+	public void SystemPopupClosesTheLoadingPopupReportsCloseAndRememberAndClosesItself()
+	{
+		TaldaRio.Scene scene = new GameObject("Scene").AddComponent<TaldaRio.Scene>();
+		Engine.Frame();
+		scene.OpenPopup<PopupLoading>();
+		bool? accepted = null, remember = null;
+		PopupSystem popup = scene.OpenPopup<PopupSystem>(p => p.Init("Hi", -1, "T", true, (a, r) => { accepted = a; remember = r; }));
+		Engine.Frame();
+		Assert.Null(UnityEngine.Object.FindObjectOfType<PopupLoading>());
+		popup.GetChildButton("ButtonClose").OnTouched(null);
+		Assert.Equal(new bool?[] { false, false }, new[] { accepted, remember });
+
+		popup = scene.OpenPopup<PopupSystem>(p => p.Init("Hi", -1, "T", true, (a, r) => { accepted = a; remember = r; }));
+		popup.GetChildCheckBox("CheckBoxRemember").SetChecked(true, false);
+		popup.GetChildButton("ButtonBuy").OnTouched(null);
+		Assert.Equal(new bool?[] { true, true }, new[] { accepted, remember });
+
+		popup = scene.OpenPopup<PopupSystem>(p => p.Init("Bye", -1, null, false, null, false, null, true));
+		Engine.Frames((int)(4.9f / Engine.FrameStep));
+		Assert.True(popup);
+		Engine.Frames((int)(0.2f / Engine.FrameStep) + 1);
+		Assert.False(popup);
+	}
 }
