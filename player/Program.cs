@@ -17,6 +17,7 @@ static class Program
 		double seconds = args.Length > 0 ? double.Parse(args[0], CultureInfo.InvariantCulture) : 10;
 		GameServer.Server server = new GameServer.Server(new Uri(ProjectSettings.GetGameHost()).Port);
 		server.UseLobbyZone();
+		server.UseStore();
 		server.Data.Accounts["player"] = "parchis";
 		server.Start();
 		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "player");

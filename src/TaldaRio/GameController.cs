@@ -27,7 +27,10 @@ namespace TaldaRio
         /// <summary>
         /// The game's HTTP host (the project settings give it for the current environment).
         /// </summary>
-        public string GameHost { get; set; }
+        public string GameHost
+        {
+            get { return AdminGameMenu.ValidateHost(ProjectSettings.GetGameHost()); }
+        }
 
         public GameClient Client
         {

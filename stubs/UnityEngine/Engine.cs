@@ -23,6 +23,7 @@ namespace UnityEngine
 		internal static int frameCount;
 		internal static readonly Stopwatch clock = Stopwatch.StartNew();
 		static List<GameObject> objects = new List<GameObject>();
+		internal static List<ScriptableObject> assets = new List<ScriptableObject>();
 		static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		static List<Coroutine> coroutines = new List<Coroutine>();
 		internal static List<Invocation> invokes = new List<Invocation>();
@@ -33,6 +34,8 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			foreach (GameObject go in objects.Where(g => g.transform.parent == null).ToList()) DestroyNow(go);
+			foreach (ScriptableObject asset in assets) asset.destroyed = true;
+			assets.Clear();
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); dying.Clear();
 			pendingScene = null;
 			activeScene = "";

@@ -9,6 +9,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Engine.assets.Add(so);
 			Engine.Call(so, "Awake", null);
 			Engine.Call(so, "OnEnable", null);
 			return so;

@@ -34,7 +34,9 @@ public class NetTests
 		server.Route("GET", "/api/items/{id}", echo);
 		server.Route("POST", "/api/items/{id}", echo);
 		server.Start();
-		new GameObject("GameController").AddComponent<GameController>().GameHost = server.HttpUrl;
+		ProjectSettings.GetInstance().GameSettings.DevGameHost = server.HttpUrl;
+		ProjectSettings.ResetCache();
+		new GameObject("GameController").AddComponent<GameController>();
 		new GameObject("GameClient").AddComponent<GameClient>().TalsavikToken = token;
 		return server;
 	}
