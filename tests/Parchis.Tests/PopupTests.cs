@@ -101,17 +101,17 @@ public class PopupTests
 	public void TravelLoadsSceneViewEndsOldNodesAndKeepsGameController()
 	{
 		Engine.Reset();
-		UnityEngine.SceneManagement.SceneManager.LoadScene("EntryScene");
+		GameController controller = new GameObject("GameController").AddComponent<GameController>();
+		UnityEngine.SceneManagement.SceneManager.LoadScene("TestScene");
 		Engine.Frame();
 		Scene entry = Node.CurrentScene;
-		GameController controller = Object.FindObjectOfType<GameController>();
 		entry.OpenPopup<PopupMaintenance>(p => p.Init(() => { }));
-		entry.TravelToScene("EntryScene");
+		entry.TravelToScene("TestScene");
 		Assert.True(Traveler.IsTraveling);
 		Engine.Frames(2);
 		Assert.False(Traveler.IsTraveling);
 		Assert.True(entry == null);
-		Assert.True(Node.CurrentScene.IsEntry);
+		Assert.Equal("TestScene", Node.CurrentScene.name);
 		Assert.Equal(new WidgetContainer[] { Node.CurrentScene }, Node.openWidgetContainers);
 		Assert.Equal(0, Popup.popusVisibleCount);
 		Assert.Same(controller, Object.FindObjectOfType<GameController>());
