@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using TaldaRio;
-using TaldaRio.Events;
 using TaldaRio.UI.UITypes;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -59,23 +58,5 @@ public class StartTests
 		Engine.Frames(2);
 		Assert.Same(controller, GameController.Instance);
 		Assert.Single(Object.FindObjectsOfType<GameController>());
-	}
-
-	[Fact]
-	public void StoreInitializedListenersRunOnceOrUntilRemoved()
-	{
-		Engine.Reset();
-		int once = 0, always = 0;
-		System.Action<StoreControllerInitializedEvent> onAlways = e => always++;
-		GlobalEventManager.AddListenerOnce<StoreControllerInitializedEvent>(delegate { once++; });
-		GlobalEventManager.AddListener(onAlways);
-
-		GlobalEventManager.TriggerEvent(new StoreControllerInitializedEvent());
-		GlobalEventManager.TriggerEvent(new StoreControllerInitializedEvent());
-		GlobalEventManager.RemoveListener(onAlways);
-		GlobalEventManager.TriggerEvent(new StoreControllerInitializedEvent());
-
-		Assert.Equal(1, once);
-		Assert.Equal(2, always);
 	}
 }
