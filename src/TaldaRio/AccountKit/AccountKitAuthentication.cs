@@ -16,13 +16,7 @@ namespace TaldaRio
 
         public static void Status(Action<TalsavikCredentials> onSuccess, Action<TalsavikCredentials.Error> onError)
         {
-            string token = PlayerPrefs.GetString(TOKEN_KEY, null);
-            if (string.IsNullOrEmpty(token))
-            {
-                onError(new TalsavikCredentials.Error(TalsavikCredentials.ErrorCode.InvalidToken, "No AccountKit session"));
-                return;
-            }
-            BaseAuthentication.TalsavikTokenStatus(token, onSuccess, onError);
+            BaseAuthentication.TalsavikTokenStatus(PlayerPrefs.GetString(TOKEN_KEY, null), onSuccess, onError);
         }
 
         public static void Login(LoginType type, string emailOrPhone, Action<AuthCode?> onSuccess, Action<TalsavikCredentials.Error> onError)
@@ -46,35 +40,15 @@ namespace TaldaRio
 
         public static void RequestCredentials(AuthCode? authCode, string name, string gender, Action<TalsavikCredentials> onSuccess, Action<TalsavikCredentials.Error> onError)
         {
-            if (!authCode.HasValue)
-            {
-                onError(TalsavikCredentials.Error.PlatformError("No AccountKit code"));
-                return;
-            }
-
             string host = GameController.PersistentInstance.GameHost;
             string url = string.Format("{0}/accountkit/game/token/{1}", host, authCode.Value.Code);
             url = BaseAuthentication.ExtraParams.AddToUrl(url);
             Dictionary<string, string> user = new Dictionary<string, string>();
             name.Map(n => user.Add("name", n));
             gender.Map(g => user.Add("gender", g));
-            if (user.Count > 0)
-                url = url.BuildURL(user);
+            url = url.BuildURL(user);
 
-            BaseAuthentication.LogSecret(CommonLogCategories.Auth, "AccountKit credentials", url);
-
-            HTTPClient.GetInstance().Get(url, response =>
-            {
-                if (response.HasError)
-                    onError(TalsavikCredentials.Error.HTTPError(response.Error));
-                else
-                    TalsavikCredentials.Parse(response.Data).Match(onError, credentials =>
-                    {
-                        PlayerPrefs.SetString(TOKEN_KEY, credentials.TalsavikToken);
-                        PlayerPrefs.Save();
-                        onSuccess(credentials);
-                    });
-            });
+            TalsavikCredentials.Request(url, TalsavikCredentials.SaveToken(TOKEN_KEY, onSuccess), onError);
         }
 
         public static void ClearToken()

@@ -59,15 +59,7 @@ namespace TaldaRio
             if (!string.IsNullOrEmpty(talsavikToken))
                 url = url.BuildURL(new Dictionary<string, string> { { "talsavikToken", talsavikToken } });
 
-            BaseAuthentication.LogSecret(CommonLogCategories.Auth, "Google credentials", url);
-
-            HTTPClient.GetInstance().Get(url, response =>
-            {
-                if (response.HasError)
-                    onError(TalsavikCredentials.Error.HTTPError(response.Error));
-                else
-                    TalsavikCredentials.Parse(response.Data).Match(onError, onSuccess);
-            });
+            TalsavikCredentials.Request(url, onSuccess, onError);
         }
 
         public static bool IsConnected()

@@ -17,7 +17,7 @@ namespace TaldaRio
         /// <summary>Credentials for the saved token, if the game host still knows it</summary>
         public static void Status(Action<TalsavikCredentials> onSuccess, Action<TalsavikCredentials.Error> onError)
         {
-            BaseAuthentication.TalsavikTokenStatus(PlayerPrefs.GetString(TOKEN_KEY, null), SaveToken(onSuccess), onError);
+            BaseAuthentication.TalsavikTokenStatus(PlayerPrefs.GetString(TOKEN_KEY, null), TalsavikCredentials.SaveToken(TOKEN_KEY, onSuccess), onError);
         }
 
         /// <summary>Logs in with the saved user name and password; false when there are none</summary>
@@ -36,15 +36,7 @@ namespace TaldaRio
                 { "password", password }
             });
 
-            BaseAuthentication.LogSecret(CommonLogCategories.Auth, "TalsaVik login", url);
-
-            HTTPClient.GetInstance().Get(url, response =>
-            {
-                if (response.HasError)
-                    onError(TalsavikCredentials.Error.HTTPError(response.Error));
-                else
-                    TalsavikCredentials.Parse(response.Data).Match(onError, SaveToken(onSuccess));
-            });
+            TalsavikCredentials.Request(url, TalsavikCredentials.SaveToken(TOKEN_KEY, onSuccess), onError);
             return true;
         }
 
@@ -77,16 +69,6 @@ namespace TaldaRio
         {
             PlayerPrefs.DeleteKey(TOKEN_KEY);
             PlayerPrefs.Save();
-        }
-
-        static Action<TalsavikCredentials> SaveToken(Action<TalsavikCredentials> onSuccess)
-        {
-            return credentials =>
-            {
-                PlayerPrefs.SetString(TOKEN_KEY, credentials.TalsavikToken);
-                PlayerPrefs.Save();
-                onSuccess(credentials);
-            };
         }
     }
 }

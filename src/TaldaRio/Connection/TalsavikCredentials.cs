@@ -1,5 +1,6 @@
 using System;
 using Newtonsoft.Json.Linq;
+using UnityEngine;
 
 namespace TaldaRio
 {
@@ -96,6 +97,29 @@ namespace TaldaRio
             if (string.IsNullOrEmpty(token))
                 return Either<Error, TalsavikCredentials>.Left(new Error(ErrorCode.ParseError, data));
             return Either<Error, TalsavikCredentials>.Right(new TalsavikCredentials(token));
+        }
+
+        /// <summary>Asks the game host at the url for credentials</summary>
+        public static void Request(string url, Action<TalsavikCredentials> onSuccess, Action<Error> onError)
+        {
+            HTTPClient.GetInstance().Get(url, response =>
+            {
+                if (response.HasError)
+                    onError(Error.HTTPError(response.Error));
+                else
+                    Parse(response.Data).Match(onError, onSuccess);
+            });
+        }
+
+        /// <summary>onSuccess, once the token of the credentials is saved on the device under the key</summary>
+        public static Action<TalsavikCredentials> SaveToken(string key, Action<TalsavikCredentials> onSuccess)
+        {
+            return credentials =>
+            {
+                PlayerPrefs.SetString(key, credentials.TalsavikToken);
+                PlayerPrefs.Save();
+                onSuccess(credentials);
+            };
         }
     }
 }

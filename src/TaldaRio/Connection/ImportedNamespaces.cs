@@ -1,4 +1,0 @@
-// Namespaces that TalsavikConnection imports; none of their types is part of this build.
-namespace TaldaRio.GorillaAccountDemo
-{
-}
