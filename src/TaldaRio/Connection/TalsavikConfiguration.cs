@@ -15,16 +15,16 @@ namespace TaldaRio
 
         public struct Maintenance
         {
-            public string Message { get; private set; }
+            private readonly string message;
 
-            public Maintenance(string message) : this()
+            public Maintenance(string message)
             {
-                Message = message ?? string.Empty;
+                this.message = message ?? string.Empty;
             }
 
             public string DebugText()
             {
-                return string.Format("Maintenance: {0}", Message);
+                return string.Format("Maintenance: {0}", message);
             }
         }
 

@@ -3,14 +3,12 @@ namespace TaldaRio
     public enum CommonLogCategories
     {
         Core,
-        UI,
         Connection,
         GlobalProperties,
         Auth,
         AuthSecret,
         Facebook,
         FacebookAuth,
-        FacebookDeepLink,
-        DownloadController
+        FacebookDeepLink
     }
 }

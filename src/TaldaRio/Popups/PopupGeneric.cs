@@ -6,12 +6,6 @@ namespace TaldaRio
 	/// </summary>
 	public class PopupGeneric : Popup
 	{
-		public enum InitializationType
-		{
-			OneButton = 1,
-			TwoButtons = 2
-		}
-
 		public Button buttonAccept;
 		public Button buttonCancel;
 		public Button buttonClose;
@@ -28,13 +22,8 @@ namespace TaldaRio
 			buttonClose.OnTouched = b => Close();
 		}
 
-		public void Init(string title, string description, InitializationType type)
-		{
-			Init(title, description, (int)type);
-		}
-
 		/// <param name="buttons">1: accept only, 2: accept and cancel</param>
-		public void Init(string title, string description, int buttons = 1, string acceptKey = "Generic.Accept", string cancelKey = "Generic.Cancel")
+		public void Init(string title, string description, int buttons, string acceptKey, string cancelKey)
 		{
 			GetChildLabel("LabelTitle").text = title;
 			GetChildLabel("LabelDescription").text = description;

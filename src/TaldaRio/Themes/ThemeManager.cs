@@ -1,15 +1,13 @@
 namespace TaldaRio
 {
     /// <summary>
-    /// The theme the game is dressed in ("default", or a seasonal one); the admin menu can override it.
+    /// The theme the game is dressed in ("default" unless the admin menu overrides it).
     /// </summary>
     public class ThemeManager : Singleton<ThemeManager, SingletonNoFeatures>
     {
         public enum PredefinedThemes
         {
             Default,
-            Christmas,
-            Halloween,
         }
 
         public string CurrentTheme { get; private set; }
