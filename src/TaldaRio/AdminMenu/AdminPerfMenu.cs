@@ -2,16 +2,9 @@ namespace TaldaRio
 {
     public class AdminPerfMenu : AdminMenuCategory<AdminPerfMenu>
     {
-        public const string MENU_TITLE = "Performance";
-        public const string MENU_PREFAB = "AdminMenu/Menus/AdminPerfMenu";
-
         public static AdminMenu.Category CreateCategory()
         {
-            AdminMenu.Category category = new AdminMenu.Category();
-            category.AdminOnly = false;
-            category.Title = MENU_TITLE;
-            category.PrefabResource = MENU_PREFAB;
-            return category;
+            return new AdminMenu.Category { Title = "Performance", PrefabResource = "AdminMenu/Menus/AdminPerfMenu", AdminOnly = false };
         }
     }
 }
