@@ -6,53 +6,30 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-public class ConnectionTests : IDisposable
+public class ConnectionTests : GameHostTests
 {
-	private readonly Server server = new Server();
 	private Server other;
 
 	// The game host on a stand-in with the account "ana" saved on the device; the entry scene starts the connection.
 	public ConnectionTests()
 	{
-		Engine.Reset();
-		FacebookStandIn.Reset();
 		server.UseLobbyZone();
-		server.Start();
 		server.Data.Accounts["ana"] = "secret";
 		server.Data.GlobalProperties["game.cache.version"] = 7;
-		ProjectSettings.GetInstance().GameSettings.DevGameHost = server.HttpUrl;
-		ProjectSettings.ResetCache();
 		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
 		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
-		Engine.Reset();
-		server.Stop();
+		base.Dispose();
 		if (other != null)
 			other.Stop();
-		ProjectSettings.GetInstance().GameSettings.DevGameHost = "http://127.0.0.1:8765";
-		ProjectSettings.GetInstance().FacebookSettings.DevAppId = "";
-		ProjectSettings.ResetCache();
-	}
-
-	private static TalsavikConnection Connection { get { return GameController.Instance.Connection; } }
-
-	private static bool Ready()
-	{
-		return Connection.IsConnectionReady() && !Connection.HasRunningJob();
 	}
 
 	private static T Open<T>() where T : Popup
 	{
 		return UnityEngine.Object.FindObjectOfType<T>();
-	}
-
-	private static void Start()
-	{
-		SceneManager.LoadScene("EntryScene");
-		Engine.Frames(2);
 	}
 
 	private static void TravelTo(string scene)
@@ -64,7 +41,7 @@ public class ConnectionTests : IDisposable
 	[Fact]
 	public void StartConnectsTheSavedAccountToTheLobbyBehindALoadingPopup()
 	{
-		Start();
+		LoadEntryScene();
 		Assert.NotNull(Open<PopupLoading>());
 
 		Assert.True(Engine.RunUntil(Ready));
@@ -79,7 +56,7 @@ public class ConnectionTests : IDisposable
 	public void RefusalsShowTheLoginErrorTheUpdatePopupOrTheMaintenancePopup()
 	{
 		server.Data.Banned.Add("ana");
-		Start();
+		LoadEntryScene();
 		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is LoginScene && Open<PopupError>() != null));
 		Assert.Equal(Locales.Instance.Get("LoginScene.Banned"), Open<PopupError>().GetChildLabel("LabelText").text);
 		server.Data.Banned.Clear();
@@ -101,7 +78,7 @@ public class ConnectionTests : IDisposable
 	[Fact]
 	public void ALostConnectionOffersReconnectOrExitToTheLogin()
 	{
-		Start();
+		LoadEntryScene();
 		Assert.True(Engine.RunUntil(Ready));
 		TravelTo("TestScene");
 
@@ -127,7 +104,7 @@ public class ConnectionTests : IDisposable
 		other.Start();
 		server.Data.SfsServers.Add("127.0.0.1:" + server.SfsPort);
 		server.Data.SfsServers.Add("127.0.0.1:" + other.SfsPort);
-		Start();
+		LoadEntryScene();
 		Assert.True(Engine.RunUntil(Ready));
 		Assert.NotNull(server.GetUser("ana"));
 
@@ -148,7 +125,7 @@ public class ConnectionTests : IDisposable
 	{
 		ProjectSettings.GetInstance().FacebookSettings.DevAppId = "4242";
 		ProjectSettings.ResetCache();
-		Start();
+		LoadEntryScene();
 		Assert.True(Engine.RunUntil(Ready));
 		TravelTo("TestScene");
 

@@ -3,48 +3,29 @@ using System.Collections;
 using System.Globalization;
 using FacebookAccountKit;
 using Facebook.Unity;
-using GameServer;
 using Sfs2X.Entities.Data;
 using TaldaRio;
 using TaldaRio.Extensions;
 using TaldaRio.UI.UITypes;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
-public class LoginPrefsSystemPopupTests : IDisposable
+public class LoginPrefsSystemPopupTests : GameHostTests
 {
-	private readonly Server server = new Server();
 	private readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
 	public LoginPrefsSystemPopupTests()
 	{
-		Engine.Reset();
-		FacebookStandIn.Reset();
 		AccountKitStandIn.Codes.Clear();
 		server.UseLobbyZone();
 		server.UseStore();
-		server.Start();
 		server.Data.Accounts["ana"] = "secret";
-		ProjectSettings.GetInstance().GameSettings.DevGameHost = server.HttpUrl;
-		ProjectSettings.ResetCache();
 	}
 
-	public void Dispose()
+	public override void Dispose()
 	{
 		CultureInfo.CurrentCulture = culture;
-		Engine.Reset();
-		server.Stop();
-		ProjectSettings.GetInstance().GameSettings.DevGameHost = "http://127.0.0.1:8765";
-		ProjectSettings.GetInstance().FacebookSettings.DevAppId = "";
-		ProjectSettings.ResetCache();
-	}
-
-	private static TalsavikConnection Connection { get { return GameController.Instance.Connection; } }
-
-	private static bool Ready()
-	{
-		return Connection.IsConnectionReady() && !Connection.HasRunningJob();
+		base.Dispose();
 	}
 
 	// The start with ana's account saved, up to the lobby
@@ -52,16 +33,14 @@ public class LoginPrefsSystemPopupTests : IDisposable
 	{
 		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
 		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
-		SceneManager.LoadScene("EntryScene");
-		Engine.Frames(2);
+		LoadEntryScene();
 		Assert.True(Engine.RunUntil(Ready));
 	}
 
 	// The start with no account saved ends on the login scene, where the login popup opens
 	private static PopupLogin OpenLoginPopup()
 	{
-		SceneManager.LoadScene("EntryScene");
-		Engine.Frames(2);
+		LoadEntryScene();
 		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is LoginScene && !Connection.HasRunningJob()));
 		GameController.GetCurrentScene().ClosePopup<PopupError>();
 		PopupLogin popup = GameController.GetCurrentScene().OpenPopup<PopupLogin>();
@@ -156,12 +135,13 @@ public class LoginPrefsSystemPopupTests : IDisposable
 		server.CurrencyPacks.Add(credits);
 		StartAsAna();
 
-		bool? accepted = null;
-		PopupSystem popup = OpenSystemPopup(p => p.Init("Hello", PopupSystem.CustomType.SimpleMessage, null, false, (ok, remember) => accepted = ok));
+		bool? accepted = null, remembered = null;
+		PopupSystem popup = OpenSystemPopup(p => p.Init("Hello", PopupSystem.CustomType.SimpleMessage, null, true, (ok, remember) => { accepted = ok; remembered = remember; }));
 		Assert.Equal(Locales.Instance.Get("Generic.Accept"), popup.GetChildLabel("ButtonBuyText").text);
 		popup.GetChildButton("ButtonBuy").OnTouched(null);
 		Engine.Frame();
 		Assert.True(accepted);
+		Assert.True(remembered);
 		Assert.False(popup);
 
 		ISFSArray packs = null;
@@ -181,7 +161,7 @@ public class LoginPrefsSystemPopupTests : IDisposable
 	}
 
 	[Fact]
-	public void SystemPopupClosesTheLoadingPopupReportsCloseAndRememberAndClosesItself()
+	public void SystemPopupClosesTheLoadingPopupReportsCloseAndClosesItself()
 	{
 		TaldaRio.Scene scene = new GameObject("Scene").AddComponent<TaldaRio.Scene>();
 		Engine.Frame();
@@ -192,11 +172,6 @@ public class LoginPrefsSystemPopupTests : IDisposable
 		Assert.Null(UnityEngine.Object.FindObjectOfType<PopupLoading>());
 		popup.GetChildButton("ButtonClose").OnTouched(null);
 		Assert.Equal(new bool?[] { false, false }, new[] { accepted, remember });
-
-		popup = scene.OpenPopup<PopupSystem>(p => p.Init("Hi", -1, "T", true, (a, r) => { accepted = a; remember = r; }));
-		popup.GetChildCheckBox("CheckBoxRemember").SetChecked(true, false);
-		popup.GetChildButton("ButtonBuy").OnTouched(null);
-		Assert.Equal(new bool?[] { true, true }, new[] { accepted, remember });
 
 		popup = scene.OpenPopup<PopupSystem>(p => p.Init("Bye", -1, null, false, null, false, null, true));
 		Engine.Frames((int)(4.9f / Engine.FrameStep));

@@ -1,0 +1,43 @@
+using System;
+using Facebook.Unity;
+using GameServer;
+using TaldaRio;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+// Setup shared by the tests against the game server stand-in: a clean engine and sign-in stand-in, the stand-in
+// started on loopback with the settings' game host pointing at it; all of it dropped after each test.
+public abstract class GameHostTests : IDisposable
+{
+	protected readonly Server server = new Server();
+
+	protected GameHostTests()
+	{
+		Engine.Reset();
+		FacebookStandIn.Reset();
+		server.Start();
+		ProjectSettings.GetInstance().GameSettings.DevGameHost = server.HttpUrl;
+		ProjectSettings.ResetCache();
+	}
+
+	public virtual void Dispose()
+	{
+		Engine.Reset();
+		server.Stop();
+		ProjectSettings.ResetCache();
+	}
+
+	protected static TalsavikConnection Connection { get { return GameController.Instance.Connection; } }
+
+	protected static bool Ready()
+	{
+		return Connection.IsConnectionReady() && !Connection.HasRunningJob();
+	}
+
+	// The entry scene, whose start opens the first connection
+	protected static void LoadEntryScene()
+	{
+		SceneManager.LoadScene("EntryScene");
+		Engine.Frames(2);
+	}
+}
