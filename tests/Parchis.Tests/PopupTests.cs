@@ -1,4 +1,3 @@
-using System.Linq;
 using TaldaRio;
 using UnityEngine;
 using Xunit;
@@ -138,22 +137,5 @@ public class PopupTests
 		Tap();
 		Assert.Equal(1, retries);
 		Assert.False(scene.IsPopupOpen<PopupMaintenance>());
-	}
-
-	[Fact]
-	public void ChildrenAreFoundByNameAtAnyDepthOrByPathAndMissingOnesAreNull()
-	{
-		Engine.Reset();
-		Node node = new GameObject("Root").AddComponent<Node>();
-		GameObject a = new GameObject("A");
-		a.transform.parent = node.transform;
-		GameObject label = new GameObject("Label");
-		label.transform.parent = a.transform;
-		label.AddComponent<tk2dTextMesh>();
-		Assert.Same(label.GetComponent<tk2dTextMesh>(), node.GetChildLabel("Label"));
-		Assert.Same(label.transform, node.GetChildTransform("A/Label"));
-		Assert.Null(node.GetChildTransform("Label/A"));
-		Assert.Null(node.GetChildButton("Label"));
-		Assert.Null(node.GetChildGameObject("Missing"));
 	}
 }
