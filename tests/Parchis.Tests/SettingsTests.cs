@@ -32,9 +32,7 @@ namespace Parchis.Tests
             }
             finally
             {
-                settings.GameSettings.ProdGameHost = "";
-                BundleSettings.GetInstance().Settings.UseStaticCDN = false;
-                PlayerPrefs.DeleteAll();
+                // The settings assets and prefs go with the next Engine.Reset; the cached environment stays.
                 ProjectSettings.ResetCache();
             }
         }
@@ -44,28 +42,21 @@ namespace Parchis.Tests
         {
             Engine.Reset();
             new GameObject("GameClient").AddComponent<GameClient>();
-            var settingsCategories = ProjectSettings.GetInstance().GameSettings.AdminMenuSettings.Categories;
-            settingsCategories.Add(new AdminMenu.Category { Title = "Game Extras", PrefabResource = "AdminMenu/Menus/GameExtras" });
-            try
+            ProjectSettings.GetInstance().GameSettings.AdminMenuSettings.Categories
+                .Add(new AdminMenu.Category { Title = "Game Extras", PrefabResource = "AdminMenu/Menus/GameExtras" });
+            int[] counts = new int[2];
+            for (int i = 0; i < 2; i++)
             {
-                int[] counts = new int[2];
-                for (int i = 0; i < 2; i++)
-                {
-                    AdminMenu.Open();
-                    var panel = Object.FindObjectOfType<AdminMenu>().GetChild<UnityEngine.UI.ScrollRect>("CategoryPanel");
-                    counts[i] = panel.content.childCount;
-                    Assert.Contains("Game Extras", panel.content.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text));
-                    AdminMenu.Close();
-                    Engine.Frame();
-                    Assert.False(AdminMenu.IsOpen());
-                }
-                // Game, Log, Perf and the settings' own category; the admin-only ones stay hidden.
-                Assert.Equal(new[] { 4, 4 }, counts);
+                AdminMenu.Open();
+                var panel = Object.FindObjectOfType<AdminMenu>().GetChild<UnityEngine.UI.ScrollRect>("CategoryPanel");
+                counts[i] = panel.content.childCount;
+                Assert.Contains("Game Extras", panel.content.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text));
+                AdminMenu.Close();
+                Engine.Frame();
+                Assert.False(AdminMenu.IsOpen());
             }
-            finally
-            {
-                settingsCategories.Clear();
-            }
+            // Game, Log, Perf and the settings' own category; the admin-only ones stay hidden.
+            Assert.Equal(new[] { 4, 4 }, counts);
         }
     }
 }
