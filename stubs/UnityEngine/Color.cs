@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Color and Color32 (Unity engine): colour value types.
-using System;
-
 namespace UnityEngine
 {
 	public struct Color
@@ -22,11 +20,6 @@ namespace UnityEngine
 	{
 		public byte r, g, b, a;
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-		public static implicit operator Color32(Color c)
-		{
-			return new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
-		}
-		static byte B(float v) { return (byte)Math.Round(Mathf.Clamp01(v) * 255f); }
 		public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
 	}
 }

@@ -7,17 +7,9 @@ namespace UnityEngine
 	{
 
 		public static void Log(object message) { Console.WriteLine(message); Application.Logged(message, "", LogType.Log); }
-		public static void Log(object message, Object context) { Log(message); }
 		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); Application.Logged(message, "", LogType.Warning); }
-		public static void LogWarning(object message, Object context) { LogWarning(message); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
 		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); Application.Logged(message, "", LogType.Error); }
-		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
 		public static void LogException(Exception exception) { Console.Error.WriteLine("Exception: " + exception); Application.Logged(exception.Message, exception.StackTrace, LogType.Exception); }
-		public static void LogException(Exception exception, Object context) { LogException(exception); }
-		public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
-		public static void Assert(bool condition, object message) { if (!condition) LogError("Assertion failed: " + message); }
 	}
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
 
 		internal static double time, unscaledTime;
 		internal static int frameCount;
-		internal static readonly Stopwatch clock = Stopwatch.StartNew();
 		static List<GameObject> objects = new List<GameObject>();
 		internal static List<ScriptableObject> assets = new List<ScriptableObject>();
 		static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();

@@ -33,16 +33,7 @@ namespace UnityEngine
 
 		public static int touchCount { get { return touching ? 1 : 0; } }
 		public static Touch GetTouch(int index) { return touch; }
-		public static Vector3 mousePosition { get { return touch.position; } }
 		public static bool GetMouseButton(int button) { return button == 0 && touching && touch.phase != TouchPhase.Ended; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && touching && touch.phase == TouchPhase.Began; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && touching && touch.phase == TouchPhase.Ended; }
-	}
-
-
-	public static class Screen
-	{
-		public static int width { get { return 1280; } }
-		public static int height { get { return 720; } }
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Mathf and UnityEngine.Random (Unity engine): float maths and random numbers.
+// Stand-in for UnityEngine.Mathf (Unity engine): float maths.
 using System;
 
 namespace UnityEngine
@@ -10,7 +10,6 @@ namespace UnityEngine
 		public const float Rad2Deg = 180f / PI;
 
 		public static float Abs(float f) { return Math.Abs(f); }
-		public static int Abs(int v) { return Math.Abs(v); }
 		public static float Min(float a, float b) { return a < b ? a : b; }
 		public static float Min(params float[] values) { float m = values[0]; foreach (float v in values) m = Min(m, v); return m; }
 		public static int Min(int a, int b) { return a < b ? a : b; }
@@ -21,19 +20,8 @@ namespace UnityEngine
 		public static int Max(params int[] values) { int m = values[0]; foreach (int v in values) m = Max(m, v); return m; }
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
-		public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
-		public static float Log(float f) { return (float)Math.Log(f); }
 		public static float Log10(float f) { return (float)Math.Log10(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
-	}
-
-	public static class Random
-	{
-		static System.Random rng = new System.Random();
-
-		public static float value { get { return (float)rng.NextDouble(); } }
-		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
 	}
 }

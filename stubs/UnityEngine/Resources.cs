@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Resources and TextAsset (Unity engine): loads the plain view files (DESIGN.md format)
-// under Engine.ResourcesPath as prefab GameObjects, any other file as a TextAsset; missing art is a blank placeholder.
+// under Engine.ResourcesPath as prefab GameObjects, any other file as a TextAsset.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,11 +12,8 @@ namespace UnityEngine
 	{
 		string m_Text;
 		byte[] m_Bytes;
-		public TextAsset() : this("") { }
-		public TextAsset(string text) { m_Text = text; m_Bytes = System.Text.Encoding.UTF8.GetBytes(text); }
 		internal TextAsset(byte[] bytes) { m_Bytes = bytes; m_Text = System.Text.Encoding.UTF8.GetString(bytes); }
 		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return m_Bytes; } }
 		public override string ToString() { return m_Text; }
 	}
 
@@ -39,8 +36,6 @@ namespace UnityEngine
 				string file = Directory.Exists(dir) ? Directory.GetFiles(dir, name + ".*").FirstOrDefault() : null;
 				return file == null ? null : new TextAsset(File.ReadAllBytes(file)) { name = name };
 			}
-			if (t == typeof(Texture2D) || t == typeof(Texture)) return new Texture2D(2, 2) { name = name };
-			if (t == typeof(Sprite)) { Sprite s = Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), new Vector2(0.5f, 0.5f)); s.name = name; return s; }
 			List<GameObject> roots = LoadView(path);
 			if (roots == null || roots.Count == 0) return null;
 			if (typeof(Component).IsAssignableFrom(t)) return roots[0].GetComponent(t);

@@ -93,11 +93,5 @@ namespace UnityEngine
 
 	public sealed class RectTransform : Transform
 	{
-		public Vector2 anchoredPosition;
-		public Vector2 sizeDelta;
-		public Vector2 anchorMin;
-		public Vector2 anchorMax;
-		public Vector2 pivot = new Vector2(0.5f, 0.5f);
-		public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
 	}
 }

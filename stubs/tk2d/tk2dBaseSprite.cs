@@ -1,4 +1,4 @@
-// Stand-in for tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite and tk2dSpriteDefinition (2D Toolkit): sprites that hold
+// Stand-in for tk2dBaseSprite, tk2dSprite and tk2dSpriteDefinition (2D Toolkit): sprites that hold
 // their sprite name, colour, scale, sorting order and local bounds (1x1 unit before scale; there is no art).
 using System.Collections.Generic;
 using UnityEngine;
@@ -18,8 +18,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	[SerializeField] Vector3 _scale = Vector3.one;
 	[SerializeField] int _sortingOrder;
 	[SerializeField] protected Vector3 boundsMin = new Vector3(-0.5f, -0.5f, 0f), boundsMax = new Vector3(0.5f, 0.5f, 0f);
-
-	public int spriteId { get { return _spriteId; } set { _spriteId = value; } }
 	public tk2dSpriteDefinition CurrentSprite
 	{
 		get { return _spriteId < 0 || _spriteId >= collection.Count ? null : new tk2dSpriteDefinition { name = collection[_spriteId] }; }
@@ -27,8 +25,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	public Color color { get { return _color; } set { _color = value; } }
 	public Vector3 scale { get { return _scale; } set { _scale = value; } }
 	public int SortingOrder { get { return _sortingOrder; } set { _sortingOrder = value; } }
-
-	public void SetSprite(int newSpriteId) { _spriteId = newSpriteId; }
 	public bool SetSprite(string spriteName)
 	{
 		if (string.IsNullOrEmpty(spriteName)) return false;
@@ -52,10 +48,4 @@ public class tk2dSprite : tk2dBaseSprite
 		boundsMin += dMin;
 		boundsMax += dMax;
 	}
-}
-
-public class tk2dSlicedSprite : tk2dBaseSprite
-{
-	[SerializeField] Vector2 _dimensions = new Vector2(50f, 50f);
-	public Vector2 dimensions { get { return _dimensions; } set { _dimensions = value; } }
 }

@@ -25,7 +25,6 @@ namespace UnityEngine.Networking
 	public class DownloadHandler : IDisposable
 	{
 		internal byte[] m_Data = new byte[0];
-		public byte[] data { get { return m_Data; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Data); } }
 		public bool isDone { get; internal set; }
 		public void Dispose() { }
@@ -41,14 +40,13 @@ namespace UnityEngine.Networking
 	public class UnityWebRequest : IDisposable
 	{
 		public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
+		static readonly HttpClient http = new HttpClient();
 
 		Dictionary<string, string> requestHeaders = new Dictionary<string, string>();
 		Dictionary<string, string> responseHeaders = new Dictionary<string, string>();
 		UnityWebRequestAsyncOperation operation;
 		bool networkError;
 
-		public UnityWebRequest() { }
-		public UnityWebRequest(string url) : this(url, kHttpVerbGET) { }
 		public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 		public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler) : this(url, method)
 		{
@@ -63,20 +61,12 @@ namespace UnityEngine.Networking
 		public DownloadHandler downloadHandler { get; set; }
 		public long responseCode { get; private set; }
 		public string error { get; private set; }
-		public bool isDone { get { return operation != null && operation.isDone; } }
 		public bool isNetworkError { get { return networkError; } }
 		public bool isHttpError { get { return responseCode >= 400; } }
 
 		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
-		public static UnityWebRequest Post(string uri, string postData)
-		{
-			UploadHandlerRaw upload = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(postData)) { contentType = "application/x-www-form-urlencoded" };
-			return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), upload);
-		}
 
 		public void SetRequestHeader(string name, string value) { requestHeaders[name] = value; }
-		public string GetResponseHeader(string name) { string v; return responseHeaders.TryGetValue(name.ToUpperInvariant(), out v) ? v : null; }
-		public Dictionary<string, string> GetResponseHeaders() { return isDone ? new Dictionary<string, string>(responseHeaders) : null; }
 
 		public UnityWebRequestAsyncOperation SendWebRequest()
 		{
@@ -102,7 +92,7 @@ namespace UnityEngine.Networking
 			CancellationTokenSource cts = timeout > 0 ? new CancellationTokenSource(timeout * 1000) : new CancellationTokenSource();
 			try
 			{
-				using (HttpResponseMessage response = await WWW.http.SendAsync(request, cts.Token))
+				using (HttpResponseMessage response = await http.SendAsync(request, cts.Token))
 				{
 					byte[] data = await response.Content.ReadAsByteArrayAsync();
 					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers.Concat(response.Content.Headers))
