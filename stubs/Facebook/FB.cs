@@ -42,9 +42,9 @@ namespace Facebook.Unity
     public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
     public interface IAccessTokenRefreshResult : IResult { AccessToken AccessToken { get; } }
     public interface IGraphResult : IResult { }
-    public interface IAppLinkResult : IResult { string Url { get; } string TargetUrl { get; } }
-    public interface IAppRequestResult : IResult { string RequestID { get; } }
-    public interface IShareResult : IResult { string PostId { get; } }
+    public interface IAppLinkResult : IResult { string TargetUrl { get; } }
+    public interface IAppRequestResult : IResult { }
+    public interface IShareResult : IResult { }
 
     internal class Result : ILoginResult, IAccessTokenRefreshResult, IGraphResult, IAppLinkResult, IAppRequestResult, IShareResult
     {
@@ -55,8 +55,6 @@ namespace Facebook.Unity
         public AccessToken AccessToken { get; set; }
         public string Url { get; set; }
         public string TargetUrl { get; set; }
-        public string RequestID { get; set; }
-        public string PostId { get; set; }
 
         internal static Result FromJson(string json)
         {

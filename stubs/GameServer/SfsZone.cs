@@ -175,7 +175,7 @@ namespace GameServer
 					var p = new SFSObject();
 					p.PutUtfString("zone", user.Zone);
 					p.PutSFSObject("data", data ?? new SFSObject());
-					Send(conn, SFSEvent.LOGIN, p, new JObject { { "user", new JObject { { "id", user.Id }, { "name", user.Name } } } });
+					Send(conn, SFSEvent.LOGIN, p, null);
 					if (OnLoggedIn != null) OnLoggedIn(user);
 					break;
 				case "logout":
@@ -185,18 +185,6 @@ namespace GameServer
 					q.PutUtfString("zoneName", conn.User.Zone);
 					conn.User = null;
 					Send(conn, SFSEvent.LOGOUT, q, null);
-					break;
-				case "join":
-					JToken id = msg["room"];
-					SfsRoom room = rooms.Find(r => id.Type == JTokenType.Integer ? r.Id == (int)id : r.Name == (string)id);
-					if (conn.User == null || room == null)
-					{
-						var err = new SFSObject();
-						err.PutUtfString("errorMessage", "Room not found: " + id);
-						Send(conn, SFSEvent.ROOM_JOIN_ERROR, err, null);
-						return;
-					}
-					Join(conn.User, room);
 					break;
 				case "ext":
 					if (conn.User != null && OnExtension != null)
@@ -210,8 +198,7 @@ namespace GameServer
 			if (user.Room != null) user.Room.Users.Remove(user);
 			user.Room = room;
 			room.Users.Add(user);
-			var r = new JObject { { "id", room.Id }, { "name", room.Name }, { "groupId", "default" }, { "isGame", false }, { "userCount", room.Users.Count } };
-			Send(user.connection, SFSEvent.ROOM_JOIN, new SFSObject(), new JObject { { "room", r } });
+			Send(user.connection, SFSEvent.ROOM_JOIN, new SFSObject(), new JObject { { "room", new JObject { { "id", room.Id } } } });
 		}
 
 		private void Leave(SfsUser user)

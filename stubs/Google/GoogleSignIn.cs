@@ -1,16 +1,12 @@
 // Stand-in for the Google Sign-In Unity plugin (Google.GoogleSignIn).
 // It reaches no network: a sign-in gives the user set up in GoogleSignInStandIn; with none it is cancelled,
-// and a silent sign-in only succeeds after an earlier sign-in that was not signed out.
-using System;
+// and a silent sign-in only succeeds after an earlier sign-in that was not disconnected.
 using System.Threading.Tasks;
 
 namespace Google
 {
     public class GoogleSignInUser
     {
-        public string UserId;
-        public string Email;
-        public string DisplayName;
         public string IdToken;
     }
 
@@ -36,11 +32,6 @@ namespace Google
             return Answer(signedIn);
         }
 
-        public void SignOut()
-        {
-            signedIn = null;
-        }
-
         public void Disconnect()
         {
             signedIn = null;
@@ -62,11 +53,5 @@ namespace Google
     {
         /// <summary>The account a sign-in grants; null means the user cancels.</summary>
         public static GoogleSignInUser User;
-
-        public static void Reset()
-        {
-            User = null;
-            GoogleSignIn.DefaultInstance.SignOut();
-        }
     }
 }

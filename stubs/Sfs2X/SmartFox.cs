@@ -1,6 +1,6 @@
 // Stands in for the SmartFoxServer 2X client API (Sfs2X): the SmartFox client. It speaks to the game server
 // stand-in (stubs/GameServer) over loopback TCP, one JSON message a line, reads on a background thread and
-// queues the events for ProcessEvents, which dispatches them on the caller's thread (ThreadSafeMode).
+// queues the events for ProcessEvents, which dispatches them on the caller's thread.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,7 +14,6 @@ using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
-using Sfs2X.Util;
 
 namespace Sfs2X
 {
@@ -26,27 +25,8 @@ namespace Sfs2X
 		private TcpClient socket;
 		private StreamWriter writer;
 
-		public SmartFox() : this(false)
-		{
-		}
-
-		public SmartFox(bool debug)
-		{
-			ThreadSafeMode = true;
-		}
-
-		public bool ThreadSafeMode { get; set; }
-		public ConfigData Config { get; private set; }
 		public bool IsConnected { get { lock (sync) return writer != null; } }
-		public User MySelf { get; set; }
 		public Room LastJoinedRoom { get; set; }
-		public string CurrentZone { get; private set; }
-
-		public void Connect(ConfigData cfg)
-		{
-			Config = cfg;
-			Connect(cfg.Host, cfg.Port);
-		}
 
 		// Connects in the background; CONNECTION tells the outcome (param "success").
 		public void Connect(string host, int port)
@@ -66,7 +46,7 @@ namespace Sfs2X
 
 		public void Send(IRequest request)
 		{
-			string line = ((BaseRequest)request).Message(this).ToString(Formatting.None);
+			string line = ((BaseRequest)request).Message().ToString(Formatting.None);
 			lock (sync)
 			{
 				if (writer == null) return;
@@ -98,12 +78,6 @@ namespace Sfs2X
 				if (!listeners.ContainsKey(eventType)) listeners[eventType] = new List<EventListenerDelegate>();
 				listeners[eventType].Add(listener);
 			}
-		}
-
-		public void RemoveEventListener(string eventType, EventListenerDelegate listener)
-		{
-			lock (sync)
-				if (listeners.ContainsKey(eventType)) listeners[eventType].Remove(listener);
 		}
 
 		public void RemoveAllEventListeners()
@@ -170,10 +144,8 @@ namespace Sfs2X
 			var args = new Hashtable();
 			var p = (ISFSObject)SFSData.FromTyped(msg["p"]).Data;
 			foreach (string key in p.GetKeys()) args[key] = p.GetData(key).Data;
-			JToken u = msg["user"];
-			if (u != null) args["user"] = new User((int)u["id"], (string)u["name"], true);
 			JToken r = msg["room"];
-			if (r != null) args["room"] = new Room((int)r["id"], (string)r["name"], (string)r["groupId"], (bool)r["isGame"], (int)r["userCount"]);
+			if (r != null) args["room"] = new Room((int)r["id"]);
 			return new SFSEvent((string)msg["e"], args);
 		}
 
@@ -182,31 +154,19 @@ namespace Sfs2X
 		{
 			switch (evt.Type)
 			{
-				case SFSEvent.LOGIN:
-					MySelf = (User)evt.Params["user"];
-					CurrentZone = (string)evt.Params["zone"];
-					break;
 				case SFSEvent.LOGOUT:
 				case SFSEvent.CONNECTION_LOST:
-					MySelf = null;
 					LastJoinedRoom = null;
-					CurrentZone = null;
 					break;
 				case SFSEvent.ROOM_JOIN:
 					LastJoinedRoom = (Room)evt.Params["room"];
 					break;
-			}
-			if (!ThreadSafeMode)
-			{
-				Dispatch(evt);
-				return;
 			}
 			lock (sync) eventsQueue.Enqueue(evt);
 		}
 
 		private void Dispatch(BaseEvent evt)
 		{
-			evt.Target = this;
 			List<EventListenerDelegate> list;
 			lock (sync)
 			{

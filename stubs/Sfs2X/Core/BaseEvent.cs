@@ -5,10 +5,6 @@ namespace Sfs2X.Core
 {
 	public class BaseEvent
 	{
-		public BaseEvent(string type) : this(type, new Hashtable())
-		{
-		}
-
 		public BaseEvent(string type, Hashtable args)
 		{
 			Type = type;
@@ -17,6 +13,5 @@ namespace Sfs2X.Core
 
 		public string Type { get; set; }
 		public IDictionary Params { get; set; }
-		public object Target { get; set; }
 	}
 }

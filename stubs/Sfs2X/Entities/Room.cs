@@ -3,19 +3,11 @@ namespace Sfs2X.Entities
 {
 	public class Room
 	{
-		public Room(int id, string name, string groupId, bool isGame, int userCount)
+		public Room(int id)
 		{
 			Id = id;
-			Name = name;
-			GroupId = groupId;
-			IsGame = isGame;
-			UserCount = userCount;
 		}
 
 		public int Id { get; private set; }
-		public string Name { get; private set; }
-		public string GroupId { get; private set; }
-		public bool IsGame { get; private set; }
-		public int UserCount { get; private set; }
 	}
 }

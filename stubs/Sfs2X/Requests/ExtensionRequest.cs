@@ -18,7 +18,7 @@ namespace Sfs2X.Requests
 			this.room = room;
 		}
 
-		internal override JObject Message(SmartFox sfs)
+		internal override JObject Message()
 		{
 			return new JObject
 			{

@@ -10,6 +10,6 @@ namespace Sfs2X.Requests
 	public abstract class BaseRequest : IRequest
 	{
 		// The line sent to the game server stand-in for this request.
-		internal abstract JObject Message(SmartFox sfs);
+		internal abstract JObject Message();
 	}
 }

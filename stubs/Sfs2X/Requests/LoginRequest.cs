@@ -19,14 +19,14 @@ namespace Sfs2X.Requests
 			this.parameters = parameters;
 		}
 
-		internal override JObject Message(SmartFox sfs)
+		internal override JObject Message()
 		{
 			return new JObject
 			{
 				{ "r", "login" },
 				{ "user", userName },
 				{ "pass", password },
-				{ "zone", zoneName ?? (sfs.Config != null ? sfs.Config.Zone : null) },
+				{ "zone", zoneName },
 				{ "params", SFSData.ToTyped(new SFSDataWrapper(SFSDataType.SFS_OBJECT, parameters ?? new SFSObject())) }
 			};
 		}

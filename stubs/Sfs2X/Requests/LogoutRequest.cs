@@ -5,7 +5,7 @@ namespace Sfs2X.Requests
 {
 	public class LogoutRequest : BaseRequest
 	{
-		internal override JObject Message(SmartFox sfs)
+		internal override JObject Message()
 		{
 			return new JObject { { "r", "logout" } };
 		}

@@ -1,6 +1,5 @@
 // Stands in for the SmartFoxServer 2X client API (Sfs2X): the indexed container of typed values.
 using System.Collections;
-using Sfs2X.Util;
 
 namespace Sfs2X.Entities.Data
 {
@@ -8,48 +7,13 @@ namespace Sfs2X.Entities.Data
 	{
 		int Count { get; }
 		int Size();
-		bool IsNull(int index);
-		object GetElementAt(int index);
 		SFSDataWrapper GetWrappedElementAt(int index);
-		void Add(SFSDataWrapper val);
-		string ToJson();
 		string GetDump();
-
-		bool GetBool(int index);
-		byte GetByte(int index);
-		short GetShort(int index);
 		int GetInt(int index);
 		long GetLong(int index);
-		float GetFloat(int index);
-		double GetDouble(int index);
 		string GetUtfString(int index);
-		string GetText(int index);
-		bool[] GetBoolArray(int index);
-		ByteArray GetByteArray(int index);
 		int[] GetIntArray(int index);
-		long[] GetLongArray(int index);
-		double[] GetDoubleArray(int index);
-		string[] GetUtfStringArray(int index);
 		ISFSArray GetSFSArray(int index);
 		ISFSObject GetSFSObject(int index);
-
-		void AddNull();
-		void AddBool(bool val);
-		void AddByte(byte val);
-		void AddShort(short val);
-		void AddInt(int val);
-		void AddLong(long val);
-		void AddFloat(float val);
-		void AddDouble(double val);
-		void AddUtfString(string val);
-		void AddText(string val);
-		void AddBoolArray(bool[] val);
-		void AddByteArray(ByteArray val);
-		void AddIntArray(int[] val);
-		void AddLongArray(long[] val);
-		void AddDoubleArray(double[] val);
-		void AddUtfStringArray(string[] val);
-		void AddSFSArray(ISFSArray val);
-		void AddSFSObject(ISFSObject val);
 	}
 }

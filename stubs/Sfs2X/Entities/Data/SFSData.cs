@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Globalization;
 using System.Text;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Sfs2X.Util;
 
@@ -30,65 +29,6 @@ namespace Sfs2X.Entities.Data
 				return (T)(object)dst;
 			}
 			return (T)data;
-		}
-
-		// JSON form: objects and arrays nested, plain values, bytes as numbers.
-		public static JToken ToJToken(SFSDataWrapper w)
-		{
-			if (w.Data == null) return JValue.CreateNull();
-			switch ((SFSDataType)w.Type)
-			{
-				case SFSDataType.SFS_OBJECT:
-					var jo = new JObject();
-					var obj = (ISFSObject)w.Data;
-					foreach (string key in obj.GetKeys()) jo[key] = ToJToken(obj.GetData(key));
-					return jo;
-				case SFSDataType.SFS_ARRAY:
-					var ja = new JArray();
-					var arr = (ISFSArray)w.Data;
-					for (int i = 0; i < arr.Size(); i++) ja.Add(ToJToken(arr.GetWrappedElementAt(i)));
-					return ja;
-				case SFSDataType.BYTE_ARRAY:
-					var jb = new JArray();
-					foreach (byte b in ((ByteArray)w.Data).Bytes) jb.Add((int)b);
-					return jb;
-				default:
-					return JToken.FromObject(w.Data);
-			}
-		}
-
-		public static SFSDataWrapper FromJToken(JToken tok)
-		{
-			switch (tok.Type)
-			{
-				case JTokenType.Object:
-					var obj = new SFSObject();
-					foreach (var p in (JObject)tok) obj.Put(p.Key, FromJToken(p.Value));
-					return new SFSDataWrapper(SFSDataType.SFS_OBJECT, obj);
-				case JTokenType.Array:
-					var arr = new SFSArray();
-					foreach (JToken t in (JArray)tok) arr.Add(FromJToken(t));
-					return new SFSDataWrapper(SFSDataType.SFS_ARRAY, arr);
-				case JTokenType.Integer:
-					long l = tok.Value<long>();
-					if (l >= int.MinValue && l <= int.MaxValue) return new SFSDataWrapper(SFSDataType.INT, (int)l);
-					return new SFSDataWrapper(SFSDataType.LONG, l);
-				case JTokenType.Float:
-					return new SFSDataWrapper(SFSDataType.DOUBLE, tok.Value<double>());
-				case JTokenType.Boolean:
-					return new SFSDataWrapper(SFSDataType.BOOL, tok.Value<bool>());
-				case JTokenType.Null:
-				case JTokenType.Undefined:
-					return new SFSDataWrapper(SFSDataType.NULL, null);
-				default:
-					return new SFSDataWrapper(SFSDataType.UTF_STRING, tok.ToString());
-			}
-		}
-
-		public static JToken ParseJson(string json)
-		{
-			using (var reader = new JsonTextReader(new System.IO.StringReader(json)) { DateParseHandling = DateParseHandling.None })
-				return JToken.ReadFrom(reader);
 		}
 
 		// Typed form, kept whole across the loopback line: [type, value].

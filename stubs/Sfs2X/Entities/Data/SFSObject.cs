@@ -14,30 +14,15 @@ namespace Sfs2X.Entities.Data
 			return new SFSObject();
 		}
 
-		public static ISFSObject NewFromJsonData(string jsonStr)
-		{
-			return (ISFSObject)SFSData.FromJToken(SFSData.ParseJson(jsonStr)).Data;
-		}
-
 		private object Value(string key)
 		{
 			SFSDataWrapper w;
 			return dataHolder.TryGetValue(key, out w) ? w.Data : null;
 		}
 
-		public bool IsNull(string key)
-		{
-			return Value(key) == null;
-		}
-
 		public bool ContainsKey(string key)
 		{
 			return dataHolder.ContainsKey(key);
-		}
-
-		public void RemoveElement(string key)
-		{
-			dataHolder.Remove(key);
 		}
 
 		public string[] GetKeys()
@@ -48,11 +33,6 @@ namespace Sfs2X.Entities.Data
 		public int Size()
 		{
 			return dataHolder.Count;
-		}
-
-		public string ToJson()
-		{
-			return SFSData.ToJToken(new SFSDataWrapper(SFSDataType.SFS_OBJECT, this)).ToString(Newtonsoft.Json.Formatting.None);
 		}
 
 		public string GetDump()
@@ -78,35 +58,16 @@ namespace Sfs2X.Entities.Data
 		public short GetShort(string key) { return SFSData.As<short>(Value(key)); }
 		public int GetInt(string key) { return SFSData.As<int>(Value(key)); }
 		public long GetLong(string key) { return SFSData.As<long>(Value(key)); }
-		public float GetFloat(string key) { return SFSData.As<float>(Value(key)); }
-		public double GetDouble(string key) { return SFSData.As<double>(Value(key)); }
 		public string GetUtfString(string key) { return SFSData.As<string>(Value(key)); }
-		public string GetText(string key) { return SFSData.As<string>(Value(key)); }
-		public bool[] GetBoolArray(string key) { return SFSData.As<bool[]>(Value(key)); }
 		public ByteArray GetByteArray(string key) { return SFSData.As<ByteArray>(Value(key)); }
-		public int[] GetIntArray(string key) { return SFSData.As<int[]>(Value(key)); }
-		public long[] GetLongArray(string key) { return SFSData.As<long[]>(Value(key)); }
-		public double[] GetDoubleArray(string key) { return SFSData.As<double[]>(Value(key)); }
-		public string[] GetUtfStringArray(string key) { return SFSData.As<string[]>(Value(key)); }
 		public ISFSArray GetSFSArray(string key) { return SFSData.As<ISFSArray>(Value(key)); }
 		public ISFSObject GetSFSObject(string key) { return SFSData.As<ISFSObject>(Value(key)); }
-
-		public void PutNull(string key) { Put(key, new SFSDataWrapper(SFSDataType.NULL, null)); }
-		public void PutBool(string key, bool val) { Put(key, new SFSDataWrapper(SFSDataType.BOOL, val)); }
-		public void PutByte(string key, byte val) { Put(key, new SFSDataWrapper(SFSDataType.BYTE, val)); }
 		public void PutShort(string key, short val) { Put(key, new SFSDataWrapper(SFSDataType.SHORT, val)); }
 		public void PutInt(string key, int val) { Put(key, new SFSDataWrapper(SFSDataType.INT, val)); }
 		public void PutLong(string key, long val) { Put(key, new SFSDataWrapper(SFSDataType.LONG, val)); }
-		public void PutFloat(string key, float val) { Put(key, new SFSDataWrapper(SFSDataType.FLOAT, val)); }
 		public void PutDouble(string key, double val) { Put(key, new SFSDataWrapper(SFSDataType.DOUBLE, val)); }
 		public void PutUtfString(string key, string val) { Put(key, new SFSDataWrapper(SFSDataType.UTF_STRING, val)); }
-		public void PutText(string key, string val) { Put(key, new SFSDataWrapper(SFSDataType.TEXT, val)); }
-		public void PutBoolArray(string key, bool[] val) { Put(key, new SFSDataWrapper(SFSDataType.BOOL_ARRAY, val)); }
 		public void PutByteArray(string key, ByteArray val) { Put(key, new SFSDataWrapper(SFSDataType.BYTE_ARRAY, val)); }
-		public void PutIntArray(string key, int[] val) { Put(key, new SFSDataWrapper(SFSDataType.INT_ARRAY, val)); }
-		public void PutLongArray(string key, long[] val) { Put(key, new SFSDataWrapper(SFSDataType.LONG_ARRAY, val)); }
-		public void PutDoubleArray(string key, double[] val) { Put(key, new SFSDataWrapper(SFSDataType.DOUBLE_ARRAY, val)); }
-		public void PutUtfStringArray(string key, string[] val) { Put(key, new SFSDataWrapper(SFSDataType.UTF_STRING_ARRAY, val)); }
 		public void PutSFSArray(string key, ISFSArray val) { Put(key, new SFSDataWrapper(SFSDataType.SFS_ARRAY, val)); }
 		public void PutSFSObject(string key, ISFSObject val) { Put(key, new SFSDataWrapper(SFSDataType.SFS_OBJECT, val)); }
 	}
