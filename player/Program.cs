@@ -1,7 +1,7 @@
 // The start: loads the entry view Scenes/EntryScene (which holds GameController) and runs the engine stand-in's
 // frames until the application quits or the seconds given as first argument (default 10) have passed.
 // The game server stand-in runs on this machine, at the game host's port from the project settings, with one
-// TaldaVik account whose user name and password the device has saved.
+// TalsaVik account whose user name and password the device has saved.
 using System;
 using System.Diagnostics;
 using System.Globalization;

@@ -53,7 +53,6 @@ namespace Facebook.Unity
         public string RawResult { get; set; }
         public bool Cancelled { get; set; }
         public AccessToken AccessToken { get; set; }
-        public string Url { get; set; }
         public string TargetUrl { get; set; }
 
         internal static Result FromJson(string json)
@@ -134,7 +133,6 @@ namespace Facebook.Unity
         {
             string link = FacebookStandIn.AppLink;
             Result result = link == null ? Result.FromJson("{}") : Result.FromJson(JsonConvert.SerializeObject(new { url = link }));
-            result.Url = link;
             callback(result);
         }
 

@@ -40,7 +40,6 @@ namespace UnityEngine
 			activeScene = "";
 			time = unscaledTime = 0;
 			frameCount = 0;
-			Time.timeScale = 1f;
 			PlayerPrefs.DeleteAll();
 			QuitRequested = false;
 			OpenedUrls.Clear();
@@ -91,7 +90,7 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 			foreach (KeyValuePair<Object, float> d in destroys.ToList())
 				if (d.Value <= time + 0.00001f) { destroys.Remove(d); DestroyNow(d.Key); }
-			time += FrameStep * Time.timeScale;
+			time += FrameStep;
 			unscaledTime += FrameStep;
 		}
 

@@ -3,9 +3,8 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float timeScale = 1f;
 		public static float time { get { return (float)Engine.time; } }
-		public static float deltaTime { get { return Engine.FrameStep * timeScale; } }
+		public static float deltaTime { get { return Engine.FrameStep; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.unscaledTime; } }
 		public static int frameCount { get { return Engine.frameCount; } }
 	}
