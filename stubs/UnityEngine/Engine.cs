@@ -21,7 +21,6 @@ namespace UnityEngine
 
 		internal static double time, unscaledTime;
 		internal static int frameCount;
-		internal static readonly Stopwatch clock = Stopwatch.StartNew();
 		static List<GameObject> objects = new List<GameObject>();
 		internal static List<ScriptableObject> assets = new List<ScriptableObject>();
 		static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -41,7 +40,6 @@ namespace UnityEngine
 			activeScene = "";
 			time = unscaledTime = 0;
 			frameCount = 0;
-			Time.timeScale = 1f;
 			PlayerPrefs.DeleteAll();
 			QuitRequested = false;
 			OpenedUrls.Clear();
@@ -92,7 +90,7 @@ namespace UnityEngine
 			coroutines.RemoveAll(c => c.done);
 			foreach (KeyValuePair<Object, float> d in destroys.ToList())
 				if (d.Value <= time + 0.00001f) { destroys.Remove(d); DestroyNow(d.Key); }
-			time += FrameStep * Time.timeScale;
+			time += FrameStep;
 			unscaledTime += FrameStep;
 		}
 
