@@ -39,19 +39,9 @@ namespace TaldaRio.Extensions
             return HashtableExt.ConvertOr(ValueOf(obj, key), def);
         }
 
-        public static bool GetBool(this ISFSObject obj, string key, bool def)
-        {
-            return HashtableExt.ConvertOr(ValueOf(obj, key), def);
-        }
-
         public static ISFSObject GetObject(this ISFSObject obj, string key, ISFSObject def)
         {
             return ValueOf(obj, key) as ISFSObject ?? def;
-        }
-
-        public static ISFSArray GetArray(this ISFSObject obj, string key, ISFSArray def)
-        {
-            return ValueOf(obj, key) as ISFSArray ?? def;
         }
 
         public static string GetString(this ISFSArray arr, int index, string def)
