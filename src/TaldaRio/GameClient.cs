@@ -60,10 +60,8 @@ namespace TaldaRio
 
         public int GameVersion { get { return ProjectSettings.GetGameVersion(); } }
 
-        /// <summary>
-        /// Seconds the SmartFox client keeps trying to resume a dropped connection.
-        /// </summary>
-        public float ReconnectionSeconds = 10f;
+        // Seconds the SmartFox client keeps trying to resume a dropped connection
+        private const float RECONNECTION_SECONDS = 10f;
 
         private void Start()
         {
@@ -131,7 +129,7 @@ namespace TaldaRio
 
         public float GetReconnectionSeconds()
         {
-            return ReconnectionSeconds;
+            return RECONNECTION_SECONDS;
         }
 
         // Gives up resuming the dropped connection: the connection is lost
@@ -165,16 +163,10 @@ namespace TaldaRio
         /// <summary>
         /// Asks the store for the packs of a currency; "currency.packs" answers with them.
         /// </summary>
-        public void RequestCurrencyPacks(CurrencyType currencyType, string pm = null, string country = null, string zone = null)
+        public void RequestCurrencyPacks(CurrencyType currencyType)
         {
             ISFSObject parameters = new SFSObject();
             parameters.PutInt("currencyType", (int)currencyType);
-            if (pm != null)
-                parameters.PutUtfString("pm", pm);
-            if (country != null)
-                parameters.PutUtfString("country", country);
-            if (zone != null)
-                parameters.PutUtfString("zone", zone);
             smartfox.Send(new ExtensionRequest("currency.packs", parameters));
         }
 
