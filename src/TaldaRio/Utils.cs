@@ -48,12 +48,7 @@ namespace TaldaRio
 		// The store page of the game itself
 		public static void OpenAppPage()
 		{
-			OpenAppStore(Application.identifier);
-		}
-
-		public static void OpenAppStore(string storeId)
-		{
-			Application.OpenURL("market://details?id=" + storeId);
+			Application.OpenURL("market://details?id=" + Application.identifier);
 		}
 	}
 }

@@ -280,11 +280,6 @@ namespace TaldaRio
 			});
 		}
 
-		public void ShowMessage(string text)
-		{
-			ShowErrorMessage(text, PopupError.FeedbackType.Neutral, false);
-		}
-
 		// A message in the system popup; onAccept gets (accepted, remember)
 		public void ShowMessage(string text, string title, Action<bool, bool> onAccept, ShaderPreset buttonPreset, bool hasButton, string tag, bool autoClose)
 		{

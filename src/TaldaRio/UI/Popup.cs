@@ -21,13 +21,11 @@ namespace TaldaRio
 		// Whether a touch on the background closes it
 		public bool Closable { get; set; }
 
-		public bool IsClosing { get; private set; }
-
 		private string popupTag;
 
 		private bool open;
 
-		private bool counted;
+		private bool closing;
 
 		public Popup()
 		{
@@ -51,16 +49,11 @@ namespace TaldaRio
 				index--;
 			}
 			openWidgetContainers.Insert(index, popup);
-			if (popup.ShouldAddToPopupCount())
-			{
-				popup.counted = true;
-				popusVisibleCount++;
-			}
+			popusVisibleCount++;
 			if (init != null)
 			{
 				init(popup);
 			}
-			popup.IntroTween();
 			NotifyPopupVisibility(popup, true);
 			if (popup.OnOpen != null)
 			{
@@ -97,17 +90,13 @@ namespace TaldaRio
 
 		public virtual void Close()
 		{
-			if (IsClosing)
+			if (closing)
 			{
 				return;
 			}
-			IsClosing = true;
+			closing = true;
 			Remove();
 			OutroTween();
-		}
-
-		public virtual void IntroTween()
-		{
 		}
 
 		public virtual void OutroTween()
@@ -117,11 +106,6 @@ namespace TaldaRio
 				OnPreDestroy(this);
 			}
 			Utils.Destroy(gameObject);
-		}
-
-		public virtual bool ShouldAddToPopupCount()
-		{
-			return true;
 		}
 
 		protected override void OnTouchBegan(InputData input)
@@ -136,7 +120,7 @@ namespace TaldaRio
 		// Destroyed without Close (e.g. with its scene)
 		protected override void OnDie()
 		{
-			if (!IsClosing && OnPreDestroy != null)
+			if (!closing && OnPreDestroy != null)
 			{
 				OnPreDestroy(this);
 			}
@@ -152,10 +136,7 @@ namespace TaldaRio
 			}
 			open = false;
 			openWidgetContainers.Remove(this);
-			if (counted)
-			{
-				popusVisibleCount--;
-			}
+			popusVisibleCount--;
 			NotifyPopupVisibility(this, false);
 		}
 	}
