@@ -12,19 +12,16 @@ namespace TaldaRio.Events
         {
             public Delegate Handler;
             public Action<BaseEvent> Invoke;
-            public bool Once;
         }
 
         private static readonly Dictionary<Type, List<Listener>> listeners = new Dictionary<Type, List<Listener>>();
 
         public static void AddListener<T>(Action<T> handler) where T : BaseEvent
         {
-            Add(handler, false);
-        }
-
-        public static void AddListenerOnce<T>(Action<T> handler) where T : BaseEvent
-        {
-            Add(handler, true);
+            List<Listener> list;
+            if (!listeners.TryGetValue(typeof(T), out list))
+                listeners[typeof(T)] = list = new List<Listener>();
+            list.Add(new Listener { Handler = handler, Invoke = e => handler((T)e) });
         }
 
         public static void RemoveListener<T>(Action<T> handler) where T : BaseEvent
@@ -42,20 +39,9 @@ namespace TaldaRio.Events
 
             foreach (var listener in list.ToArray())
             {
-                if (!list.Contains(listener))
-                    continue;
-                if (listener.Once)
-                    list.Remove(listener);
-                listener.Invoke(evt);
+                if (list.Contains(listener))
+                    listener.Invoke(evt);
             }
-        }
-
-        private static void Add<T>(Action<T> handler, bool once) where T : BaseEvent
-        {
-            List<Listener> list;
-            if (!listeners.TryGetValue(typeof(T), out list))
-                listeners[typeof(T)] = list = new List<Listener>();
-            list.Add(new Listener { Handler = handler, Invoke = e => handler((T)e), Once = once });
         }
     }
 }

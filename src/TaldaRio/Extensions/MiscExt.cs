@@ -56,7 +56,7 @@ namespace TaldaRio.Extensions
         /// <summary>
         /// The names of the enum's members, in the order of their values.
         /// </summary>
-        public static System.Collections.Generic.IEnumerable<string> EnumNames(Type enumType)
+        public static IEnumerable<string> EnumNames(Type enumType)
         {
             return Enum.GetNames(enumType);
         }
