@@ -7,11 +7,11 @@ namespace TaldaRio.Events
     /// </summary>
     public class BaseEvent
     {
+        private readonly Hashtable data;
+
         public BaseEvent(Hashtable data = null)
         {
-            Data = data;
+            this.data = data;
         }
-
-        public Hashtable Data { get; private set; }
     }
 }

@@ -1,17 +1,13 @@
-using System;
 using System.Collections;
 using UnityEngine.SceneManagement;
 
 namespace TaldaRio
 {
-	[Flags]
 	public enum SceneType
 	{
-		None = 0,
-		Login = 1,
-		Lobby = 2,
-		Game = 4,
-		Entry = 8
+		None,
+		Login,
+		Entry
 	}
 
 	/// <summary>
@@ -36,8 +32,11 @@ namespace TaldaRio
 			get { return GetSceneType() == SceneType.Entry; }
 		}
 
-		// A pause popup is on screen (the game does not reconnect behind it)
-		public bool IsPaused { get; set; }
+		// A pause popup is on screen (the game does not reconnect behind it); no scene of the game pauses yet
+		public bool IsPaused
+		{
+			get { return false; }
+		}
 
 		// The error the login scene shows once it is up
 		private static string frontendError;

@@ -5,11 +5,11 @@ namespace TaldaRio.UI.UITypes
     /// </summary>
     public abstract class DataProvider
     {
-        public bool IsDirty { get; private set; }
+        private bool dirty;
 
         protected void SetDirty(bool dirty)
         {
-            IsDirty = dirty;
+            this.dirty = dirty;
         }
     }
 }
