@@ -31,16 +31,16 @@ namespace TaldaRio
 
         public void Get(string url, Action<ResponseData> callback, float timeout = 30f)
         {
-            Get(url, null, callback, timeout);
+            Get(url, null, callback, timeout, null);
         }
 
-        public void Get(string url, Dictionary<string, string> parameters, Action<ResponseData> callback, float timeout = 30f, Dictionary<string, string> headers = null)
+        public void Get(string url, Dictionary<string, string> parameters, Action<ResponseData> callback, float timeout, Dictionary<string, string> headers)
         {
             var request = UnityWebRequest.Get(url.BuildURL(parameters));
             StartCoroutine(Send(request, callback, timeout, headers));
         }
 
-        public void Post(string url, Action<ResponseData> callback, string data, Dictionary<string, string> headers = null, Dictionary<string, string> parameters = null, float timeout = 60f)
+        public void Post(string url, Action<ResponseData> callback, string data, Dictionary<string, string> headers, Dictionary<string, string> parameters, float timeout)
         {
             var request = new UnityWebRequest(url.BuildURL(parameters), UnityWebRequest.kHttpVerbPOST);
             request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(data ?? string.Empty));
