@@ -1,5 +1,5 @@
 // Stands in for the game server's store extension (part of the game server stand-in): "currency.packs" answers
-// the packs handed to it for the requested currency type, echoing the payment method, country and zone asked for.
+// the packs handed to it for the requested currency type.
 using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
@@ -23,8 +23,6 @@ namespace GameServer
 					return;
 				}
 				var answer = new SFSObject();
-				foreach (string key in new[] { "pm", "country", "zone" })
-					if (p.ContainsKey(key)) answer.PutUtfString(key, p.GetUtfString(key));
 				var packs = new SFSArray();
 				foreach (ISFSObject pack in CurrencyPacks)
 					if (pack.GetInt("currencyType") == p.GetInt("currencyType")) packs.AddSFSObject(pack);
