@@ -68,8 +68,9 @@ namespace UnityEngine
 			frameCount++;
 			Input.Advance();
 			if (pendingScene != null) LoadPendingScene();
+			// Like Unity, a behaviour destroyed before its first frame (e.g. in Awake) never starts.
 			foreach (MonoBehaviour mb in behaviours.ToList())
-				if (!mb.destroyed && mb.awoken && !mb.started && mb.isActiveAndEnabled)
+				if (!mb.destroyed && mb.awoken && !mb.started && mb.isActiveAndEnabled && !destroys.Any(d => d.Key == mb || d.Key == mb.gameObject))
 				{
 					mb.started = true;
 					IEnumerator routine = Call(mb, "Start", null) as IEnumerator;
