@@ -21,14 +21,6 @@ namespace Parchis.Tests
                 Assert.Equal("http://127.0.0.1:8765", ProjectSettings.GetGameHost());
                 Assert.Equal("dev", ProjectSettings.GetEnvironmentLabel());
                 Assert.Equal("static.talsavik.com/pre", ProjectSettings.GetCDNUrl());
-
-                // The admin menu's saved environment wins over the file.
-                settings.GameSettings.ProdGameHost = "http://prod.example";
-                PlayerPrefs.SetInt(AdminGameMenu.GetPropKey("environment"), (int)GameController.EnvironmentType.Production);
-                ProjectSettings.ResetCache();
-                Assert.Equal("http://prod.example", ProjectSettings.GetGameHost());
-                Assert.Equal("prod", ProjectSettings.GetEnvironmentLabel());
-                Assert.Equal("static.talsavik.com/pro", ProjectSettings.GetCDNUrl());
             }
             finally
             {
@@ -57,6 +49,44 @@ namespace Parchis.Tests
             }
             // Game, Log, Perf and the settings' own category; the admin-only ones stay hidden.
             Assert.Equal(new[] { 4, 4 }, counts);
+        }
+    }
+
+    // The admin menu's Game Settings, used as a user does, saves the environment that the next start runs on.
+    public class AdminGameSettingsTests : GameHostTests
+    {
+        [Fact]
+        public void SavingAnotherEnvironmentInTheAdminMenuMovesHostLabelAndCdnAndCloseClosesTheMenu()
+        {
+            server.UseLobbyZone();
+            server.Data.Accounts["ana"] = "secret";
+            PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
+            PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
+            // Production on the same stand-in under another name, so that the logout before the restart reaches it
+            string prodHost = server.HttpUrl.Replace("127.0.0.1", "localhost");
+            ProjectSettings.GetInstance().GameSettings.ProdGameHost = prodHost;
+            BundleSettings.GetInstance().Settings.UseStaticCDN = true;
+            LoadEntryScene();
+            Assert.True(Engine.RunUntil(Ready));
+
+            AdminMenu.Open();
+            var menu = Object.FindObjectOfType<AdminMenu>();
+            menu.GetChild<UnityEngine.UI.ScrollRect>("CategoryPanel").content.GetComponentsInChildren<UnityEngine.UI.Button>()
+                .First(b => b.GetComponentInChildren<UnityEngine.UI.Text>().text == AdminGameMenu.MENU_TITLE).onClick.Invoke();
+            var game = Object.FindObjectOfType<AdminGameMenu>();
+            game.environmentDropdown.value = (int)GameController.EnvironmentType.Production;
+            Assert.Equal(prodHost, game.environmentHost.text);
+            game.environmentSaveButton.onClick.Invoke();
+            Assert.True(Engine.RunUntil(() => Engine.QuitRequested));
+
+            ProjectSettings.ResetCache();
+            Assert.Equal(prodHost, ProjectSettings.GetGameHost());
+            Assert.Equal("prod", ProjectSettings.GetEnvironmentLabel());
+            Assert.Equal("static.talsavik.com/pro", ProjectSettings.GetCDNUrl());
+
+            menu.GetChild<UnityEngine.UI.Button>("CloseButton").onClick.Invoke();
+            Engine.Frame();
+            Assert.False(AdminMenu.IsOpen());
         }
     }
 }

@@ -345,7 +345,7 @@ namespace TaldaRio {
 									},
 									loginError => {
 										PSLog.E(CONN_LOG_CATEGORY).Invoke(PSLog.Format(
-											CONN_LOG_CATEGORY, "TalsaVik credentials error: {0}", statusError.DebugText()
+											CONN_LOG_CATEGORY, "TalsaVik credentials error: {0}", loginError.DebugText()
 										));
 										onError(loginError);
 									}

@@ -10,6 +10,7 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> listeners = new List<UnityAction>();
 		public void AddListener(UnityAction call) { listeners.Add(call); }
+		public void Invoke() { foreach (UnityAction a in listeners.ToArray()) a(); }
 	}
 
 	public class UnityEvent<T0>
