@@ -45,6 +45,12 @@ namespace TaldaRio
 			return url;
 		}
 
+		// The store page of another game
+		public static void OpenAppStore(string storeId)
+		{
+			Application.OpenURL("market://details?id=" + storeId);
+		}
+
 		// The store page of the game itself
 		public static void OpenAppPage()
 		{

@@ -139,6 +139,7 @@ namespace Facebook.Unity
         public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null,
             int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
         {
+            FacebookStandIn.AppRequests.Add(new AppRequest { Message = message, To = to == null ? new string[0] : to.ToArray() });
             if (callback != null)
                 callback(Result.FromJson("{\"cancelled\":true}"));
         }
@@ -164,6 +165,12 @@ namespace Facebook.Unity
         }
     }
 
+    public class AppRequest
+    {
+        public string Message;
+        public string[] To;
+    }
+
     /// <summary>What the stand-in answers: set up by a test or a run, never by game code.</summary>
     public static class FacebookStandIn
     {
@@ -173,6 +180,8 @@ namespace Facebook.Unity
         public static readonly Dictionary<string, string> Graph = new Dictionary<string, string>();
         /// <summary>The app link the app was opened with, or null.</summary>
         public static string AppLink;
+        /// <summary>The app requests (invitations) the game sent; the user cancels each dialog.</summary>
+        public static readonly List<AppRequest> AppRequests = new List<AppRequest>();
 
         public static void SetUpAccount(string userId, string token, DateTime expirationTime, params string[] permissions)
         {
@@ -183,6 +192,7 @@ namespace Facebook.Unity
         {
             Account = null;
             Graph.Clear();
+            AppRequests.Clear();
             AppLink = null;
             AccessToken.CurrentAccessToken = null;
             FB.IsInitialized = false;

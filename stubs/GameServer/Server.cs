@@ -30,6 +30,7 @@ namespace GameServer
 			SfsPort = sfsPort;
 			AddUserConfigRoutes();
 			AddConnectionRoutes();
+			AddOtherGamesRoutes();
 		}
 
 		public int HttpPort { get; private set; }

@@ -38,6 +38,21 @@ namespace TaldaRio.Extensions
             return hash == null ? def : Get(hash, key, def);
         }
 
+        public static string GetString(this Hashtable hash, object key, string def)
+        {
+            return Get(hash, key, def);
+        }
+
+        public static int GetInt(this Hashtable hash, object key, int def)
+        {
+            return Get(hash, key, def);
+        }
+
+        public static bool GetBool(this Hashtable hash, object key, bool def)
+        {
+            return Get(hash, key, def);
+        }
+
         public static string ToJSONString(this Hashtable hash)
         {
             return JsonConvert.SerializeObject(hash);

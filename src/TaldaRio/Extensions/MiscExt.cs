@@ -121,12 +121,6 @@ namespace TaldaRio.Extensions
             yield return new WaitForSeconds(seconds);
             action();
         }
-
-        public static void SetSortingLayerRecursively(this GameObject obj, string layer)
-        {
-            foreach (Renderer renderer in obj.GetComponentsInChildren<Renderer>(true))
-                renderer.sortingLayerName = layer;
-        }
     }
 
     public static class TimeDateExt

@@ -17,6 +17,13 @@ namespace TaldaRio.Extensions
             return string.Equals(str, other, StringComparison.OrdinalIgnoreCase);
         }
 
+        // "true" (any case) is true, anything else false
+        public static bool ToBool(this string str)
+        {
+            bool value;
+            return bool.TryParse(str, out value) && value;
+        }
+
         /// <summary>
         /// The enum member named by the string; throws when there is none.
         /// </summary>

@@ -15,6 +15,12 @@ namespace TaldaRio
 
 		public bool Disabled { get; private set; }
 
+		// The sprite the button is drawn with
+		public tk2dBaseSprite CurrentSprite
+		{
+			get { return GetComponent<tk2dBaseSprite>(); }
+		}
+
 		public void Disable()
 		{
 			Disabled = true;

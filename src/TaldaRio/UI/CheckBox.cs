@@ -7,7 +7,21 @@ namespace TaldaRio
 	/// </summary>
 	public class CheckBox : Button
 	{
-		public bool Checked { get; private set; }
+		public bool Checked
+		{
+			get { return isChecked; }
+			private set
+			{
+				isChecked = value;
+				ShowState();
+			}
+		}
+
+		private bool isChecked;
+
+		private string spriteName;
+
+		private string checkedSpriteName;
 
 		public bool IsChecked()
 		{
@@ -17,6 +31,23 @@ namespace TaldaRio
 		public void SetChecked(bool value, bool immediate)
 		{
 			Checked = value;
+		}
+
+		// Draws the box with the sprite, or with the checked one while checked
+		public void UpdateSprite(string spriteName, string checkedSpriteName = null)
+		{
+			this.spriteName = spriteName;
+			this.checkedSpriteName = checkedSpriteName ?? spriteName;
+			ShowState();
+		}
+
+		private void ShowState()
+		{
+			tk2dBaseSprite sprite = CurrentSprite;
+			if (sprite != null && spriteName != null)
+			{
+				sprite.SetSprite(Checked ? checkedSpriteName : spriteName);
+			}
 		}
 
 		public void Check()

@@ -88,6 +88,19 @@ namespace TaldaRio
 			}
 		}
 
+		// Sorting orders between two popups of the stack
+		private const int SORTING_ORDER_STEP = 100;
+
+		// Draws the popup's renderers, also those added after it opened, at its place in the stack of open containers
+		public void UpdateSortingOrder()
+		{
+			int order = openWidgetContainers.IndexOf(this) * SORTING_ORDER_STEP;
+			foreach (Renderer renderer in gameObject.GetComponentsInChildren<Renderer>(true))
+			{
+				renderer.sortingOrder = order + renderer.sortingOrder % SORTING_ORDER_STEP;
+			}
+		}
+
 		public virtual void Close()
 		{
 			if (closing)

@@ -1,4 +1,6 @@
+using System;
 using System.Collections;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace TaldaRio
@@ -37,6 +39,17 @@ namespace TaldaRio
 		{
 			get { return false; }
 		}
+
+		// The badge that menus copy to show unread notifications
+		public GameObject NotifyIconTemplate;
+
+		// Sorting orders the corner menu rises by over the chat while it is open
+		public int ChatBaseSortlingLayer = 100;
+
+		// Each counter gives its unread notifications; UpdateNotifications tells the total
+		public event Func<int> OnGatherUnreadCount;
+
+		public event Action<int> OnNoticicationsUpdated;
 
 		// The error the login scene shows once it is up
 		private static string frontendError;
@@ -78,6 +91,27 @@ namespace TaldaRio
 		public IEnumerator ShowCampaigns(CampaignZone zone)
 		{
 			yield break;
+		}
+
+		public void UpdateNotifications()
+		{
+			int count = 0;
+			if (OnGatherUnreadCount != null)
+			{
+				foreach (Func<int> counter in OnGatherUnreadCount.GetInvocationList())
+				{
+					count += counter();
+				}
+			}
+			if (OnNoticicationsUpdated != null)
+			{
+				OnNoticicationsUpdated(count);
+			}
+		}
+
+		public void OpenInbox()
+		{
+			OpenPopup<PopupInbox>();
 		}
 
 		// Loads the current scene again

@@ -11,6 +11,13 @@ namespace TaldaRio
     }
 
     /// <summary>
+    /// Flag: the singleton is spawned on its own GameObject on first use, unless the scene holds one.
+    /// </summary>
+    public sealed class ShowInHierarchy
+    {
+    }
+
+    /// <summary>
     /// Flag: the singleton lives in the scene's hierarchy and is never spawned; Instance is null until it awakes.
     /// </summary>
     public sealed class ShowInHierarchyNoSpawn
