@@ -170,6 +170,16 @@ namespace TaldaRio
             smartfox.Send(new ExtensionRequest("currency.packs", parameters));
         }
 
+        /// <summary>
+        /// Asks the store for its items of an equipment type; "store.itemsByEquipmentType" answers with them.
+        /// </summary>
+        public void RequestItemsByEquipmentType(string equipmentType)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutUtfString("equipmentType", equipmentType);
+            smartfox.Send(new ExtensionRequest("store.itemsByEquipmentType", parameters));
+        }
+
         public bool SendLogout()
         {
             if (!IsLoggedIn)

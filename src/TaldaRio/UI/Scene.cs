@@ -109,6 +109,12 @@ namespace TaldaRio
 			}
 		}
 
+		// The store of power-ups, which asks the server for them
+		public void RequestPowerUpItems()
+		{
+			OpenPopupUnique<PopupPowerUps>();
+		}
+
 		public void OpenInbox()
 		{
 			OpenPopup<PopupInbox>();
