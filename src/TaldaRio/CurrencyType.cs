@@ -1,3 +1,5 @@
+using System;
+
 namespace TaldaRio
 {
     /// <summary>
@@ -7,5 +9,14 @@ namespace TaldaRio
     {
         Coins = 0,
         Credits = 1
+    }
+
+    public static class CurrencyTypeConv
+    {
+        // The currency of the server's number, or null for one the game does not know
+        public static CurrencyType? FromInt(int value)
+        {
+            return Enum.IsDefined(typeof(CurrencyType), value) ? (CurrencyType)value : (CurrencyType?)null;
+        }
     }
 }

@@ -55,6 +55,11 @@ namespace TaldaRio
         public bool IsInRoom { get { return IsLoggedIn && smartfox.LastJoinedRoom != null; } }
         public bool UserVariablesInitialized { get; private set; }
 
+        /// <summary>
+        /// The player, with the variables the zone sets after the login.
+        /// </summary>
+        public readonly Player Player = new Player();
+
         // The client holds a connection, whether or not the network still carries it
         public bool IsTheoreticallyConnected { get { return IsConnected; } }
 
@@ -163,10 +168,17 @@ namespace TaldaRio
         /// <summary>
         /// Asks the store for the packs of a currency; "currency.packs" answers with them.
         /// </summary>
-        public void RequestCurrencyPacks(CurrencyType currencyType)
+        // The payment method, country and zone, when given, go with the request; the answer carries the zone back.
+        public void RequestCurrencyPacks(CurrencyType currencyType, string pm = null, string country = null, string zone = null)
         {
             ISFSObject parameters = new SFSObject();
             parameters.PutInt("currencyType", (int)currencyType);
+            if (pm != null)
+                parameters.PutUtfString("pm", pm);
+            if (country != null)
+                parameters.PutUtfString("country", country);
+            if (zone != null)
+                parameters.PutUtfString("zone", zone);
             smartfox.Send(new ExtensionRequest("currency.packs", parameters));
         }
 
@@ -286,6 +298,7 @@ namespace TaldaRio
                     break;
                 case USER_VARIABLES_INITIALIZED:
                     UserVariablesInitialized = true;
+                    Player.UserVariables = new UserVariables(evt.Params);
                     break;
             }
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Sfs2X.Entities.Data;
 using TaldaRio.FacebookSDK;
 using TaldaRio.UI.UITypes;
 using XUPorterJSON;
@@ -98,6 +99,15 @@ namespace TaldaRio
         private void Start()
         {
             Connection.SetupCallbacks();
+            Client.RegisterServerListener(this, "currency.packs", OnCurrencyPacks);
+        }
+
+        // The packs the player asked for open the store; the answer to a request of a zone goes to its requester
+        private void OnCurrencyPacks(ServerCommand command)
+        {
+            ISFSObject answer = (ISFSObject)command.SmartFoxEvent.Params["params"];
+            if (!answer.ContainsKey("zone"))
+                Popup.Open<PopupStore>(p => p.Init(answer), null, null);
         }
 
         // A connection job started or ended: once the connection is ready, the player's prefs are loaded

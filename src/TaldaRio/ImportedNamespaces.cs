@@ -1,4 +1,4 @@
-// Namespaces that joined files import (ProjectSettings, TalsavikConnection, StoreControllerInitializedEvent);
+// Namespaces that joined files import (ProjectSettings, TalsavikConnection);
 // none of their types is part of this build.
 namespace TaldaRio.MultithreadingUtils
 {
@@ -9,9 +9,5 @@ namespace TaldaRio.UI.Panel
 }
 
 namespace TaldaRio.GorillaAccountDemo
-{
-}
-
-namespace TaldaRio.PaymentSystem.Interface
 {
 }

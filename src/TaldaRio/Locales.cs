@@ -37,5 +37,12 @@ namespace TaldaRio
 			}
 			return args.Length == 0 ? text : string.Format(text, args);
 		}
+
+		// The text of the key, or def when it has no text
+		public string GetDefault(string key, string def)
+		{
+			string text;
+			return texts.TryGetValue(key, out text) ? text : def;
+		}
 	}
 }

@@ -44,7 +44,7 @@ public class StoreBandWidget : WidgetContainer {
 
       if (amount >= divZeroLimit) {
         int divisorToZero = Convert.ToInt32(Mathf.Pow(10, Mathf.RoundToInt(Mathf.Log10(amount)) - 1));
-        amount = Mathf.RoundToInt(amount / divisorToZero) * divisorToZero;
+        amount = Mathf.RoundToInt((float)amount / divisorToZero) * divisorToZero;
       }
 
       int freeCoins = (initialAmount - amount);

@@ -1,5 +1,5 @@
 // Stands in for the game server's store extension (part of the game server stand-in): "currency.packs" answers
-// the packs handed to it for the requested currency type.
+// the packs handed to it for the requested currency type, with the request's payment method and zone.
 using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
@@ -27,6 +27,8 @@ namespace GameServer
 				foreach (ISFSObject pack in CurrencyPacks)
 					if (pack.GetInt("currencyType") == p.GetInt("currencyType")) packs.AddSFSObject(pack);
 				answer.PutSFSArray("cp", packs);
+				foreach (string key in new[] { "pm", "zone" })
+					if (p.ContainsKey(key)) answer.PutUtfString(key, p.GetUtfString(key));
 				Push(user, "currency.packs", answer);
 			};
 		}

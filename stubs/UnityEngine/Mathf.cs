@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Mathf (Unity engine): float maths.
+// Stand-in for UnityEngine.Mathf and UnityEngine.Random (Unity engine): float maths, random ints.
 using System;
 
 namespace UnityEngine
@@ -22,6 +22,18 @@ namespace UnityEngine
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static float Log10(float f) { return (float)Math.Log10(f); }
+		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
+	}
+}
+
+namespace UnityEngine
+{
+	public static class Random
+	{
+		static readonly System.Random random = new System.Random();
+
+		// An int from min up to max, max left out
+		public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
 	}
 }

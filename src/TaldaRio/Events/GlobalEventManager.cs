@@ -24,6 +24,18 @@ namespace TaldaRio.Events
             list.Add(new Listener { Handler = handler, Invoke = e => handler((T)e) });
         }
 
+        // The handler gets the next event of the class only
+        public static void AddListenerOnce<T>(Action<T> handler) where T : BaseEvent
+        {
+            Action<T> once = null;
+            once = e =>
+            {
+                RemoveListener(once);
+                handler(e);
+            };
+            AddListener(once);
+        }
+
         public static void RemoveListener<T>(Action<T> handler) where T : BaseEvent
         {
             List<Listener> list;

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace TaldaRio.Extensions
@@ -15,6 +16,27 @@ namespace TaldaRio.Extensions
                 copy.Add(item.GenerateCopy());
             }
             return copy;
+        }
+
+        /// <summary>
+        /// The item with the least key, or def when there is none.
+        /// </summary>
+        public static T MinOnOrDef<T>(this IEnumerable<T> items, T def, Func<T, int> key)
+        {
+            var min = def;
+            var minKey = int.MaxValue;
+            var found = false;
+            foreach (var item in items)
+            {
+                var k = key(item);
+                if (!found || k < minKey)
+                {
+                    min = item;
+                    minKey = k;
+                    found = true;
+                }
+            }
+            return min;
         }
     }
 }

@@ -84,6 +84,14 @@ namespace TaldaRio.Extensions
             return dict.TryGetValue(key, out value) ? value : def;
         }
 
+        /// <summary>
+        /// The number with the thousands separators of the player's culture.
+        /// </summary>
+        public static string ToStringLocale(this int value)
+        {
+            return value.ToString("N0", CultureInfo.CurrentCulture);
+        }
+
         public static T? Box<T>(this T value) where T : struct
         {
             return value;

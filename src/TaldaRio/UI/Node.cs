@@ -28,9 +28,16 @@ namespace TaldaRio
 
 		#region LIFE CYCLE
 
+		// Raised once OnAwake has run
+		public event Action OnPostAwake;
+
 		void Awake()
 		{
 			OnAwake();
+			if (OnPostAwake != null)
+			{
+				OnPostAwake();
+			}
 		}
 
 		void Start()
@@ -226,6 +233,21 @@ namespace TaldaRio
 		{
 			Component component = target.GetComponent(typeof(T));
 			return component == null ? default(T) : (T)(object)component;
+		}
+
+		#endregion
+
+		#region ACTIONS
+
+		// Runs the action on this node's transform; false when the node is not active
+		public bool RunAction(NodeAction action)
+		{
+			if (!isActiveAndEnabled)
+			{
+				return false;
+			}
+			StartCoroutine(action.Run(transform));
+			return true;
 		}
 
 		#endregion

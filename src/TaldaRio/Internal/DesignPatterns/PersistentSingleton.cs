@@ -18,6 +18,13 @@ namespace TaldaRio
     }
 
     /// <summary>
+    /// Flag: the singleton is spawned on its own GameObject, kept out of the hierarchy's view.
+    /// </summary>
+    public sealed class HideInHierarchy
+    {
+    }
+
+    /// <summary>
     /// A MonoBehaviour singleton on its own GameObject that survives scene loads.
     /// Instance finds the one in the scene or spawns it on first use.
     /// </summary>

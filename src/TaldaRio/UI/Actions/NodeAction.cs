@@ -1,0 +1,129 @@
+using System.Collections;
+using UnityEngine;
+
+namespace TaldaRio
+{
+	/// <summary>
+	/// A change of a node's transform over time (Node.RunAction), eased by its Interpolator.
+	/// </summary>
+	public abstract class NodeAction
+	{
+		public Interpolator Interpolator { get; set; }
+
+		private readonly float duration;
+
+		protected NodeAction(float duration)
+		{
+			this.duration = duration;
+		}
+
+		protected virtual void Begin(Transform target)
+		{
+		}
+
+		// t goes from 0 to 1, eased
+		protected virtual void Step(Transform target, float t)
+		{
+		}
+
+		internal virtual IEnumerator Run(Transform target)
+		{
+			Begin(target);
+			for (float elapsed = 0f; elapsed < duration; elapsed += Time.deltaTime)
+			{
+				float t = elapsed / duration;
+				Step(target, Interpolator == null ? t : Interpolator.Apply(t));
+				yield return null;
+			}
+			Step(target, 1f);
+		}
+	}
+
+	public class NodeActionScaleTo : NodeAction
+	{
+		private readonly float scale;
+
+		private readonly bool relative;
+
+		private Vector3 from, to;
+
+		// relative: the scale multiplies the node's scale at the start
+		public NodeActionScaleTo(float duration, float scale, bool relative) : base(duration)
+		{
+			this.scale = scale;
+			this.relative = relative;
+		}
+
+		protected override void Begin(Transform target)
+		{
+			from = target.localScale;
+			to = relative ? from * scale : new Vector3(scale, scale, scale);
+		}
+
+		protected override void Step(Transform target, float t)
+		{
+			target.localScale = from + (to - from) * t;
+		}
+	}
+
+	public class NodeActionSequence : NodeAction
+	{
+		private readonly NodeAction[] actions;
+
+		public NodeActionSequence(NodeAction[] actions) : base(0f)
+		{
+			this.actions = actions;
+		}
+
+		internal override IEnumerator Run(Transform target)
+		{
+			foreach (NodeAction action in actions)
+			{
+				IEnumerator run = action.Run(target);
+				while (run.MoveNext())
+				{
+					yield return run.Current;
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// An easing of the time of an action.
+	/// </summary>
+	public abstract class Interpolator
+	{
+		public abstract float Apply(float t);
+
+		public class BounceOut : Interpolator
+		{
+			public override float Apply(float t)
+			{
+				if (t < 1f / 2.75f)
+				{
+					return 7.5625f * t * t;
+				}
+				if (t < 2f / 2.75f)
+				{
+					t -= 1.5f / 2.75f;
+					return 7.5625f * t * t + 0.75f;
+				}
+				if (t < 2.5f / 2.75f)
+				{
+					t -= 2.25f / 2.75f;
+					return 7.5625f * t * t + 0.9375f;
+				}
+				t -= 2.625f / 2.75f;
+				return 7.5625f * t * t + 0.984375f;
+			}
+		}
+
+		public class BounceIn : Interpolator
+		{
+			public override float Apply(float t)
+			{
+				return 1f - new BounceOut().Apply(1f - t);
+			}
+		}
+	}
+}
