@@ -149,6 +149,21 @@ namespace TaldaRio
             return true;
         }
 
+        public static GameClient Get()
+        {
+            return Instance;
+        }
+
+        /// <summary>
+        /// Asks for the profile of a user; the server answers with the profile.
+        /// </summary>
+        public void RequestUserProfile(long idUser)
+        {
+            SFSObject parameters = new SFSObject();
+            parameters.PutLong("idUser", idUser);
+            smartfox.Send(new ExtensionRequest("user.profile", parameters));
+        }
+
         public void RequestLobbyAction(string action, int? value, int? target)
         {
             ISFSObject parameters = new SFSObject();

@@ -64,6 +64,12 @@ namespace TaldaRio
 
         public TalsavikConnection Connection { get; private set; }
 
+        // The download cache that the entry view puts beside GameController
+        public DownloadController DownloadController { get; private set; }
+
+        // The game host's global properties are in
+        public bool globalSerivicesStarted;
+
         public FacebookController FBController { get; private set; }
 
         public string Platform
@@ -93,6 +99,7 @@ namespace TaldaRio
                 return;
             Connection = gameObject.AddComponent<TalsavikConnection>();
             FBController = gameObject.AddComponent<FacebookController>();
+            DownloadController = GetComponent<DownloadController>();
         }
 
         private void Start()
@@ -117,6 +124,7 @@ namespace TaldaRio
                     received[property["name"]] = property["value"];
             }
             globalProperties = received;
+            globalSerivicesStarted = true;
         }
 
         // A global property, or the key inside the property named group (and inside its member subgroup)

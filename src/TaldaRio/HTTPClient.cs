@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 using TaldaRio.Extensions;
+using UnityEngine;
 using UnityEngine.Networking;
 
 namespace TaldaRio
@@ -29,15 +30,17 @@ namespace TaldaRio
             }
         }
 
-        public void Get(string url, Action<ResponseData> callback, float timeout = 30f)
+        // The request's WWW gives its raw reply (bytes, texture) to the callback's caller
+        public WWW Get(string url, Action<ResponseData> callback, float timeout = 30f)
         {
-            Get(url, null, callback, timeout, null);
+            return Get(url, null, callback, timeout, null);
         }
 
-        public void Get(string url, Dictionary<string, string> parameters, Action<ResponseData> callback, float timeout, Dictionary<string, string> headers)
+        public WWW Get(string url, Dictionary<string, string> parameters, Action<ResponseData> callback, float timeout, Dictionary<string, string> headers)
         {
             var request = UnityWebRequest.Get(url.BuildURL(parameters));
             StartCoroutine(Send(request, callback, timeout, headers));
+            return new WWW(request);
         }
 
         public void Post(string url, Action<ResponseData> callback, string data, Dictionary<string, string> headers, Dictionary<string, string> parameters, float timeout)

@@ -1,3 +1,7 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using TaldaRio.Extensions;
 using UnityEngine;
 
 namespace TaldaRio
@@ -43,6 +47,62 @@ namespace TaldaRio
 				url = url.Length == 0 ? part : url.TrimEnd('/') + "/" + part.TrimStart('/');
 			}
 			return url;
+		}
+
+		public static long GetCurrentUnixTimestampSeconds()
+		{
+			return System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+
+		public static T[] GetValues<T>()
+		{
+			return (T[])System.Enum.GetValues(typeof(T));
+		}
+
+		// Throws ArgumentException when the name is not one of the enum's
+		public static T EnumFromString<T>(string name)
+		{
+			return (T)System.Enum.Parse(typeof(T), name);
+		}
+
+		public static void WriteToFile(string fileName, byte[] bytes)
+		{
+			File.WriteAllBytes(fileName, bytes);
+		}
+
+		public static bool WriteToFile(string fileName, Hashtable hash)
+		{
+			File.WriteAllText(fileName, hash.ToJSONString());
+			return true;
+		}
+
+		// The file's bytes, or null when there is no such file
+		public static byte[] ReadFromFile(string fileName)
+		{
+			return File.Exists(fileName) ? File.ReadAllBytes(fileName) : null;
+		}
+
+		// The JSON object in the file, or null when there is no such file
+		public static Hashtable ReadHashFromFile(string fileName)
+		{
+			return File.Exists(fileName) ? File.ReadAllText(fileName).FromJSONString() : null;
+		}
+
+		// A loaded texture as it is, or the image file's bytes loaded into a new texture (null if they are no image)
+		public static Texture2D LoadOrCastTexture(object data, string url)
+		{
+			Texture2D texture = data as Texture2D;
+			byte[] bytes = data as byte[];
+			if (texture == null && bytes != null)
+			{
+				texture = new Texture2D(2, 2);
+				texture.name = url;
+				if (!texture.LoadImage(bytes))
+				{
+					return null;
+				}
+			}
+			return texture;
 		}
 
 		// The store page of the game itself

@@ -23,8 +23,17 @@ namespace GameServer
 			ContentType = contentType;
 		}
 
+		public HttpResponse(int status, byte[] bytes, string contentType)
+		{
+			Status = status;
+			Bytes = bytes;
+			ContentType = contentType;
+		}
+
 		public int Status { get; private set; }
 		public string Body { get; private set; }
+		// A binary body, sent instead of Body
+		public byte[] Bytes { get; private set; }
 		public string ContentType { get; private set; }
 	}
 }

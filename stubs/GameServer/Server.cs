@@ -42,6 +42,7 @@ namespace GameServer
 			http = new HttpListener();
 			http.Prefixes.Add(HttpUrl + "/");
 			http.Start();
+			Data.GlobalProperties[CDN_URL_PROP] = HttpUrl + CDN_ROOT;
 			StartThread(HttpLoop);
 			StartSfs();
 		}
@@ -88,7 +89,7 @@ namespace GameServer
 					return;
 				}
 				HttpResponse res = Answer(ctx.Request);
-				byte[] body = Encoding.UTF8.GetBytes(res.Body ?? "");
+				byte[] body = res.Bytes ?? Encoding.UTF8.GetBytes(res.Body ?? "");
 				try
 				{
 					ctx.Response.StatusCode = res.Status;
@@ -131,8 +132,8 @@ namespace GameServer
 						return new HttpResponse(500, e.Message, "text/plain");
 					}
 				}
+				return Cdn(req.Path);
 			}
-			return new HttpResponse(404, "", "text/plain");
 		}
 
 		private static Dictionary<string, string> Match(string[] pattern, string[] segments)

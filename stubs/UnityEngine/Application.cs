@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Application and LogType (Unity engine): a playing, non-editor player;
-// Quit and OpenURL are recorded on Engine.
+// Quit and OpenURL are recorded on Engine; the persistent data folder is a fresh one after each Engine.Reset.
 using System.IO;
 
 namespace UnityEngine
@@ -21,6 +21,17 @@ namespace UnityEngine
 
 		static string dataPath;
 
+		// Drops the persistent data folder, so that the next run starts with none
+		internal static void ResetData()
+		{
+			if (dataPath != null && Directory.Exists(dataPath))
+			{
+				try { Directory.Delete(dataPath, true); }
+				catch (IOException) { }
+			}
+			dataPath = null;
+		}
+
 		public static bool isPlaying { get { return true; } }
 		public static bool isEditor { get { return false; } }
 		public static string identifier { get { return "com.taldario.parchis"; } }
@@ -30,7 +41,7 @@ namespace UnityEngine
 			{
 				if (dataPath == null)
 				{
-					dataPath = Path.Combine(Path.GetTempPath(), "parchis-data");
+					dataPath = Path.Combine(Path.GetTempPath(), "parchis-data-" + System.Guid.NewGuid().ToString("N"));
 					Directory.CreateDirectory(dataPath);
 				}
 				return dataPath;

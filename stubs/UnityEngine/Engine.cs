@@ -41,6 +41,7 @@ namespace UnityEngine
 			time = unscaledTime = 0;
 			frameCount = 0;
 			PlayerPrefs.DeleteAll();
+			Application.ResetData();
 			QuitRequested = false;
 			OpenedUrls.Clear();
 			Input.Clear();

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine.Renderer (Unity engine): holds its sorting values and bounds; nothing is drawn.
+// Stand-in for UnityEngine.Renderer, SpriteRenderer, Sprite and Rect (Unity engine): renderers hold their sorting
+// values, bounds and sprite; a sprite holds its texture; nothing is drawn.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -6,5 +7,33 @@ namespace UnityEngine
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
 		public Bounds bounds;
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		{
+			return new Sprite { texture = texture };
+		}
+	}
+
+	public struct Rect
+	{
+		public float x, y, width, height;
+
+		public Rect(float x, float y, float width, float height)
+		{
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
 	}
 }

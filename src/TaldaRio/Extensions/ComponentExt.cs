@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace TaldaRio.Extensions
@@ -7,6 +8,32 @@ namespace TaldaRio.Extensions
         public static void SetActive(this Component component, bool active)
         {
             component.gameObject.SetActive(active);
+        }
+
+        public static T GetOrAddComponent<T>(this Component component) where T : Component
+        {
+            T found = component.GetComponent<T>();
+            return found != null ? found : component.gameObject.AddComponent<T>();
+        }
+
+        // The direct children, in order
+        public static IEnumerable<Transform> Children(this Transform transform)
+        {
+            for (int i = 0; i < transform.childCount; i++)
+                yield return transform.GetChild(i);
+        }
+
+        // The sorting layer and order of the object's renderer (the default ones when it has none)
+        public static string GetSortingLayer(this Component component)
+        {
+            Renderer renderer = component.GetComponent<Renderer>();
+            return renderer != null ? renderer.sortingLayerName : "Default";
+        }
+
+        public static int GetSortingOrder(this Component component)
+        {
+            Renderer renderer = component.GetComponent<Renderer>();
+            return renderer != null ? renderer.sortingOrder : 0;
         }
     }
 }

@@ -102,6 +102,12 @@ namespace TaldaRio.Extensions
             return (value.ToByte(CultureInfo.InvariantCulture) & flag) == flag;
         }
 
+        // Calls the function if there is one; null otherwise
+        public static object SafeApply(this Func<bool, object, object> func, bool arg1, object arg2)
+        {
+            return func == null ? null : func(arg1, arg2);
+        }
+
         public static void SafeInvoke<T1, T2>(this Action<T1, T2> action, T1 arg1, T2 arg2)
         {
             if (action != null)
@@ -120,6 +126,16 @@ namespace TaldaRio.Extensions
         {
             yield return new WaitForSeconds(seconds);
             action();
+        }
+
+        public static void SetSortingLayer(this GameObject obj, string layer)
+        {
+            obj.GetComponent<Renderer>().Map(r => r.sortingLayerName = layer);
+        }
+
+        public static void SetSortingOrder(this GameObject obj, int order)
+        {
+            obj.GetComponent<Renderer>().Map(r => r.sortingOrder = order);
         }
 
         public static void SetSortingLayerRecursively(this GameObject obj, string layer)

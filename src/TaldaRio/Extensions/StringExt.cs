@@ -4,6 +4,13 @@ namespace TaldaRio.Extensions
 {
     public static class StringExt
     {
+        // The SHA1 of the UTF-8 text, in lower-case hex
+        public static string GenerateSHA1(this string str)
+        {
+            using (var sha1 = System.Security.Cryptography.SHA1.Create())
+                return System.BitConverter.ToString(sha1.ComputeHash(System.Text.Encoding.UTF8.GetBytes(str))).Replace("-", "").ToLowerInvariant();
+        }
+
         /// <summary>
         /// A copy of the string (null stays null).
         /// </summary>

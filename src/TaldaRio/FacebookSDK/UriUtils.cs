@@ -27,7 +27,10 @@ namespace TaldaRio.FacebookSDK
             return args;
         }
     }
+}
 
+namespace TaldaRio
+{
     public static class StringUtils
     {
         public static string Capitalize(string text)

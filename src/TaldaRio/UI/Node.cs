@@ -181,6 +181,19 @@ namespace TaldaRio
 			return child == null ? default(T) : GetWidget<T>(child);
 		}
 
+		// Shows the image at url on the target (a RemoteSprite of its own); onLoadFinished gets the target
+		public void DownloadImage(string url, GameObject target, DownloadController.CacheType cacheType, object cacheValue = null, Vector2 size = default(Vector2), Action<bool, GameObject> onLoadFinished = null)
+		{
+			RemoteSprite remote = target.GetComponent<RemoteSprite>() ?? target.AddComponent<RemoteSprite>();
+			remote.Download(url, cacheType, cacheValue, delegate(bool success)
+			{
+				if (onLoadFinished != null)
+				{
+					onLoadFinished(success, target);
+				}
+			});
+		}
+
 		public tk2dTextMesh GetChildLabel(string name)
 		{
 			return GetChildWidget<tk2dTextMesh>(name);

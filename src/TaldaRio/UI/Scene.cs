@@ -92,6 +92,11 @@ namespace TaldaRio
 			InputBlocked = true;
 		}
 
+		public bool IsLoadingPopupOpen
+		{
+			get { return IsPopupOpen<PopupLoading>(null); }
+		}
+
 		public bool IsPopupOpen<T>(string tag) where T : Popup
 		{
 			return Popup.Find<T>(tag) != null;

@@ -1,4 +1,5 @@
 using System;
+using TaldaRio.Events;
 using UnityEngine.SceneManagement;
 
 namespace TaldaRio
@@ -63,6 +64,7 @@ namespace TaldaRio
 		{
 			IsTraveling = false;
 			WidgetContainer.InputBlocked = false;
+			GlobalEventManager.TriggerEvent(new AppLifeCycleTravelCompletedEvent(SceneManager.GetActiveScene().name));
 			Action arrived = onArrived;
 			onArrived = null;
 			if (arrived != null)

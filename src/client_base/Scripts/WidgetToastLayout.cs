@@ -25,7 +25,7 @@ public class WidgetToastLayout
 	{
 		Node orAddComponent = toast.transform.Find("LayoutAchievement").GetOrAddComponent<Node>();
 		OnlyShow(orAddComponent.transform);
-		GameObject spriteAchievement = orAddComponent.GetGameObject("SpriteAchievement");
+		GameObject spriteAchievement = orAddComponent.GetChildGameObject("SpriteAchievement");
 		tk2dTextMesh labelAchievementName = orAddComponent.GetChildLabel("LabelAchievementName");
 		tk2dTextMesh labelPoints = orAddComponent.GetChildLabel("LeftPoints/LabelPoints");
 		tk2dTextMesh labelCoins = orAddComponent.GetChildLabel("RightCoins/LabelCoins");
@@ -44,7 +44,7 @@ public class WidgetToastLayout
 			{
 				if (achievement.benefits[i].IsCoins())
 				{
-					toast.transform.FindChild("RightCoins").SetActive(true);
+					transform.SetActive(true);
 					labelCoins.text = achievement.benefits[i].GetValue().ToString();
 				}
 			}

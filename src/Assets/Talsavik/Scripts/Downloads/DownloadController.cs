@@ -145,6 +145,7 @@ namespace TaldaRio
         private void OnDestroy()
         {
             GameController.UnregisterUpdateCallback(this);
+            GlobalEventManager.RemoveListener<AppLifeCycleTravelCompletedEvent>(Initialize);
         }
 
         public void HandleUpdate()
