@@ -96,7 +96,6 @@ namespace TaldaRio
 			if (texture == null && bytes != null)
 			{
 				texture = new Texture2D(2, 2);
-				texture.name = url;
 				if (!texture.LoadImage(bytes))
 				{
 					return null;
