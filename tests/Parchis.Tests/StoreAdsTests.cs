@@ -94,8 +94,7 @@ public class StoreAdsTests : GameHostTests
 	public void SpecialOfferShowsAFirstCoinPackWhenTheStoreIsReadyAndBuysItUnpaid()
 	{
 		server.Data.GlobalProperties["show_special_offer_sticker"] = true;
-		server.Data.GlobalProperties["static_content_server_url"] = server.HttpUrl;
-		server.Route("GET", "/graphicsResources/mobile/parchis/widgets/special_offer_bg", r => new HttpResponse(200, "", "image/png"));
+		server.CdnFiles["graphicsResources/mobile/parchis/widgets/special_offer_bg/1x/image.png"] = DownloadToastTests.Png(1, 1);
 		StartAsAna();
 		var offer = Object.Instantiate(Resources.Load<GameObject>("Widgets/WidgetSpecialOffer")).GetComponent<WidgetSpecialOffer>();
 		offer.ShowWidgetWhenReady();
