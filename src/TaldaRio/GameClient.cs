@@ -160,10 +160,20 @@ namespace TaldaRio
         }
 
         /// <summary>
-        /// Asks for the profile of a user; the server answers with the profile.
+        /// Asks for the profile of a user; the server's answer goes to onProfile, or without one opens the profile popup.
         /// </summary>
-        public void RequestUserProfile(long idUser)
+        public void RequestUserProfile(long idUser, Action<ISFSObject> onProfile = null)
         {
+            object listener = new object();
+            RegisterServerListener(listener, "user.profile", command =>
+            {
+                UnregisterServerListener(listener, "user.profile");
+                ISFSObject profile = (ISFSObject)command.SmartFoxEvent.Params["params"];
+                if (onProfile != null)
+                    onProfile(profile);
+                else
+                    Node.CurrentScene.OpenPopup<PopupProfile>(p => p.Init(profile));
+            });
             SFSObject parameters = new SFSObject();
             parameters.PutLong("idUser", idUser);
             smartfox.Send(new ExtensionRequest("user.profile", parameters));
