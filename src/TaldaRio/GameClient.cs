@@ -84,6 +84,8 @@ namespace TaldaRio
             smartfox = new SmartFox();
             foreach (var type in smartfoxEvents)
                 smartfox.AddEventListener(type, OnSmartFoxEvent);
+            RegisterServerListener(this, "lobby.pong", OnLobbyPong);
+            RegisterServerListener(this, "friends.matchList", OnFriendList);
         }
 
         protected virtual void OnShutdown()
@@ -183,6 +185,125 @@ namespace TaldaRio
             IsLoggedIn = true;
             var data = evt.Params["data"] as ISFSObject;
             isPlayerAdmin = data != null && data.ContainsKey("isAdmin") && data.GetBool("isAdmin");
+            IsNewPlayer = data != null && data.ContainsKey("newPlayer") && data.GetBool("newPlayer");
+            InitialCoins = data != null && data.ContainsKey("initialCoins") ? data.GetInt("initialCoins") : 0;
+            ShowRatePopup = data != null && data.ContainsKey("ratePopup") && data.GetBool("ratePopup");
+        }
+
+        public bool IsNewPlayer { get; set; }
+        public int InitialCoins { get; private set; }
+        // The lobby may ask for a rating (once per game version)
+        public bool ShowRatePopup { get; set; }
+        // When the last campaigns were shown (seconds since the epoch); a campaign waits for the player leaving a game
+        public long lastCampaignShowSeconds;
+        public bool PendingShowLeaveGameCampaign { get; set; }
+
+        public virtual bool FeaturesFriends()
+        {
+            return true;
+        }
+
+        public virtual bool FeaturesWelcomePopup()
+        {
+            return true;
+        }
+
+        public virtual bool FeaturesRatePopup()
+        {
+            return true;
+        }
+
+        public readonly Player Player = new Player();
+
+        // Players and games online, as the lobby's last pong told
+        public int LastPLayers { get; private set; }
+        public int LastGames { get; private set; }
+
+        private void OnLobbyPong(ServerCommand command)
+        {
+            var data = (ISFSObject)command.SmartFoxEvent.Params["params"];
+            LastGames = data.GetInt("games");
+            LastPLayers = data.GetInt("players");
+            Scene scene = GameController.GetCurrentScene();
+            if (scene != null)
+                scene.OnReceivedLobbyPong(LastGames, LastPLayers, data.ContainsKey("gifts") ? data.GetInt("gifts") : 0);
+        }
+
+        private void OnFriendList(ServerCommand command)
+        {
+            ISFSArray rows = ((ISFSObject)command.SmartFoxEvent.Params["params"]).GetSFSArray("fl");
+            var friends = new List<Friend>();
+            for (int i = 0; i < rows.Size(); i++)
+                friends.Add(new Friend(rows.GetSFSArray(i), i + 1));
+            Player.SetFriends(friends);
+        }
+
+        /// <summary>
+        /// Asks the server for a game: in the mode, for the players, in pairs (null: the server's choice); a room join follows.
+        /// </summary>
+        public void RequestPlayNow(string mode, int? players, bool? pairs)
+        {
+            ISFSObject parameters = new SFSObject();
+            if (mode != null)
+                parameters.PutUtfString("mode", mode);
+            if (players.HasValue)
+                parameters.PutInt("players", players.Value);
+            if (pairs.HasValue)
+                ((SFSObject)parameters).PutBool("pairs", pairs.Value);
+            smartfox.Send(new ExtensionRequest("lobby.playnow", parameters));
+        }
+
+        // The mode of the last game created
+        public int GetDefaultGameMode()
+        {
+            return UnityEngine.PlayerPrefs.GetInt("game.creategame.lastmode", 0);
+        }
+
+        // Invites a player to the player's game; options are further parameters of the invitation
+        public void RequestInvite(string nickname, ISFSObject options)
+        {
+            ISFSObject parameters = options ?? new SFSObject();
+            parameters.PutUtfString("nick", nickname);
+            smartfox.Send(new ExtensionRequest("room.invite", parameters));
+        }
+
+        public void RequestInviteResponse(string inviter, bool accept)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutUtfString("inviter", inviter);
+            ((SFSObject)parameters).PutBool("accept", accept);
+            smartfox.Send(new ExtensionRequest("room.inviteResponse", parameters));
+        }
+
+        // "lobby.listUsers" answers with the users of the lobby
+        public void RequestLobbyUsers()
+        {
+            smartfox.Send(new ExtensionRequest("lobby.listUsers", new SFSObject()));
+        }
+
+        // "ranking.ranking" answers with the ranking
+        public void RequestRanking()
+        {
+            smartfox.Send(new ExtensionRequest("ranking.ranking", new SFSObject()));
+        }
+
+        // "friends.matchList" answers with the player's friends
+        public void RequestFriendList(int start, int count)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutInt("start", start);
+            parameters.PutInt("count", count);
+            smartfox.Send(new ExtensionRequest("friends.matchList", parameters));
+        }
+
+        // The SmartFox server of that id ("host:port"), or null if there is none
+        public HostItem FindHostWithId(string id)
+        {
+            string[] parts = (id ?? string.Empty).Split(':');
+            int port;
+            if (parts.Length != 2 || !int.TryParse(parts[1], out port))
+                return null;
+            return new HostItem { Host = parts[0], Port = port };
         }
 
         private bool isPlayerAdmin;

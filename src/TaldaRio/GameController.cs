@@ -76,6 +76,9 @@ namespace TaldaRio
             get { return ProjectSettings.GetFacebookAppId(); }
         }
 
+        // The type of the scene before the current one
+        public SceneType PreviousSceneType { get; set; }
+
         public Scene CurrentScene
         {
             get { return Node.CurrentScene; }

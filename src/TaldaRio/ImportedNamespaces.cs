@@ -15,3 +15,24 @@ namespace TaldaRio.GorillaAccountDemo
 namespace TaldaRio.PaymentSystem.Interface
 {
 }
+
+// Imported by the lobby (BaseLobbyScene)
+namespace TalsaVik.Async.Coroutines
+{
+}
+
+namespace TalsaVik.SmartFox
+{
+}
+
+namespace TaldaRio.UI.Widgets
+{
+}
+
+namespace TaldaRio.UI.Behaviours
+{
+}
+
+namespace TaldaRio.User
+{
+}

@@ -7,5 +7,10 @@ namespace TaldaRio
     /// </summary>
     public class ShaderPreset : ScriptableObject
     {
+        // The preset saved at that resource path, or null
+        public static ShaderPreset LoadOrNull(string path)
+        {
+            return Resources.Load<ShaderPreset>(path);
+        }
     }
 }

@@ -28,6 +28,11 @@ namespace TaldaRio
 			}
 		}
 
+		public static bool IsEnumFlagPresent(System.Enum value, System.Enum flag)
+		{
+			return value.HasFlag(flag);
+		}
+
 		// Resource or file path of the parts, joined by "/" (empty parts left out)
 		public static string CombinePaths(params string[] parts)
 		{

@@ -48,15 +48,12 @@ namespace GameServer
 		private const short ALREADY_LOGGED_IN = 6;
 
 		// The zone as the game's lobby runs it: logins by session token (refused as Data says), the user variables
-		// event after the login, and lobby.clientready puts the user in the lobby room.
+		// event after the login, and the lobby's requests (lobby.clientready puts the user in the lobby room).
 		public void UseLobbyZone()
 		{
 			OnLogin = ZoneLogin;
 			OnLoggedIn = user => PushEvent(user, "UserVariablesInitialized", new SFSObject());
-			OnExtension = (user, cmd, p) =>
-			{
-				if (cmd == "lobby.clientready") JoinRoom(user, LOBBY_ROOM);
-			};
+			OnExtension = LobbyRequest;
 		}
 
 		private void AddConnectionRoutes()
@@ -115,6 +112,7 @@ namespace GameServer
 			user.Name = name;
 			var data = new SFSObject();
 			data.PutInt("minDeviceGameVersion", Data.MinDeviceGameVersion);
+			AddLobbyLoginData(name, data);
 			return data;
 		}
 

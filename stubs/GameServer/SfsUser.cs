@@ -1,6 +1,7 @@
 // Stands in for the game's SmartFoxServer zone (part of the game server stand-in): its users and rooms, and a login refusal.
 using System;
 using System.Collections.Generic;
+using Sfs2X.Entities.Data;
 
 namespace GameServer
 {
@@ -34,6 +35,9 @@ namespace GameServer
 		public int Id { get; private set; }
 		public string Name { get; private set; }
 		public List<SfsUser> Users { get; private set; }
+		public bool IsGame { get; internal set; }
+		// The request that made a game room (e.g. the mode asked for)
+		public ISFSObject Settings { get; internal set; }
 	}
 
 	// Thrown by a login handler to refuse the login: the client gets LOGIN_ERROR with this code and message.

@@ -61,15 +61,15 @@ namespace GameServer
 			Send(user.connection, eventType, parameters, null);
 		}
 
-		// Puts the user in the room of that name (made if there is none); the client gets ROOM_JOIN.
-		public void JoinRoom(SfsUser user, string roomName)
+		// Puts the user in the room of that name (made if there is none, a game room if isGame); the client gets ROOM_JOIN.
+		public void JoinRoom(SfsUser user, string roomName, bool isGame = false)
 		{
 			lock (sync)
 			{
 				SfsRoom room = rooms.Find(r => r.Name == roomName);
 				if (room == null)
 				{
-					room = new SfsRoom(++lastId, roomName);
+					room = new SfsRoom(++lastId, roomName) { IsGame = isGame };
 					rooms.Add(room);
 				}
 				Join(user, room);
@@ -198,7 +198,7 @@ namespace GameServer
 			if (user.Room != null) user.Room.Users.Remove(user);
 			user.Room = room;
 			room.Users.Add(user);
-			Send(user.connection, SFSEvent.ROOM_JOIN, new SFSObject(), new JObject { { "room", new JObject { { "id", room.Id } } } });
+			Send(user.connection, SFSEvent.ROOM_JOIN, new SFSObject(), new JObject { { "room", new JObject { { "id", room.Id }, { "isGame", room.IsGame } } } });
 		}
 
 		private void Leave(SfsUser user)

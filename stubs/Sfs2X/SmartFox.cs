@@ -145,7 +145,7 @@ namespace Sfs2X
 			var p = (ISFSObject)SFSData.FromTyped(msg["p"]).Data;
 			foreach (string key in p.GetKeys()) args[key] = p.GetData(key).Data;
 			JToken r = msg["room"];
-			if (r != null) args["room"] = new Room((int)r["id"]);
+			if (r != null) args["room"] = new Room((int)r["id"]) { IsGame = (bool?)r["isGame"] == true };
 			return new SFSEvent((string)msg["e"], args);
 		}
 

@@ -7,5 +7,11 @@ namespace TaldaRio
     {
         public string Host;
         public int Port;
+
+        // The server the client is connected to
+        public bool IsCurrentHost()
+        {
+            return Host == GameClient.Instance.Host && Port == GameClient.Instance.Port;
+        }
     }
 }

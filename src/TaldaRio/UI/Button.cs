@@ -15,6 +15,9 @@ namespace TaldaRio
 
 		public bool Disabled { get; private set; }
 
+		// The touch does not reach what is under the button (a button always keeps it)
+		public bool BlockInput { get; set; }
+
 		public void Disable()
 		{
 			Disabled = true;

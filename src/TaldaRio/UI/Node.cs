@@ -23,6 +23,9 @@ namespace TaldaRio
 			get { return GameClient.Instance; }
 		}
 
+		// The sorting order the node's renderers start from
+		protected int defaultZ;
+
 		// Names this node listens to on the game client, until it is disabled or destroyed
 		private readonly List<string> serverSubscriptions = new List<string>();
 
@@ -201,6 +204,11 @@ namespace TaldaRio
 			return GetChildWidget<CheckBox>(name);
 		}
 
+		public Avatar GetChildAvatar(string name)
+		{
+			return GetChildWidget<Avatar>(name);
+		}
+
 		public List<T> GetAllChildrenWidget<T>(GameObject parent)
 		{
 			List<T> widgets = new List<T>();
@@ -251,6 +259,11 @@ namespace TaldaRio
 		public void ClosePopup<T>(string tag) where T : Popup
 		{
 			Popup.CloseAll<T>(tag);
+		}
+
+		public T FindPopup<T>() where T : Popup
+		{
+			return Popup.Find<T>(null);
 		}
 
 		public bool IsPopupOpen<T>() where T : Popup

@@ -1,4 +1,11 @@
 using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Sfs2X.Core;
+using Sfs2X.Entities;
+using Sfs2X.Entities.Data;
+using TaldaRio.Extensions;
+using UnityEngine;
 using UnityEngine.SceneManagement;
 
 namespace TaldaRio
@@ -7,7 +14,9 @@ namespace TaldaRio
 	{
 		None,
 		Login,
-		Entry
+		Entry,
+		Lobby = 4,
+		Game = 8
 	}
 
 	/// <summary>
@@ -19,7 +28,10 @@ namespace TaldaRio
 		public enum CampaignZone
 		{
 			NoCoins,
-			NoCredits
+			NoCredits,
+			Login,
+			Lobby,
+			GameEndLeave
 		}
 
 		public bool IsLogin
@@ -41,6 +53,21 @@ namespace TaldaRio
 		// The error the login scene shows once it is up
 		private static string frontendError;
 
+		// The server's campaigns (zone "z", message "t"); null until the server sent them
+		protected static List<ISFSObject> campaignList;
+
+		// The game modes a game can be created in
+		public ProjectSettings.GameModeEntry[] FinalGameModes
+		{
+			get { return ProjectSettings.GetInstance().GameSettings.GameModes.ToArray(); }
+		}
+
+		// The voice of the scene, if it has one
+		protected Shouter CurrentShouter
+		{
+			get { return GetComponent<Shouter>(); }
+		}
+
 		public virtual SceneType GetSceneType()
 		{
 			return SceneType.None;
@@ -56,6 +83,10 @@ namespace TaldaRio
 
 		protected override void OnDie()
 		{
+			if (GameController.Instance != null)
+			{
+				GameController.Instance.PreviousSceneType = GetSceneType();
+			}
 			openWidgetContainers.Remove(this);
 			if (CurrentScene == this)
 			{
@@ -74,10 +105,91 @@ namespace TaldaRio
 			Traveler.TravelToScene(new Traveler.TravelConfig(sceneName));
 		}
 
-		// Shows the server's campaigns for the zone; this build receives no campaigns, so it ends at once.
+		// Shows the server's campaigns for the zone, one message after the other
 		public IEnumerator ShowCampaigns(CampaignZone zone)
 		{
-			yield break;
+			if (campaignList == null)
+			{
+				yield break;
+			}
+			foreach (ISFSObject campaign in campaignList.ToArray())
+			{
+				if (campaign.GetString("z", null) != zone.ToString())
+				{
+					continue;
+				}
+				PopupSystem popup = OpenPopup<PopupSystem>(p => p.Init(campaign.GetString("t", string.Empty), PopupSystem.CustomType.SimpleMessage));
+				while (popup)
+				{
+					yield return null;
+				}
+			}
+		}
+
+		protected override void RegisterServerCommands()
+		{
+			base.RegisterServerCommands();
+			SubscribeToServerExtension("campaign.list", p => campaignList = new List<ISFSObject>(p.GetSFSArray("c").Cast<ISFSObject>()));
+			SubscribeToServerEvent(SFSEvent.ROOM_JOIN, command =>
+			{
+				if (((Room)command.SmartFoxEvent.Params["room"]).IsGame)
+				{
+					OnRoomJoin();
+				}
+				else
+				{
+					OnLobbyJoin();
+				}
+			});
+		}
+
+		protected virtual void OnLobbyJoin()
+		{
+		}
+
+		protected virtual void OnRoomJoin()
+		{
+		}
+
+		public virtual void OnReceivedLobbyPong(int games, int players, int gifts)
+		{
+		}
+
+		protected virtual string GetChatWidgetName()
+		{
+			return null;
+		}
+
+		protected virtual void PlayWelcome(bool initialLogin)
+		{
+		}
+
+		// What has to be done before the travel to this scene is complete
+		protected virtual List<IEnumerator> GetTravelCompleteTasks()
+		{
+			return new List<IEnumerator>();
+		}
+
+		private IEnumerator CompleteTravel()
+		{
+			yield return this.Chain(GetTravelCompleteTasks().ToArray());
+			TravelTransitionFinished();
+		}
+
+		// The scene is up and its travel tasks are done
+		public virtual void TravelTransitionFinished()
+		{
+			SceneType previous = GameController.Instance != null ? GameController.Instance.PreviousSceneType : SceneType.None;
+			PlayWelcome(previous == SceneType.Login || previous == SceneType.Entry);
+		}
+
+		// Shows the error that waits for the next scene
+		protected void CheckForFrontendError()
+		{
+			if (frontendError != null)
+			{
+				ShowFrontendError();
+			}
 		}
 
 		// Loads the current scene again
@@ -116,6 +228,7 @@ namespace TaldaRio
 			{
 				ShowFrontendError();
 			}
+			StartCoroutine(CompleteTravel());
 		}
 
 		private void ShowFrontendError()

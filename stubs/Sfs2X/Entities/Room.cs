@@ -9,5 +9,8 @@ namespace Sfs2X.Entities
 		}
 
 		public int Id { get; private set; }
+
+		// A game room, not the lobby
+		public bool IsGame { get; set; }
 	}
 }

@@ -1156,6 +1156,7 @@ namespace TaldaRio
 			public ResourceSettingsEntry ResourceSettings = new ResourceSettingsEntry();
 			public LogSettingsEntry LogSettings = new LogSettingsEntry();
 			public AdminMenuSettingsEntry AdminMenuSettings = new AdminMenuSettingsEntry();
+			public List<GameModeEntry> GameModes = new List<GameModeEntry>();
 
 			#endregion
 
@@ -1197,7 +1198,22 @@ namespace TaldaRio
 				entry.ResourceSettings = ResourceSettings.GenerateCopy();
 				entry.LogSettings = LogSettings.GenerateCopy();
 				entry.AdminMenuSettings = AdminMenuSettings.GenerateCopy();
+				entry.GameModes = GameModes.GenerateListCopy();
 				return entry;
+			}
+		}
+
+		// A mode a game can be created in: its name for the player, its key for the server, and whether it is played in pairs
+		[System.Serializable]
+		public class GameModeEntry : ICopyable<GameModeEntry>
+		{
+			public string Name;
+			public string ServerKey;
+			public bool ForcePairs;
+
+			public GameModeEntry GenerateCopy()
+			{
+				return new GameModeEntry { Name = Name.Copy(), ServerKey = ServerKey.Copy(), ForcePairs = ForcePairs };
 			}
 		}
 

@@ -49,6 +49,8 @@ namespace Sfs2X.Entities.Data
 		public int[] GetIntArray(int index) { return SFSData.As<int[]>(GetElementAt(index)); }
 		public ISFSArray GetSFSArray(int index) { return SFSData.As<ISFSArray>(GetElementAt(index)); }
 		public ISFSObject GetSFSObject(int index) { return SFSData.As<ISFSObject>(GetElementAt(index)); }
+		public void AddBool(bool val) { Add(new SFSDataWrapper(SFSDataType.BOOL, val)); }
+		public void AddSFSArray(ISFSArray val) { Add(new SFSDataWrapper(SFSDataType.SFS_ARRAY, val)); }
 		public void AddInt(int val) { Add(new SFSDataWrapper(SFSDataType.INT, val)); }
 		public void AddLong(long val) { Add(new SFSDataWrapper(SFSDataType.LONG, val)); }
 		public void AddUtfString(string val) { Add(new SFSDataWrapper(SFSDataType.UTF_STRING, val)); }
