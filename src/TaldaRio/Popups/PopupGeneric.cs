@@ -6,6 +6,12 @@ namespace TaldaRio
 	/// </summary>
 	public class PopupGeneric : Popup
 	{
+		public enum InitializationType
+		{
+			OneButton = 1,
+			TwoButtons = 2
+		}
+
 		public Button buttonAccept;
 		public Button buttonCancel;
 		public Button buttonClose;
@@ -30,6 +36,11 @@ namespace TaldaRio
 			GetChildLabel("ButtonAcceptText").text = Locales.Instance.Get(acceptKey);
 			GetChildLabel("ButtonCancelText").text = Locales.Instance.Get(cancelKey);
 			buttonCancel.SetActive(buttons >= 2);
+		}
+
+		public void Init(string title, string description, InitializationType type)
+		{
+			Init(title, description, (int)type, "Generic.Accept", "Generic.Cancel");
 		}
 	}
 }

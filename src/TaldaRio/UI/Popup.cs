@@ -54,6 +54,7 @@ namespace TaldaRio
 			{
 				init(popup);
 			}
+			popup.IntroTween();
 			NotifyPopupVisibility(popup, true);
 			if (popup.OnOpen != null)
 			{
@@ -97,6 +98,11 @@ namespace TaldaRio
 			closing = true;
 			Remove();
 			OutroTween();
+		}
+
+		// The popup comes in (shown at once unless a popup animates it)
+		public virtual void IntroTween()
+		{
 		}
 
 		public virtual void OutroTween()

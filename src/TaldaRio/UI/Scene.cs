@@ -143,6 +143,18 @@ namespace TaldaRio
 			});
 		}
 
+		// A promotion the server granted to the player
+		protected void OnReceivedCampaignGrantFastPromo(ServerCommand command)
+		{
+			ISFSObject data = (ISFSObject)command.SmartFoxEvent.Params["params"];
+			OpenPopup<PopupSystem>(p => p.Init(data.GetString("t", string.Empty), PopupSystem.CustomType.GrantPromo));
+		}
+
+		public string GetSceneName()
+		{
+			return SceneManager.GetActiveScene().name;
+		}
+
 		protected virtual void OnLobbyJoin()
 		{
 		}
