@@ -1,4 +1,4 @@
-// Namespaces that joined files import (ProjectSettings, TalsavikConnection, StoreControllerInitializedEvent);
+// Namespaces that joined files import (ProjectSettings, TalsavikConnection);
 // none of their types is part of this build.
 namespace TaldaRio.MultithreadingUtils
 {
@@ -11,21 +11,12 @@ namespace TaldaRio.UI.Panel
 namespace TaldaRio.GorillaAccountDemo
 {
 }
-
-namespace TaldaRio.PaymentSystem.Interface
-{
-}
-
 // Imported by the lobby (BaseLobbyScene)
 namespace TalsaVik.Async.Coroutines
 {
 }
 
 namespace TalsaVik.SmartFox
-{
-}
-
-namespace TaldaRio.UI.Widgets
 {
 }
 
