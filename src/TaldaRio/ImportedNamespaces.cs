@@ -11,7 +11,16 @@ namespace TaldaRio.UI.Panel
 namespace TaldaRio.GorillaAccountDemo
 {
 }
-// Imported by the lobby (BaseLobbyScene)
+
+// Imported by the lobby (BaseLobbyScene); Prime31 and nway.av are outside plugins
+namespace Prime31
+{
+}
+
+namespace nway.av
+{
+}
+
 namespace TalsaVik.Async.Coroutines
 {
 }

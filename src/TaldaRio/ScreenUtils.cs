@@ -8,5 +8,16 @@ namespace TaldaRio
         {
             return "1x";
         }
+
+        // The player's screen is a wide phone screen: neither a 4:3 screen nor a tablet
+        public static bool IsSquareDevice()
+        {
+            return false;
+        }
+
+        public static bool IsTabletDevice()
+        {
+            return false;
+        }
     }
 }

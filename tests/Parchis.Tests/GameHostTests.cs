@@ -29,9 +29,10 @@ public abstract class GameHostTests : IDisposable
 
 	protected static TalsavikConnection Connection { get { return GameController.Instance.Connection; } }
 
+	// Connected, and the travel to the lobby that the room join started is over
 	protected static bool Ready()
 	{
-		return Connection.IsConnectionReady() && !Connection.HasRunningJob();
+		return Connection.IsConnectionReady() && !Connection.HasRunningJob() && !Traveler.IsTraveling;
 	}
 
 	// The entry scene, whose start opens the first connection

@@ -96,13 +96,12 @@ public class StoreAdsTests : GameHostTests
 		server.Data.GlobalProperties["show_special_offer_sticker"] = true;
 		server.CdnFiles["graphicsResources/mobile/parchis/widgets/special_offer_bg/1x/image.png"] = DownloadToastTests.Png(1, 1);
 		StartAsAna();
-		var offer = Object.Instantiate(Resources.Load<GameObject>("Widgets/WidgetSpecialOffer")).GetComponent<WidgetSpecialOffer>();
-		offer.ShowWidgetWhenReady();
+		// The lobby's sticker, which the lobby shows a second after it is up
+		var offer = GameController.GetCurrentScene().GetChildWidget<WidgetSpecialOffer>("WidgetSpecialOffer");
 		tk2dTextMesh cost = offer.GetChildLabel("WidgetCostLabel");
 		Assert.True(Engine.RunUntil(() => cost.text != null && cost.text != ""));
 		Assert.Contains(cost.text + " " + offer.GetChildLabel("WidgetRewardLabel").text, new[] { "0.99 EUR 10000", "4.99 EUR 50000" });
-		Engine.Frames(20);
-		Assert.Equal(Vector3.one, offer.transform.localScale);
+		Assert.True(Engine.RunUntil(() => offer.transform.localScale == Vector3.one));
 
 		offer.GetChildButton("ButtonOffer").OnTouched(null);
 		Assert.Equal(cost.text == "0.99 EUR" ? "PLATFORM:coins1" : "PLATFORM:coins2", Billing.Purchases.Single());

@@ -16,5 +16,12 @@ namespace TaldaRio
 			base.OnStart();
 			GameController.Instance.Connection.Retry(TalsavikConnection.LoginType.TalsaVik);
 		}
+
+		// Once connected, the player goes on to the lobby
+		protected override void OnLobbyJoin()
+		{
+			base.OnLobbyJoin();
+			TravelToScene(ProjectSettings.GetInstance().SceneSettings.LobbySceneName);
+		}
 	}
 }

@@ -9,5 +9,12 @@ namespace TaldaRio
 		{
 			return SceneType.Login;
 		}
+
+		// Once connected, the player goes on to the lobby
+		protected override void OnLobbyJoin()
+		{
+			base.OnLobbyJoin();
+			TravelToScene(ProjectSettings.GetInstance().SceneSettings.LobbySceneName);
+		}
 	}
 }

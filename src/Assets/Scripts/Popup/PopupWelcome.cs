@@ -3,6 +3,7 @@ using System.Linq;
 using Sfs2X;
 using Sfs2X.Core;
 using Sfs2X.Entities.Data;
+using TaldaRio.Extensions;
 using UnityEngine;
 
 namespace TaldaRio {

@@ -47,6 +47,10 @@ namespace TaldaRio
 
 		private Vector3 from, to;
 
+		public NodeActionScaleTo(float duration, float scale) : this(duration, scale, false)
+		{
+		}
+
 		// relative: the scale multiplies the node's scale at the start
 		public NodeActionScaleTo(float duration, float scale, bool relative) : base(duration)
 		{
@@ -115,6 +119,22 @@ namespace TaldaRio
 				}
 				t -= 2.625f / 2.75f;
 				return 7.5625f * t * t + 0.984375f;
+			}
+		}
+
+		// Overshoots the end and settles on it in waves of the period
+		public class ElasticOut : Interpolator
+		{
+			private readonly float period;
+
+			public ElasticOut(float period)
+			{
+				this.period = period;
+			}
+
+			public override float Apply(float t)
+			{
+				return t >= 1f ? 1f : Mathf.Pow(2f, -10f * t) * (float)System.Math.Sin((t - period / 4f) * 2f * Mathf.PI / period) + 1f;
 			}
 		}
 
