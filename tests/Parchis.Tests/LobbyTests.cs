@@ -95,7 +95,7 @@ public class LobbyTests : GameHostTests
 	public void AfterReadyTheLobbyShowsPlayersAndGamesOnlineAndFollowsThePong()
 	{
 		BaseLobbyScene lobby = StartInLobby();
-		Assert.Equal("1", Text(lobby, "LabelNumPlayers"));
+		Assert.True(Engine.RunUntil(() => Text(lobby, "LabelNumPlayers") == "1"));
 		Assert.Equal("0", Text(lobby, "LabelNumGames"));
 		Assert.Equal(new[] { CommonShouterKeys.Welcome }, lobby.GetComponent<Shouter>().Said);
 
@@ -125,8 +125,8 @@ public class LobbyTests : GameHostTests
 		}
 		PlayerPrefs.SetInt("game.creategame.lastmode", 1);
 		StartInLobby();
+		Assert.True(Engine.RunUntil(() => Open<PopupWelcome>() != null));
 		PopupWelcome welcome = Open<PopupWelcome>();
-		Assert.NotNull(welcome);
 		Assert.Equal(Locales.Instance.Get("PopupWelcome.subtitle", 5000), Text(welcome, "LabelCoins"));
 		Assert.False(GameClient.Instance.IsNewPlayer);
 		var rows = welcome.GetAllChildrenWidget<WelcomeFriendWidget>(welcome.GetChildGameObject("Friends"));
@@ -245,7 +245,7 @@ public class LobbyTests : GameHostTests
 	{
 		server.Lobby.RatePopup.Add("ana");
 		StartInLobby();
-		Assert.NotNull(Open<PopupRate>());
+		Assert.True(Engine.RunUntil(() => Open<PopupRate>() != null));
 		Assert.Equal(GameClient.Instance.GameVersion, PlayerPrefs.GetInt("popupRateShowed"));
 
 		for (int version = GameClient.Instance.GameVersion; version >= GameClient.Instance.GameVersion - 1; version--)
