@@ -1,8 +1,9 @@
 using System;
+using TaldaRio;
 using UnityEngine;
 
 /// <summary>
-/// A player's picture: the avatar of a user id, at a scale, an offset and a sorting order.
+/// A player's picture: the avatar of a user id, loaded from the CDN through an AvatarRemoteSprite on the object.
 /// </summary>
 public class Avatar : MonoBehaviour
 {
@@ -11,6 +12,7 @@ public class Avatar : MonoBehaviour
 	public void InitImage(long id, float scaleX, float scaleY, float fade, Vector3 offset, string sortingLayer, int sortingOrder, Action<bool> onLoaded = null)
 	{
 		UserId = id;
-		transform.localScale = new Vector3(scaleX, scaleY, 1f);
+		AvatarRemoteSprite sprite = GetComponent<AvatarRemoteSprite>() ?? gameObject.AddComponent<AvatarRemoteSprite>();
+		sprite.SetAvatarSprite(id, AvatarRemoteSprite.AvatarType.Auto, onLoaded);
 	}
 }
