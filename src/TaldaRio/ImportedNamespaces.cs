@@ -11,3 +11,28 @@ namespace TaldaRio.UI.Panel
 namespace TaldaRio.GorillaAccountDemo
 {
 }
+
+// Imported by the lobby (BaseLobbyScene); Prime31 and nway.av are outside plugins
+namespace Prime31
+{
+}
+
+namespace nway.av
+{
+}
+
+namespace TalsaVik.Async.Coroutines
+{
+}
+
+namespace TalsaVik.SmartFox
+{
+}
+
+namespace TaldaRio.UI.Behaviours
+{
+}
+
+namespace TaldaRio.User
+{
+}

@@ -21,6 +21,9 @@ namespace TaldaRio
 			get { return GetComponent<tk2dBaseSprite>(); }
 		}
 
+		// The touch does not reach what is under the button (a button always keeps it)
+		public bool BlockInput { get; set; }
+
 		public void Disable()
 		{
 			Disabled = true;
