@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Sfs2X;
 using Sfs2X.Core;
@@ -91,6 +92,7 @@ namespace TaldaRio
                 smartfox.AddEventListener(type, OnSmartFoxEvent);
             RegisterServerListener(this, "lobby.pong", OnLobbyPong);
             RegisterServerListener(this, "friends.matchList", OnFriendList);
+            RegisterServerListener(this, "friends.requests", OnFriendRequests);
         }
 
         protected virtual void OnShutdown()
@@ -283,6 +285,23 @@ namespace TaldaRio
             Player.SetFriends(friends);
         }
 
+        // The friend requests the player received ("r") and sent ("s"), rows as in the friend list
+        private void OnFriendRequests(ServerCommand command)
+        {
+            var data = (ISFSObject)command.SmartFoxEvent.Params["params"];
+            FriendListManager.Instance.SetRequests(FriendRows(data.GetSFSArray("r")), FriendRows(data.GetSFSArray("s")));
+            if (Node.CurrentScene != null)
+                Node.CurrentScene.UpdateNotifications();
+        }
+
+        private static List<Friend> FriendRows(ISFSArray rows)
+        {
+            var friends = new List<Friend>();
+            for (int i = 0; i < rows.Size(); i++)
+                friends.Add(new Friend(rows.GetSFSArray(i), i + 1));
+            return friends;
+        }
+
         /// <summary>
         /// Asks the server for a game: in the mode, for the players, in pairs (null: the server's choice); a room join follows.
         /// </summary>
@@ -339,6 +358,22 @@ namespace TaldaRio
             parameters.PutInt("start", start);
             parameters.PutInt("count", count);
             smartfox.Send(new ExtensionRequest("friends.matchList", parameters));
+        }
+
+        // The zone's server after the current one in the global property "hosts" ("host:port" ids), or null when there is no other
+        public HostItem GetNextAvailableHost()
+        {
+            ArrayList hosts = GameController.GetGlobalArray("hosts");
+            if (hosts == null)
+                return null;
+            int current = hosts.IndexOf(Host + ":" + Port);
+            for (int i = 1; i <= hosts.Count; i++)
+            {
+                HostItem host = FindHostWithId(hosts[(current + i) % hosts.Count] as string);
+                if (host != null && !host.IsCurrentHost())
+                    return host;
+            }
+            return null;
         }
 
         // The SmartFox server of that id ("host:port"), or null if there is none

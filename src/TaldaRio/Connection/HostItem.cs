@@ -8,6 +8,11 @@ namespace TaldaRio
         public string Host;
         public int Port;
 
+        public string Name
+        {
+            get { return Host + ":" + Port; }
+        }
+
         // The server the client is connected to
         public bool IsCurrentHost()
         {

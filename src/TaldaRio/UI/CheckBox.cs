@@ -50,6 +50,14 @@ namespace TaldaRio
 			}
 		}
 
+		// Draws the box with an image of the CDN
+		public void AddRemoteSprite(string url, DownloadController.CacheType cacheType)
+		{
+			RemoteSprite remote = gameObject.GetComponent<RemoteSprite>() ?? gameObject.AddComponent<RemoteSprite>();
+			remote.CacheType = cacheType;
+			remote.SetSprite(url);
+		}
+
 		public void Check()
 		{
 			Checked = true;

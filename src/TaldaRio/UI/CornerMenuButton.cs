@@ -37,7 +37,12 @@ namespace TaldaRio
 
 		public int GetUnreadCount()
 		{
-			return NotificationType == "inbox" ? PSPluginController.Instance.InboxController.UnreadCount : 0;
+			if (NotificationType == "friends")
+			{
+				FriendListManager friends = FriendListManager.Instance;
+				return GameClient.Instance.FeaturesFriends() ? friends.ReceivedRequestList.Count + friends.SentRequestList.Count : 0;
+			}
+			return PSPluginController.Instance.InboxController.UnreadCount;
 		}
 
 		public override void OnCornerMenuExpand(bool expand)

@@ -45,6 +45,16 @@ namespace TaldaRio
 			get { return GetSceneType() == SceneType.Entry; }
 		}
 
+		public bool IsLobby
+		{
+			get { return GetSceneType() == SceneType.Lobby; }
+		}
+
+		public bool IsGame
+		{
+			get { return GetSceneType() == SceneType.Game; }
+		}
+
 		// A pause popup is on screen (the game does not reconnect behind it); no scene of the game pauses yet
 		public bool IsPaused
 		{
