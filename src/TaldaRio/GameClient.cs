@@ -170,6 +170,45 @@ namespace TaldaRio
             smartfox.Send(new ExtensionRequest("currency.packs", parameters));
         }
 
+        /// <summary>
+        /// Asks for the active tournament and the player's place in it; "tournament.next" answers.
+        /// </summary>
+        public void RequestTournamentNext()
+        {
+            smartfox.Send(new ExtensionRequest("tournament.next", new SFSObject()));
+        }
+
+        /// <summary>
+        /// Asks for the games of a round of the active tournament; "tournament.info" answers.
+        /// </summary>
+        public void RequestTournamentInfo(int round)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutInt("idRound", round);
+            smartfox.Send(new ExtensionRequest("tournament.info", parameters));
+        }
+
+        /// <summary>
+        /// Registers the player in the active tournament; "tournament.join" answers.
+        /// </summary>
+        public void RequestTournamentJoin()
+        {
+            smartfox.Send(new ExtensionRequest("tournament.join", new SFSObject()));
+        }
+
+        /// <summary>
+        /// Asks for the room of the player's game in the current round; the server puts the player in it.
+        /// </summary>
+        public void RequestRoomPlayTournament()
+        {
+            smartfox.Send(new ExtensionRequest("tournament.play", new SFSObject()));
+        }
+
+        /// <summary>
+        /// The server's clock in milliseconds as the client knows it: the servers share this machine's clock.
+        /// </summary>
+        public long AdjustedServerTime { get { return TimeUtils.CurrentTimeMillis(); } }
+
         public bool SendLogout()
         {
             if (!IsLoggedIn)

@@ -1,5 +1,5 @@
-// Stand-in for tk2dBaseSprite, tk2dSprite and tk2dSpriteDefinition (2D Toolkit): sprites that hold
-// their sprite name, colour, scale, sorting order and local bounds (1x1 unit before scale; there is no art).
+// Stand-in for tk2dBaseSprite, tk2dSprite, tk2dSlicedSprite and tk2dSpriteDefinition (2D Toolkit): sprites that hold
+// their sprite name, colour, scale, sorting order, local bounds (1x1 unit before scale; there is no art) and dimensions.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -48,4 +48,9 @@ public class tk2dSprite : tk2dBaseSprite
 		boundsMin += dMin;
 		boundsMax += dMax;
 	}
+}
+
+public class tk2dSlicedSprite : tk2dBaseSprite
+{
+	public Vector2 dimensions { get; set; }
 }

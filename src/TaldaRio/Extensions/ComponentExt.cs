@@ -8,5 +8,11 @@ namespace TaldaRio.Extensions
         {
             component.gameObject.SetActive(active);
         }
+
+        public static T GetOrAddComponent<T>(this Component component) where T : Component
+        {
+            T existing = component.GetComponent<T>();
+            return existing != null ? existing : component.gameObject.AddComponent<T>();
+        }
     }
 }

@@ -122,6 +122,20 @@ namespace TaldaRio.Extensions
             action();
         }
 
+        /// <summary>
+        /// The world bounds of the object's sprites and those of its children.
+        /// </summary>
+        public static Bounds GetBounds(this GameObject obj)
+        {
+            Bounds bounds = new Bounds(obj.transform.position, Vector3.zero);
+            foreach (tk2dBaseSprite sprite in obj.GetComponentsInChildren<tk2dBaseSprite>(true))
+            {
+                Bounds local = sprite.GetBounds();
+                bounds.Encapsulate(new Bounds(sprite.transform.position + local.center, local.size));
+            }
+            return bounds;
+        }
+
         public static void SetSortingLayerRecursively(this GameObject obj, string layer)
         {
             foreach (Renderer renderer in obj.GetComponentsInChildren<Renderer>(true))

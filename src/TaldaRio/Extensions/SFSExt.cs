@@ -44,6 +44,11 @@ namespace TaldaRio.Extensions
             return ValueOf(obj, key) as ISFSObject ?? def;
         }
 
+        public static ISFSArray GetArray(this ISFSObject obj, string key, ISFSArray def)
+        {
+            return ValueOf(obj, key) as ISFSArray ?? def;
+        }
+
         public static string GetString(this ISFSArray arr, int index, string def)
         {
             return HashtableExt.ConvertOr(ValueOf(arr, index), def);

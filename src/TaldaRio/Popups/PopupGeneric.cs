@@ -22,6 +22,12 @@ namespace TaldaRio
 			buttonClose.OnTouched = b => Close();
 		}
 
+		// A message with the accept button only
+		public void Init(string title, string description)
+		{
+			Init(title, description, 1, "Generic.Accept", "Generic.Cancel");
+		}
+
 		/// <param name="buttons">1: accept only, 2: accept and cancel</param>
 		public void Init(string title, string description, int buttons, string acceptKey, string cancelKey)
 		{

@@ -26,6 +26,9 @@ namespace TaldaRio
 		// Names this node listens to on the game client, until it is disabled or destroyed
 		private readonly List<string> serverSubscriptions = new List<string>();
 
+		// The depth a popup or widget hands to the widgets it lays out
+		protected int defaultZ;
+
 		#region LIFE CYCLE
 
 		void Awake()
@@ -199,6 +202,12 @@ namespace TaldaRio
 		public CheckBox GetChildCheckBox(string name)
 		{
 			return GetChildWidget<CheckBox>(name);
+		}
+
+		// A copy of the prefab under the parent (this node when none is given)
+		public GameObject InstantiateObject(GameObject prefab, Transform parent = null)
+		{
+			return (GameObject)Instantiate(prefab, parent == null ? transform : parent);
 		}
 
 		public List<T> GetAllChildrenWidget<T>(GameObject parent)

@@ -1,4 +1,5 @@
 using System.Collections;
+using Sfs2X.Entities.Data;
 using UnityEngine.SceneManagement;
 
 namespace TaldaRio
@@ -95,6 +96,21 @@ namespace TaldaRio
 		public bool IsPopupOpen<T>(string tag) where T : Popup
 		{
 			return Popup.Find<T>(tag) != null;
+		}
+
+		public T FindPopup<T>() where T : Popup
+		{
+			return Popup.Find<T>(null);
+		}
+
+		// Whether the server has a tournament to come or in play: its last "tournament.next" held one
+		public bool HasTournamentNext { get; private set; }
+
+		// Asks the server for the active tournament; "tournament.next" answers
+		public void RequestTournamentData()
+		{
+			SubscribeToServerEvent("tournament.next", command => HasTournamentNext = ((ISFSObject)command.SmartFoxEvent.Params["params"]).ContainsKey("tournament"));
+			gameClient.RequestTournamentNext();
 		}
 
 		/// <summary>

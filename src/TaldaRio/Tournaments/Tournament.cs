@@ -1,0 +1,75 @@
+using System.Collections.Generic;
+using Sfs2X.Entities.Data;
+using TaldaRio.Extensions;
+
+namespace TaldaRio.Tournaments
+{
+	/// <summary>
+	/// A tournament as the server's tournament.* commands send it: title, price, places, rounds and prizes.
+	/// </summary>
+	public class Tournament
+	{
+		public string Title { get; private set; }
+		public string Description { get; private set; }
+		public long Coins { get; private set; }
+		public int MaxPlayer { get; private set; }
+		public int CountPlayers { get; private set; }
+		public List<TournamentRound> Rounds { get; private set; }
+
+		public Tournament(ISFSObject obj)
+		{
+			Title = obj.GetString("title", string.Empty);
+			Description = obj.GetString("description", string.Empty);
+			Coins = obj.GetLong("coins", 0L);
+			MaxPlayer = obj.GetInt("maxPlayers", 0);
+			CountPlayers = obj.GetInt("countPlayers", 0);
+			Rounds = SFSObjectWrapper<TournamentRound>.CreateFromArray(obj.GetArray("rounds", new SFSArray()));
+		}
+	}
+
+	/// <summary>
+	/// A round of a tournament: its id, whether it is being played, and its start and end (server time, milliseconds).
+	/// </summary>
+	public class TournamentRound
+	{
+		public int Id { get; private set; }
+		public bool Active { get; private set; }
+		public long Start { get; private set; }
+		public long End { get; private set; }
+
+		public TournamentRound(ISFSObject obj)
+		{
+			Id = obj.GetInt("id", 0);
+			Active = obj.GetBool("active");
+			Start = obj.GetLong("start", 0L);
+			End = obj.GetLong("end", 0L);
+		}
+	}
+
+	/// <summary>
+	/// A game (duel) of a round and its players.
+	/// </summary>
+	public class TournamentGame
+	{
+		public List<TournamentPlayer> Players { get; private set; }
+
+		public TournamentGame(ISFSObject obj)
+		{
+			Players = SFSObjectWrapper<TournamentPlayer>.CreateFromArray(obj.GetArray("players", new SFSArray()));
+		}
+	}
+
+	public class TournamentPlayer
+	{
+		public long IdUser { get; private set; }
+		public string Nickname { get; private set; }
+		public bool Winner { get; private set; }
+
+		public TournamentPlayer(ISFSObject obj)
+		{
+			IdUser = obj.GetLong("idUser", 0L);
+			Nickname = obj.GetString("nickname", string.Empty);
+			Winner = obj.GetBool("winner");
+		}
+	}
+}
