@@ -11,7 +11,7 @@ namespace TaldaRio.Tournaments
 	{
 		public string Title { get; private set; }
 		public string Description { get; private set; }
-		public long Coins { get; private set; }
+		public int Coins { get; private set; }
 		public int MaxPlayer { get; private set; }
 		public int CountPlayers { get; private set; }
 		public List<TournamentRound> Rounds { get; private set; }
@@ -20,7 +20,7 @@ namespace TaldaRio.Tournaments
 		{
 			Title = obj.GetString("title", string.Empty);
 			Description = obj.GetString("description", string.Empty);
-			Coins = obj.GetLong("coins", 0L);
+			Coins = obj.GetInt("coins", 0);
 			MaxPlayer = obj.GetInt("maxPlayers", 0);
 			CountPlayers = obj.GetInt("countPlayers", 0);
 			Rounds = SFSObjectWrapper<TournamentRound>.CreateFromArray(obj.GetArray("rounds", new SFSArray()));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 using TaldaRio.UI.UITypes;
@@ -255,8 +256,24 @@ namespace TaldaRio
 			{
 				return false;
 			}
-			StartCoroutine(action.Run(transform));
+			StartCoroutine(RunUntilStopped(action.Run(transform), actionsStopped));
 			return true;
+		}
+
+		// How many times the node's actions were stopped; an action started before a stop ends there
+		private int actionsStopped;
+
+		public void StopAllActions()
+		{
+			actionsStopped++;
+		}
+
+		private IEnumerator RunUntilStopped(IEnumerator run, int stops)
+		{
+			while (stops == actionsStopped && run.MoveNext())
+			{
+				yield return run.Current;
+			}
 		}
 
 		#endregion

@@ -109,8 +109,17 @@ namespace TaldaRio
 		// Asks the server for the active tournament; "tournament.next" answers
 		public void RequestTournamentData()
 		{
-			SubscribeToServerEvent("tournament.next", command => HasTournamentNext = ((ISFSObject)command.SmartFoxEvent.Params["params"]).ContainsKey("tournament"));
 			gameClient.RequestTournamentNext();
+		}
+
+		// The scene hears "tournament.next" before the widgets under it, so that they read the flag of that answer
+		protected override void RegisterServerCommands()
+		{
+			base.RegisterServerCommands();
+			if (gameClient != null)
+			{
+				SubscribeToServerEvent("tournament.next", command => HasTournamentNext = ((ISFSObject)command.SmartFoxEvent.Params["params"]).ContainsKey("tournament"));
+			}
 		}
 
 		/// <summary>

@@ -66,6 +66,29 @@ namespace TaldaRio
 		}
 	}
 
+	public class NodeActionMoveTo : NodeAction
+	{
+		private readonly Vector3 position;
+
+		private Vector3 from;
+
+		// position: the node's local position at the end
+		public NodeActionMoveTo(float duration, Vector3 position) : base(duration)
+		{
+			this.position = position;
+		}
+
+		protected override void Begin(Transform target)
+		{
+			from = target.localPosition;
+		}
+
+		protected override void Step(Transform target, float t)
+		{
+			target.localPosition = from + (position - from) * t;
+		}
+	}
+
 	public class NodeActionSequence : NodeAction
 	{
 		private readonly NodeAction[] actions;
@@ -115,6 +138,22 @@ namespace TaldaRio
 				}
 				t -= 2.625f / 2.75f;
 				return 7.5625f * t * t + 0.984375f;
+			}
+		}
+
+		// Overshoots the end and settles on it in waves of the given period (a fraction of the action's time)
+		public class ElasticOut : Interpolator
+		{
+			private readonly float period;
+
+			public ElasticOut(float period)
+			{
+				this.period = period;
+			}
+
+			public override float Apply(float t)
+			{
+				return t <= 0f || t >= 1f ? t : Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - period / 4f) * 2f * Mathf.PI / period) + 1f;
 			}
 		}
 
