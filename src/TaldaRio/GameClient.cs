@@ -198,6 +198,21 @@ namespace TaldaRio
         }
 
         /// <summary>
+        /// Asks the server for a game: in the mode, for the players, in pairs (null: the server's choice); a room join follows.
+        /// </summary>
+        public void RequestPlayNow(string mode, int? players, bool? pairs)
+        {
+            ISFSObject parameters = new SFSObject();
+            if (mode != null)
+                parameters.PutUtfString("mode", mode);
+            if (players.HasValue)
+                parameters.PutInt("players", players.Value);
+            if (pairs.HasValue)
+                ((SFSObject)parameters).PutBool("pairs", pairs.Value);
+            smartfox.Send(new ExtensionRequest("lobby.playnow", parameters));
+        }
+
+        /// <summary>
         /// Asks for the active tournament and the player's place in it; "tournament.next" answers.
         /// </summary>
         public void RequestTournamentNext()

@@ -15,13 +15,15 @@ namespace TaldaRio
 	}
 
 	/// <summary>
-	/// Something a prize gives the player: coins, with their amount.
+	/// Something a prize gives the player: coins or credits with their amount, or a store item.
 	/// </summary>
 	public class Benefit
 	{
 		public enum BenefitType
 		{
-			Coins
+			Coins,
+			Credits,
+			Item
 		}
 
 		public BenefitType Type;
@@ -31,6 +33,22 @@ namespace TaldaRio
 		public bool IsCoins()
 		{
 			return Type == BenefitType.Coins;
+		}
+
+		public bool IsCredits()
+		{
+			return Type == BenefitType.Credits;
+		}
+
+		public bool IsItem()
+		{
+			return Type == BenefitType.Item;
+		}
+
+		// The amount of coins or credits
+		public int IntValue
+		{
+			get { return System.Convert.ToInt32(Value); }
 		}
 
 		public object GetValue()

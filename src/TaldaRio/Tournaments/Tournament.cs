@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 using TaldaRio.Extensions;
@@ -15,6 +16,7 @@ namespace TaldaRio.Tournaments
 		public int MaxPlayer { get; private set; }
 		public int CountPlayers { get; private set; }
 		public List<TournamentRound> Rounds { get; private set; }
+		public List<Benefit> Prizes { get; private set; }
 
 		public Tournament(ISFSObject obj)
 		{
@@ -24,6 +26,15 @@ namespace TaldaRio.Tournaments
 			MaxPlayer = obj.GetInt("maxPlayers", 0);
 			CountPlayers = obj.GetInt("countPlayers", 0);
 			Rounds = SFSObjectWrapper<TournamentRound>.CreateFromArray(obj.GetArray("rounds", new SFSArray()));
+			Prizes = new List<Benefit>();
+			ISFSArray prizes = obj.GetArray("prizes", new SFSArray());
+			for (int i = 0; i < prizes.Size(); i++)
+			{
+				ISFSObject prize = prizes.GetSFSObject(i);
+				Benefit benefit = new Benefit { Type = (Benefit.BenefitType)Enum.Parse(typeof(Benefit.BenefitType), prize.GetString("type", "Coins"), true) };
+				benefit.Value = benefit.IsItem() ? (object)new Item(prize.GetObject("item", new SFSObject())) : prize.GetInt("value", 0);
+				Prizes.Add(benefit);
+			}
 		}
 	}
 

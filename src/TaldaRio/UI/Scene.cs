@@ -111,6 +111,12 @@ namespace TaldaRio
 		// Whether the server has a tournament to come or in play: its last "tournament.next" held one
 		public bool HasTournamentNext { get; private set; }
 
+		// The player asks for a game now, of the server's choice
+		public void OnPlayNowRequest()
+		{
+			gameClient.RequestPlayNow(null, null, null);
+		}
+
 		// Asks the server for the active tournament; "tournament.next" answers
 		public void RequestTournamentData()
 		{
