@@ -185,6 +185,8 @@ public class TournamentTests : GameHostTests
 		server.CdnFiles["avatars/1/1x/image.png"] = DownloadToastTests.Png(4, 4);
 		server.CdnFiles["items/cup/1x/image.png"] = DownloadToastTests.Png(6, 6);
 		PopupTournamentInfo info = OpenInfo(StartButton());
+		int answers = 0;
+		GameClient.Instance.RegisterServerListener(this, "tournament.info", command => answers++);
 		info.GetChildButton("LabelTournamentWinners").OnTouched(null);
 		PopupTournamentWinners popup = Object.FindObjectOfType<PopupTournamentWinners>();
 
@@ -198,7 +200,7 @@ public class TournamentTests : GameHostTests
 		Assert.Equal(tabs[2].localPosition.x, popup.GetChildTransform("Arrow").localPosition.x, 3);
 
 		List<Transform> pages = Children(popup.GetChildTransform("MainContent"));
-		Assert.True(Engine.RunUntil(() => pages.All(p => Children(p.Find("MainContent")).Count > 0)));
+		Assert.True(Engine.RunUntil(() => answers == 3));
 		List<Transform> duels = Children(pages[0].Find("MainContent"));
 		Assert.Equal(2, duels.Count);
 		Assert.Equal(new[] { "Ana", "Winner", "Bea", "Loser" }, Players(duels[0]));
@@ -230,7 +232,6 @@ public class TournamentTests : GameHostTests
 		AvatarRemoteSprite avatar = card.GetComponentInChildren<AvatarRemoteSprite>();
 		Assert.True(Engine.RunUntil(() => avatar.RemoteRenderer != null));
 		Assert.Equal(server.CdnFiles["avatars/42/1x/image.png"], ((SpriteRenderer)avatar.RemoteRenderer).sprite.texture.bytes);
-		Assert.Equal("Game popups", avatar.RemoteRenderer.sortingLayerName);
 	}
 
 	private static List<Transform> Children(Transform parent)

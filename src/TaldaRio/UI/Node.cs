@@ -24,11 +24,11 @@ namespace TaldaRio
 			get { return GameClient.Instance; }
 		}
 
+		// The sorting order the node's renderers start from
+		protected int defaultZ;
+
 		// Names this node listens to on the game client, until it is disabled or destroyed
 		private readonly List<string> serverSubscriptions = new List<string>();
-
-		// The depth a popup or widget hands to the widgets it lays out
-		protected int defaultZ;
 
 		#region LIFE CYCLE
 
@@ -231,6 +231,11 @@ namespace TaldaRio
 			return (GameObject)Instantiate(prefab, parent == null ? transform : parent);
 		}
 
+		public Avatar GetChildAvatar(string name)
+		{
+			return GetChildWidget<Avatar>(name);
+		}
+
 		public List<T> GetAllChildrenWidget<T>(GameObject parent)
 		{
 			List<T> widgets = new List<T>();
@@ -312,6 +317,11 @@ namespace TaldaRio
 		public void ClosePopup<T>(string tag) where T : Popup
 		{
 			Popup.CloseAll<T>(tag);
+		}
+
+		public T FindPopup<T>() where T : Popup
+		{
+			return Popup.Find<T>(null);
 		}
 
 		public bool IsPopupOpen<T>() where T : Popup

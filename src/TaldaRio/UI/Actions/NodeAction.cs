@@ -47,6 +47,10 @@ namespace TaldaRio
 
 		private Vector3 from, to;
 
+		public NodeActionScaleTo(float duration, float scale) : this(duration, scale, false)
+		{
+		}
+
 		// relative: the scale multiplies the node's scale at the start
 		public NodeActionScaleTo(float duration, float scale, bool relative) : base(duration)
 		{
@@ -141,7 +145,7 @@ namespace TaldaRio
 			}
 		}
 
-		// Overshoots the end and settles on it in waves of the given period (a fraction of the action's time)
+		// Overshoots the end and settles on it in waves of the period
 		public class ElasticOut : Interpolator
 		{
 			private readonly float period;
@@ -153,7 +157,7 @@ namespace TaldaRio
 
 			public override float Apply(float t)
 			{
-				return t <= 0f || t >= 1f ? t : Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - period / 4f) * 2f * Mathf.PI / period) + 1f;
+				return t >= 1f ? 1f : Mathf.Pow(2f, -10f * t) * (float)System.Math.Sin((t - period / 4f) * 2f * Mathf.PI / period) + 1f;
 			}
 		}
 
