@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 using TaldaRio.UI.UITypes;
@@ -224,6 +225,12 @@ namespace TaldaRio
 			return GetChildWidget<CheckBox>(name);
 		}
 
+		// A copy of the prefab under the parent (this node when none is given)
+		public GameObject InstantiateObject(GameObject prefab, Transform parent = null)
+		{
+			return (GameObject)Instantiate(prefab, parent == null ? transform : parent);
+		}
+
 		public Avatar GetChildAvatar(string name)
 		{
 			return GetChildWidget<Avatar>(name);
@@ -267,8 +274,24 @@ namespace TaldaRio
 			{
 				return false;
 			}
-			StartCoroutine(action.Run(transform));
+			StartCoroutine(RunUntilStopped(action.Run(transform), actionsStopped));
 			return true;
+		}
+
+		// How many times the node's actions were stopped; an action started before a stop ends there
+		private int actionsStopped;
+
+		public void StopAllActions()
+		{
+			actionsStopped++;
+		}
+
+		private IEnumerator RunUntilStopped(IEnumerator run, int stops)
+		{
+			while (stops == actionsStopped && run.MoveNext())
+			{
+				yield return run.Current;
+			}
 		}
 
 		#endregion
