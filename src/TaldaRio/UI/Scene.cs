@@ -163,6 +163,8 @@ namespace TaldaRio
 					OnLobbyJoin();
 				}
 			});
+			// Before the widgets under the scene hear it, so that they read the flag of this answer
+			SubscribeToServerEvent("tournament.next", command => HasTournamentNext = ((ISFSObject)command.SmartFoxEvent.Params["params"]).ContainsKey("tournament"));
 		}
 
 		// A promotion the server granted to the player
@@ -273,6 +275,26 @@ namespace TaldaRio
 		public bool IsPopupOpen<T>(string tag) where T : Popup
 		{
 			return Popup.Find<T>(tag) != null;
+		}
+
+		public T FindPopup<T>() where T : Popup
+		{
+			return Popup.Find<T>(null);
+		}
+
+		// Whether the server has a tournament to come or in play: its last "tournament.next" held one
+		public bool HasTournamentNext { get; private set; }
+
+		// The player asks for a game now, of the server's choice
+		public void OnPlayNowRequest()
+		{
+			gameClient.RequestPlayNow(null, null, null);
+		}
+
+		// Asks the server for the active tournament; "tournament.next" answers
+		public void RequestTournamentData()
+		{
+			gameClient.RequestTournamentNext();
 		}
 
 		/// <summary>
