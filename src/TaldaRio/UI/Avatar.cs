@@ -15,4 +15,11 @@ public class Avatar : MonoBehaviour
 		AvatarRemoteSprite sprite = GetComponent<AvatarRemoteSprite>() ?? gameObject.AddComponent<AvatarRemoteSprite>();
 		sprite.SetAvatarSprite(id, AvatarRemoteSprite.AvatarType.Auto, onLoaded);
 	}
+
+	// A picture from a URL (a Facebook friend's); its place in a list (pos) and size (pixels) only lay it out
+	public void InitImage(string url, float scaleX, float scaleY, float fade, Vector3 offset, string sortingLayer, int sortingOrder, int size, int pos)
+	{
+		RemoteSprite sprite = GetComponent<RemoteSprite>() ?? gameObject.AddComponent<RemoteSprite>();
+		sprite.SetSprite(url);
+	}
 }
