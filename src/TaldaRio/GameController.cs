@@ -37,6 +37,15 @@ namespace TaldaRio
             get { return GameClient.Instance; }
         }
 
+        // A travel starts from the scene to the new scene
+        public static event Action<string, string> OnTravelStart;
+
+        internal static void TravelStarted(string scene, string newScene)
+        {
+            if (OnTravelStart != null)
+                OnTravelStart(scene, newScene);
+        }
+
         public static void AppExit()
         {
             UnityEngine.Application.Quit();

@@ -15,3 +15,8 @@ namespace TaldaRio.GorillaAccountDemo
 namespace TaldaRio.PaymentSystem.Interface
 {
 }
+
+// The SmartFox 1.x client's data namespace (PopupLobbyTutorial, PopupMiniGameWebview)
+namespace SmartFoxClientAPI.Data
+{
+}

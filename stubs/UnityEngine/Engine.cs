@@ -1,5 +1,6 @@
 // The engine stand-in's own runner (stands in for Unity's player loop); game code never calls it. Tests and the
-// player drive frames through it: Reset, Frame, Frames, RunUntil, Touch/Release, QuitRequested, OpenedUrls.
+// player drive frames through it: Reset, Frame, Frames, RunUntil, Touch/Release, QuitRequested, OpenedUrls,
+// SubmitKeyboard, ApplicationPause.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,6 +50,20 @@ namespace UnityEngine
 
 		public static void Touch(Vector2 screenPos) { Input.Queue(screenPos, true); }
 		public static void Release() { Input.Queue(Vector2.zero, false); }
+
+		// The player types the text on the open on-screen keyboard and presses done
+		public static void SubmitKeyboard(string text)
+		{
+			TouchScreenKeyboard.current.text = text;
+			TouchScreenKeyboard.current.done = true;
+		}
+
+		// The application goes to the background (true) or comes back (false)
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (MonoBehaviour mb in behaviours.ToList())
+				if (!mb.destroyed && mb.isActiveAndEnabled) Call(mb, "OnApplicationPause", paused);
+		}
 
 		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Vector2 and Vector3 (Unity engine): the value types and their arithmetic.
+// Stand-in for UnityEngine.Vector2, Vector3 and Vector4 (Unity engine): the value types and their arithmetic.
 using System;
 
 namespace UnityEngine
@@ -51,5 +51,11 @@ namespace UnityEngine
 		public override bool Equals(object o) { return o is Vector3 && this == (Vector3)o; }
 		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
 		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
+	}
+
+	public struct Vector4
+	{
+		public float x, y, z, w;
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 	}
 }

@@ -9,6 +9,7 @@ namespace TaldaRio
         AuthSecret,
         Facebook,
         FacebookAuth,
-        FacebookDeepLink
+        FacebookDeepLink,
+        UI
     }
 }

@@ -21,6 +21,17 @@ namespace TaldaRio
 		// Whether a touch on the background closes it
 		public bool Closable { get; set; }
 
+		// Whether the touches stop at it; those it lets through go to the container under it
+		public bool EatInput { get; set; }
+
+		// Whether it shows its dim background ("Dim")
+		protected bool applyDim = true;
+
+		public GameObject Dim
+		{
+			get { return GetChildGameObject("Dim"); }
+		}
+
 		private string popupTag;
 
 		private bool open;
@@ -30,6 +41,32 @@ namespace TaldaRio
 		public Popup()
 		{
 			Closable = true;
+			EatInput = true;
+		}
+
+		// Whether it counts in popusVisibleCount
+		public virtual bool ShouldAddToPopupCount()
+		{
+			return true;
+		}
+
+		// Its entrance, once it is set up
+		public virtual void IntroTween()
+		{
+		}
+
+		internal override bool TakesInput()
+		{
+			return EatInput;
+		}
+
+		protected override void OnStart()
+		{
+			base.OnStart();
+			if (Dim != null)
+			{
+				Dim.SetActive(applyDim);
+			}
 		}
 
 		internal static T Open<T>(Action<T> init, Transform parent, string tag) where T : Popup
@@ -49,11 +86,15 @@ namespace TaldaRio
 				index--;
 			}
 			openWidgetContainers.Insert(index, popup);
-			popusVisibleCount++;
+			if (popup.ShouldAddToPopupCount())
+			{
+				popusVisibleCount++;
+			}
 			if (init != null)
 			{
 				init(popup);
 			}
+			popup.IntroTween();
 			NotifyPopupVisibility(popup, true);
 			if (popup.OnOpen != null)
 			{
@@ -136,7 +177,10 @@ namespace TaldaRio
 			}
 			open = false;
 			openWidgetContainers.Remove(this);
-			popusVisibleCount--;
+			if (ShouldAddToPopupCount())
+			{
+				popusVisibleCount--;
+			}
 			NotifyPopupVisibility(this, false);
 		}
 	}

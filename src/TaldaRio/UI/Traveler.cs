@@ -47,6 +47,7 @@ namespace TaldaRio
 			IsTraveling = true;
 			onArrived = config.OnArrived;
 			WidgetContainer.InputBlocked = true;
+			GameController.TravelStarted(SceneManager.GetActiveScene().name, config.SceneName);
 			SceneManager.LoadScene(config.SceneName);
 		}
 

@@ -19,6 +19,12 @@ namespace TaldaRio
 
 		private static readonly List<IInputHandler> touchedHandlers = new List<IInputHandler>();
 
+		// Whether the touches that reach it stop at it
+		internal virtual bool TakesInput()
+		{
+			return true;
+		}
+
 		public virtual bool OnBackButtonPressed()
 		{
 			return false;
@@ -47,9 +53,14 @@ namespace TaldaRio
 			{
 				touchedContainer = null;
 				touchedHandlers.Clear();
-				if (!InputBlocked && openWidgetContainers.Count > 0)
+				int top = openWidgetContainers.Count - 1;
+				while (top > 0 && !openWidgetContainers[top].TakesInput())
 				{
-					openWidgetContainers[openWidgetContainers.Count - 1].TouchBegan(input);
+					top--;
+				}
+				if (!InputBlocked && top >= 0)
+				{
+					openWidgetContainers[top].TouchBegan(input);
 				}
 			}
 			else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)

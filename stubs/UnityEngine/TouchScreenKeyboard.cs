@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.TouchScreenKeyboard (Unity engine): the on-screen keyboard holds its text; it is done or
+// cancelled only when a test types through Engine.SubmitKeyboard / CancelKeyboard.
+namespace UnityEngine
+{
+	public class TouchScreenKeyboard
+	{
+		internal static TouchScreenKeyboard current;
+
+		public string text { get; set; }
+		public bool done { get; internal set; }
+		public bool wasCanceled { get; internal set; }
+
+		public static TouchScreenKeyboard Open(string text)
+		{
+			current = new TouchScreenKeyboard { text = text };
+			return current;
+		}
+	}
+}
