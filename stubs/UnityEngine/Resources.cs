@@ -44,7 +44,8 @@ namespace UnityEngine
 
 
 		// Parses <ResourcesPath>/<path>.txt: one object a line, two spaces per level, "Name: Component, Component";
-		// ".Field = path" sets that field of the enclosing object's component (a view path for GameObject fields).
+		// ".Field = path" sets that field of the enclosing object's component (a view path for GameObject fields; a list
+		// of them, split by commas, for an array).
 		internal static List<GameObject> LoadView(string path)
 		{
 			List<GameObject> roots;
@@ -95,17 +96,29 @@ namespace UnityEngine
 					FieldInfo f = t.GetField(field, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 					if (f == null) continue;
 					Type ft = f.FieldType;
-					object v;
-					Transform child = value.StartsWith("./") ? owner.transform.Find(value.Substring(2)) : null;
-					if (child != null) v = ft == typeof(GameObject) ? (object)child.gameObject : child.GetComponent(ft);
-					else if (ft == typeof(GameObject)) v = Load<GameObject>(value);
-					else if (typeof(Object).IsAssignableFrom(ft)) v = Load(value, ft);
-					else if (ft.IsEnum) v = Enum.Parse(ft, value);
-					else v = Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture);
+					object v = ft.IsArray ? null : Value(owner, ft, value);
+					if (ft.IsArray)
+					{
+						string[] items = value.Split(',');
+						Array array = Array.CreateInstance(ft.GetElementType(), items.Length);
+						for (int i = 0; i < items.Length; i++) array.SetValue(Value(owner, ft.GetElementType(), items[i].Trim()), i);
+						v = array;
+					}
 					f.SetValue(c, v);
 					return;
 				}
 			Debug.LogError("No field '" + field + "' on the components of " + (owner == null ? "?" : owner.name) + " (" + path + ")");
+		}
+
+		// A field's value from its text: "./Child" is an object of the view, a path another view
+		static object Value(GameObject owner, Type ft, string value)
+		{
+			Transform child = value.StartsWith("./") ? owner.transform.Find(value.Substring(2)) : null;
+			if (child != null) return ft == typeof(GameObject) ? (object)child.gameObject : child.GetComponent(ft);
+			if (ft == typeof(GameObject)) return Load<GameObject>(value);
+			if (typeof(Object).IsAssignableFrom(ft)) return Load(value, ft);
+			if (ft.IsEnum) return Enum.Parse(ft, value);
+			return Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		// Component types by class name (or full name) across the loaded assemblies; the game's own win over stand-ins.

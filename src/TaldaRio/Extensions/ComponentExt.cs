@@ -8,12 +8,5 @@ namespace TaldaRio.Extensions
         {
             component.gameObject.SetActive(active);
         }
-
-        // Shows or hides the renderers of the object and its children (it keeps running)
-        public static void SetVisible(this Component component, bool visible)
-        {
-            foreach (Renderer renderer in component.GetComponentsInChildren<Renderer>())
-                renderer.enabled = visible;
-        }
     }
 }

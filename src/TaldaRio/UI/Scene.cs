@@ -92,12 +92,6 @@ namespace TaldaRio
 			InputBlocked = true;
 		}
 
-		// The topmost open popup of the type
-		public T FindPopup<T>() where T : Popup
-		{
-			return Popup.Find<T>(null);
-		}
-
 		public bool IsPopupOpen<T>(string tag) where T : Popup
 		{
 			return Popup.Find<T>(tag) != null;

@@ -73,7 +73,7 @@ namespace TaldaRio
 			widgetWebview.ShowSpinnerWhenLoading = false;
 			widgetWebview.UseWideViewport = true;
 			widgetWebview.BouncesEnable = false;
-			widgetWebview.BackButtonEnable = false;
+			widgetWebview.BackButtonEnable = true;
 			
 			if (widgetWebview.BackButtonEnable)
 			{
@@ -169,7 +169,7 @@ namespace TaldaRio
 			}
 			else
 			{
-				if (popusVisibleCount < -1)
+				if (popusVisibleCount < 1)
 				{
 					ChangeVisibility(true);
 				}
