@@ -1,4 +1,5 @@
 using System;
+using TaldaRio.Events;
 using UnityEngine.SceneManagement;
 
 namespace TaldaRio
@@ -64,6 +65,7 @@ namespace TaldaRio
 		{
 			IsTraveling = false;
 			WidgetContainer.InputBlocked = false;
+			GlobalEventManager.TriggerEvent(new AppLifeCycleTravelCompletedEvent(SceneManager.GetActiveScene().name));
 			Action arrived = onArrived;
 			onArrived = null;
 			if (arrived != null)
