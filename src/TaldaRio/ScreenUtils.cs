@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace TaldaRio
 {
     public static class ScreenUtils
@@ -7,6 +9,12 @@ namespace TaldaRio
         public static string CurrentScreenStaticResourcesPlatform()
         {
             return "1x";
+        }
+
+        // The tk2d platform (sprite collection size) for this screen: 2x from 640 pixels high on
+        public static string CurrentScreenTk2dPlatform()
+        {
+            return Screen.height >= 640 ? "2x" : "1x";
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace TaldaRio.FacebookSDK
+namespace TaldaRio
 {
     public static class UriUtils
     {
@@ -26,11 +26,14 @@ namespace TaldaRio.FacebookSDK
             }
             return args;
         }
-    }
-}
 
-namespace TaldaRio
-{
+        /// <summary>The root URL of the game's CDN</summary>
+        public static string GetCDNUrl()
+        {
+            return ProjectSettings.GetCDNUrl();
+        }
+    }
+
     public static class StringUtils
     {
         public static string Capitalize(string text)

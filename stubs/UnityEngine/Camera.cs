@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine.Camera (Unity engine): a camera's screen is the world (a screen point is the world point);
+// nothing is drawn.
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
+	}
+}
