@@ -16,5 +16,14 @@ namespace TaldaRio
         {
             return Screen.height >= 640 ? "2x" : "1x";
         }
+
+        // The distances in pixels from the screen's left, top, right and bottom edges to the box's sprite, as the camera shows it
+        public static Vector4 GetScreenMarginsFromBox(Transform box, Camera cam)
+        {
+            Bounds bounds = box.GetComponent<tk2dBaseSprite>().GetBounds();
+            Vector3 min = cam.WorldToScreenPoint(box.position + bounds.min);
+            Vector3 max = cam.WorldToScreenPoint(box.position + bounds.max);
+            return new Vector4(min.x, Screen.height - max.y, Screen.width - max.x, min.y);
+        }
     }
 }
