@@ -25,5 +25,16 @@ namespace TaldaRio
             Vector3 max = cam.WorldToScreenPoint(box.position + bounds.max);
             return new Vector4(min.x, Screen.height - max.y, Screen.width - max.x, min.y);
         }
+
+        // The player's screen is a wide phone screen: neither a 4:3 screen nor a tablet
+        public static bool IsSquareDevice()
+        {
+            return false;
+        }
+
+        public static bool IsTabletDevice()
+        {
+            return false;
+        }
     }
 }

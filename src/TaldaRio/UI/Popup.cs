@@ -50,11 +50,6 @@ namespace TaldaRio
 			return true;
 		}
 
-		// Its entrance, once it is set up
-		public virtual void IntroTween()
-		{
-		}
-
 		internal override bool TakesInput()
 		{
 			return EatInput;
@@ -138,6 +133,11 @@ namespace TaldaRio
 			closing = true;
 			Remove();
 			OutroTween();
+		}
+
+		// The popup comes in (shown at once unless a popup animates it)
+		public virtual void IntroTween()
+		{
 		}
 
 		public virtual void OutroTween()
