@@ -114,5 +114,11 @@ namespace TaldaRio
 		{
 			Application.OpenURL("market://details?id=" + Application.identifier);
 		}
+
+		// The page in a web view popup
+		public static void OpenInWebView(string url)
+		{
+			Node.CurrentScene.OpenPopup<PopupWebview>(p => p.Init(url));
+		}
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Renderer, SpriteRenderer, Sprite and Rect (Unity engine): renderers hold their sorting
-// values, bounds and sprite; a sprite holds its texture; nothing is drawn.
+// values, bounds, sprite and whether they are shown; a sprite holds its texture; nothing is drawn.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -7,6 +7,7 @@ namespace UnityEngine
 		public int sortingOrder;
 		public string sortingLayerName = "Default";
 		public Bounds bounds;
+		public bool enabled = true;
 	}
 
 	public class SpriteRenderer : Renderer

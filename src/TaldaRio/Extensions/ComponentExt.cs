@@ -30,6 +30,19 @@ namespace TaldaRio.Extensions
             return renderer != null ? renderer.sortingLayerName : "Default";
         }
 
+        public static string GetSortingLayer(this GameObject obj)
+        {
+            return obj.transform.GetSortingLayer();
+        }
+
+        // Shows or hides the component's renderer (the object keeps running)
+        public static void SetVisible(this Component component, bool visible)
+        {
+            Renderer renderer = component.GetComponent<Renderer>();
+            if (renderer != null)
+                renderer.enabled = visible;
+        }
+
         public static int GetSortingOrder(this Component component)
         {
             Renderer renderer = component.GetComponent<Renderer>();

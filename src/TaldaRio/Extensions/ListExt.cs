@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace TaldaRio.Extensions
 {
@@ -16,6 +17,11 @@ namespace TaldaRio.Extensions
                 copy.Add(item.GenerateCopy());
             }
             return copy;
+        }
+
+        public static bool IsEmpty<T>(this IEnumerable<T> items)
+        {
+            return !items.Any();
         }
 
         /// <summary>

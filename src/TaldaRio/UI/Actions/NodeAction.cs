@@ -97,7 +97,7 @@ namespace TaldaRio
 	{
 		private readonly NodeAction[] actions;
 
-		public NodeActionSequence(NodeAction[] actions) : base(0f)
+		public NodeActionSequence(params NodeAction[] actions) : base(0f)
 		{
 			this.actions = actions;
 		}
@@ -112,6 +112,66 @@ namespace TaldaRio
 					yield return run.Current;
 				}
 			}
+		}
+	}
+
+	// Calls the action once
+	public class NodeActionInvoke : NodeAction
+	{
+		private readonly System.Action action;
+
+		public NodeActionInvoke(System.Action action) : base(0f)
+		{
+			this.action = action;
+		}
+
+		protected override void Begin(Transform target)
+		{
+			action();
+		}
+	}
+
+	// Fades the sprites and texts of the node and its children in, from transparent to opaque
+	public class NodeActionFadeIn : NodeAction
+	{
+		public NodeActionFadeIn(float duration, Interpolator interpolator) : base(duration)
+		{
+			Interpolator = interpolator;
+		}
+
+		protected override void Step(Transform target, float t)
+		{
+			SetAlpha(target, t);
+		}
+
+		internal static void SetAlpha(Transform target, float alpha)
+		{
+			foreach (tk2dBaseSprite sprite in target.GetComponentsInChildren<tk2dBaseSprite>())
+			{
+				Color color = sprite.color;
+				color.a = alpha;
+				sprite.color = color;
+			}
+			foreach (tk2dTextMesh label in target.GetComponentsInChildren<tk2dTextMesh>())
+			{
+				Color color = label.color;
+				color.a = alpha;
+				label.color = color;
+			}
+		}
+	}
+
+	// Fades the sprites and texts of the node and its children out, from opaque to transparent
+	public class NodeActionFadeOut : NodeAction
+	{
+		public NodeActionFadeOut(float duration, Interpolator interpolator) : base(duration)
+		{
+			Interpolator = interpolator;
+		}
+
+		protected override void Step(Transform target, float t)
+		{
+			NodeActionFadeIn.SetAlpha(target, 1f - t);
 		}
 	}
 
@@ -166,6 +226,15 @@ namespace TaldaRio
 			public override float Apply(float t)
 			{
 				return 1f - new BounceOut().Apply(1f - t);
+			}
+		}
+
+		// Eases in and out
+		public class Fade : Interpolator
+		{
+			public override float Apply(float t)
+			{
+				return t * t * (3f - 2f * t);
 			}
 		}
 	}
