@@ -15,6 +15,8 @@ public abstract class GameHostTests : IDisposable
 	{
 		Engine.Reset();
 		FacebookStandIn.Reset();
+		// No user prefs from an earlier test's session
+		typeof(UserConfigManager).GetProperty("UserConfig").SetValue(UserConfigManager.Instance, null);
 		server.Start();
 		ProjectSettings.GetInstance().GameSettings.DevGameHost = server.HttpUrl;
 		ProjectSettings.ResetCache();
