@@ -12,6 +12,11 @@ namespace TaldaRio.GorillaAccountDemo
 {
 }
 
+// The SmartFox 1.x client's data namespace (PopupLobbyTutorial, PopupMiniGameWebview)
+namespace SmartFoxClientAPI.Data
+{
+}
+
 // Imported by the lobby (BaseLobbyScene); Prime31 and nway.av are outside plugins
 namespace Prime31
 {
