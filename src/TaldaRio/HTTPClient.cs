@@ -36,7 +36,7 @@ namespace TaldaRio
             return Get(url, null, callback, timeout, null);
         }
 
-        public WWW Get(string url, Dictionary<string, string> parameters, Action<ResponseData> callback, float timeout, Dictionary<string, string> headers)
+        public WWW Get(string url, Dictionary<string, string> parameters, Action<ResponseData> callback, float timeout, Dictionary<string, string> headers = null)
         {
             var request = UnityWebRequest.Get(url.BuildURL(parameters));
             StartCoroutine(Send(request, callback, timeout, headers));

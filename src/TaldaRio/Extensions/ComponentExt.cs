@@ -23,30 +23,12 @@ namespace TaldaRio.Extensions
                 yield return transform.GetChild(i);
         }
 
-        // The sorting layer and order of the object's renderer (the default ones when it has none)
-        public static string GetSortingLayer(this Component component)
-        {
-            Renderer renderer = component.GetComponent<Renderer>();
-            return renderer != null ? renderer.sortingLayerName : "Default";
-        }
-
-        public static string GetSortingLayer(this GameObject obj)
-        {
-            return obj.transform.GetSortingLayer();
-        }
-
         // Shows or hides the component's renderer (the object keeps running)
         public static void SetVisible(this Component component, bool visible)
         {
             Renderer renderer = component.GetComponent<Renderer>();
             if (renderer != null)
                 renderer.enabled = visible;
-        }
-
-        public static int GetSortingOrder(this Component component)
-        {
-            Renderer renderer = component.GetComponent<Renderer>();
-            return renderer != null ? renderer.sortingOrder : 0;
         }
     }
 }

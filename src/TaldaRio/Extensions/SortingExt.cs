@@ -7,6 +7,24 @@ namespace TaldaRio
     /// </summary>
     public static class SortingExt
     {
+        // The sorting layer and order of the object's renderer (the default ones when it has none)
+        public static string GetSortingLayer(this Component component)
+        {
+            Renderer renderer = component.GetComponent<Renderer>();
+            return renderer != null ? renderer.sortingLayerName : "Default";
+        }
+
+        public static string GetSortingLayer(this GameObject obj)
+        {
+            return obj.transform.GetSortingLayer();
+        }
+
+        public static int GetSortingOrder(this Component component)
+        {
+            Renderer renderer = component.GetComponent<Renderer>();
+            return renderer != null ? renderer.sortingOrder : 0;
+        }
+
         public static void SetSortingLayerRecursively(this GameObject obj, string layer)
         {
             foreach (Renderer renderer in obj.GetComponentsInChildren<Renderer>(true))
