@@ -29,6 +29,8 @@ namespace GameServer
 		public int MinDeviceGameVersion;
 		// Refused SmartFox logins: banned user names, and the most users the zone takes (0: no limit).
 		public readonly HashSet<string> Banned = new HashSet<string>();
+		// User names the zone's login marks as admins.
+		public readonly HashSet<string> Admins = new HashSet<string>();
 		public int MaxUsers;
 	}
 
@@ -112,6 +114,7 @@ namespace GameServer
 			user.Name = name;
 			var data = new SFSObject();
 			data.PutInt("minDeviceGameVersion", Data.MinDeviceGameVersion);
+			data.PutBool("isAdmin", Data.Admins.Contains(name));
 			AddLobbyLoginData(name, data);
 			return data;
 		}
