@@ -21,6 +21,7 @@ namespace UnityEngine
 		public static float Clamp(float value, float min, float max) { return value < min ? min : value > max ? max : value; }
 		public static int Clamp(int value, int min, int max) { return value < min ? min : value > max ? max : value; }
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
+		public static float Sin(float f) { return (float)Math.Sin(f); }
 		public static float Log10(float f) { return (float)Math.Log10(f); }
 		public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
 	}

@@ -41,6 +41,7 @@ namespace TaldaRio
 		void Update()
 		{
 			WidgetContainer.ProcessInput();
+			StepActions(Time.deltaTime);
 			OnUpdate();
 		}
 
@@ -138,6 +139,46 @@ namespace TaldaRio
 
 		public void HandleLateUpdate()
 		{
+		}
+
+		#endregion
+
+		#region ACTIONS
+
+		private readonly List<NodeAction> actions = new List<NodeAction>();
+
+		// Starts the action on this node (its first step now); false when the node is inactive and would never run it
+		public bool RunAction(NodeAction action, Action<NodeAction> onFinish = null)
+		{
+			if (!gameObject.activeInHierarchy)
+			{
+				return false;
+			}
+			if (onFinish != null)
+			{
+				action.OnFinish(onFinish);
+			}
+			action.Begin(transform);
+			actions.Add(action);
+			StepActions(0f);
+			return true;
+		}
+
+		public void StopAllActions()
+		{
+			actions.Clear();
+		}
+
+		private void StepActions(float dt)
+		{
+			foreach (NodeAction action in actions.ToArray())
+			{
+				float left = dt;
+				if (actions.Contains(action) && action.Step(ref left))
+				{
+					actions.Remove(action);
+				}
+			}
 		}
 
 		#endregion
