@@ -272,6 +272,123 @@ namespace TaldaRio
             }
         }
 
+        // The first game's tutorial is shown (set at login for a new player, while the game has the feature)
+        public bool showTutorial;
+
+        // The last player status of the game room: the game scene replays it once it is up
+        public ServerCommand CachedPlayerStatusCommand { get; private set; }
+
+        private long playerTalsavikId;
+        private readonly Dictionary<int, string> nicknames = new Dictionary<int, string>();
+
+        protected virtual bool FeaturesTutorial()
+        {
+            return false;
+        }
+
+        public long GetPlayerTalsavikId()
+        {
+            return playerTalsavikId;
+        }
+
+        public void SetCachedTalsavikId(int playerId, long talsavikId, string nickname)
+        {
+            nicknames[playerId] = nickname;
+        }
+
+        public string GetNickname(int playerId)
+        {
+            string nickname;
+            return nicknames.TryGetValue(playerId, out nickname) ? nickname : string.Empty;
+        }
+
+        // The lowest bet of a game (the game host's global "min_coins_game")
+        public long MinCoinsGame
+        {
+            get { return GameController.GetGlobalInt("min_coins_game", 0); }
+        }
+
+        // A variable of the game room (its settings: fast, pairs, private, rounds, bet and bag coins, "r")
+        private Sfs2X.Entities.Variables.RoomVariable GetRoomVariable(string name)
+        {
+            Sfs2X.Entities.Room room = smartfox == null ? null : smartfox.LastJoinedRoom;
+            return room == null ? null : room.GetVariable(name);
+        }
+
+        public ISFSObject GetRoomVariables(string name)
+        {
+            var variable = GetRoomVariable(name);
+            return variable == null ? null : variable.GetSFSObjectValue();
+        }
+
+        public bool GetRoomFast() { var v = GetRoomVariable("fast"); return v != null && v.GetBoolValue(); }
+        public bool GetRoomPairs() { var v = GetRoomVariable("pairs"); return v != null && v.GetBoolValue(); }
+        public bool GetRoomPrivate() { var v = GetRoomVariable("private"); return v != null && v.GetBoolValue(); }
+        public int GetRoomRounds() { var v = GetRoomVariable("rounds"); return v == null ? 1 : v.GetIntValue(); }
+        public long GetRoomBetCoins() { var v = GetRoomVariable("bet"); return v == null ? 0 : (long)v.GetDoubleValue(); }
+        public long GetRoomBagCoins() { var v = GetRoomVariable("bag"); return v == null ? 0 : (long)v.GetDoubleValue(); }
+
+        // The price of a tip to the stewardess (the game host's global "palomas_tip_price"; none: no tips)
+        public int GetPalomasTipPrice()
+        {
+            return GameController.GetGlobalInt("palomas_tip_price", 0);
+        }
+
+        public void PalomasTips()
+        {
+            SendRoomRequest("palomas.tips", new SFSObject());
+        }
+
+        public void RequestServerTimeUpdate()
+        {
+            smartfox.Send(new ExtensionRequest("server.time", new SFSObject()));
+        }
+
+        // Tells the game whether the player is away (the server plays for an away player)
+        public void RequestManualAbsent(bool absent)
+        {
+            var parameters = new SFSObject();
+            parameters.PutBool("a", absent);
+            SendRoomRequest("game.manualAbsent", parameters);
+        }
+
+        public void RequestExitRoom(bool logout)
+        {
+            var parameters = new SFSObject();
+            parameters.PutBool("logout", logout);
+            SendRoomRequest("room.exit", parameters);
+        }
+
+        // Another game with the same players and bet
+        public void RequestRepeat()
+        {
+            SendRoomRequest("game.repeat", new SFSObject());
+        }
+
+        public void RequestDoubleOrNothingStatus()
+        {
+            SendRoomRequest("doubleOrNothing.status", new SFSObject());
+        }
+
+        public void RequestDoubleOrNothingExecute()
+        {
+            SendRoomRequest("doubleOrNothing.execute", new SFSObject());
+        }
+
+        // A player's variables (nickname, ...): "lobby.userVariables" answers
+        public void RequestBasicVariables(long talsavikId, string nickname)
+        {
+            var parameters = new SFSObject();
+            parameters.PutLong("tid", talsavikId);
+            parameters.PutUtfString("nick", nickname);
+            smartfox.Send(new ExtensionRequest("lobby.basicVariables", parameters));
+        }
+
+        private void SendRoomRequest(string cmd, ISFSObject parameters)
+        {
+            smartfox.Send(new ExtensionRequest(cmd, parameters, smartfox.LastJoinedRoom));
+        }
+
         private void OnSmartFoxEvent(BaseEvent evt)
         {
             switch (evt.Type)
@@ -290,7 +407,12 @@ namespace TaldaRio
             }
 
             string name = evt.Type == SFSEvent.EXTENSION_RESPONSE ? (string)evt.Params["cmd"] : evt.Type;
-            AddServerCommand(new ServerCommand(name, evt));
+            ServerCommand command = new ServerCommand(name, evt);
+            if (name == "player.status")
+                CachedPlayerStatusCommand = command;
+            else if (name == SFSEvent.ROOM_JOIN)
+                CachedPlayerStatusCommand = null;
+            AddServerCommand(command);
         }
     }
 }

@@ -146,6 +146,7 @@ namespace Sfs2X
 			foreach (string key in p.GetKeys()) args[key] = p.GetData(key).Data;
 			JToken r = msg["room"];
 			if (r != null) args["room"] = new Room((int)r["id"]);
+			if (r != null && r["vars"] != null) ((Room)args["room"]).Variables = (ISFSObject)SFSData.FromTyped(r["vars"]).Data;
 			return new SFSEvent((string)msg["e"], args);
 		}
 

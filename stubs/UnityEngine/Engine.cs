@@ -1,5 +1,5 @@
 // The engine stand-in's own runner (stands in for Unity's player loop); game code never calls it. Tests and the
-// player drive frames through it: Reset, Frame, Frames, RunUntil, Touch/Release, QuitRequested, OpenedUrls.
+// player drive frames through it: Reset, Frame, Frames, RunUntil, Touch/Drag/Release, QuitRequested, OpenedUrls.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,6 +48,7 @@ namespace UnityEngine
 		}
 
 		public static void Touch(Vector2 screenPos) { Input.Queue(screenPos, true); }
+		public static void Drag(Vector2 screenPos) { Input.Queue(screenPos, null); }
 		public static void Release() { Input.Queue(Vector2.zero, false); }
 
 		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Input, Touch and TouchPhase (Unity engine): reports no input unless Engine.Touch/Release
+// Stand-in for UnityEngine.Input, Touch and TouchPhase (Unity engine): reports no input unless Engine.Touch/Drag/Release
 // inject one; each injected event takes effect at the start of a frame.
 using System.Collections.Generic;
 
@@ -14,20 +14,22 @@ namespace UnityEngine
 
 	public static class Input
 	{
-		static Queue<KeyValuePair<Vector2, bool>> events = new Queue<KeyValuePair<Vector2, bool>>();
+		static Queue<KeyValuePair<Vector2, bool?>> events = new Queue<KeyValuePair<Vector2, bool?>>();
 		static bool touching;
 		static Touch touch;
 
 		internal static void Clear() { events.Clear(); touching = false; touch = new Touch(); }
-		internal static void Queue(Vector2 pos, bool down) { events.Enqueue(new KeyValuePair<Vector2, bool>(pos, down)); }
+		// down: true a touch begins, false it ends, null the touch moves there
+		internal static void Queue(Vector2 pos, bool? down) { events.Enqueue(new KeyValuePair<Vector2, bool?>(pos, down)); }
 
 		internal static void Advance()
 		{
-			if (touching && touch.phase == TouchPhase.Began) touch.phase = TouchPhase.Stationary;
+			if (touching && (touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved)) touch.phase = TouchPhase.Stationary;
 			else if (touching && touch.phase == TouchPhase.Ended) touching = false;
 			if (events.Count == 0) return;
-			KeyValuePair<Vector2, bool> e = events.Dequeue();
-			if (e.Value) { touching = true; touch = new Touch { position = e.Key, phase = TouchPhase.Began }; }
+			KeyValuePair<Vector2, bool?> e = events.Dequeue();
+			if (e.Value == null) { if (touching) touch = new Touch { position = e.Key, phase = TouchPhase.Moved }; }
+			else if (e.Value.Value) { touching = true; touch = new Touch { position = e.Key, phase = TouchPhase.Began }; }
 			else if (touching) touch.phase = TouchPhase.Ended;
 		}
 

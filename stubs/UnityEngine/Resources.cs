@@ -44,7 +44,7 @@ namespace UnityEngine
 
 
 		// Parses <ResourcesPath>/<path>.txt: one object a line, two spaces per level, "Name: Component, Component";
-		// ".Field = path" sets that field of the enclosing object's component (a view path for GameObject fields).
+		// ".Field = path" sets that field of the enclosing object's component (a view path for GameObject fields); ".tag = t" its tag.
 		internal static List<GameObject> LoadView(string path)
 		{
 			List<GameObject> roots;
@@ -89,6 +89,7 @@ namespace UnityEngine
 
 		static void SetField(GameObject owner, string field, string value, string path)
 		{
+			if (field == "tag") { owner.tag = value; return; }
 			foreach (Component c in owner == null ? new List<Component>() : owner.components)
 				for (Type t = c.GetType(); t != null; t = t.BaseType)
 				{

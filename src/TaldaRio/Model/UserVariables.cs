@@ -22,7 +22,11 @@ namespace TaldaRio
 
 		public void UpdateUser(ServerCommand command)
 		{
-			ISFSObject vars = (ISFSObject)command.SmartFoxEvent.Params["params"];
+			UpdateUser((ISFSObject)command.SmartFoxEvent.Params["params"]);
+		}
+
+		public void UpdateUser(ISFSObject vars)
+		{
 			if (vars.ContainsKey("id")) PlayerId = vars.GetInt("id");
 			if (vars.ContainsKey("tid")) TalsavikId = vars.GetLong("tid");
 			if (vars.ContainsKey("nick")) NickName = vars.GetUtfString("nick");

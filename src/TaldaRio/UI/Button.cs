@@ -20,6 +20,16 @@ namespace TaldaRio
 			Disabled = true;
 		}
 
+		public void Enable(bool enable = true)
+		{
+			Disabled = !enable;
+		}
+
+		public bool IsActive
+		{
+			get { return gameObject.activeSelf; }
+		}
+
 		public void SetActive(bool active)
 		{
 			gameObject.SetActive(active);

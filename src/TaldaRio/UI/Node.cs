@@ -278,6 +278,12 @@ namespace TaldaRio
 			return Popup.Open(init, parent, tag);
 		}
 
+		// The popup's view from prefabFolder instead of Popups
+		public T OpenPopup<T>(string prefabFolder, Action<T> init) where T : Popup
+		{
+			return Popup.Open(init, null, null, prefabFolder);
+		}
+
 		public T OpenPopupUnique<T>(Action<T> init = null, Transform parent = null, string tag = null) where T : Popup
 		{
 			T open = Popup.Find<T>(tag);

@@ -21,6 +21,8 @@ namespace TaldaRio
 		// Whether a touch on the background closes it
 		public bool Closable { get; set; }
 
+		protected bool isStackable = true;
+
 		private string popupTag;
 
 		private bool open;
@@ -32,15 +34,17 @@ namespace TaldaRio
 			Closable = true;
 		}
 
-		internal static T Open<T>(Action<T> init, Transform parent, string tag) where T : Popup
+		internal static T Open<T>(Action<T> init, Transform parent, string tag, string folder = "Popups") where T : Popup
 		{
-			GameObject view = (GameObject)Instantiate(Resources.Load<GameObject>("Popups/" + typeof(T).Name));
+			GameObject view = (GameObject)Instantiate(Resources.Load<GameObject>(folder + "/" + typeof(T).Name));
+			view.name = typeof(T).Name;
 			if (parent == null && CurrentScene != null)
 			{
 				parent = CurrentScene.transform;
 			}
 			view.transform.parent = parent;
 			T popup = view.GetComponent<T>();
+			popup.PreInit();
 			popup.popupTag = tag;
 			popup.open = true;
 			int index = openWidgetContainers.Count;
@@ -54,6 +58,7 @@ namespace TaldaRio
 			{
 				init(popup);
 			}
+			popup.IntroTween();
 			NotifyPopupVisibility(popup, true);
 			if (popup.OnOpen != null)
 			{
@@ -97,6 +102,16 @@ namespace TaldaRio
 			closing = true;
 			Remove();
 			OutroTween();
+		}
+
+		// Before it takes its place among the open popups
+		public virtual void PreInit()
+		{
+		}
+
+		// Once it is open and initialized
+		public virtual void IntroTween()
+		{
 		}
 
 		public virtual void OutroTween()

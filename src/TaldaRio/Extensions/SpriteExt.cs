@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace TaldaRio.Extensions
+{
+	public static class SpriteExt
+	{
+		/// <summary>
+		/// The world bounds of all the sprites of the object and its children (empty at its position when it has none).
+		/// </summary>
+		public static Bounds GetMaxBounds(this GameObject obj)
+		{
+			Bounds bounds = new Bounds(obj.transform.position, Vector3.zero);
+			foreach (tk2dBaseSprite sprite in obj.GetComponentsInChildren<tk2dBaseSprite>())
+			{
+				Bounds local = sprite.GetBounds();
+				bounds.Encapsulate(sprite.transform.position + local.min);
+				bounds.Encapsulate(sprite.transform.position + local.max);
+			}
+			return bounds;
+		}
+
+		public static Bounds GetMaxBounds(this Component component)
+		{
+			return component.gameObject.GetMaxBounds();
+		}
+
+		// Whether the component's renderer is shown
+		public static bool IsVisible(this Component component)
+		{
+			Renderer renderer = component.GetComponent<Renderer>();
+			return renderer != null && renderer.enabled;
+		}
+
+		public static void SetVisible(this Component component, bool visible)
+		{
+			Renderer renderer = component.GetComponent<Renderer>();
+			if (renderer != null)
+				renderer.enabled = visible;
+		}
+
+		// The sorting layer of the object's first renderer ("Default" when it has none)
+		public static string GetSortingLayer(this GameObject obj)
+		{
+			Renderer renderer = obj.GetComponentInChildren<Renderer>(true);
+			return renderer == null ? "Default" : renderer.sortingLayerName;
+		}
+
+		public static bool IsEmpty<T>(this IEnumerable<T> items)
+		{
+			return !items.Any();
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using UnityEngine;
+
+namespace TaldaRio
+{
+	public static class UnityExt
+	{
+		public static T GetOrAddComponent<T>(this Component component) where T : Component
+		{
+			T found = component.GetComponent<T>();
+			return found != null ? found : component.gameObject.AddComponent<T>();
+		}
+
+		// "RRGGBB"
+		public static string ColorToHex(this Color color)
+		{
+			Color32 c = color;
+			return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2");
+		}
+	}
+}
