@@ -27,6 +27,20 @@ namespace TaldaRio
 			}
 		}
 
+		// The texts whose keys match the pattern
+		public List<string> GetMatching(Wildcard pattern)
+		{
+			List<string> matching = new List<string>();
+			foreach (KeyValuePair<string, string> text in texts)
+			{
+				if (pattern.IsMatch(text.Key))
+				{
+					matching.Add(text.Value);
+				}
+			}
+			return matching;
+		}
+
 		// The text of the key with the arguments put in, or the key itself when it has no text
 		public string Get(string key, params object[] args)
 		{

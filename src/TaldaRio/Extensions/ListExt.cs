@@ -16,5 +16,10 @@ namespace TaldaRio.Extensions
             }
             return copy;
         }
+
+        public static T PickRandom<T>(this List<T> list)
+        {
+            return list[(int)(UnityEngine.Random.value * list.Count) % list.Count];
+        }
     }
 }
