@@ -16,10 +16,4 @@ namespace UnityEngine
 		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 	}
-
-	public static class Random
-	{
-		static System.Random random = new System.Random();
-		public static float value { get { return (float)random.NextDouble(); } }
-	}
 }

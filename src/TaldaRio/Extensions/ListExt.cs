@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace TaldaRio.Extensions
@@ -17,9 +18,30 @@ namespace TaldaRio.Extensions
             return copy;
         }
 
+        /// <summary>
+        /// The item with the least key, or def when there is none.
+        /// </summary>
+        public static T MinOnOrDef<T>(this IEnumerable<T> items, T def, Func<T, int> key)
+        {
+            var min = def;
+            var minKey = int.MaxValue;
+            var found = false;
+            foreach (var item in items)
+            {
+                var k = key(item);
+                if (!found || k < minKey)
+                {
+                    min = item;
+                    minKey = k;
+                    found = true;
+                }
+            }
+            return min;
+        }
+
         public static T PickRandom<T>(this List<T> list)
         {
-            return list[(int)(UnityEngine.Random.value * list.Count) % list.Count];
+            return list[UnityEngine.Random.Range(0, list.Count)];
         }
     }
 }

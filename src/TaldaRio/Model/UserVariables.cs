@@ -1,23 +1,67 @@
+using System.Collections;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
+using TaldaRio.Extensions;
 
 namespace TaldaRio
 {
 	/// <summary>
-	/// A player's variables as the server sends them (its "params"): ids, nickname, benefits and the last economic log.
+	/// The player of this client.
+	/// </summary>
+	public class Player
+	{
+		public UserVariables UserVariables = new UserVariables(new Hashtable());
+	}
+
+	/// <summary>
+	/// The variables the zone keeps for a user: ids ("id" the player's in the room, "idUser" the TalsaVik one), "nick",
+	/// "country", the last economic log "elt" and the benefits bought in the store ("benefits").
 	/// </summary>
 	public class UserVariables
 	{
-		public int PlayerId { get; private set; }
-		public long TalsavikId { get; private set; }
-		public string NickName { get; private set; }
-		public string EconomicLogType { get; private set; }
+		private readonly Hashtable vars;
+
+		public UserVariables(IDictionary vars)
+		{
+			this.vars = new Hashtable(vars);
+			Benefits = new List<Benefit>();
+		}
+
+		public UserVariables(int playerId) : this(new Hashtable { { "id", playerId } })
+		{
+		}
+
+		public int PlayerId
+		{
+			get { return vars.Get("id", 0); }
+		}
+
+		public long TalsavikId
+		{
+			get { return vars.Get("idUser", 0L); }
+		}
+
+		public string NickName
+		{
+			get { return vars.Get("nick", (string)null); }
+		}
+
+		public string Country
+		{
+			get { return vars.Get("country", string.Empty); }
+		}
+
+		public string EconomicLogType
+		{
+			get { return vars.Get("elt", (string)null); }
+		}
+
 		public List<Benefit> Benefits { get; private set; }
 
-		public UserVariables(int playerId)
+		// The A/B tests split the players by the parity of their id
+		public bool TestABIsPlayerA()
 		{
-			PlayerId = playerId;
-			Benefits = new List<Benefit>();
+			return TalsavikId % 2 == 0;
 		}
 
 		public void UpdateUser(ServerCommand command)
@@ -25,18 +69,21 @@ namespace TaldaRio
 			UpdateUser((ISFSObject)command.SmartFoxEvent.Params["params"]);
 		}
 
-		public void UpdateUser(ISFSObject vars)
+		public void UpdateUser(ISFSObject update)
 		{
-			if (vars.ContainsKey("id")) PlayerId = vars.GetInt("id");
-			if (vars.ContainsKey("tid")) TalsavikId = vars.GetLong("tid");
-			if (vars.ContainsKey("nick")) NickName = vars.GetUtfString("nick");
-			EconomicLogType = vars.ContainsKey("elt") ? vars.GetUtfString("elt") : null;
-			if (vars.ContainsKey("benefits"))
+			vars.Remove("elt");
+			foreach (string key in update.GetKeys())
 			{
-				ISFSArray benefits = vars.GetSFSArray("benefits");
+				vars[key] = update.GetData(key).Data;
+			}
+			if (update.ContainsKey("benefits"))
+			{
+				ISFSArray benefits = update.GetSFSArray("benefits");
 				Benefits = new List<Benefit>();
 				for (int i = 0; i < benefits.Size(); i++)
+				{
 					Benefits.Add(new Benefit(benefits.GetSFSObject(i)));
+				}
 			}
 		}
 	}

@@ -28,9 +28,16 @@ namespace TaldaRio
 
 		#region LIFE CYCLE
 
+		// Raised once OnAwake has run
+		public event Action OnPostAwake;
+
 		void Awake()
 		{
 			OnAwake();
+			if (OnPostAwake != null)
+			{
+				OnPostAwake();
+			}
 		}
 
 		void Start()
@@ -41,7 +48,6 @@ namespace TaldaRio
 		void Update()
 		{
 			WidgetContainer.ProcessInput();
-			StepActions(Time.deltaTime);
 			OnUpdate();
 		}
 
@@ -143,46 +149,6 @@ namespace TaldaRio
 
 		#endregion
 
-		#region ACTIONS
-
-		private readonly List<NodeAction> actions = new List<NodeAction>();
-
-		// Starts the action on this node (its first step now); false when the node is inactive and would never run it
-		public bool RunAction(NodeAction action, Action<NodeAction> onFinish = null)
-		{
-			if (!gameObject.activeInHierarchy)
-			{
-				return false;
-			}
-			if (onFinish != null)
-			{
-				action.OnFinish(onFinish);
-			}
-			action.Begin(transform);
-			actions.Add(action);
-			StepActions(0f);
-			return true;
-		}
-
-		public void StopAllActions()
-		{
-			actions.Clear();
-		}
-
-		private void StepActions(float dt)
-		{
-			foreach (NodeAction action in actions.ToArray())
-			{
-				float left = dt;
-				if (actions.Contains(action) && action.Step(ref left))
-				{
-					actions.Remove(action);
-				}
-			}
-		}
-
-		#endregion
-
 		#region CHILDREN
 
 		// A name with "/" is a path from this node, a plain name is looked up at any depth, the nearest first
@@ -267,6 +233,36 @@ namespace TaldaRio
 		{
 			Component component = target.GetComponent(typeof(T));
 			return component == null ? default(T) : (T)(object)component;
+		}
+
+		#endregion
+
+		#region ACTIONS
+
+		private readonly List<Coroutine> actions = new List<Coroutine>();
+
+		// Runs the action on this node's transform (onFinish once it ends); false when the node is not active
+		public bool RunAction(NodeAction action, Action<NodeAction> onFinish = null)
+		{
+			if (!isActiveAndEnabled)
+			{
+				return false;
+			}
+			if (onFinish != null)
+			{
+				action.OnFinish(onFinish);
+			}
+			actions.Add(StartCoroutine(action.Play(transform)));
+			return true;
+		}
+
+		public void StopAllActions()
+		{
+			foreach (Coroutine action in actions)
+			{
+				StopCoroutine(action);
+			}
+			actions.Clear();
 		}
 
 		#endregion
