@@ -35,6 +35,21 @@ namespace GameServer
 			};
 		}
 
+		// Puts the user in the game room of that name (made with the variables if there is none); the client gets ROOM_JOIN
+		public void JoinGameRoom(SfsUser user, string roomName, ISFSObject variables)
+		{
+			lock (sync)
+			{
+				SfsRoom room = rooms.Find(r => r.Name == roomName);
+				if (room == null)
+				{
+					room = new SfsRoom(++lastId, roomName) { Variables = variables };
+					rooms.Add(room);
+				}
+				Join(user, room);
+			}
+		}
+
 		// The player's seat, the players by seat and the game's last step with the milliseconds it has been on
 		public void PushPlayerStatus(SfsUser user, int seat, ISFSArray players, int[] widths, int[] lastStep, long elapsed)
 		{

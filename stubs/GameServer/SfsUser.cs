@@ -1,6 +1,7 @@
 // Stands in for the game's SmartFoxServer zone (part of the game server stand-in): its users and rooms, and a login refusal.
 using System;
 using System.Collections.Generic;
+using Sfs2X.Entities.Data;
 
 namespace GameServer
 {
@@ -24,6 +25,9 @@ namespace GameServer
 
 	public class SfsRoom
 	{
+		// The room's variables, which the client gets on joining (a game room's settings)
+		public ISFSObject Variables { get; internal set; }
+
 		internal SfsRoom(int id, string name)
 		{
 			Id = id;

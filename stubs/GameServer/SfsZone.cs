@@ -198,7 +198,9 @@ namespace GameServer
 			if (user.Room != null) user.Room.Users.Remove(user);
 			user.Room = room;
 			room.Users.Add(user);
-			Send(user.connection, SFSEvent.ROOM_JOIN, new SFSObject(), new JObject { { "room", new JObject { { "id", room.Id } } } });
+			var roomInfo = new JObject { { "id", room.Id } };
+			if (room.Variables != null) roomInfo["vars"] = SFSData.ToTyped(new SFSDataWrapper(SFSDataType.SFS_OBJECT, room.Variables));
+			Send(user.connection, SFSEvent.ROOM_JOIN, new SFSObject(), new JObject { { "room", roomInfo } });
 		}
 
 		private void Leave(SfsUser user)

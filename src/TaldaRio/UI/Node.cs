@@ -235,6 +235,14 @@ namespace TaldaRio
 			return component == null ? default(T) : (T)(object)component;
 		}
 
+		// A copy of the prefab under parent, at the parent's position
+		public GameObject InstantiateObject(GameObject prefab, Transform parent)
+		{
+			GameObject copy = (GameObject)Instantiate(prefab);
+			copy.transform.SetParent(parent, false);
+			return copy;
+		}
+
 		#endregion
 
 		#region ACTIONS

@@ -124,5 +124,39 @@ namespace TaldaRio
 			frontendError = null;
 			ShowErrorMessage(text, PopupError.FeedbackType.Error, false);
 		}
+
+		// The players of the scene's room by seat
+		public System.Collections.Generic.List<UserVariables> PlayerList = new System.Collections.Generic.List<UserVariables>();
+
+		// The server's status of the player in the room (a game scene's seat, players and game state)
+		protected virtual void OnReceivedPlayerStatus(ServerCommand command)
+		{
+		}
+
+		// A player's variables changed
+		protected virtual void OnReceivedLobbyUserVariables(ServerCommand command)
+		{
+		}
+
+		// Currency was taken from the player for the reason; true when the scene told the player
+		protected virtual bool OnReceivedDeleteCurrency(string reason, long amount)
+		{
+			return false;
+		}
+
+		// Whether the scene's chat shows the message (by default the messages in the chat's language)
+		protected virtual bool OnCheckValidMessage(WidgetChat.LoggedChatMessage msg, string chatLocale)
+		{
+			return msg.Locale == chatLocale;
+		}
+
+		public T GetWidget<T>(string name)
+		{
+			return GetChildWidget<T>(name);
+		}
+
+		protected virtual void OnApplicationPause(bool pauseStatus)
+		{
+		}
 	}
 }
