@@ -48,7 +48,7 @@ public class ParchisGameClient : GameClient
 		}
 	}
 
-	protected override void OnLogin(BaseEvent evt)
+	protected override void OnLogin(Sfs2X.Core.BaseEvent evt)
 	{
 		base.OnLogin(evt);
 

@@ -168,7 +168,7 @@ public class ParchisGameScene : GameScene
 		}
 	}
 
-	protected override void OnTouchBegan(UITypes.InputData input)
+	protected override void OnTouchBegan(TaldaRio.UI.UITypes.InputData input)
 	{
 	}
 
@@ -1096,7 +1096,7 @@ public class ParchisGameScene : GameScene
 				for(int chipNum = 0; chipNum < 4; chipNum++)
 				{
 					ParchisBoardPosition pawnBoardPos = currentState.GetPawnPosition(chipColor, chipNum);
-					if(pawnBoardPos == lastPos && movePawnIndex != chipNum && movePawnColor != chipColor)
+					if(pawnBoardPos == lastPos && movePawnColor != chipColor)
 					{
 						PersistentSingleton<AudioManager, ReuseGameObject>.Instance.PlaySound("bomb");
 
