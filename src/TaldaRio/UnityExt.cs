@@ -2,6 +2,7 @@ using UnityEngine;
 
 namespace TaldaRio
 {
+	// Extensions that files without TaldaRio.Extensions call
 	public static class UnityExt
 	{
 		public static T GetOrAddComponent<T>(this Component component) where T : Component

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.Renderer and Camera (Unity engine): a renderer holds its sorting values, bounds and whether it is
-// shown; nothing is drawn. A camera's screen is the world (a screen point is the world point).
+// Stand-in for UnityEngine.Renderer, SpriteRenderer, Sprite, Rect and Camera (Unity engine): renderers hold their sorting
+// values, bounds, sprite and whether they are shown; a sprite holds its texture; nothing is drawn. A camera's screen is
+// the world (a screen point is the world point).
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -15,5 +16,33 @@ namespace UnityEngine
 		// The first camera of the scene
 		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		{
+			return new Sprite { texture = texture };
+		}
+	}
+
+	public struct Rect
+	{
+		public float x, y, width, height;
+
+		public Rect(float x, float y, float width, float height)
+		{
+			this.x = x;
+			this.y = y;
+			this.width = width;
+			this.height = height;
+		}
 	}
 }

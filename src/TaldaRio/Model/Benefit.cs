@@ -5,18 +5,31 @@ using UnityEngine;
 namespace TaldaRio
 {
 	/// <summary>
-	/// Something the player owns from the store (its kind and its value), as the server lists it in the user variables.
+	/// Something the player gets or owns: a prize (its type and value) or an item from the store (its description and
+	/// value), as the server lists it in the user variables.
 	/// </summary>
 	public class Benefit
 	{
+		public enum BenefitType
+		{
+			Coins
+		}
+
 		public enum BenefitDesc
 		{
 			None = 0,
 			ParchisPawnColor = 1,	// Value: the pawns' colour, "RRGGBB"
 		}
 
-		public BenefitDesc Description { get; private set; }
-		public string Value { get; private set; }
+		public BenefitType Type;
+
+		public BenefitDesc Description;
+
+		public object Value;
+
+		public Benefit()
+		{
+		}
 
 		public Benefit(ISFSObject obj)
 		{
@@ -24,10 +37,21 @@ namespace TaldaRio
 			Value = obj.GetUtfString("v");
 		}
 
+		public bool IsCoins()
+		{
+			return Type == BenefitType.Coins;
+		}
+
+		public object GetValue()
+		{
+			return Value;
+		}
+
 		public Color GetParchisPawnColor(Color defaultColor)
 		{
 			int rgb;
-			if (Value == null || Value.Length != 6 || !int.TryParse(Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgb))
+			string hex = Value as string;
+			if (hex == null || hex.Length != 6 || !int.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgb))
 				return defaultColor;
 			return new Color32((byte)(rgb >> 16), (byte)(rgb >> 8), (byte)rgb, 255);
 		}

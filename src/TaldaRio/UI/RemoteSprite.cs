@@ -1,26 +1,46 @@
 using System;
-using System.Collections;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace TaldaRio
 {
 	/// <summary>
-	/// A sprite whose image comes from the CDN; this build draws nothing, so the image is only fetched.
+	/// Shows an image from the CDN, loaded through the DownloadController, on a sprite renderer of its own under its object.
 	/// </summary>
 	public class RemoteSprite : MonoBehaviour
 	{
-		// onLoaded gets whether the image came
-		public void SetSprite(string url, Action<bool> onLoaded)
+		public DownloadController.CacheType CacheType = DownloadController.CacheType.VersionMem;
+
+		public Renderer RemoteRenderer { get; private set; }
+
+		public void SetSprite(string url, Action<bool> onLoaded = null)
 		{
-			StartCoroutine(Download(Utils.CombineURL(ProjectSettings.GetCDNUrl(), url), onLoaded));
+			Download(url, CacheType, null, onLoaded);
 		}
 
-		private IEnumerator Download(string url, Action<bool> onLoaded)
+		internal void Download(string url, DownloadController.CacheType cacheType, object cacheValue, Action<bool> onLoaded)
 		{
-			UnityWebRequest request = UnityWebRequest.Get(url);
-			yield return request.SendWebRequest();
-			onLoaded(!request.isNetworkError && !request.isHttpError);
+			GameController.Instance.DownloadController.DownloadImage(url, cacheType, cacheValue, delegate(bool success, Texture2D texture)
+			{
+				if (success && this)
+				{
+					Show(texture);
+				}
+				if (onLoaded != null)
+				{
+					onLoaded(success);
+				}
+			});
+		}
+
+		private void Show(Texture2D texture)
+		{
+			if (RemoteRenderer == null)
+			{
+				GameObject holder = new GameObject("RemoteRenderer");
+				holder.transform.SetParent(transform, false);
+				RemoteRenderer = holder.AddComponent<SpriteRenderer>();
+			}
+			((SpriteRenderer)RemoteRenderer).sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100f);
 		}
 	}
 }
