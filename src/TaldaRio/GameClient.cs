@@ -89,6 +89,8 @@ namespace TaldaRio
             smartfox = new SmartFox();
             foreach (var type in smartfoxEvents)
                 smartfox.AddEventListener(type, OnSmartFoxEvent);
+            RegisterServerListener(this, "lobby.pong", OnLobbyPong);
+            RegisterServerListener(this, "friends.matchList", OnFriendList);
         }
 
         protected virtual void OnShutdown()
@@ -197,6 +199,45 @@ namespace TaldaRio
             smartfox.Send(new ExtensionRequest("currency.packs", parameters));
         }
 
+        /// <summary>
+        /// Asks for the active tournament and the player's place in it; "tournament.next" answers.
+        /// </summary>
+        public void RequestTournamentNext()
+        {
+            smartfox.Send(new ExtensionRequest("tournament.next", new SFSObject()));
+        }
+
+        /// <summary>
+        /// Asks for the games of a round of the active tournament; "tournament.info" answers.
+        /// </summary>
+        public void RequestTournamentInfo(int round)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutInt("idRound", round);
+            smartfox.Send(new ExtensionRequest("tournament.info", parameters));
+        }
+
+        /// <summary>
+        /// Registers the player in the active tournament; "tournament.join" answers.
+        /// </summary>
+        public void RequestTournamentJoin()
+        {
+            smartfox.Send(new ExtensionRequest("tournament.join", new SFSObject()));
+        }
+
+        /// <summary>
+        /// Asks for the room of the player's game in the current round; the server puts the player in it.
+        /// </summary>
+        public void RequestRoomPlayTournament()
+        {
+            smartfox.Send(new ExtensionRequest("tournament.play", new SFSObject()));
+        }
+
+        /// <summary>
+        /// The server's clock in milliseconds as the client knows it: the servers share this machine's clock.
+        /// </summary>
+        public long AdjustedServerTime { get { return TimeUtils.CurrentTimeMillis(); } }
+
         public bool SendLogout()
         {
             if (!IsLoggedIn)
@@ -210,6 +251,123 @@ namespace TaldaRio
             IsLoggedIn = true;
             var data = evt.Params["data"] as ISFSObject;
             isPlayerAdmin = data != null && data.ContainsKey("isAdmin") && data.GetBool("isAdmin");
+            IsNewPlayer = data != null && data.ContainsKey("newPlayer") && data.GetBool("newPlayer");
+            InitialCoins = data != null && data.ContainsKey("initialCoins") ? data.GetInt("initialCoins") : 0;
+            ShowRatePopup = data != null && data.ContainsKey("ratePopup") && data.GetBool("ratePopup");
+        }
+
+        public bool IsNewPlayer { get; set; }
+        public int InitialCoins { get; private set; }
+        // The lobby may ask for a rating (once per game version)
+        public bool ShowRatePopup { get; set; }
+        // When the last campaigns were shown (seconds since the epoch); a campaign waits for the player leaving a game
+        public long lastCampaignShowSeconds;
+        public bool PendingShowLeaveGameCampaign { get; set; }
+
+        public virtual bool FeaturesFriends()
+        {
+            return true;
+        }
+
+        public virtual bool FeaturesWelcomePopup()
+        {
+            return true;
+        }
+
+        public virtual bool FeaturesRatePopup()
+        {
+            return true;
+        }
+
+        // Players and games online, as the lobby's last pong told
+        public int LastPLayers { get; private set; }
+        public int LastGames { get; private set; }
+
+        private void OnLobbyPong(ServerCommand command)
+        {
+            var data = (ISFSObject)command.SmartFoxEvent.Params["params"];
+            LastGames = data.GetInt("games");
+            LastPLayers = data.GetInt("players");
+            Scene scene = GameController.GetCurrentScene();
+            if (scene != null)
+                scene.OnReceivedLobbyPong(LastGames, LastPLayers, data.ContainsKey("gifts") ? data.GetInt("gifts") : 0);
+        }
+
+        private void OnFriendList(ServerCommand command)
+        {
+            ISFSArray rows = ((ISFSObject)command.SmartFoxEvent.Params["params"]).GetSFSArray("fl");
+            var friends = new List<Friend>();
+            for (int i = 0; i < rows.Size(); i++)
+                friends.Add(new Friend(rows.GetSFSArray(i), i + 1));
+            Player.SetFriends(friends);
+        }
+
+        /// <summary>
+        /// Asks the server for a game: in the mode, for the players, in pairs (null: the server's choice); a room join follows.
+        /// </summary>
+        public void RequestPlayNow(string mode, int? players, bool? pairs)
+        {
+            ISFSObject parameters = new SFSObject();
+            if (mode != null)
+                parameters.PutUtfString("mode", mode);
+            if (players.HasValue)
+                parameters.PutInt("players", players.Value);
+            if (pairs.HasValue)
+                ((SFSObject)parameters).PutBool("pairs", pairs.Value);
+            smartfox.Send(new ExtensionRequest("lobby.playnow", parameters));
+        }
+
+        // The mode of the last game created
+        public int GetDefaultGameMode()
+        {
+            return UnityEngine.PlayerPrefs.GetInt("game.creategame.lastmode", 0);
+        }
+
+        // Invites a player to the player's game; options are further parameters of the invitation
+        public void RequestInvite(string nickname, ISFSObject options)
+        {
+            ISFSObject parameters = options ?? new SFSObject();
+            parameters.PutUtfString("nick", nickname);
+            smartfox.Send(new ExtensionRequest("room.invite", parameters));
+        }
+
+        public void RequestInviteResponse(string inviter, bool accept)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutUtfString("inviter", inviter);
+            ((SFSObject)parameters).PutBool("accept", accept);
+            smartfox.Send(new ExtensionRequest("room.inviteResponse", parameters));
+        }
+
+        // "lobby.listUsers" answers with the users of the lobby
+        public void RequestLobbyUsers()
+        {
+            smartfox.Send(new ExtensionRequest("lobby.listUsers", new SFSObject()));
+        }
+
+        // "ranking.ranking" answers with the ranking
+        public void RequestRanking()
+        {
+            smartfox.Send(new ExtensionRequest("ranking.ranking", new SFSObject()));
+        }
+
+        // "friends.matchList" answers with the player's friends
+        public void RequestFriendList(int start, int count)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutInt("start", start);
+            parameters.PutInt("count", count);
+            smartfox.Send(new ExtensionRequest("friends.matchList", parameters));
+        }
+
+        // The SmartFox server of that id ("host:port"), or null if there is none
+        public HostItem FindHostWithId(string id)
+        {
+            string[] parts = (id ?? string.Empty).Split(':');
+            int port;
+            if (parts.Length != 2 || !int.TryParse(parts[1], out port))
+                return null;
+            return new HostItem { Host = parts[0], Port = port };
         }
 
         private bool isPlayerAdmin;

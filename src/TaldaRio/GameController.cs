@@ -38,6 +38,15 @@ namespace TaldaRio
             get { return GameClient.Instance; }
         }
 
+        // A travel starts from the scene to the new scene
+        public static event Action<string, string> OnTravelStart;
+
+        internal static void TravelStarted(string scene, string newScene)
+        {
+            if (OnTravelStart != null)
+                OnTravelStart(scene, newScene);
+        }
+
         public static void AppExit()
         {
             UnityEngine.Application.Quit();
@@ -82,6 +91,9 @@ namespace TaldaRio
         {
             get { return ProjectSettings.GetFacebookAppId(); }
         }
+
+        // The type of the scene before the current one
+        public SceneType PreviousSceneType { get; set; }
 
         public Scene CurrentScene
         {

@@ -11,3 +11,33 @@ namespace TaldaRio.UI.Panel
 namespace TaldaRio.GorillaAccountDemo
 {
 }
+
+// The SmartFox 1.x client's data namespace (PopupLobbyTutorial, PopupMiniGameWebview)
+namespace SmartFoxClientAPI.Data
+{
+}
+
+// Imported by the lobby (BaseLobbyScene); Prime31 and nway.av are outside plugins
+namespace Prime31
+{
+}
+
+namespace nway.av
+{
+}
+
+namespace TalsaVik.Async.Coroutines
+{
+}
+
+namespace TalsaVik.SmartFox
+{
+}
+
+namespace TaldaRio.UI.Behaviours
+{
+}
+
+namespace TaldaRio.User
+{
+}

@@ -32,6 +32,11 @@ namespace TaldaRio
 			}
 		}
 
+		public static bool IsEnumFlagPresent(System.Enum value, System.Enum flag)
+		{
+			return value.HasFlag(flag);
+		}
+
 		// Resource or file path of the parts, joined by "/" (empty parts left out)
 		public static string CombinePaths(params string[] parts)
 		{
@@ -108,6 +113,12 @@ namespace TaldaRio
 		public static void OpenAppPage()
 		{
 			Application.OpenURL("market://details?id=" + Application.identifier);
+		}
+
+		// The page in a web view popup
+		public static void OpenInWebView(string url)
+		{
+			Node.CurrentScene.OpenPopup<PopupWebview>(p => p.Init(url));
 		}
 	}
 }

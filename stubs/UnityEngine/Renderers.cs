@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.Renderer, SpriteRenderer, Sprite, Rect and Camera (Unity engine): renderers hold their sorting
-// values, bounds, sprite and whether they are shown; a sprite holds its texture; nothing is drawn. A camera's screen is
-// the world (a screen point is the world point).
+// Stand-in for UnityEngine.Renderer, SpriteRenderer, Sprite and Rect (Unity engine): renderers hold their sorting
+// values, bounds, sprite and whether they are shown; a sprite holds its texture; nothing is drawn.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -9,13 +8,6 @@ namespace UnityEngine
 		public string sortingLayerName = "Default";
 		public Bounds bounds;
 		public bool enabled = true;
-	}
-
-	public class Camera : Behaviour
-	{
-		// The first camera of the scene
-		public static Camera main { get { return Object.FindObjectOfType<Camera>(); } }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
 	}
 
 	public class SpriteRenderer : Renderer

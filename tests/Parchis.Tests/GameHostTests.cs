@@ -15,6 +15,8 @@ public abstract class GameHostTests : IDisposable
 	{
 		Engine.Reset();
 		FacebookStandIn.Reset();
+		// No user prefs from an earlier test's session
+		typeof(UserConfigManager).GetProperty("UserConfig").SetValue(UserConfigManager.Instance, null);
 		server.Start();
 		ProjectSettings.GetInstance().GameSettings.DevGameHost = server.HttpUrl;
 		ProjectSettings.ResetCache();
@@ -29,9 +31,10 @@ public abstract class GameHostTests : IDisposable
 
 	protected static TalsavikConnection Connection { get { return GameController.Instance.Connection; } }
 
+	// Connected, and the travel to the lobby that the room join started is over
 	protected static bool Ready()
 	{
-		return Connection.IsConnectionReady() && !Connection.HasRunningJob();
+		return Connection.IsConnectionReady() && !Connection.HasRunningJob() && !Traveler.IsTraveling;
 	}
 
 	// The entry scene, whose start opens the first connection

@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace TaldaRio.Extensions
@@ -31,25 +29,6 @@ namespace TaldaRio.Extensions
 		{
 			Renderer renderer = component.GetComponent<Renderer>();
 			return renderer != null && renderer.enabled;
-		}
-
-		public static void SetVisible(this Component component, bool visible)
-		{
-			Renderer renderer = component.GetComponent<Renderer>();
-			if (renderer != null)
-				renderer.enabled = visible;
-		}
-
-		// The sorting layer of the object's first renderer ("Default" when it has none)
-		public static string GetSortingLayer(this GameObject obj)
-		{
-			Renderer renderer = obj.GetComponentInChildren<Renderer>(true);
-			return renderer == null ? "Default" : renderer.sortingLayerName;
-		}
-
-		public static bool IsEmpty<T>(this IEnumerable<T> items)
-		{
-			return !items.Any();
 		}
 	}
 }

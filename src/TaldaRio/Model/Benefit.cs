@@ -12,7 +12,9 @@ namespace TaldaRio
 	{
 		public enum BenefitType
 		{
-			Coins
+			Coins,
+			Credits,
+			Item
 		}
 
 		public enum BenefitDesc
@@ -40,6 +42,22 @@ namespace TaldaRio
 		public bool IsCoins()
 		{
 			return Type == BenefitType.Coins;
+		}
+
+		public bool IsCredits()
+		{
+			return Type == BenefitType.Credits;
+		}
+
+		public bool IsItem()
+		{
+			return Type == BenefitType.Item;
+		}
+
+		// The amount of coins or credits
+		public int IntValue
+		{
+			get { return System.Convert.ToInt32(Value); }
 		}
 
 		public object GetValue()

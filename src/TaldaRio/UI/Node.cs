@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
 using TaldaRio.UI.UITypes;
@@ -22,6 +23,9 @@ namespace TaldaRio
 		{
 			get { return GameClient.Instance; }
 		}
+
+		// The sorting order the node's renderers start from
+		protected int defaultZ;
 
 		// Names this node listens to on the game client, until it is disabled or destroyed
 		private readonly List<string> serverSubscriptions = new List<string>();
@@ -221,6 +225,17 @@ namespace TaldaRio
 			return GetChildWidget<CheckBox>(name);
 		}
 
+		// A copy of the prefab under the parent (this node when none is given)
+		public GameObject InstantiateObject(GameObject prefab, Transform parent = null)
+		{
+			return (GameObject)Instantiate(prefab, parent == null ? transform : parent);
+		}
+
+		public Avatar GetChildAvatar(string name)
+		{
+			return GetChildWidget<Avatar>(name);
+		}
+
 		public List<T> GetAllChildrenWidget<T>(GameObject parent)
 		{
 			List<T> widgets = new List<T>();
@@ -248,19 +263,9 @@ namespace TaldaRio
 			return component == null ? default(T) : (T)(object)component;
 		}
 
-		// A copy of the prefab under parent, at the parent's position
-		public GameObject InstantiateObject(GameObject prefab, Transform parent)
-		{
-			GameObject copy = (GameObject)Instantiate(prefab);
-			copy.transform.SetParent(parent, false);
-			return copy;
-		}
-
 		#endregion
 
 		#region ACTIONS
-
-		private readonly List<Coroutine> actions = new List<Coroutine>();
 
 		// Runs the action on this node's transform (onFinish once it ends); false when the node is not active
 		public bool RunAction(NodeAction action, Action<NodeAction> onFinish = null)
@@ -273,17 +278,24 @@ namespace TaldaRio
 			{
 				action.OnFinish(onFinish);
 			}
-			actions.Add(StartCoroutine(action.Play(transform)));
+			StartCoroutine(RunUntilStopped(action.Play(transform), actionsStopped));
 			return true;
 		}
 
+		// How many times the node's actions were stopped; an action started before a stop ends there
+		private int actionsStopped;
+
 		public void StopAllActions()
 		{
-			foreach (Coroutine action in actions)
+			actionsStopped++;
+		}
+
+		private IEnumerator RunUntilStopped(IEnumerator run, int stops)
+		{
+			while (stops == actionsStopped && run.MoveNext())
 			{
-				StopCoroutine(action);
+				yield return run.Current;
 			}
-			actions.Clear();
 		}
 
 		#endregion
@@ -315,6 +327,11 @@ namespace TaldaRio
 		public void ClosePopup<T>(string tag) where T : Popup
 		{
 			Popup.CloseAll<T>(tag);
+		}
+
+		public T FindPopup<T>() where T : Popup
+		{
+			return Popup.Find<T>(null);
 		}
 
 		public bool IsPopupOpen<T>() where T : Popup

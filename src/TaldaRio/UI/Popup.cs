@@ -23,6 +23,17 @@ namespace TaldaRio
 
 		protected bool isStackable = true;
 
+		// Whether the touches stop at it; those it lets through go to the container under it
+		public bool EatInput { get; set; }
+
+		// Whether it shows its dim background ("Dim")
+		protected bool applyDim = true;
+
+		public GameObject Dim
+		{
+			get { return GetChildGameObject("Dim"); }
+		}
+
 		private string popupTag;
 
 		private bool open;
@@ -32,6 +43,27 @@ namespace TaldaRio
 		public Popup()
 		{
 			Closable = true;
+			EatInput = true;
+		}
+
+		// Whether it counts in popusVisibleCount
+		public virtual bool ShouldAddToPopupCount()
+		{
+			return true;
+		}
+
+		internal override bool TakesInput()
+		{
+			return EatInput;
+		}
+
+		protected override void OnStart()
+		{
+			base.OnStart();
+			if (Dim != null)
+			{
+				Dim.SetActive(applyDim);
+			}
 		}
 
 		internal static T Open<T>(Action<T> init, Transform parent, string tag, string folder = "Popups") where T : Popup
@@ -53,7 +85,10 @@ namespace TaldaRio
 				index--;
 			}
 			openWidgetContainers.Insert(index, popup);
-			popusVisibleCount++;
+			if (popup.ShouldAddToPopupCount())
+			{
+				popusVisibleCount++;
+			}
 			if (init != null)
 			{
 				init(popup);
@@ -109,7 +144,7 @@ namespace TaldaRio
 		{
 		}
 
-		// Once it is open and initialized
+		// The popup comes in (shown at once unless a popup animates it)
 		public virtual void IntroTween()
 		{
 		}
@@ -151,7 +186,10 @@ namespace TaldaRio
 			}
 			open = false;
 			openWidgetContainers.Remove(this);
-			popusVisibleCount--;
+			if (ShouldAddToPopupCount())
+			{
+				popusVisibleCount--;
+			}
 			NotifyPopupVisibility(this, false);
 		}
 	}

@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -13,7 +12,7 @@ namespace TaldaRio
 
 		private readonly float duration;
 
-		private Action<NodeAction> onFinish;
+		private System.Action<NodeAction> onFinish;
 
 		protected NodeAction(float duration)
 		{
@@ -21,7 +20,7 @@ namespace TaldaRio
 		}
 
 		// Called once the action has run to its end
-		public NodeAction OnFinish(Action<NodeAction> action)
+		public NodeAction OnFinish(System.Action<NodeAction> action)
 		{
 			onFinish += action;
 			return this;
@@ -36,7 +35,7 @@ namespace TaldaRio
 		{
 		}
 
-		protected virtual IEnumerator Run(Transform target)
+		internal virtual IEnumerator Run(Transform target)
 		{
 			Begin(target);
 			for (float elapsed = 0f; elapsed < duration; elapsed += Time.deltaTime)
@@ -48,6 +47,7 @@ namespace TaldaRio
 			Step(target, 1f);
 		}
 
+		// Runs the action, then its OnFinish
 		internal IEnumerator Play(Transform target)
 		{
 			IEnumerator run = Run(target);
@@ -69,33 +69,66 @@ namespace TaldaRio
 		}
 	}
 
-	public class NodeActionInvoke : NodeAction
+	public class NodeActionScaleTo : NodeAction
 	{
-		private readonly Action action;
+		private readonly float x, y;
 
-		public NodeActionInvoke(Action action) : base(0f)
+		private readonly float? z;
+
+		private readonly bool relative;
+
+		private Vector3 from, to;
+
+		public NodeActionScaleTo(float duration, float scale) : this(duration, scale, false)
 		{
-			this.action = action;
+		}
+
+		// relative: the scale multiplies the node's scale at the start
+		public NodeActionScaleTo(float duration, float scale, bool relative) : base(duration)
+		{
+			x = y = scale;
+			z = scale;
+			this.relative = relative;
+		}
+
+		// x and y only (z as it is)
+		public NodeActionScaleTo(float duration, float x, float y, bool relative) : base(duration)
+		{
+			this.x = x;
+			this.y = y;
+			this.relative = relative;
+		}
+
+		protected override void Begin(Transform target)
+		{
+			from = target.localScale;
+			Vector3 scale = new Vector3(x, y, z ?? (relative ? 1f : from.z));
+			to = relative ? Vector3.Scale(from, scale) : scale;
 		}
 
 		protected override void Step(Transform target, float t)
 		{
-			action();
+			target.localScale = from + (to - from) * t;
 		}
 	}
 
 	public class NodeActionMoveTo : NodeAction
 	{
-		private readonly Vector3 to;
+		private readonly Vector3 position;
 
 		private readonly bool world;
 
 		private Vector3 from;
 
-		// world: the position is a world position, otherwise a local one
-		public NodeActionMoveTo(float duration, Vector3 position, bool world = false, Interpolator interpolator = null) : base(duration)
+		// position: the node's local position at the end
+		public NodeActionMoveTo(float duration, Vector3 position) : this(duration, position, false)
 		{
-			to = position;
+		}
+
+		// world: the position is a world position
+		public NodeActionMoveTo(float duration, Vector3 position, bool world, Interpolator interpolator = null) : base(duration)
+		{
+			this.position = position;
 			this.world = world;
 			Interpolator = interpolator;
 		}
@@ -109,48 +142,12 @@ namespace TaldaRio
 		{
 			if (world)
 			{
-				target.position = from + (to - from) * t;
+				target.position = from + (position - from) * t;
 			}
 			else
 			{
-				target.localPosition = from + (to - from) * t;
+				target.localPosition = from + (position - from) * t;
 			}
-		}
-	}
-
-	public class NodeActionScaleTo : NodeAction
-	{
-		private readonly float x, y;
-
-		private readonly bool relative;
-
-		private Vector3 from, to;
-
-		public NodeActionScaleTo(float duration, float scale) : this(duration, scale, false)
-		{
-		}
-
-		// relative: the scale multiplies the node's scale at the start
-		public NodeActionScaleTo(float duration, float scale, bool relative) : this(duration, scale, scale, relative)
-		{
-		}
-
-		public NodeActionScaleTo(float duration, float x, float y, bool relative) : base(duration)
-		{
-			this.x = x;
-			this.y = y;
-			this.relative = relative;
-		}
-
-		protected override void Begin(Transform target)
-		{
-			from = target.localScale;
-			to = relative ? new Vector3(from.x * x, from.y * y, from.z) : new Vector3(x, y, x);
-		}
-
-		protected override void Step(Transform target, float t)
-		{
-			target.localScale = from + (to - from) * t;
 		}
 	}
 
@@ -163,7 +160,7 @@ namespace TaldaRio
 			this.actions = actions;
 		}
 
-		protected override IEnumerator Run(Transform target)
+		internal override IEnumerator Run(Transform target)
 		{
 			foreach (NodeAction action in actions)
 			{
@@ -173,6 +170,66 @@ namespace TaldaRio
 					yield return run.Current;
 				}
 			}
+		}
+	}
+
+	// Calls the action once
+	public class NodeActionInvoke : NodeAction
+	{
+		private readonly System.Action action;
+
+		public NodeActionInvoke(System.Action action) : base(0f)
+		{
+			this.action = action;
+		}
+
+		protected override void Begin(Transform target)
+		{
+			action();
+		}
+	}
+
+	// Fades the sprites and texts of the node and its children in, from transparent to opaque
+	public class NodeActionFadeIn : NodeAction
+	{
+		public NodeActionFadeIn(float duration, Interpolator interpolator) : base(duration)
+		{
+			Interpolator = interpolator;
+		}
+
+		protected override void Step(Transform target, float t)
+		{
+			SetAlpha(target, t);
+		}
+
+		internal static void SetAlpha(Transform target, float alpha)
+		{
+			foreach (tk2dBaseSprite sprite in target.GetComponentsInChildren<tk2dBaseSprite>())
+			{
+				Color color = sprite.color;
+				color.a = alpha;
+				sprite.color = color;
+			}
+			foreach (tk2dTextMesh label in target.GetComponentsInChildren<tk2dTextMesh>())
+			{
+				Color color = label.color;
+				color.a = alpha;
+				label.color = color;
+			}
+		}
+	}
+
+	// Fades the sprites and texts of the node and its children out, from opaque to transparent
+	public class NodeActionFadeOut : NodeAction
+	{
+		public NodeActionFadeOut(float duration, Interpolator interpolator) : base(duration)
+		{
+			Interpolator = interpolator;
+		}
+
+		protected override void Step(Transform target, float t)
+		{
+			NodeActionFadeIn.SetAlpha(target, 1f - t);
 		}
 	}
 
@@ -194,22 +251,6 @@ namespace TaldaRio
 			public override float Apply(float t)
 			{
 				return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
-			}
-		}
-
-		// Overshoots the end and settles on it, oscillating with the given period
-		public class ElasticOut : Interpolator
-		{
-			private readonly float period;
-
-			public ElasticOut(float period)
-			{
-				this.period = period;
-			}
-
-			public override float Apply(float t)
-			{
-				return Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - period / 4f) * 2f * Mathf.PI / period) + 1f;
 			}
 		}
 
@@ -252,11 +293,36 @@ namespace TaldaRio
 			}
 		}
 
+		// Overshoots the end and settles on it in waves of the period
+		public class ElasticOut : Interpolator
+		{
+			private readonly float period;
+
+			public ElasticOut(float period)
+			{
+				this.period = period;
+			}
+
+			public override float Apply(float t)
+			{
+				return t >= 1f ? 1f : Mathf.Pow(2f, -10f * t) * (float)System.Math.Sin((t - period / 4f) * 2f * Mathf.PI / period) + 1f;
+			}
+		}
+
 		public class BounceIn : Interpolator
 		{
 			public override float Apply(float t)
 			{
 				return 1f - new BounceOut().Apply(1f - t);
+			}
+		}
+
+		// Eases in and out
+		public class Fade : Interpolator
+		{
+			public override float Apply(float t)
+			{
+				return t * t * (3f - 2f * t);
 			}
 		}
 	}
