@@ -254,6 +254,7 @@ namespace TaldaRio
             IsNewPlayer = data != null && data.ContainsKey("newPlayer") && data.GetBool("newPlayer");
             InitialCoins = data != null && data.ContainsKey("initialCoins") ? data.GetInt("initialCoins") : 0;
             ShowRatePopup = data != null && data.ContainsKey("ratePopup") && data.GetBool("ratePopup");
+            showTutorial = FeaturesTutorial() && IsNewPlayer;
         }
 
         public bool IsNewPlayer { get; set; }
@@ -463,7 +464,6 @@ namespace TaldaRio
         // The last player status of the game room: the game scene replays it once it is up
         public ServerCommand CachedPlayerStatusCommand { get; private set; }
 
-        private long playerTalsavikId;
         private readonly Dictionary<int, string> nicknames = new Dictionary<int, string>();
 
         protected virtual bool FeaturesTutorial()
@@ -473,7 +473,7 @@ namespace TaldaRio
 
         public long GetPlayerTalsavikId()
         {
-            return playerTalsavikId;
+            return Player.UserVariables.TalsavikId;
         }
 
         public void SetCachedTalsavikId(int playerId, long talsavikId, string nickname)

@@ -41,3 +41,12 @@ namespace TaldaRio.UI.Behaviours
 namespace TaldaRio.User
 {
 }
+
+// Imported by the game scene (BaseGameScene); RSG (RSG Promise) and ModestTree (Zenject) are outside packages
+namespace RSG
+{
+}
+
+namespace ModestTree
+{
+}

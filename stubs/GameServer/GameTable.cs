@@ -43,7 +43,7 @@ namespace GameServer
 				SfsRoom room = rooms.Find(r => r.Name == roomName);
 				if (room == null)
 				{
-					room = new SfsRoom(++lastId, roomName) { Variables = variables };
+					room = new SfsRoom(++lastId, roomName) { IsGame = true, Variables = variables };
 					rooms.Add(room);
 				}
 				Join(user, room);

@@ -1,9 +1,13 @@
+using System.Collections.Generic;
 using System.Linq;
+using GameServer;
+using Sfs2X.Entities.Data;
+using TaldaRio;
 using UnityEngine;
 using Xunit;
 using Type = ParchisBoardPosition.Type;
 
-public class ParchisTableTests
+public class ParchisTableTests : GameHostTests
 {
 	static ParchisBoardPosition Walk(ParchisBoardPosition position, PlayerColor color, int steps)
 	{
@@ -89,5 +93,196 @@ public class ParchisTableTests
 
 		ParchisGameStep.SetClientPlayerColor(0);
 		Assert.False(step.IsMyTurn());
+	}
+
+	// ---- jobs at the table (against the game server stand-in) ----
+
+	static readonly int[] W = ParchisGameStep.DECOMPRESS_BYTES;
+	SfsUser user;
+	ParchisGameScene scene;
+	static int spread;
+
+	// Gives every object its own place, off any line (views carry no layout), the highlights on their cells and the lights on their pawns
+	static void Spread(GameObject root)
+	{
+		foreach (Transform t in root.GetComponentsInChildren<Transform>(true))
+			if (t.name != "cell_sel" && t.name != "pawn_light") { spread++; t.position = new Vector3(100 * spread, 10 * (spread * spread % 101), 0); }
+	}
+
+	static void Tap(Component target)
+	{
+		Engine.Touch(target.transform.position);
+		Engine.Frame();
+		Engine.Release();
+		Engine.Frames(2);
+	}
+
+	static SFSObject Player(int id, long tid, string nick)
+	{
+		var p = new SFSObject();
+		p.PutInt("id", id);
+		p.PutLong("idUser", tid);
+		p.PutUtfString("nick", nick);
+		return p;
+	}
+
+	Transform Cell(string path) { return scene.transform.Find("Background/Anchor (Middle Center)/parchis_board/normal_cells/" + path); }
+	GameObject Pawn(int color, int pawn) { return scene.transform.Find("Pawns").GetChild(color * 4 + pawn).gameObject; }
+	List<byte[]> Moves() { return server.TableRequests.Where(r => r.Key == "o.s").Select(r => r.Value.GetByteArray("m").Bytes).ToList(); }
+
+	void JoinTable(bool pairs = false)
+	{
+		server.UseLobbyZone();
+		server.UseGameTable();
+		server.Data.Accounts["ana"] = "secret";
+		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
+		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
+		LoadEntryScene();
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is BaseLobbyScene));
+		user = server.Users[0];
+		var vars = new SFSObject();
+		vars.PutBool("pairs", pairs);
+		vars.PutLong("bet", 100);
+		vars.PutLong("bag", 400);
+		server.JoinGameRoom(user, "game1", vars);
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is ParchisGameScene));
+		scene = (ParchisGameScene)GameController.GetCurrentScene();
+		Engine.Frame();
+		Spread(scene.gameObject);
+		var players = new SFSArray();
+		for (int i = 0; i < 4; i++) players.AddSFSObject(Player(i + 1, 100 + i, "player" + i));
+		server.PushPlayerStatus(user, 0, players, W, Step(1, 1, ParchisGameStep.State.MOVE), 0);
+		Assert.True(Engine.RunUntil(() => scene.IsGameStarted() && Pawn(3, 3).activeSelf));
+	}
+
+	[Fact]
+	public void RoomJoinTravelsToTheTableWithSixteenPawnsAtHomeThePlayerBoxesAndTheDice()
+	{
+		JoinTable();
+		string[] colors = { "yellow", "blue", "red", "green" };
+		for (int c = 0; c < 4; c++)
+			for (int p = 0; p < 4; p++)
+				Assert.Equal((Vector2)Cell("cell_home_" + colors[c] + "/pawn_start_" + p).position, (Vector2)Pawn(c, p).transform.position);
+		Assert.Equal("player2", scene.GetChildLabel("PlayerBox2/LabelNick").text);
+		Assert.NotNull(GameObject.Find("ParchisDice1").GetComponent<ParchisDice>());
+		Assert.False(scene.IsPopupOpen<PopupLoading>());
+	}
+
+	[Fact]
+	public void LocalTurnRollsBothDiceAndTheMoveButtonOrADragSendsTheMoveThenMovedAnimatesCellByCell()
+	{
+		JoinTable();
+		server.PushStep(user, W, Step(2, 0, ParchisGameStep.State.MOVE, 5, 3, movable: 0b0001, needsRoll: true));
+		Button move = scene.GetChildButton("select_move_btn");
+		ParchisDice dice1 = GameObject.Find("ParchisDice1").GetComponent<ParchisDice>(), dice2 = GameObject.Find("ParchisDice2").GetComponent<ParchisDice>();
+		Assert.True(Engine.RunUntil(() => dice1.DiceValue == 5 && dice2.DiceValue == 3 && !dice2.IsRolling() && move.IsActive && !move.Disabled));
+		Engine.Frames(30);
+		Assert.True(Cell("cell_05/cell_sel").gameObject.activeSelf);
+		Tap(move);
+		Assert.True(Engine.RunUntil(() => Moves().Count == 1));
+		Assert.Equal(new byte[] { 2, 0, 0 }, Moves()[0]);
+
+		// MOVED: the pawn on the start cell goes 3 cells, one by one, and the turn is confirmed
+		int[] moved = Step(3, 0, ParchisGameStep.State.MOVED, 5, 3, movedPawn: 0, usedDice: 1, movedTo: 7);
+		moved[14] = 4;
+		server.PushStep(user, W, moved);
+		var visited = new List<Vector2>();
+		Assert.True(Engine.RunUntil(() => { Vector2 at = Pawn(0, 0).transform.position; if (visited.Count == 0 || visited.Last() != at) visited.Add(at); return Moves().Count == 2; }));
+		Assert.True(visited.Count > 10);
+		Assert.Equal((Vector2)Cell("cell_08").position, visited.Last());
+		Assert.Equal(new byte[] { 3, 255, 255 }, Moves()[1]);
+
+		// The same move by dragging the pawn onto its highlighted cell
+		server.PushStep(user, W, Step(4, 0, ParchisGameStep.State.MOVE, 5, 3, movable: 0b0001));
+		Assert.True(Engine.RunUntil(() => Cell("cell_05/cell_sel").gameObject.activeSelf));
+		Engine.Touch(Pawn(0, 0).transform.position);
+		Engine.Frame();
+		Engine.Drag(Cell("cell_05").position);
+		Engine.Frames(2);
+		Engine.Release();
+		Assert.True(Engine.RunUntil(() => Moves().Count == 3));
+		Assert.Equal(new byte[] { 4, 0, 0 }, Moves()[2]);
+	}
+
+	[Fact]
+	public void CaptureSendsTheCapturedPawnHomeGoalReachesTheFinalBlockedTurnIsSkippedAndThePawnBouncesAtTheEnd()
+	{
+		JoinTable();
+		// Yellow's pawn 0 on cell 4 takes 3 to cell 7, where blue's pawn 0 stands
+		int[] kill = Step(2, 0, ParchisGameStep.State.MOVED, 5, 3, movedPawn: 0, usedDice: 1, movedTo: 7, message: ParchisGameStep.Message.KILL);
+		kill[14] = 4;
+		kill[14 + 4] = 7;
+		server.PushStep(user, W, kill);
+		Assert.True(Engine.RunUntil(() => Moves().Count == 1));
+		Assert.Equal((Vector2)Cell("cell_home_blue/pawn_start_0").position, (Vector2)Pawn(1, 0).transform.position);
+		Assert.Equal("pawn", Pawn(1, 0).GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
+
+		// Pawn 1 from the goal lane's last cell into the final
+		int[] goal = Step(3, 0, ParchisGameStep.State.MOVED, 1, 3, movedPawn: 1, usedDice: 0, movedTo: 76, message: ParchisGameStep.Message.GOAL);
+		goal[15] = 74;
+		server.PushStep(user, W, goal);
+		Assert.True(Engine.RunUntil(() => Moves().Count == 2));
+		Assert.Equal((Vector2)Cell("goal_yellow/cell_final_1").position, (Vector2)Pawn(0, 1).transform.position);
+
+		// No move: the blocked message, then the turn is skipped
+		server.PushStep(user, W, Step(4, 0, ParchisGameStep.State.BLOCK, 2, 3));
+		Assert.True(Engine.RunUntil(() => Moves().Count == 3));
+		Assert.Equal(new byte[] { 4, 255, 255 }, Moves()[2]);
+		Assert.Equal("block_move", scene.GetChildGameObject("InfoPlayer").GetComponent<tk2dSpriteAnimator>().CurrentClip.name);
+
+		// Pawn 2 on the goal lane's cell 5 takes 4: to the final and back down to cell 5
+		int[] bounce = Step(5, 0, ParchisGameStep.State.MOVED, 4, 3, movedPawn: 2, usedDice: 0, movedTo: 73);
+		bounce[16] = 73;
+		server.PushStep(user, W, bounce);
+		var visited = new List<Vector2>();
+		Assert.True(Engine.RunUntil(() => { Vector2 at = Pawn(0, 2).transform.position; if (visited.Count == 0 || visited.Last() != at) visited.Add(at); return Moves().Count == 4; }));
+		Vector2 lane6 = Cell("goal_yellow/cell_goal_6").position;
+		Assert.True(visited.Any(v => v.x > lane6.x));
+		Assert.Equal(lane6, visited.Last());
+	}
+
+	[Fact]
+	public void GameOverShowsTheWinnerPointsCoinsAndARowPerPlayerContinueAsksToRepeatCloseGoesBackToTheLobby()
+	{
+		JoinTable();
+		var w = new SFSObject();
+		w.PutByte("w", 0);
+		w.PutInt("p", 25);
+		server.PushGameOver(user, w);
+		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupEndGame>()));
+		PopupEndGame popup = scene.FindPopup<PopupEndGame>();
+		Engine.Frame();
+		Assert.Equal(("You win!", "+400", "+25"), (popup.GetChildLabel("LabelTitle").text, popup.GetChildLabel("LabelCoins").text, popup.GetChildLabel("LabelPoints").text));
+		Assert.Equal(new[] { "player0", "player1", "player2", "player3" }, popup.GetComponentsInChildren<EndRoundPlayerWidget>().Select(r => r.Player.Nickname).OrderBy(n => n));
+		Spread(popup.gameObject);
+		Tap(popup.GetChildButton("ButtonContinue"));
+		Assert.True(Engine.RunUntil(() => server.TableRequests.Any(r => r.Key == "game.repeat")));
+		scene.ClosePopup<PopupLoading>("PopupCreatingGame"); // what the repeated game's room join does
+		Engine.Frame();
+		Tap(popup.GetChildButton("ButtonClose"));
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is BaseLobbyScene && !Traveler.IsTraveling));
+		Assert.DoesNotContain(Node.openWidgetContainers, c => ReferenceEquals(c, scene));
+	}
+
+	[Fact]
+	public void ManualAbsentOpensWhenTheServerSaysAndReadyTellsTheServerThePlayerIsBackExitAsksFirst()
+	{
+		JoinTable();
+		server.PushManualAbsent(user);
+		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupManualAbsent>()));
+		Assert.True(scene.ManualAbsentActive);
+		PopupManualAbsent popup = scene.FindPopup<PopupManualAbsent>();
+		Spread(popup.gameObject);
+		Tap(popup.GetChildButton("ButtonReady"));
+		Assert.True(Engine.RunUntil(() => server.TableRequests.Any(r => r.Key == "game.manualAbsent")));
+		Assert.False(server.TableRequests.First(r => r.Key == "game.manualAbsent").Value.GetBool("a"));
+		Assert.False(scene.ManualAbsentActive);
+
+		scene.ExitGame();
+		Engine.Frame();
+		PopupExitGame exit = scene.FindPopup<PopupExitGame>();
+		Spread(exit.gameObject);
+		Tap(exit.GetChildButton("ButtonAccept"));
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is BaseLobbyScene && !Traveler.IsTraveling));
 	}
 }

@@ -20,6 +20,9 @@ namespace TaldaRio
 
 		public bool ManualAbsentActive { get; set; }
 
+		// The table waits for its players
+		public bool IsWaitingForUsers { get; protected set; }
+
 		public WidgetPlayerBox LocalPlayerBox
 		{
 			get { return playerPosition >= 0 && playerPosition < playerBoxesComponents.Count ? playerBoxesComponents[playerPosition] : null; }
@@ -71,6 +74,7 @@ namespace TaldaRio
 				UserVariables player = new UserVariables(0);
 				player.UpdateUser(players.GetSFSObject(i));
 				PlayerList.Add(player);
+				gameClient.SetCachedTalsavikId(player.PlayerId, player.TalsavikId, player.NickName);
 			}
 			numPlayersGame = GetUsableUserVariablesList().Count;
 			UpdatePlayerBoxes();

@@ -367,6 +367,11 @@ namespace TaldaRio
 			OpenPopup<PopupSystem>(p => p.Init(text, -1, title, false, onAccept, hasButton, buttonPreset, autoClose), null, tag);
 		}
 
+		public void ShowMessage(string text)
+		{
+			OpenPopup<PopupSystem>(p => p.Init(text));
+		}
+
 		// A message in the system popup with the "don't show it again" check box
 		public void ShowMessageRemember(string text, string title, Action<bool, bool> onAccept, string tag)
 		{

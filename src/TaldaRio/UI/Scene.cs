@@ -19,6 +19,12 @@ namespace TaldaRio
 		Game = 8
 	}
 
+	public enum ScreenAspectRatio
+	{
+		Ratio16X9,
+		Ratio4X3
+	}
+
 	/// <summary>
 	/// The container at the root of a loaded scene: the current scene until it is destroyed, the bottom of the input stack.
 	/// </summary>
@@ -31,7 +37,11 @@ namespace TaldaRio
 			NoCredits,
 			Login,
 			Lobby,
-			GameEndLeave
+			GameEndLeave,
+			Game,
+			GameEnd,
+			GameEndWin,
+			GameEndLose
 		}
 
 		public bool IsLogin
@@ -309,6 +319,27 @@ namespace TaldaRio
 
 		protected virtual void OnApplicationPause(bool pauseStatus)
 		{
+		}
+
+		public bool IsGame
+		{
+			get { return GetSceneType() == SceneType.Game; }
+		}
+
+		public ScreenAspectRatio AspectRatio
+		{
+			get { return ScreenUtils.IsSquareDevice() ? ScreenAspectRatio.Ratio4X3 : ScreenAspectRatio.Ratio16X9; }
+		}
+
+		// True when the player is logged in on Facebook, otherwise the message (a locale key) asks to log in
+		public bool CheckFacebookLoginOrError(string localeKey)
+		{
+			if (FacebookSDK.FacebookController.IsLoggedIn)
+			{
+				return true;
+			}
+			OpenPopup<PopupSystem>(p => p.Init(Locales.Instance.Get(localeKey), PopupSystem.CustomType.FacebookLoginReminer));
+			return false;
 		}
 	}
 }

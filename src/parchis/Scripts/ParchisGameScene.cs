@@ -78,6 +78,7 @@ public class ParchisGameScene : GameScene
 	protected override void OnDie ()
 	{
 		GlobalEventManager.RemoveListener<TaldaRio.UserSettings.SettingsChangedEvent>(OnSettingsChangedEvent);
+		base.OnDie ();
 	}
 
 	void OnSettingsChangedEvent(TaldaRio.UserSettings.SettingsChangedEvent changedEvent)
