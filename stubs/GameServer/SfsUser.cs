@@ -25,6 +25,9 @@ namespace GameServer
 
 	public class SfsRoom
 	{
+		// The room's variables, which the client gets on joining (a game room's settings)
+		public ISFSObject Variables { get; internal set; }
+
 		internal SfsRoom(int id, string name)
 		{
 			Id = id;

@@ -1,5 +1,5 @@
 // The engine stand-in's own runner (stands in for Unity's player loop); game code never calls it. Tests and the
-// player drive frames through it: Reset, Frame, Frames, RunUntil, Touch/Release, QuitRequested, OpenedUrls,
+// player drive frames through it: Reset, Frame, Frames, RunUntil, Touch/Drag/Release, QuitRequested, OpenedUrls,
 // SubmitKeyboard, ApplicationPause.
 using System;
 using System.Collections;
@@ -50,6 +50,7 @@ namespace UnityEngine
 		}
 
 		public static void Touch(Vector2 screenPos) { Input.Queue(screenPos, true); }
+		public static void Drag(Vector2 screenPos) { Input.Queue(screenPos, null); }
 		public static void Release() { Input.Queue(Vector2.zero, false); }
 
 		// The player types the text on the open on-screen keyboard and presses done

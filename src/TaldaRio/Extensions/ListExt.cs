@@ -44,5 +44,10 @@ namespace TaldaRio.Extensions
             }
             return min;
         }
+
+        public static T PickRandom<T>(this List<T> list)
+        {
+            return list[UnityEngine.Random.Range(0, list.Count)];
+        }
     }
 }

@@ -19,6 +19,12 @@ namespace TaldaRio
 		Game = 8
 	}
 
+	public enum ScreenAspectRatio
+	{
+		Ratio16X9,
+		Ratio4X3
+	}
+
 	/// <summary>
 	/// The container at the root of a loaded scene: the current scene until it is destroyed, the bottom of the input stack.
 	/// </summary>
@@ -31,7 +37,11 @@ namespace TaldaRio
 			NoCredits,
 			Login,
 			Lobby,
-			GameEndLeave
+			GameEndLeave,
+			Game,
+			GameEnd,
+			GameEndWin,
+			GameEndLose
 		}
 
 		public bool IsLogin
@@ -275,6 +285,61 @@ namespace TaldaRio
 			string text = frontendError;
 			frontendError = null;
 			ShowErrorMessage(text, PopupError.FeedbackType.Error, false);
+		}
+
+		// The players of the scene's room by seat
+		public System.Collections.Generic.List<UserVariables> PlayerList = new System.Collections.Generic.List<UserVariables>();
+
+		// The server's status of the player in the room (a game scene's seat, players and game state)
+		protected virtual void OnReceivedPlayerStatus(ServerCommand command)
+		{
+		}
+
+		// A player's variables changed
+		protected virtual void OnReceivedLobbyUserVariables(ServerCommand command)
+		{
+		}
+
+		// Currency was taken from the player for the reason; true when the scene told the player
+		protected virtual bool OnReceivedDeleteCurrency(string reason, long amount)
+		{
+			return false;
+		}
+
+		// Whether the scene's chat shows the message (by default the messages in the chat's language)
+		protected virtual bool OnCheckValidMessage(WidgetChat.LoggedChatMessage msg, string chatLocale)
+		{
+			return msg.Locale == chatLocale;
+		}
+
+		public T GetWidget<T>(string name)
+		{
+			return GetChildWidget<T>(name);
+		}
+
+		protected virtual void OnApplicationPause(bool pauseStatus)
+		{
+		}
+
+		public bool IsGame
+		{
+			get { return GetSceneType() == SceneType.Game; }
+		}
+
+		public ScreenAspectRatio AspectRatio
+		{
+			get { return ScreenUtils.IsSquareDevice() ? ScreenAspectRatio.Ratio4X3 : ScreenAspectRatio.Ratio16X9; }
+		}
+
+		// True when the player is logged in on Facebook, otherwise the message (a locale key) asks to log in
+		public bool CheckFacebookLoginOrError(string localeKey)
+		{
+			if (FacebookSDK.FacebookController.IsLoggedIn)
+			{
+				return true;
+			}
+			OpenPopup<PopupSystem>(p => p.Init(Locales.Instance.Get(localeKey), PopupSystem.CustomType.FacebookLoginReminer));
+			return false;
 		}
 	}
 }
