@@ -10,12 +10,6 @@ namespace TaldaRio.Extensions
             component.gameObject.SetActive(active);
         }
 
-        public static T GetOrAddComponent<T>(this Component component) where T : Component
-        {
-            T found = component.GetComponent<T>();
-            return found != null ? found : component.gameObject.AddComponent<T>();
-        }
-
         // The direct children, in order
         public static IEnumerable<Transform> Children(this Transform transform)
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using Sfs2X.Entities.Data;
 using TaldaRio.Extensions;
 
 namespace TaldaRio
@@ -25,7 +26,8 @@ namespace TaldaRio
 	}
 
 	/// <summary>
-	/// The variables the zone keeps for a user.
+	/// The variables the zone keeps for a user: ids ("id" the player's in the room, "idUser" the TalsaVik one), "nick",
+	/// "country", the last economic log "elt" and the benefits bought in the store ("benefits").
 	/// </summary>
 	public class UserVariables
 	{
@@ -34,6 +36,16 @@ namespace TaldaRio
 		public UserVariables(IDictionary vars)
 		{
 			this.vars = new Hashtable(vars);
+			Benefits = new List<Benefit>();
+		}
+
+		public UserVariables(int playerId) : this(new Hashtable { { "id", playerId } })
+		{
+		}
+
+		public int PlayerId
+		{
+			get { return vars.Get("id", 0); }
 		}
 
 		public long TalsavikId
@@ -41,15 +53,50 @@ namespace TaldaRio
 			get { return vars.Get("idUser", 0L); }
 		}
 
+		public string NickName
+		{
+			get { return vars.Get("nick", (string)null); }
+		}
+
 		public string Country
 		{
 			get { return vars.Get("country", string.Empty); }
 		}
 
+		public string EconomicLogType
+		{
+			get { return vars.Get("elt", (string)null); }
+		}
+
+		public List<Benefit> Benefits { get; private set; }
+
 		// The A/B tests split the players by the parity of their id
 		public bool TestABIsPlayerA()
 		{
 			return TalsavikId % 2 == 0;
+		}
+
+		public void UpdateUser(ServerCommand command)
+		{
+			UpdateUser((ISFSObject)command.SmartFoxEvent.Params["params"]);
+		}
+
+		public void UpdateUser(ISFSObject update)
+		{
+			vars.Remove("elt");
+			foreach (string key in update.GetKeys())
+			{
+				vars[key] = update.GetData(key).Data;
+			}
+			if (update.ContainsKey("benefits"))
+			{
+				ISFSArray benefits = update.GetSFSArray("benefits");
+				Benefits = new List<Benefit>();
+				for (int i = 0; i < benefits.Size(); i++)
+				{
+					Benefits.Add(new Benefit(benefits.GetSFSObject(i)));
+				}
+			}
 		}
 	}
 }

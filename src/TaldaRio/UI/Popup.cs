@@ -21,6 +21,8 @@ namespace TaldaRio
 		// Whether a touch on the background closes it
 		public bool Closable { get; set; }
 
+		protected bool isStackable = true;
+
 		// Whether the touches stop at it; those it lets through go to the container under it
 		public bool EatInput { get; set; }
 
@@ -64,15 +66,17 @@ namespace TaldaRio
 			}
 		}
 
-		internal static T Open<T>(Action<T> init, Transform parent, string tag) where T : Popup
+		internal static T Open<T>(Action<T> init, Transform parent, string tag, string folder = "Popups") where T : Popup
 		{
-			GameObject view = (GameObject)Instantiate(Resources.Load<GameObject>("Popups/" + typeof(T).Name));
+			GameObject view = (GameObject)Instantiate(Resources.Load<GameObject>(folder + "/" + typeof(T).Name));
+			view.name = typeof(T).Name;
 			if (parent == null && CurrentScene != null)
 			{
 				parent = CurrentScene.transform;
 			}
 			view.transform.parent = parent;
 			T popup = view.GetComponent<T>();
+			popup.PreInit();
 			popup.popupTag = tag;
 			popup.open = true;
 			int index = openWidgetContainers.Count;
@@ -146,6 +150,11 @@ namespace TaldaRio
 			closing = true;
 			Remove();
 			OutroTween();
+		}
+
+		// Before it takes its place among the open popups
+		public virtual void PreInit()
+		{
 		}
 
 		// The popup comes in (shown at once unless a popup animates it)
