@@ -3,7 +3,8 @@ using TaldaRio;
 using UnityEngine;
 
 /// <summary>
-/// The lobby of the Parchis game: its create-game button opens the create-game popup; a player who has not been
+/// The lobby of the Parchis game: its create-game button opens the create-game popup, its menu button the options
+/// menu; a player who has not been
 /// through a section of the lobby tutorial gets it.
 /// </summary>
 public class ParchisLobbyScene : BaseLobbyScene
@@ -17,6 +18,7 @@ public class ParchisLobbyScene : BaseLobbyScene
 	{
 		base.OnAwake();
 		GetChildButton("ButtonCreateGame").OnTouched = b => OpenPopup<PopupCreateGame>();
+		GetChildButton("ButtonMenu").OnTouched = b => OpenPopup<PopupMenuOptions>();
 	}
 
 	protected override void OnStart()
