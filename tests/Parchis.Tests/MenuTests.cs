@@ -37,10 +37,13 @@ public class MenuTests : GameHostTests
 	}
 
 	// The lobby's menu button opens the menu; its grid starts at (-300, 200), 200 between columns
-	private static PopupMenuOptions OpenMenu()
+	private static PopupMenuOptions OpenMenu(bool logIn = true)
 	{
-		LoadEntryScene();
-		Assert.True(Engine.RunUntil(Ready));
+		if (logIn)
+		{
+			LoadEntryScene();
+			Assert.True(Engine.RunUntil(Ready));
+		}
 		Engine.Frame();
 		Scene lobby = GameController.GetCurrentScene();
 		Assert.True(lobby.IsLobby);
@@ -95,6 +98,111 @@ public class MenuTests : GameHostTests
 			Touch(adminButton);
 			Assert.True(AdminMenu.IsOpen());
 			AdminMenu.Close();
+		}
+	}
+
+	[Fact]
+	public void TilesOpenTheirPopupsLinksSwitchSoundsHoldTheTournamentButtonChangeRoomAndExit()
+	{
+		Server other = new Server();
+		other.Data = server.Data;
+		other.UseLobbyZone();
+		other.Start();
+		try
+		{
+			string[] hosts = { "127.0.0.1:" + server.SfsPort, "127.0.0.1:" + other.SfsPort };
+			server.Data.SfsServers.AddRange(hosts);
+			server.Data.GlobalProperties["hosts"] = hosts;
+			string platform = ProjectSettings.GetPlatformLabel();
+			server.OtherGames[platform] = new List<Dictionary<string, object>> { new Dictionary<string, object> { { "name", "Domino" }, { "storeId", "com.maker.domino" } } };
+			// The CDN is the one of the server started last
+			other.CdnFiles["graphicsResources/mobile/domino/icons/moregames/" + ScreenUtils.CurrentScreenStaticResourcesPlatform() + "/image.png"] = DownloadToastTests.Png(2, 2);
+			var coins = new SFSObject();
+			coins.PutInt("currencyType", (int)CurrencyType.Coins);
+			coins.PutInt("amount", 5000);
+			server.CurrencyPacks.Add(coins);
+			var item = new SFSObject();
+			item.PutUtfString("equipmentType", "powerup");
+			item.PutUtfString("name", "Double dice");
+			item.PutLong("price", 30);
+			server.StoreItems.Add(item);
+			ProjectSettings.GetInstance().FacebookSettings.DevAppId = "4242";
+			ProjectSettings.ResetCache();
+			FacebookStandIn.SetUpAccount("10", "fb-ana", DateTime.UtcNow.AddDays(60), "user_friends");
+			FacebookStandIn.Graph["me/invitable_friends?fields=name,id,picture.width(100)&limit=1000"] = "{\"data\":["
+				+ "{\"id\":\"f1\",\"name\":\"Eva\",\"picture\":{\"data\":{\"url\":\"" + server.HttpUrl + "/eva.png\"}}},"
+				+ "{\"id\":\"f2\",\"name\":\"Luis\",\"picture\":{\"data\":{\"url\":\"" + server.HttpUrl + "/luis.png\"}}}]}";
+			foreach (string name in new[] { "coins_store", "invite_friends", "more_games", "profile", "powerup_store" })
+				AddTile("popup", name);
+			AddTile("link", "help", "link", "https://example.org/help");
+			AddTile("checkbox", "effects");
+			AddTile("checkbox", "music");
+			AddTile("widget", "tournament");
+			AddTile("action", "changeRoom");
+			AddTile("action", "exit");
+			PopupMenuOptions menu = OpenMenu();
+			Scene lobby = GameController.GetCurrentScene();
+			bool facebook = false;
+			FacebookAuthentication.WithLoggedInAccount(token => facebook = true, e => { });
+			Assert.True(Engine.RunUntil(() => facebook));
+
+			Touch(Tile(menu, "coins_store"));
+			Assert.True(Engine.RunUntil(() => lobby.FindPopup<PopupStore>() != null));
+			Assert.Single(lobby.FindPopup<PopupStore>().GetAllChildrenWidget<StoreBandWidget>(lobby.FindPopup<PopupStore>().gameObject));
+
+			Touch(Tile(menu, "invite_friends"));
+			PopupInviteFriends invite = lobby.FindPopup<PopupInviteFriends>();
+			var friends = invite.GetAllChildrenWidget<InviteFriendsFriendWidget>(invite.gameObject);
+			Assert.Equal(new[] { "Eva", "Luis" }, friends.Select(f => f.GetChildLabel("LabelName").text));
+			friends[1].GetComponent<CheckBox>().ToggleChecked();
+			Touch(invite.GetChildButton("ButtonInvite"));
+			Assert.Equal(new[] { "f2" }, FacebookStandIn.AppRequests.Single().To);
+
+			Touch(Tile(menu, "more_games"));
+			Assert.True(Engine.RunUntil(() => lobby.FindPopup<PopupMoreGames>() != null));
+			MoreGamesWidget game = lobby.FindPopup<PopupMoreGames>().GetChildWidget<MoreGamesWidget>("MoreGamesWidget(Clone)");
+			Assert.True(Engine.RunUntil(() => game.OnTouched != null));
+			Assert.Equal("PopupMoreGames.Domino", game.GetChildLabel("LabelName").text);
+			Touch(game);
+			Assert.Contains("market://details?id=com.maker.domino", Engine.OpenedUrls);
+
+			var profile = new SFSObject();
+			profile.PutLong("idUser", GameClient.Instance.GetPlayerTalsavikId());
+			profile.PutUtfString("nick", "Ana");
+			profile.PutInt("level", 12);
+			server.Profiles[GameClient.Instance.GetPlayerTalsavikId()] = profile;
+			Touch(Tile(menu, "profile"));
+			Assert.True(Engine.RunUntil(() => lobby.FindPopup<PopupProfile>() != null));
+			Assert.Equal("Ana", lobby.FindPopup<PopupProfile>().GetChildLabel("LabelNickname").text);
+			Touch(Tile(menu, "powerup_store"));
+			Assert.True(Engine.RunUntil(() => lobby.FindPopup<PopupPowerUps>() != null && lobby.FindPopup<PopupPowerUps>().GetChildLabel("LabelName") != null));
+			Assert.Equal("Double dice", lobby.FindPopup<PopupPowerUps>().GetChildLabel("LabelName").text);
+
+			Touch(Tile(menu, "help"));
+			Assert.Equal("https://example.org/help", WebViewStandIn.Of(lobby.FindPopup<PopupWebview>().GetChildWidget<WidgetWebview>("WidgetWebview")).Url);
+
+			Assert.True(AudioManager.Instance.IsSfxEnabled());
+			Touch(Tile(menu, "effects"));
+			Touch(Tile(menu, "music"));
+			Assert.False(AudioManager.Instance.IsSfxEnabled());
+			Assert.False(AudioManager.Instance.IsMusicEnabled());
+			Assert.True(Engine.RunUntil(() => server.UserPrefs["tok-ana"].Contains("\\\"music\\\":false")));
+			Assert.Contains("\\\"fx\\\":false", server.UserPrefs["tok-ana"]);
+
+			Assert.NotNull(Tile(menu, "tournament").GetComponent<WidgetTournamentButton>());
+
+			Touch(Tile(menu, "changeRoom"));
+			Assert.True(Engine.RunUntil(() => other.GetUser("ana") != null && Ready()));
+			Assert.Null(server.GetUser("ana"));
+
+			menu = OpenMenu(false);
+			Touch(Tile(menu, "exit"));
+			Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is LoginScene));
+			Assert.False(GameClient.Instance.IsConnected);
+		}
+		finally
+		{
+			other.Stop();
 		}
 	}
 }
