@@ -52,6 +52,8 @@ namespace UnityEngine
 		public static void Touch(Vector2 screenPos) { Input.Queue(screenPos, true); }
 		public static void Drag(Vector2 screenPos) { Input.Queue(screenPos, null); }
 		public static void Release() { Input.Queue(Vector2.zero, false); }
+		// A key pressed for one frame (Escape: the device's back button)
+		public static void PressKey(KeyCode key) { Input.QueueKey(key); }
 
 		// The player types the text on the open on-screen keyboard and presses done
 		public static void SubmitKeyboard(string text)

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Renderer, SpriteRenderer, Sprite and Rect (Unity engine): renderers hold their sorting
-// values, bounds, sprite and whether they are shown; a sprite holds its texture; nothing is drawn.
+// Stand-in for UnityEngine.Renderer, SpriteRenderer, Material, Sprite and Rect (Unity engine): renderers hold their
+// sorting values, bounds, material, sprite, colour and whether they are shown; a sprite holds its texture; nothing is drawn.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -8,11 +8,18 @@ namespace UnityEngine
 		public string sortingLayerName = "Default";
 		public Bounds bounds;
 		public bool enabled = true;
+		public Material material = new Material();
+	}
+
+	public class Material : Object
+	{
+		public Texture2D mainTexture;
 	}
 
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
+		public Color color = Color.white;
 	}
 
 	public class Sprite : Object

@@ -16,6 +16,19 @@ namespace UnityEngine
 		// The image file the texture was loaded from
 		public byte[] bytes { get; private set; }
 
+		// The pixels set one by one (a new texture is blank); Apply keeps them as they are
+		Color[] pixels;
+
+		public void SetPixel(int x, int y, Color color)
+		{
+			if (pixels == null) pixels = new Color[width * height];
+			pixels[y * width + x] = color;
+		}
+
+		public void Apply()
+		{
+		}
+
 		// Only PNG files load; any other data leaves the texture as it was
 		public bool LoadImage(byte[] data)
 		{

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
+using TaldaRio.Extensions;
 using UnityEngine;
 
 namespace TaldaRio
@@ -31,6 +32,19 @@ namespace TaldaRio
 		protected override void OnAwake()
 		{
 			base.OnAwake();
+			// The options menu, and the corner menu's option buttons as far as the scene's flags allow them
+			GetChildButton("ButtonMenu").Map(b => b.OnTouched = bb => OpenPopup<PopupMenuOptions>());
+			GetChildWidget<CornerMenu>("CornerMenu").Map(m =>
+			{
+				m.HasManualAbsentButton &= HasManualAbsent;
+				m.HasChatButton &= HasChatButton;
+			});
+			GetChildButton("ButtonExitGame").Map(b => b.OnTouched = bb => ExitGame());
+			GetChildButton("ButtonManualAbsent").Map(b => b.OnTouched = bb => gameClient.RequestManualAbsent(true));
+			GetChildButton("ButtonSettings").Map(b => b.OnTouched = bb => OpenPopup<PopupConfiguration>(p => p.Init()));
+			GetChildButton("ButtonInviteFriends").Map(b => b.OnTouched = bb => OpenPopup<PopupInviteFriends>(p => p.Init(null, null, null, null)));
+			GetChildButton("ButtonInbox").Map(b => b.OnTouched = bb => OpenInbox());
+			GetChildButton("ButtonFriends").Map(b => b.OnTouched = bb => FriendListManager.Instance.WidgetFriendList.ShowWidget());
 			for (GameObject box = GetChildGameObject("PlayerBox0"); box != null; box = GetChildGameObject("PlayerBox" + playerBoxes.Count))
 			{
 				playerBoxes.Add(box);

@@ -356,6 +356,12 @@ namespace TaldaRio
 			return msg.Locale == chatLocale;
 		}
 
+		// The scene's chat (null when it has none)
+		public WidgetChat ChatWidget
+		{
+			get { return GetChatWidgetName() == null ? null : GetChildWidget<WidgetChat>(GetChatWidgetName()); }
+		}
+
 		public T GetWidget<T>(string name)
 		{
 			return GetChildWidget<T>(name);

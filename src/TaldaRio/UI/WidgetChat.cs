@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace TaldaRio
 {
 	/// <summary>
@@ -15,6 +17,39 @@ namespace TaldaRio
 		{
 			public CHAT_TYPES Type;
 			public string Locale;
+		}
+
+		// The roll button's own sorting order while another widget (the corner menu) sets it
+		private int? rollButtonSortingOrder;
+
+		// Draws the roll button at the order (under the corner menu's dim while the menu is open)
+		public void SetRollButtonSortingOrder(int order)
+		{
+			Renderer renderer = RollButtonRenderer;
+			if (renderer != null)
+			{
+				rollButtonSortingOrder = rollButtonSortingOrder ?? renderer.sortingOrder;
+				renderer.sortingOrder = order;
+			}
+		}
+
+		public void ResetRollButtonSortingOrder()
+		{
+			Renderer renderer = RollButtonRenderer;
+			if (renderer != null && rollButtonSortingOrder.HasValue)
+			{
+				renderer.sortingOrder = rollButtonSortingOrder.Value;
+				rollButtonSortingOrder = null;
+			}
+		}
+
+		private Renderer RollButtonRenderer
+		{
+			get
+			{
+				Button rollButton = GetComponentInChildren<Button>();
+				return rollButton == null ? null : rollButton.GetComponent<Renderer>();
+			}
 		}
 	}
 }

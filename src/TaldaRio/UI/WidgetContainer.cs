@@ -43,6 +43,11 @@ namespace TaldaRio
 				return;
 			}
 			inputFrame = Time.frameCount;
+			// The device's back button goes to the topmost container
+			if (Input.GetKeyDown(KeyCode.Escape) && openWidgetContainers.Count > 0)
+			{
+				openWidgetContainers[openWidgetContainers.Count - 1].OnBackButtonPressed();
+			}
 			if (Input.touchCount == 0)
 			{
 				return;

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace TaldaRio
@@ -17,6 +18,12 @@ namespace TaldaRio
 		protected NodeAction(float duration)
 		{
 			this.duration = duration;
+		}
+
+		public NodeAction SetInterpolator(Interpolator interpolator)
+		{
+			Interpolator = interpolator;
+			return this;
 		}
 
 		// Called once the action has run to its end
@@ -92,7 +99,7 @@ namespace TaldaRio
 		}
 
 		// x and y only (z as it is)
-		public NodeActionScaleTo(float duration, float x, float y, bool relative) : base(duration)
+		public NodeActionScaleTo(float duration, float x, float y, bool relative = false) : base(duration)
 		{
 			this.x = x;
 			this.y = y;
@@ -173,6 +180,34 @@ namespace TaldaRio
 		}
 	}
 
+	// Runs the actions together; it ends with the last of them
+	public class NodeActionParallel : NodeAction
+	{
+		private readonly NodeAction[] actions;
+
+		public NodeActionParallel(params NodeAction[] actions) : base(0f)
+		{
+			this.actions = actions;
+		}
+
+		internal override IEnumerator Run(Transform target)
+		{
+			List<IEnumerator> running = new List<IEnumerator>();
+			foreach (NodeAction action in actions)
+			{
+				running.Add(action.Play(target));
+			}
+			while (running.Count > 0)
+			{
+				running.RemoveAll(run => !run.MoveNext());
+				if (running.Count > 0)
+				{
+					yield return null;
+				}
+			}
+		}
+	}
+
 	// Calls the action once
 	public class NodeActionInvoke : NodeAction
 	{
@@ -192,7 +227,7 @@ namespace TaldaRio
 	// Fades the sprites and texts of the node and its children in, from transparent to opaque
 	public class NodeActionFadeIn : NodeAction
 	{
-		public NodeActionFadeIn(float duration, Interpolator interpolator) : base(duration)
+		public NodeActionFadeIn(float duration, Interpolator interpolator = null) : base(duration)
 		{
 			Interpolator = interpolator;
 		}
@@ -210,6 +245,12 @@ namespace TaldaRio
 				color.a = alpha;
 				sprite.color = color;
 			}
+			foreach (SpriteRenderer renderer in target.GetComponentsInChildren<SpriteRenderer>())
+			{
+				Color color = renderer.color;
+				color.a = alpha;
+				renderer.color = color;
+			}
 			foreach (tk2dTextMesh label in target.GetComponentsInChildren<tk2dTextMesh>())
 			{
 				Color color = label.color;
@@ -222,7 +263,7 @@ namespace TaldaRio
 	// Fades the sprites and texts of the node and its children out, from opaque to transparent
 	public class NodeActionFadeOut : NodeAction
 	{
-		public NodeActionFadeOut(float duration, Interpolator interpolator) : base(duration)
+		public NodeActionFadeOut(float duration, Interpolator interpolator = null) : base(duration)
 		{
 			Interpolator = interpolator;
 		}

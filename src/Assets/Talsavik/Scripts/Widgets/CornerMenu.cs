@@ -269,7 +269,7 @@ public class CornerMenu : Button
 			}
 
 			Vector3 position =
-				(radius + additionalRadius) * (Quaternion.Euler(0,0,(IsLeft ? 90f : -90f) / (optionButtons.Count < rowLenght ? optionButtons.Count + 1 : rowLenght + 1) * (index + 1)) * (IsLeft ? Vector3.right : (Vector3) -Vector2.right))
+				(radius + additionalRadius) * (Quaternion.Euler(0,0,(IsLeft ? 90f : -90f) / (optionButtons.Count < rowLenght ? optionButtons.Count + 1 : rowLenght + 1) * (index + 1)) * (IsLeft ? Vector3.right : (Vector3) (-Vector2.right)))
 			;
 
 			OptionButtonPositions[b] = position;
