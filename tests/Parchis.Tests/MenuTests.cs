@@ -7,6 +7,7 @@ using Sfs2X.Entities.Data;
 using TaldaRio;
 using TaldaRio.Tournaments;
 using TaldaRio.WebViewSDK;
+using TalsaVikPlugin;
 using UnityEngine;
 using Xunit;
 
@@ -204,5 +205,68 @@ public class MenuTests : GameHostTests
 		{
 			other.Stop();
 		}
+	}
+
+	[Fact]
+	public void CornerMenuFansItsButtonsOutInRowsFoldsOnATouchOrBackHidesWhatItsFlagsTurnOffAndCountsTheUnread()
+	{
+		server.UseGameTable();
+		PSPluginController.Instance.PushController.EnableInAppNotifications = true;
+		LoadEntryScene();
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is BaseLobbyScene));
+		SfsUser user = server.GetUser("ana");
+		server.JoinGameRoom(user, "game1", new SFSObject());
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is ParchisGameScene));
+		Scene scene = GameController.GetCurrentScene();
+		Engine.Frame();
+		CornerMenu menu = scene.GetChildWidget<CornerMenu>("CornerMenu");
+
+		// Three unread messages in the inbox and one friend request
+		PSPluginController.Instance.InboxController.UnreadCount = 3;
+		var request = new SFSArray();
+		request.AddLong(7);
+		request.AddUtfString("eva");
+		request.AddUtfString("Eva");
+		request.AddBool(true);
+		var received = new SFSArray();
+		received.AddSFSArray(request);
+		var requests = new SFSObject();
+		requests.PutSFSArray("r", received);
+		requests.PutSFSArray("s", new SFSArray());
+		server.Push(user, "friends.requests", requests);
+		Assert.True(Engine.RunUntil(() => menu.NotifyIcon.gameObject.activeSelf));
+		Assert.Equal("4", menu.NotifyIcon.GetChildLabel("LabelCount").text);
+
+		string[] fanned = { "ButtonExitGame", "ButtonChat", "ButtonManualAbsent", "ButtonSettings", "ButtonInviteFriends", "ButtonInbox", "ButtonFriends" };
+		Func<IEnumerable<float>> distances = () => fanned.Select(b => (float)System.Math.Round(System.Math.Sqrt(((Vector2)menu.GetChildTransform(b).localPosition).sqrMagnitude)));
+		Touch(menu);
+		Engine.Frames(30);
+		Assert.Equal(new float[] { 180, 180, 180, 180, 180, 280, 280 }, distances());
+		Assert.Equal(Vector2.one, (Vector2)menu.GetChildTransform("ButtonFriends").localScale);
+		Assert.False(menu.GetChildGameObject("ButtonTutorial").activeSelf);
+		Assert.False(menu.GetChildGameObject("ButtonGetSocial").activeSelf);
+		Assert.False(menu.NotifyIcon.gameObject.activeSelf);
+		Assert.Contains(menu.GetComponent<CornerMenu.CornerMenuMagicEnglish>(), Node.openWidgetContainers);
+
+		Touch(menu);
+		Engine.Frames(30);
+		Assert.All(distances(), d => Assert.Equal(0, d));
+		Assert.Equal(Vector2.zero, (Vector2)menu.GetChildTransform("ButtonFriends").localScale);
+		Assert.True(menu.NotifyIcon.gameObject.activeSelf);
+		Assert.Null(GameObject.Find("DIM"));
+
+		Touch(menu);
+		Engine.Frames(30);
+		Engine.PressKey(KeyCode.Escape);
+		Engine.Frames(30);
+		Assert.All(distances(), d => Assert.Equal(0, d));
+
+		// An option button folds the menu and does what the scene wires it to
+		Touch(menu);
+		Engine.Frames(30);
+		Touch(menu.GetChildButton("ButtonExitGame"));
+		Engine.Frames(30);
+		Assert.All(distances(), d => Assert.Equal(0, d));
+		Assert.True(scene.IsPopupOpen<PopupExitGame>());
 	}
 }
