@@ -8,5 +8,10 @@ namespace TaldaRio
     public class CustomShader : MonoBehaviour
     {
         public ShaderPreset Preset;
+
+        public void SetPreset(ShaderPreset preset)
+        {
+            Preset = preset;
+        }
     }
 }

@@ -170,6 +170,24 @@ namespace TaldaRio
             smartfox.Send(new ExtensionRequest("currency.packs", parameters));
         }
 
+        /// <summary>
+        /// Collects today's daily bonus; "dailyBonus.collect" answers with the prize won on the wheel.
+        /// </summary>
+        public void CollectDailyBonus()
+        {
+            smartfox.Send(new ExtensionRequest("dailyBonus.collect", new SFSObject()));
+        }
+
+        /// <summary>
+        /// Answers the mini-game's question with the answer at that position.
+        /// </summary>
+        public void RequestMiniGameAnswer(int answer)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutInt("answer", answer);
+            smartfox.Send(new ExtensionRequest("minigame.answer", parameters));
+        }
+
         public bool SendLogout()
         {
             if (!IsLoggedIn)

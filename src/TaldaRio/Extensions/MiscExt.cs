@@ -62,15 +62,6 @@ namespace TaldaRio.Extensions
         }
 
         /// <summary>
-        /// Runs the action on the object unless it is null.
-        /// </summary>
-        public static void Map<T>(this T obj, Action<T> action) where T : class
-        {
-            if (obj != null)
-                action(obj);
-        }
-
-        /// <summary>
         /// The function's result on the object, or the default when the object is null.
         /// </summary>
         public static TOut NullChain<TIn, TOut>(this TIn obj, Func<TIn, TOut> f) where TIn : class

@@ -1,4 +1,5 @@
 using System.Collections;
+using Sfs2X.Entities.Data;
 using UnityEngine.SceneManagement;
 
 namespace TaldaRio
@@ -46,11 +47,51 @@ namespace TaldaRio
 			return SceneType.None;
 		}
 
+		// The scene's chat, its child that GetChatWidgetName names (null in a scene without chat)
+		public WidgetChat ChatWidget { get; private set; }
+
+		// The button of the scene's menu (null in a scene without it)
+		public Button MenuMetroButton { get; private set; }
+
+		protected virtual string GetChatWidgetName()
+		{
+			return null;
+		}
+
+		// Whether the chat shows a message of the server: those in the chat's language
+		protected virtual bool OnCheckValidMessage(WidgetChat.LoggedChatMessage msg, string chatLocale)
+		{
+			return msg.Locale == chatLocale;
+		}
+
+		protected override void RegisterServerCommands()
+		{
+			base.RegisterServerCommands();
+			if (ChatWidget != null)
+			{
+				SubscribeToServerExtension(WidgetChat.MESSAGE, OnReceivedChatMessage);
+			}
+		}
+
+		private void OnReceivedChatMessage(ISFSObject data)
+		{
+			WidgetChat.LoggedChatMessage msg = new WidgetChat.LoggedChatMessage(data);
+			if (OnCheckValidMessage(msg, Locales.Instance.LocaleCode))
+			{
+				ChatWidget.AddMessage(msg);
+			}
+		}
+
 		protected override void OnAwake()
 		{
 			base.OnAwake();
 			CurrentScene = this;
 			openWidgetContainers.Insert(0, this);
+			MenuMetroButton = GetChildButton("MenuMetroButton");
+			if (GetChatWidgetName() != null)
+			{
+				ChatWidget = GetChildWidget<WidgetChat>(GetChatWidgetName());
+			}
 			Traveler.Arrived();
 		}
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TaldaRio.Extensions;
 using TaldaRio.UI.UITypes;
 using UnityEngine;
 
@@ -30,6 +31,20 @@ namespace TaldaRio
 			Vector3 max = transform.position + bounds.max;
 			return min.x < max.x && min.y < max.y
 				&& point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
+		}
+
+		// The bounds of the widget's sprite in the world
+		public Bounds GetBounds()
+		{
+			Bounds bounds = GetComponent<tk2dBaseSprite>().GetBounds();
+			bounds.center += transform.position;
+			return bounds;
+		}
+
+		// The world bounds of the widget's sprites and its children's
+		public Bounds GetMaxBounds()
+		{
+			return BoundsExt.GetMaxBounds(this);
 		}
 
 		public virtual void OnTouchBegan(InputData input)

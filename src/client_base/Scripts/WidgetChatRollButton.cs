@@ -14,8 +14,8 @@ public class WidgetChatRollButton : global::TaldaRio.Button
 	{
 		base.OnAwake();
 		parentChat = base.GetComponentInParent<WidgetChat>();
-		limitLeft = GetTransform("VirtualLimitLeft");
-		limitRight = GetTransform("VirtualLimitRight");
+		limitLeft = GetChildTransform("VirtualLimitLeft");
+		limitRight = GetChildTransform("VirtualLimitRight");
 	}
 
 	public override bool ContainsPoint(Vector2 point)
