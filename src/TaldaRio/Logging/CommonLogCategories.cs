@@ -10,6 +10,7 @@ namespace TaldaRio
         Facebook,
         FacebookAuth,
         FacebookDeepLink,
-        UI
+        UI,
+        DownloadController
     }
 }
