@@ -87,6 +87,13 @@ namespace UnityEngine
 			}
 			Send("Update");
 			Send("LateUpdate");
+			// The render, with no camera to leave: a renderer is in view while its object is active; the scripts beside it hear the change.
+			foreach (MonoBehaviour mb in behaviours.ToList())
+				if (!mb.destroyed && mb.started && mb.GetComponent<Renderer>() != null && mb.visible != mb.gameObject.activeInHierarchy)
+				{
+					mb.visible = !mb.visible;
+					Call(mb, mb.visible ? "OnBecameVisible" : "OnBecameInvisible", null);
+				}
 			foreach (Coroutine co in coroutines.ToList())
 				if (!co.done && co.wait is WaitForEndOfFrame) Step(co);
 			coroutines.RemoveAll(c => c.done);

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		[NonSerialized] internal bool awoken, started;
+		[NonSerialized] internal bool awoken, started, visible;
 
 
 		public Coroutine StartCoroutine(IEnumerator routine)

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Renderer, SpriteRenderer, Sprite and Rect (Unity engine): renderers hold their sorting
-// values, bounds and sprite; a sprite holds its texture; nothing is drawn.
+// values, bounds, sprite and colour; a sprite holds its texture; nothing is drawn.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -12,6 +12,7 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
+		public Color color = Color.white;
 	}
 
 	public class Sprite : Object

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using GameServer;
 using Sfs2X.Entities.Data;
 using TaldaRio;
@@ -168,5 +169,38 @@ public class DailyBonusChatQuizTests : GameHostTests
 		Tap(2f);
 		Assert.True(Engine.RunUntil(() => server.MiniGameAnswers.Count > 0));
 		Assert.Equal(new[] { 11 }, server.MiniGameAnswers);
+	}
+
+	[Fact]
+	public void AchievementsBarShowsTheImagesLocksAndFadesTheUnachievedAndCallsBackOnATap()
+	{
+		for (int i = 0; i < 4; i++)
+			server.CdnFiles["achievements/" + i + "/1x/image.png"] = DownloadToastTests.Png(4, 4);
+		AchievementExt[] achievements = Enumerable.Range(0, 4).Select(i => new AchievementExt { ImageUrl = "achievements/" + i, Achieved = i < 2 }).ToArray();
+		var tapped = new List<(AchievementExt, bool)>();
+		// The bar is internal to the game: reached as its components are in a view, by name
+		Component bar = Object.Instantiate(Resources.Load<GameObject>("Widgets/WidgetAchievementsBar"), Node.CurrentScene.transform).GetComponent("WidgetAchievementsBar");
+		bar.GetType().GetField("ButtonListener").SetValue(bar, new System.Action<Button, AchievementExt, bool>((b, a, last) => tapped.Add((a, last))));
+		bar.GetType().GetMethod("SetAchievements").Invoke(bar, new object[] { achievements });
+		bar.GetType().GetMethod("SetLabelCategoryText").Invoke(bar, new object[] { "Games" });
+		Node node = (Node)bar;
+		Assert.True(Engine.RunUntil(() => Enumerable.Range(0, 4).All(i => node.GetChildWidget<Button>("SpriteHolder" + i) != null)));
+
+		for (int i = 0; i < 4; i++)
+		{
+			var image = (SpriteRenderer)node.GetChildWidget<RemoteSprite>("SpriteHolder" + i).RemoteRenderer;
+			Assert.Equal(server.CdnFiles["achievements/" + i + "/1x/image.png"], image.sprite.texture.bytes);
+			Assert.Equal(i < 2 ? 1f : 0.33f, image.color.a);
+			Assert.Equal(i >= 2, node.GetChildGameObject("SpriteLock" + i).activeSelf);
+			Assert.False(node.GetChildGameObject("SpriteSpinner" + i).activeSelf);
+		}
+		Assert.Equal("Games", node.GetChildPsLabel("LabelCategoryName").text);
+		Assert.True(node.GetChildPsLabel("LabelCategoryName").gameObject.activeSelf);
+
+		Button locked = node.GetChildButton("SpriteLock3");
+		locked.OnTouched(locked);
+		Button first = node.GetChildButton("SpriteHolder0");
+		first.OnTouched(first);
+		Assert.Equal(new[] { (achievements[3], true), (achievements[0], false) }, tapped);
 	}
 }

@@ -16,6 +16,11 @@ namespace TaldaRio.Extensions
             return found != null ? found : component.gameObject.AddComponent<T>();
         }
 
+        public static T GetOrAddComponent<T>(this GameObject obj) where T : Component
+        {
+            return obj.transform.GetOrAddComponent<T>();
+        }
+
         // The direct children, in order
         public static IEnumerable<Transform> Children(this Transform transform)
         {

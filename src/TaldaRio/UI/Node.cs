@@ -69,6 +69,17 @@ namespace TaldaRio
 			OnDie();
 		}
 
+		// Unity's messages when a renderer of the object comes into or goes out of view
+		void OnBecameVisible()
+		{
+			OnVisibilityChanged(true);
+		}
+
+		void OnBecameInvisible()
+		{
+			OnVisibilityChanged(false);
+		}
+
 		protected virtual void OnAwake()
 		{
 		}
@@ -82,6 +93,10 @@ namespace TaldaRio
 		}
 
 		protected virtual void OnDie()
+		{
+		}
+
+		protected virtual void OnVisibilityChanged(bool visible)
 		{
 		}
 
@@ -214,6 +229,11 @@ namespace TaldaRio
 		public Button GetChildButton(string name)
 		{
 			return GetChildWidget<Button>(name);
+		}
+
+		public Label GetChildPsLabel(string name)
+		{
+			return GetChildWidget<Label>(name);
 		}
 
 		public CheckBox GetChildCheckBox(string name)

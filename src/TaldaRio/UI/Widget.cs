@@ -18,9 +18,16 @@ namespace TaldaRio
 			return handlers;
 		}
 
-		// Inside the bounds of the widget's sprite
+		// Whether touches reach it while it is not shown
+		public bool ContainsEvenIfNotVisible { get; set; }
+
+		// Inside the bounds of the widget's sprite, while it is shown
 		public virtual bool ContainsPoint(Vector2 point)
 		{
+			if (!ContainsEvenIfNotVisible && !this.IsVisible())
+			{
+				return false;
+			}
 			tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
 			if (sprite == null)
 			{
