@@ -7,18 +7,9 @@ using TaldaRio.Model.Quiz;
 using UnityEngine;
 using Xunit;
 
-// A scene with a chat, until a scene of the game holds one
-public class ChatTestScene : Scene
-{
-	protected override string GetChatWidgetName()
-	{
-		return "LobbyChat";
-	}
-}
-
 public class DailyBonusChatQuizTests : GameHostTests
 {
-	// ana, saved on the device, is in the lobby room once Ready
+	// ana, saved on the device
 	public DailyBonusChatQuizTests()
 	{
 		server.UseLobbyZone();
@@ -26,8 +17,14 @@ public class DailyBonusChatQuizTests : GameHostTests
 		server.Data.Accounts["ana"] = "secret";
 		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
 		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
+	}
+
+	// The start: connected, in the lobby room and the lobby scene
+	private static Scene StartInLobby()
+	{
 		LoadEntryScene();
-		Assert.True(Engine.RunUntil(Ready));
+		Assert.True(Engine.RunUntil(() => Ready() && GameController.GetCurrentScene() is BaseLobbyScene));
+		return Node.CurrentScene;
 	}
 
 	private static void Tap(float x)
@@ -61,8 +58,11 @@ public class DailyBonusChatQuizTests : GameHostTests
 	[Fact]
 	public void DailyBonusShowsTheCalendarAndTheWheelStopsOnThePrizeTheServerAnswers()
 	{
+		server.DailyBonus = DailyBonus(3, 100, 200, 500, 1000, 2000, 5000, 10000, 100000);
 		server.DailyBonusPrize = 5000;
-		PopupDailyBonus popup = Node.CurrentScene.OpenPopup<PopupDailyBonus>(p => p.Init(DailyBonus(3, 100, 200, 500, 1000, 2000, 5000, 10000, 100000)));
+		StartInLobby();
+		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<PopupDailyBonus>() != null));
+		PopupDailyBonus popup = Object.FindObjectOfType<PopupDailyBonus>();
 		Engine.Frame();
 
 		Node collected = popup.GetChildWidget<Node>("Day1"), today = popup.GetChildWidget<Node>("Day3");
@@ -105,7 +105,10 @@ public class DailyBonusChatQuizTests : GameHostTests
 	{
 		var warnings = new List<string>();
 		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Warning) warnings.Add(text); };
-		PopupDailyBonus popup = Node.CurrentScene.OpenPopup<PopupDailyBonus>(p => p.Init(DailyBonus(1, 100, 200, 500)));
+		server.DailyBonus = DailyBonus(1, 100, 200, 500);
+		StartInLobby();
+		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<PopupDailyBonus>() != null));
+		PopupDailyBonus popup = Object.FindObjectOfType<PopupDailyBonus>();
 		Engine.Frame();
 		DailyBonusRoulette roulette = popup.GetChildWidget<DailyBonusRoulette>("Roulette");
 		Assert.Contains(warnings, w => w.Contains("Server:3 expected:8"));
@@ -118,9 +121,7 @@ public class DailyBonusChatQuizTests : GameHostTests
 	[Fact]
 	public void ChatRollsUpAndDownAndShowsTheServersMessagesInItsLanguage()
 	{
-		GameController.GetCurrentScene().TravelToScene("ChatTestScene");
-		Assert.True(Engine.RunUntil(() => Node.CurrentScene is ChatTestScene));
-		Scene scene = Node.CurrentScene;
+		Scene scene = StartInLobby();
 		WidgetChat chat = scene.ChatWidget;
 		Assert.False(chat.IsChatUnrolled);
 		Tap(0f);
@@ -154,6 +155,7 @@ public class DailyBonusChatQuizTests : GameHostTests
 	[Fact]
 	public void EachQuizAnswerShowsItsLetterAndTextAndSendsItsAnswer()
 	{
+		StartInLobby();
 		GameObject view = Resources.Load<GameObject>("Widgets/WidgetQuizzAnswer");
 		var answers = new List<WidgetQuizzAnswer>();
 		for (int i = 0; i < 3; i++)
@@ -174,6 +176,7 @@ public class DailyBonusChatQuizTests : GameHostTests
 	[Fact]
 	public void AchievementsBarShowsTheImagesLocksAndFadesTheUnachievedAndCallsBackOnATap()
 	{
+		StartInLobby();
 		for (int i = 0; i < 4; i++)
 			server.CdnFiles["achievements/" + i + "/1x/image.png"] = DownloadToastTests.Png(4, 4);
 		AchievementExt[] achievements = Enumerable.Range(0, 4).Select(i => new AchievementExt { ImageUrl = "achievements/" + i, Achieved = i < 2 }).ToArray();
