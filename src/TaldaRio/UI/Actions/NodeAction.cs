@@ -70,6 +70,29 @@ namespace TaldaRio
 		}
 	}
 
+	public class NodeActionMoveTo : NodeAction
+	{
+		private readonly Vector3 position;
+
+		private Vector3 from;
+
+		// position: the node's local position at the end
+		public NodeActionMoveTo(float duration, Vector3 position) : base(duration)
+		{
+			this.position = position;
+		}
+
+		protected override void Begin(Transform target)
+		{
+			from = target.localPosition;
+		}
+
+		protected override void Step(Transform target, float t)
+		{
+			target.localPosition = from + (position - from) * t;
+		}
+	}
+
 	public class NodeActionSequence : NodeAction
 	{
 		private readonly NodeAction[] actions;
