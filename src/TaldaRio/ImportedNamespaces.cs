@@ -12,6 +12,11 @@ namespace TaldaRio.GorillaAccountDemo
 {
 }
 
+// The SmartFox 1.x client's data namespace (PopupLobbyTutorial, PopupMiniGameWebview)
+namespace SmartFoxClientAPI.Data
+{
+}
+
 // Imported by the lobby (BaseLobbyScene); Prime31 and nway.av are outside plugins
 namespace Prime31
 {
@@ -34,5 +39,14 @@ namespace TaldaRio.UI.Behaviours
 }
 
 namespace TaldaRio.User
+{
+}
+
+// Imported by the game scene (BaseGameScene); RSG (RSG Promise) and ModestTree (Zenject) are outside packages
+namespace RSG
+{
+}
+
+namespace ModestTree
 {
 }

@@ -1,5 +1,6 @@
 // The engine stand-in's own runner (stands in for Unity's player loop); game code never calls it. Tests and the
-// player drive frames through it: Reset, Frame, Frames, RunUntil, Touch/Release, QuitRequested, OpenedUrls.
+// player drive frames through it: Reset, Frame, Frames, RunUntil, Touch/Drag/Release, QuitRequested, OpenedUrls,
+// SubmitKeyboard, ApplicationPause.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -49,7 +50,22 @@ namespace UnityEngine
 		}
 
 		public static void Touch(Vector2 screenPos) { Input.Queue(screenPos, true); }
+		public static void Drag(Vector2 screenPos) { Input.Queue(screenPos, null); }
 		public static void Release() { Input.Queue(Vector2.zero, false); }
+
+		// The player types the text on the open on-screen keyboard and presses done
+		public static void SubmitKeyboard(string text)
+		{
+			TouchScreenKeyboard.current.text = text;
+			TouchScreenKeyboard.current.done = true;
+		}
+
+		// The application goes to the background (true) or comes back (false)
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (MonoBehaviour mb in behaviours.ToList())
+				if (!mb.destroyed && mb.isActiveAndEnabled) Call(mb, "OnApplicationPause", paused);
+		}
 
 		public static void Frames(int n) { for (int i = 0; i < n; i++) Frame(); }
 
@@ -87,13 +103,17 @@ namespace UnityEngine
 			}
 			Send("Update");
 			Send("LateUpdate");
-			// The render, with no camera to leave: a renderer is in view while its object is active; the scripts beside it hear the change.
+			// The render, with no camera to leave: a renderer is in view while it is enabled and its object active; the
+			// scripts beside it hear the change.
 			foreach (MonoBehaviour mb in behaviours.ToList())
-				if (!mb.destroyed && mb.started && mb.GetComponent<Renderer>() != null && mb.visible != mb.gameObject.activeInHierarchy)
+			{
+				Renderer renderer = mb.destroyed || !mb.started ? null : mb.GetComponent<Renderer>();
+				if (renderer != null && mb.visible != (renderer.enabled && mb.gameObject.activeInHierarchy))
 				{
 					mb.visible = !mb.visible;
 					Call(mb, mb.visible ? "OnBecameVisible" : "OnBecameInvisible", null);
 				}
+			}
 			foreach (Coroutine co in coroutines.ToList())
 				if (!co.done && co.wait is WaitForEndOfFrame) Step(co);
 			coroutines.RemoveAll(c => c.done);

@@ -9,21 +9,25 @@ using Xunit;
 
 public class DailyBonusChatQuizTests : GameHostTests
 {
-	// ana, saved on the device
+	// ana, saved on the device, past the lobby tutorial
 	public DailyBonusChatQuizTests()
 	{
 		server.UseLobbyZone();
 		server.UseLobbyExtensions();
 		server.Data.Accounts["ana"] = "secret";
+		server.Data.Tokens["tok-ana"] = "ana";
+		server.UserPrefs["tok-ana"] = "{\"tutorial\":\"{\\\"step\\\":3}\"}";
 		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
 		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
+		PlayerPrefs.SetString(TalsavikAuthentication.TOKEN_KEY, "tok-ana");
 	}
 
-	// The start: connected, in the lobby room and the lobby scene
+	// The start: connected, in the lobby room and the lobby scene, the player's prefs loaded
 	private static Scene StartInLobby()
 	{
 		LoadEntryScene();
-		Assert.True(Engine.RunUntil(() => Ready() && GameController.GetCurrentScene() is BaseLobbyScene));
+		Assert.True(Engine.RunUntil(() => Ready() && GameController.GetCurrentScene() is BaseLobbyScene && UserConfigManager.Instance.UserConfig != null));
+		Engine.Frames(2);
 		return Node.CurrentScene;
 	}
 

@@ -10,17 +10,6 @@ namespace TaldaRio.Extensions
             component.gameObject.SetActive(active);
         }
 
-        public static T GetOrAddComponent<T>(this Component component) where T : Component
-        {
-            T found = component.GetComponent<T>();
-            return found != null ? found : component.gameObject.AddComponent<T>();
-        }
-
-        public static T GetOrAddComponent<T>(this GameObject obj) where T : Component
-        {
-            return obj.transform.GetOrAddComponent<T>();
-        }
-
         // The direct children, in order
         public static IEnumerable<Transform> Children(this Transform transform)
         {
@@ -33,6 +22,19 @@ namespace TaldaRio.Extensions
         {
             Renderer renderer = component.GetComponent<Renderer>();
             return renderer != null ? renderer.sortingLayerName : "Default";
+        }
+
+        public static string GetSortingLayer(this GameObject obj)
+        {
+            return obj.transform.GetSortingLayer();
+        }
+
+        // Shows or hides the component's renderer (the object keeps running)
+        public static void SetVisible(this Component component, bool visible)
+        {
+            Renderer renderer = component.GetComponent<Renderer>();
+            if (renderer != null)
+                renderer.enabled = visible;
         }
 
         public static int GetSortingOrder(this Component component)

@@ -21,6 +21,19 @@ namespace TaldaRio
 		// Whether a touch on the background closes it
 		public bool Closable { get; set; }
 
+		protected bool isStackable = true;
+
+		// Whether the touches stop at it; those it lets through go to the container under it
+		public bool EatInput { get; set; }
+
+		// Whether it shows its dim background ("Dim")
+		protected bool applyDim = true;
+
+		public GameObject Dim
+		{
+			get { return GetChildGameObject("Dim"); }
+		}
+
 		private string popupTag;
 
 		private bool open;
@@ -30,17 +43,40 @@ namespace TaldaRio
 		public Popup()
 		{
 			Closable = true;
+			EatInput = true;
 		}
 
-		internal static T Open<T>(Action<T> init, Transform parent, string tag) where T : Popup
+		// Whether it counts in popusVisibleCount
+		public virtual bool ShouldAddToPopupCount()
 		{
-			GameObject view = (GameObject)Instantiate(Resources.Load<GameObject>("Popups/" + typeof(T).Name));
+			return true;
+		}
+
+		internal override bool TakesInput()
+		{
+			return EatInput;
+		}
+
+		protected override void OnStart()
+		{
+			base.OnStart();
+			if (Dim != null)
+			{
+				Dim.SetActive(applyDim);
+			}
+		}
+
+		internal static T Open<T>(Action<T> init, Transform parent, string tag, string folder = "Popups") where T : Popup
+		{
+			GameObject view = (GameObject)Instantiate(Resources.Load<GameObject>(folder + "/" + typeof(T).Name));
+			view.name = typeof(T).Name;
 			if (parent == null && CurrentScene != null)
 			{
 				parent = CurrentScene.transform;
 			}
 			view.transform.parent = parent;
 			T popup = view.GetComponent<T>();
+			popup.PreInit();
 			popup.popupTag = tag;
 			popup.open = true;
 			int index = openWidgetContainers.Count;
@@ -49,7 +85,10 @@ namespace TaldaRio
 				index--;
 			}
 			openWidgetContainers.Insert(index, popup);
-			popusVisibleCount++;
+			if (popup.ShouldAddToPopupCount())
+			{
+				popusVisibleCount++;
+			}
 			if (init != null)
 			{
 				init(popup);
@@ -100,6 +139,11 @@ namespace TaldaRio
 			OutroTween();
 		}
 
+		// Before it takes its place among the open popups
+		public virtual void PreInit()
+		{
+		}
+
 		// The popup comes in (shown at once unless a popup animates it)
 		public virtual void IntroTween()
 		{
@@ -142,7 +186,10 @@ namespace TaldaRio
 			}
 			open = false;
 			openWidgetContainers.Remove(this);
-			popusVisibleCount--;
+			if (ShouldAddToPopupCount())
+			{
+				popusVisibleCount--;
+			}
 			NotifyPopupVisibility(this, false);
 		}
 	}

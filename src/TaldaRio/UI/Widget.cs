@@ -51,7 +51,7 @@ namespace TaldaRio
 		// The world bounds of the widget's sprites and its children's
 		public Bounds GetMaxBounds()
 		{
-			return BoundsExt.GetMaxBounds(this);
+			return SpriteExt.GetMaxBounds(this);
 		}
 
 		public virtual void OnTouchBegan(InputData input)

@@ -12,9 +12,18 @@ namespace TaldaRio
 
 		private readonly float duration;
 
+		private System.Action<NodeAction> onFinish;
+
 		protected NodeAction(float duration)
 		{
 			this.duration = duration;
+		}
+
+		// Called once the action has run to its end
+		public NodeAction OnFinish(System.Action<NodeAction> action)
+		{
+			onFinish += action;
+			return this;
 		}
 
 		protected virtual void Begin(Transform target)
@@ -37,11 +46,34 @@ namespace TaldaRio
 			}
 			Step(target, 1f);
 		}
+
+		// Runs the action, then its OnFinish
+		internal IEnumerator Play(Transform target)
+		{
+			IEnumerator run = Run(target);
+			while (run.MoveNext())
+			{
+				yield return run.Current;
+			}
+			if (onFinish != null)
+			{
+				onFinish(this);
+			}
+		}
+	}
+
+	public class NodeActionDelay : NodeAction
+	{
+		public NodeActionDelay(float duration) : base(duration)
+		{
+		}
 	}
 
 	public class NodeActionScaleTo : NodeAction
 	{
-		private readonly float scale;
+		private readonly float x, y;
+
+		private readonly float? z;
 
 		private readonly bool relative;
 
@@ -54,14 +86,24 @@ namespace TaldaRio
 		// relative: the scale multiplies the node's scale at the start
 		public NodeActionScaleTo(float duration, float scale, bool relative) : base(duration)
 		{
-			this.scale = scale;
+			x = y = scale;
+			z = scale;
+			this.relative = relative;
+		}
+
+		// x and y only (z as it is)
+		public NodeActionScaleTo(float duration, float x, float y, bool relative) : base(duration)
+		{
+			this.x = x;
+			this.y = y;
 			this.relative = relative;
 		}
 
 		protected override void Begin(Transform target)
 		{
 			from = target.localScale;
-			to = relative ? from * scale : new Vector3(scale, scale, scale);
+			Vector3 scale = new Vector3(x, y, z ?? (relative ? 1f : from.z));
+			to = relative ? Vector3.Scale(from, scale) : scale;
 		}
 
 		protected override void Step(Transform target, float t)
@@ -74,22 +116,38 @@ namespace TaldaRio
 	{
 		private readonly Vector3 position;
 
+		private readonly bool world;
+
 		private Vector3 from;
 
 		// position: the node's local position at the end
-		public NodeActionMoveTo(float duration, Vector3 position) : base(duration)
+		public NodeActionMoveTo(float duration, Vector3 position) : this(duration, position, false)
+		{
+		}
+
+		// world: the position is a world position
+		public NodeActionMoveTo(float duration, Vector3 position, bool world, Interpolator interpolator = null) : base(duration)
 		{
 			this.position = position;
+			this.world = world;
+			Interpolator = interpolator;
 		}
 
 		protected override void Begin(Transform target)
 		{
-			from = target.localPosition;
+			from = world ? target.position : target.localPosition;
 		}
 
 		protected override void Step(Transform target, float t)
 		{
-			target.localPosition = from + (position - from) * t;
+			if (world)
+			{
+				target.position = from + (position - from) * t;
+			}
+			else
+			{
+				target.localPosition = from + (position - from) * t;
+			}
 		}
 	}
 
@@ -97,7 +155,7 @@ namespace TaldaRio
 	{
 		private readonly NodeAction[] actions;
 
-		public NodeActionSequence(NodeAction[] actions) : base(0f)
+		public NodeActionSequence(params NodeAction[] actions) : base(0f)
 		{
 			this.actions = actions;
 		}
@@ -106,12 +164,72 @@ namespace TaldaRio
 		{
 			foreach (NodeAction action in actions)
 			{
-				IEnumerator run = action.Run(target);
+				IEnumerator run = action.Play(target);
 				while (run.MoveNext())
 				{
 					yield return run.Current;
 				}
 			}
+		}
+	}
+
+	// Calls the action once
+	public class NodeActionInvoke : NodeAction
+	{
+		private readonly System.Action action;
+
+		public NodeActionInvoke(System.Action action) : base(0f)
+		{
+			this.action = action;
+		}
+
+		protected override void Begin(Transform target)
+		{
+			action();
+		}
+	}
+
+	// Fades the sprites and texts of the node and its children in, from transparent to opaque
+	public class NodeActionFadeIn : NodeAction
+	{
+		public NodeActionFadeIn(float duration, Interpolator interpolator) : base(duration)
+		{
+			Interpolator = interpolator;
+		}
+
+		protected override void Step(Transform target, float t)
+		{
+			SetAlpha(target, t);
+		}
+
+		internal static void SetAlpha(Transform target, float alpha)
+		{
+			foreach (tk2dBaseSprite sprite in target.GetComponentsInChildren<tk2dBaseSprite>())
+			{
+				Color color = sprite.color;
+				color.a = alpha;
+				sprite.color = color;
+			}
+			foreach (tk2dTextMesh label in target.GetComponentsInChildren<tk2dTextMesh>())
+			{
+				Color color = label.color;
+				color.a = alpha;
+				label.color = color;
+			}
+		}
+	}
+
+	// Fades the sprites and texts of the node and its children out, from opaque to transparent
+	public class NodeActionFadeOut : NodeAction
+	{
+		public NodeActionFadeOut(float duration, Interpolator interpolator) : base(duration)
+		{
+			Interpolator = interpolator;
+		}
+
+		protected override void Step(Transform target, float t)
+		{
+			NodeActionFadeIn.SetAlpha(target, 1f - t);
 		}
 	}
 
@@ -121,6 +239,36 @@ namespace TaldaRio
 	public abstract class Interpolator
 	{
 		public abstract float Apply(float t);
+
+		// Starts slow and speeds up exponentially
+		public static Interpolator Exp10In
+		{
+			get { return new Exp10(); }
+		}
+
+		private class Exp10 : Interpolator
+		{
+			public override float Apply(float t)
+			{
+				return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
+			}
+		}
+
+		// Winds up around the start with the given period before heading to the end
+		public class ElasticIn : Interpolator
+		{
+			private readonly float period;
+
+			public ElasticIn(float period)
+			{
+				this.period = period;
+			}
+
+			public override float Apply(float t)
+			{
+				return -Mathf.Pow(2f, 10f * (t - 1f)) * Mathf.Sin((t - 1f - period / 4f) * 2f * Mathf.PI / period);
+			}
+		}
 
 		public class BounceOut : Interpolator
 		{
@@ -166,6 +314,15 @@ namespace TaldaRio
 			public override float Apply(float t)
 			{
 				return 1f - new BounceOut().Apply(1f - t);
+			}
+		}
+
+		// Eases in and out
+		public class Fade : Interpolator
+		{
+			public override float Apply(float t)
+			{
+				return t * t * (3f - 2f * t);
 			}
 		}
 	}
