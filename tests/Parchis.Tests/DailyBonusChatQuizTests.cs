@@ -157,6 +157,21 @@ public class DailyBonusChatQuizTests : GameHostTests
 	}
 
 	[Fact]
+	public void TheGameChatAlsoShowsToastsInAnotherLanguage()
+	{
+		server.UseGameTable();
+		StartInLobby();
+		server.JoinGameRoom(server.GetUser("ana"), "game1", new SFSObject());
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is ParchisGameScene));
+		WidgetChat chat = Node.CurrentScene.ChatWidget;
+		server.Chat("game1", (int)WidgetChat.CHAT_TYPES.TYPE_CHAT, "es", "luis", "hola");
+		server.Chat("game1", (int)WidgetChat.CHAT_TYPES.TYPE_TOAST, "es", "pedro", "sale");
+		server.Chat("game1", (int)WidgetChat.CHAT_TYPES.TYPE_CHAT, "en", "bob", "hi");
+		Assert.True(Engine.RunUntil(() => chat.GetChildLabel("LabelMessage").text == "bob: hi"));
+		Assert.Equal("pedro: sale\nbob: hi", chat.GetChildLabel("LabelLog").text);
+	}
+
+	[Fact]
 	public void EachQuizAnswerShowsItsLetterAndTextAndSendsItsAnswer()
 	{
 		StartInLobby();
