@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 
 namespace TaldaRio
@@ -14,6 +15,15 @@ namespace TaldaRio
 		public static T GetOrAddComponent<T>(this GameObject obj) where T : Component
 		{
 			return obj.transform.GetOrAddComponent<T>();
+		}
+
+		/// <summary>
+		/// Runs the action on the object unless it is null.
+		/// </summary>
+		public static void Map<T>(this T obj, Action<T> action) where T : class
+		{
+			if (obj != null)
+				action(obj);
 		}
 
 		// "RRGGBB"
