@@ -200,6 +200,24 @@ namespace TaldaRio
         }
 
         /// <summary>
+        /// Collects today's daily bonus; "dailyBonus.collect" answers with the prize won on the wheel.
+        /// </summary>
+        public void CollectDailyBonus()
+        {
+            smartfox.Send(new ExtensionRequest("dailyBonus.collect", new SFSObject()));
+        }
+
+        /// <summary>
+        /// Answers the mini-game's question with the answer at that position.
+        /// </summary>
+        public void RequestMiniGameAnswer(int answer)
+        {
+            ISFSObject parameters = new SFSObject();
+            parameters.PutInt("answer", answer);
+            smartfox.Send(new ExtensionRequest("minigame.answer", parameters));
+        }
+
+        /// <summary>
         /// Asks for the active tournament and the player's place in it; "tournament.next" answers.
         /// </summary>
         public void RequestTournamentNext()

@@ -30,12 +30,6 @@ namespace TaldaRio.Extensions
             return collection.Count;
         }
 
-        // The number with the player's group separators
-        public static string ToStringLocale(this long value)
-        {
-            return value.ToString("N0", CultureInfo.CurrentCulture);
-        }
-
         public static bool InRange<T>(this T[] array, int index)
         {
             return index >= 0 && index < array.Length;

@@ -24,11 +24,11 @@ namespace TaldaRio.Extensions
 			return component.gameObject.GetMaxBounds();
 		}
 
-		// Whether the component's renderer is shown
+		// Whether the component's object is shown: active, and its renderer (if it has one) enabled
 		public static bool IsVisible(this Component component)
 		{
 			Renderer renderer = component.GetComponent<Renderer>();
-			return renderer != null && renderer.enabled;
+			return component.gameObject.activeInHierarchy && (renderer == null || renderer.enabled);
 		}
 	}
 }
