@@ -62,15 +62,6 @@ namespace TaldaRio.Extensions
         }
 
         /// <summary>
-        /// Runs the action on the object unless it is null.
-        /// </summary>
-        public static void Map<T>(this T obj, Action<T> action) where T : class
-        {
-            if (obj != null)
-                action(obj);
-        }
-
-        /// <summary>
         /// The function's result on the object, or the default when the object is null.
         /// </summary>
         public static TOut NullChain<TIn, TOut>(this TIn obj, Func<TIn, TOut> f) where TIn : class
@@ -82,14 +73,6 @@ namespace TaldaRio.Extensions
         {
             TValue value;
             return dict.TryGetValue(key, out value) ? value : def;
-        }
-
-        /// <summary>
-        /// The number with the thousands separators of the player's culture.
-        /// </summary>
-        public static string ToStringLocale(this int value)
-        {
-            return value.ToString("N0", CultureInfo.CurrentCulture);
         }
 
         public static T? Box<T>(this T value) where T : struct

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
-using TaldaRio.Extensions;
 using UnityEngine;
 
 namespace TaldaRio
@@ -40,6 +39,7 @@ namespace TaldaRio
 				m.HasChatButton &= HasChatButton;
 			});
 			GetChildButton("ButtonExitGame").Map(b => b.OnTouched = bb => ExitGame());
+			GetChildButton("ButtonChat").Map(b => b.OnTouched = bb => ChatWidget.Map(chat => chat.GetChildButton("WidgetChatRollButton").OnTouched(bb)));
 			GetChildButton("ButtonManualAbsent").Map(b => b.OnTouched = bb => gameClient.RequestManualAbsent(true));
 			GetChildButton("ButtonSettings").Map(b => b.OnTouched = bb => OpenPopup<PopupConfiguration>(p => p.Init()));
 			GetChildButton("ButtonInviteFriends").Map(b => b.OnTouched = bb => OpenPopup<PopupInviteFriends>(p => p.Init(null, null, null, null)));

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using TaldaRio.Extensions;
 using TaldaRio.UI.UITypes;
 using UnityEngine;
 
@@ -17,9 +18,16 @@ namespace TaldaRio
 			return handlers;
 		}
 
-		// Inside the bounds of the widget's sprite
+		// Whether touches reach it while it is not shown
+		public bool ContainsEvenIfNotVisible { get; set; }
+
+		// Inside the bounds of the widget's sprite, while it is shown
 		public virtual bool ContainsPoint(Vector2 point)
 		{
+			if (!ContainsEvenIfNotVisible && !this.IsVisible())
+			{
+				return false;
+			}
 			tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
 			if (sprite == null)
 			{
@@ -30,6 +38,20 @@ namespace TaldaRio
 			Vector3 max = transform.position + bounds.max;
 			return min.x < max.x && min.y < max.y
 				&& point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y;
+		}
+
+		// The bounds of the widget's sprite in the world
+		public Bounds GetBounds()
+		{
+			Bounds bounds = GetComponent<tk2dBaseSprite>().GetBounds();
+			bounds.center += transform.position;
+			return bounds;
+		}
+
+		// The world bounds of the widget's sprites and its children's
+		public Bounds GetMaxBounds()
+		{
+			return SpriteExt.GetMaxBounds(this);
 		}
 
 		public virtual void OnTouchBegan(InputData input)
