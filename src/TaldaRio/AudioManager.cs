@@ -8,5 +8,12 @@ namespace TaldaRio
 		public void PlaySound(string sound, bool stopOthers = false)
 		{
 		}
+
+		// Sound effects are on unless the user config turns them off
+		public bool IsSfxEnabled()
+		{
+			var config = UserConfigManager.Instance.UserConfig;
+			return config == null || config.Audio.Fx;
+		}
 	}
 }

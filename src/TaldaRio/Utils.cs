@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using TaldaRio.Extensions;
+using TaldaRio.Scripts.Popups;
 using UnityEngine;
 
 namespace TaldaRio
@@ -119,6 +120,12 @@ namespace TaldaRio
 		public static void OpenInWebView(string url)
 		{
 			Node.CurrentScene.OpenPopup<PopupWebview>(p => p.Init(url));
+		}
+
+		// The HTML5 mini game in a web view over the box
+		public static void OpenMiniGameView(PopupMiniGameWebview.MinigameType type, Transform box)
+		{
+			Node.CurrentScene.OpenPopup<PopupMiniGameWebview>(p => p.Init(type, box));
 		}
 	}
 }

@@ -3,6 +3,7 @@ using System.Collections;
 using Sfs2X.Entities.Data;
 using TaldaRio;
 using TaldaRio.Extensions;
+using TaldaRio.Scripts.Popups;
 using TaldaRio.WebViewSDK;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -87,9 +88,54 @@ public class WebViewTests : GameHostTests
 	}
 
 	[Fact]
+	public void LobbyOpensTheMiniSlotsWithThePlayersParametersAndNoUrlEditForANonAdmin()
+	{
+		server.Data.GlobalProperties["game.conf.lobby_webview_show"] = true;
+		PastTheTutorial();
+		Scene lobby = StartInLobby();
+		Assert.Null(lobby.FindPopup<PopupLobbyTutorial>());
+		PopupMiniGameWebview popup = lobby.FindPopup<PopupMiniGameWebview>();
+		Engine.Frames(15);
+		WebViewStandIn web = WebViewOf(popup);
+		Assert.True(web.Visible);
+		Assert.Equal(ProjectSettings.GetCDNUrl() + "/html5/minislots/index.html", new Uri(web.Url).GetLeftPart(UriPartial.Path));
+		Assert.EndsWith(string.Format("?talsavikToken={0}&gameID={1}&sound=true&version={2}&serverVersion={3}&gameVersion={4}&locale=en&animations=false&context=false",
+			GameClient.Instance.TalsavikToken, GameClient.Instance.IdVideoGame, DownloadController.CacheVersion,
+			GameController.Instance.DownloadController.CacheServerVersion, GameClient.Instance.GameVersion), Uri.UnescapeDataString(web.Url));
+		Assert.False(lobby.GetChildButton("ButtonEditUrl").gameObject.activeSelf);
+
+		popup.CleanUpAndClose();
+		Utils.OpenMiniGameView(PopupMiniGameWebview.MinigameType.MiniLocoSlot, null);
+		Assert.EndsWith("/html5/minilocoslots/index.html", new Uri(WebViewOf(lobby.FindPopup<PopupMiniGameWebview>()).Url).GetLeftPart(UriPartial.Path));
+	}
+
+	[Fact]
+	public void AnAdminEditsTheMiniGameUrl()
+	{
+		server.Data.GlobalProperties["game.conf.lobby_webview_show"] = true;
+		PastTheTutorial();
+		var login = server.OnLogin;
+		server.OnLogin = (user, pass, data) =>
+		{
+			ISFSObject answer = login(user, pass, data);
+			((SFSObject)answer).PutBool("isAdmin", true);
+			return answer;
+		};
+		Scene lobby = StartInLobby();
+		Button edit = lobby.GetChildButton("ButtonEditUrl");
+		Assert.True(edit.gameObject.activeSelf);
+		edit.OnBeginTouch(edit);
+		Engine.SubmitKeyboard("https://example.org/slots");
+		Engine.Frame();
+		Assert.Equal("https://example.org/slots", WebViewOf(lobby.FindPopup<PopupMiniGameWebview>()).Url);
+	}
+
+	[Fact]
 	public void LobbyTutorialShowsItsStepsToAPlayerWithoutThemAndSavesTheStepAtTheFirstTap()
 	{
 		Scene lobby = StartInLobby();
+		// the mini game's flag is off: the lobby opens none
+		Assert.Null(lobby.FindPopup<PopupMiniGameWebview>());
 		PopupLobbyTutorial tutorial = lobby.FindPopup<PopupLobbyTutorial>();
 		tk2dTextMesh message = tutorial.GetChildLabel("MessageLabel");
 		Assert.Equal("These are the players online", message.text);
