@@ -263,6 +263,34 @@ namespace TaldaRio
             return adminServerActive;
         }
 
+        // The text of the room's game mode, from the settings the waiting room shows
+        public virtual string InitGameModeText(string text)
+        {
+            return text;
+        }
+
+        // The room's owner starts the game before the room is full; the others are asked ("game.start")
+        public void RequestGameStart()
+        {
+            smartfox.Send(new ExtensionRequest("game.start", new SFSObject(), smartfox.LastJoinedRoom));
+        }
+
+        // The player's answer to the owner's early start; a refusal cancels it ("game.startcancel")
+        public void RequestGameConfirm(bool accept)
+        {
+            var parameters = new SFSObject();
+            parameters.PutBool("accept", accept);
+            smartfox.Send(new ExtensionRequest("game.confirm", parameters, smartfox.LastJoinedRoom));
+        }
+
+        // The room's owner chooses the partner of a pairs game
+        public void RequestGamePartner(long talsavikId)
+        {
+            var parameters = new SFSObject();
+            parameters.PutLong("tid", talsavikId);
+            smartfox.Send(new ExtensionRequest("game.partner", parameters, smartfox.LastJoinedRoom));
+        }
+
         public void RegisterServerListener(object owner, string name, Action<ServerCommand> handler)
         {
             List<ServerListener> listeners;

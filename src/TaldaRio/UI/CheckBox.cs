@@ -29,6 +29,11 @@ namespace TaldaRio
 			Checked = false;
 		}
 
+		public void Uncheck(bool immediate)
+		{
+			Checked = false;
+		}
+
 		public void ToggleChecked()
 		{
 			Checked = !Checked;

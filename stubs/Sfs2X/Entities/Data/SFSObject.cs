@@ -62,6 +62,8 @@ namespace Sfs2X.Entities.Data
 		public ByteArray GetByteArray(string key) { return SFSData.As<ByteArray>(Value(key)); }
 		public ISFSArray GetSFSArray(string key) { return SFSData.As<ISFSArray>(Value(key)); }
 		public ISFSObject GetSFSObject(string key) { return SFSData.As<ISFSObject>(Value(key)); }
+		public void PutBool(string key, bool val) { Put(key, new SFSDataWrapper(SFSDataType.BOOL, val)); }
+		public void PutUtfStringArray(string key, string[] val) { Put(key, new SFSDataWrapper(SFSDataType.UTF_STRING_ARRAY, val)); }
 		public void PutShort(string key, short val) { Put(key, new SFSDataWrapper(SFSDataType.SHORT, val)); }
 		public void PutInt(string key, int val) { Put(key, new SFSDataWrapper(SFSDataType.INT, val)); }
 		public void PutLong(string key, long val) { Put(key, new SFSDataWrapper(SFSDataType.LONG, val)); }
