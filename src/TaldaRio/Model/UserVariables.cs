@@ -1,14 +1,27 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
 using TaldaRio.Extensions;
 
 namespace TaldaRio
 {
 	/// <summary>
-	/// The player of this client.
+	/// The player of this client: the variables, and the friends the server listed last.
 	/// </summary>
 	public class Player
 	{
 		public UserVariables UserVariables = new UserVariables(new Hashtable());
+
+		public List<Friend> Friends = new List<Friend>();
+
+		public event Action OnFriendsUpdated;
+
+		public void SetFriends(List<Friend> friends)
+		{
+			Friends = friends;
+			if (OnFriendsUpdated != null)
+				OnFriendsUpdated();
+		}
 	}
 
 	/// <summary>

@@ -6,6 +6,12 @@ namespace TaldaRio
 	/// </summary>
 	public class PopupGeneric : Popup
 	{
+		public enum InitializationType
+		{
+			OneButton = 1,
+			TwoButtons = 2
+		}
+
 		public Button buttonAccept;
 		public Button buttonCancel;
 		public Button buttonClose;
@@ -22,6 +28,12 @@ namespace TaldaRio
 			buttonClose.OnTouched = b => Close();
 		}
 
+		// A message with the accept button only
+		public void Init(string title, string description)
+		{
+			Init(title, description, 1, "Generic.Accept", "Generic.Cancel");
+		}
+
 		/// <param name="buttons">1: accept only, 2: accept and cancel</param>
 		public void Init(string title, string description, int buttons, string acceptKey, string cancelKey)
 		{
@@ -30,6 +42,11 @@ namespace TaldaRio
 			GetChildLabel("ButtonAcceptText").text = Locales.Instance.Get(acceptKey);
 			GetChildLabel("ButtonCancelText").text = Locales.Instance.Get(cancelKey);
 			buttonCancel.SetActive(buttons >= 2);
+		}
+
+		public void Init(string title, string description, InitializationType type)
+		{
+			Init(title, description, (int)type, "Generic.Accept", "Generic.Cancel");
 		}
 	}
 }
