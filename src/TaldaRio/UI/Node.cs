@@ -44,8 +44,13 @@ namespace TaldaRio
 			}
 		}
 
+		// The delegates are registered once the node starts (after its popup's init) and again on each later enable
+		private bool started;
+
 		void Start()
 		{
+			started = true;
+			RegisterDelegates();
 			OnStart();
 		}
 
@@ -58,7 +63,10 @@ namespace TaldaRio
 		void OnEnable()
 		{
 			RegisterServerCommands();
-			RegisterDelegates();
+			if (started)
+			{
+				RegisterDelegates();
+			}
 		}
 
 		void OnDisable()
@@ -234,6 +242,20 @@ namespace TaldaRio
 		public Avatar GetChildAvatar(string name)
 		{
 			return GetChildWidget<Avatar>(name);
+		}
+
+		public Button GetButton(string name)
+		{
+			return GetChildButton(name);
+		}
+
+		// Brings the renderers under the node, also those added after it started, up to the node's order (defaultZ)
+		public void UpdateSortingOrder()
+		{
+			foreach (Renderer renderer in gameObject.GetComponentsInChildren<Renderer>(true))
+			{
+				renderer.sortingOrder = Math.Max(renderer.sortingOrder, defaultZ);
+			}
 		}
 
 		public List<T> GetAllChildrenWidget<T>(GameObject parent)

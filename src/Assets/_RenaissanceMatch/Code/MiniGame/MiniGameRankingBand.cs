@@ -38,7 +38,7 @@ public class MiniGameRankingBand : MonoBehaviour {
     }
 
     private void SetInfo (int r, bool rankingUp){
-        if (r != rank || init) {
+        if (r != Player.Position || init) {
             spriteArrow.SetSprite (rankingUp ? "arrow-up" : "arrow-down");
             spriteRank.SetSprite ("rank-" + (rank + 1).ToString ("00"));
         }
