@@ -289,14 +289,18 @@ namespace TaldaRio
 
 		#region ACTIONS
 
-		// Runs the action on this node's transform; false when the node is not active
-		public bool RunAction(NodeAction action)
+		// Runs the action on this node's transform (onFinish once it ends); false when the node is not active
+		public bool RunAction(NodeAction action, Action<NodeAction> onFinish = null)
 		{
 			if (!isActiveAndEnabled)
 			{
 				return false;
 			}
-			StartCoroutine(RunUntilStopped(action.Run(transform), actionsStopped));
+			if (onFinish != null)
+			{
+				action.OnFinish(onFinish);
+			}
+			StartCoroutine(RunUntilStopped(action.Play(transform), actionsStopped));
 			return true;
 		}
 
@@ -323,6 +327,12 @@ namespace TaldaRio
 		public T OpenPopup<T>(Action<T> init = null, Transform parent = null, string tag = null) where T : Popup
 		{
 			return Popup.Open(init, parent, tag);
+		}
+
+		// The popup's view from prefabFolder instead of Popups
+		public T OpenPopup<T>(string prefabFolder, Action<T> init) where T : Popup
+		{
+			return Popup.Open(init, null, null, prefabFolder);
 		}
 
 		public T OpenPopupUnique<T>(Action<T> init = null, Transform parent = null, string tag = null) where T : Popup
@@ -377,6 +387,11 @@ namespace TaldaRio
 		public void ShowMessage(string text, string title, Action<bool, bool> onAccept, ShaderPreset buttonPreset, bool hasButton, string tag, bool autoClose)
 		{
 			OpenPopup<PopupSystem>(p => p.Init(text, -1, title, false, onAccept, hasButton, buttonPreset, autoClose), null, tag);
+		}
+
+		public void ShowMessage(string text)
+		{
+			OpenPopup<PopupSystem>(p => p.Init(text));
 		}
 
 		// A message in the system popup with the "don't show it again" check box
