@@ -428,10 +428,28 @@ namespace TaldaRio
             return text;
         }
 
+        // The player id of the room's owner (the room's variable "owner"), -1 if it has none
+        public int GetRoomOwner()
+        {
+            var v = GetRoomVariable("owner");
+            return v == null ? -1 : v.GetIntValue();
+        }
+
+        public bool IsPlayerRoomOwner()
+        {
+            return GetTalsavikId(GetRoomOwner()) == IdUser;
+        }
+
+        // The player's TalsaVik id
+        public long IdUser
+        {
+            get { return GetPlayerTalsavikId(); }
+        }
+
         // The room's owner starts the game before the room is full; the others are asked ("game.start")
         public void RequestGameStart()
         {
-            smartfox.Send(new ExtensionRequest("game.start", new SFSObject(), smartfox.LastJoinedRoom));
+            SendRoomRequest("game.start", new SFSObject());
         }
 
         // The player's answer to the owner's early start; a refusal cancels it ("game.startcancel")
@@ -439,7 +457,7 @@ namespace TaldaRio
         {
             var parameters = new SFSObject();
             parameters.PutBool("accept", accept);
-            smartfox.Send(new ExtensionRequest("game.confirm", parameters, smartfox.LastJoinedRoom));
+            SendRoomRequest("game.confirm", parameters);
         }
 
         // The room's owner chooses the partner of a pairs game
@@ -447,7 +465,7 @@ namespace TaldaRio
         {
             var parameters = new SFSObject();
             parameters.PutLong("tid", talsavikId);
-            smartfox.Send(new ExtensionRequest("game.partner", parameters, smartfox.LastJoinedRoom));
+            SendRoomRequest("game.partner", parameters);
         }
 
         public void RegisterServerListener(object owner, string name, Action<ServerCommand> handler)
@@ -504,9 +522,19 @@ namespace TaldaRio
             return Player.UserVariables.TalsavikId;
         }
 
+        private readonly Dictionary<int, long> talsavikIds = new Dictionary<int, long>();
+
         public void SetCachedTalsavikId(int playerId, long talsavikId, string nickname)
         {
             nicknames[playerId] = nickname;
+            talsavikIds[playerId] = talsavikId;
+        }
+
+        // The TalsaVik id of a player of the room, 0 if unknown
+        public long GetTalsavikId(int playerId)
+        {
+            long talsavikId;
+            return talsavikIds.TryGetValue(playerId, out talsavikId) ? talsavikId : 0L;
         }
 
         public string GetNickname(int playerId)

@@ -23,6 +23,8 @@ namespace TaldaRio
 		// The table waits for its players
 		public bool IsWaitingForUsers { get; protected set; }
 
+		public event System.Action<List<UserVariables>> OnPlayerListUpdated;
+
 		public WidgetPlayerBox LocalPlayerBox
 		{
 			get { return playerPosition >= 0 && playerPosition < playerBoxesComponents.Count ? playerBoxesComponents[playerPosition] : null; }
@@ -78,6 +80,17 @@ namespace TaldaRio
 			}
 			numPlayersGame = GetUsableUserVariablesList().Count;
 			UpdatePlayerBoxes();
+			if (OnPlayerListUpdated != null)
+			{
+				OnPlayerListUpdated(PlayerList);
+			}
+			// Until the game's first step ("ls") the room waits for its players
+			IsWaitingForUsers = !gameStarted && !status.ContainsKey("ls");
+			if (IsWaitingForUsers && !IsPopupOpen<PopupWaitingUsers>())
+			{
+				CloseLoadingGameDataPopup();
+				OpenPopup<PopupWaitingUsers>(p => p.Init(players.Size(), gameClient.GetRoomPairs(), gameClient.GetRoomFast(), gameClient.GetRoomRounds(), 0, gameClient.GetRoomBetCoins()));
+			}
 		}
 
 		protected override void OnReceivedLobbyUserVariables(ServerCommand command)
@@ -116,6 +129,8 @@ namespace TaldaRio
 			gameStarted = true;
 			gameStopped = false;
 			maxPlayersGame = playerBoxes.Count;
+			IsWaitingForUsers = false;
+			ClosePopup<PopupWaitingUsers>();
 		}
 
 		// The turn passed to the player of currentTurn: that player's box shows the turn

@@ -27,7 +27,8 @@ namespace TaldaRio
 
 	/// <summary>
 	/// The variables the zone keeps for a user: ids ("id" the player's in the room, "idUser" the TalsaVik one), "nick",
-	/// "country", the last economic log "elt" and the benefits bought in the store ("benefits").
+	/// "country", the last economic log "elt" and the benefits bought in the store ("benefits"); at a game room the seat
+	/// "z", the "level", the games played "gp" and won "gw", the achievements won "aw" of "at".
 	/// </summary>
 	public class UserVariables
 	{
@@ -69,6 +70,44 @@ namespace TaldaRio
 		}
 
 		public List<Benefit> Benefits { get; private set; }
+
+		public int Z
+		{
+			get { return vars.Get("z", 0); }
+		}
+
+		public int Level
+		{
+			get { return vars.Get("level", 0); }
+		}
+
+		public int GamesPlayed
+		{
+			get { return vars.Get("gp", 0); }
+		}
+
+		public int GamesWon
+		{
+			get { return vars.Get("gw", 0); }
+		}
+
+		public int AchievementsWon
+		{
+			get { return vars.Get("aw", 0); }
+		}
+
+		public int AchievementsTotal
+		{
+			get { return vars.Get("at", 0); }
+		}
+
+		// No player: the empty seat z (its player id is -1)
+		public void EmptyUser(int z)
+		{
+			vars.Clear();
+			vars["id"] = -1;
+			vars["z"] = z;
+		}
 
 		// The A/B tests split the players by the parity of their id
 		public bool TestABIsPlayerA()

@@ -44,6 +44,11 @@ namespace TaldaRio
 			buttonCancel.SetActive(buttons >= 2);
 		}
 
+		public void Init(string title, string description, int buttons)
+		{
+			Init(title, description, buttons, "Generic.Accept", "Generic.Cancel");
+		}
+
 		public void Init(string title, string description, InitializationType type)
 		{
 			Init(title, description, (int)type, "Generic.Accept", "Generic.Cancel");

@@ -44,26 +44,30 @@ namespace TaldaRio
 			}
 		}
 
-		// The delegates are registered once the node starts (after its popup's init) and again on each later enable
-		private bool started;
-
 		void Start()
 		{
-			started = true;
-			RegisterDelegates();
 			OnStart();
 		}
+
+		// The delegates are registered at the node's first frame (after its popup's init and the start of the widgets
+		// made there) and again on each later enable
+		private bool running;
 
 		void Update()
 		{
 			WidgetContainer.ProcessInput();
+			if (!running)
+			{
+				running = true;
+				RegisterDelegates();
+			}
 			OnUpdate();
 		}
 
 		void OnEnable()
 		{
 			RegisterServerCommands();
-			if (started)
+			if (running)
 			{
 				RegisterDelegates();
 			}

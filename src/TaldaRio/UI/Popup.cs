@@ -40,6 +40,11 @@ namespace TaldaRio
 
 		private bool closing;
 
+		public bool IsClosing
+		{
+			get { return closing; }
+		}
+
 		public Popup()
 		{
 			Closable = true;

@@ -16,6 +16,22 @@ public class PlayerPoints
 		FinalPoints = finalPoints;
 	}
 
+	// By the points, fewest first (ReverseCompareTo: most first)
+	public int CompareTo(PlayerPoints other)
+	{
+		return FinalPoints.CompareTo(other.FinalPoints);
+	}
+
+	public int ReverseCompareTo(PlayerPoints other)
+	{
+		return other.CompareTo(this);
+	}
+
+	public int ReverseCompareTo(PlayerPoints partner, PlayerPoints otherFirst, PlayerPoints otherSecond)
+	{
+		return otherFirst.CompareTo(otherSecond, this, partner);
+	}
+
 	// This player's pair (with partner) against another pair, by their points together
 	public int CompareTo(PlayerPoints partner, PlayerPoints otherFirst, PlayerPoints otherSecond)
 	{
