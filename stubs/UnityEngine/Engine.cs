@@ -103,6 +103,17 @@ namespace UnityEngine
 			}
 			Send("Update");
 			Send("LateUpdate");
+			// The render, with no camera to leave: a renderer is in view while it is enabled and its object active; the
+			// scripts beside it hear the change.
+			foreach (MonoBehaviour mb in behaviours.ToList())
+			{
+				Renderer renderer = mb.destroyed || !mb.started ? null : mb.GetComponent<Renderer>();
+				if (renderer != null && mb.visible != (renderer.enabled && mb.gameObject.activeInHierarchy))
+				{
+					mb.visible = !mb.visible;
+					Call(mb, mb.visible ? "OnBecameVisible" : "OnBecameInvisible", null);
+				}
+			}
 			foreach (Coroutine co in coroutines.ToList())
 				if (!co.done && co.wait is WaitForEndOfFrame) Step(co);
 			coroutines.RemoveAll(c => c.done);

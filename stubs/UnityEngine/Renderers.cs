@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Renderer, SpriteRenderer, Sprite and Rect (Unity engine): renderers hold their sorting
-// values, bounds, sprite and whether they are shown; a sprite holds its texture; nothing is drawn.
+// values, bounds, sprite, colour and whether they are shown; a sprite holds its texture; nothing is drawn.
 namespace UnityEngine
 {
 	public class Renderer : Component
@@ -13,6 +13,7 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
+		public Color color = Color.white;
 	}
 
 	public class Sprite : Object

@@ -66,6 +66,9 @@ namespace TaldaRio
 		// The server's campaigns (zone "z", message "t"); null until the server sent them
 		protected static List<ISFSObject> campaignList;
 
+		// The server's daily bonus, until the lobby shows it
+		private static ISFSObject dailyBonus;
+
 		// The game modes a game can be created in
 		public ProjectSettings.GameModeEntry[] FinalGameModes
 		{
@@ -83,11 +86,42 @@ namespace TaldaRio
 			return SceneType.None;
 		}
 
+		// The scene's chat, its child that GetChatWidgetName names (null in a scene without chat)
+		public WidgetChat ChatWidget { get; private set; }
+
+		// The button of the scene's menu (null in a scene without it)
+		public Button MenuMetroButton { get; private set; }
+
+		protected virtual string GetChatWidgetName()
+		{
+			return null;
+		}
+
+		// Whether the chat shows a message of the server: those in the chat's language
+		protected virtual bool OnCheckValidMessage(WidgetChat.LoggedChatMessage msg, string chatLocale)
+		{
+			return msg.Locale == chatLocale;
+		}
+
+		private void OnReceivedChatMessage(ISFSObject data)
+		{
+			WidgetChat.LoggedChatMessage msg = new WidgetChat.LoggedChatMessage(data);
+			if (OnCheckValidMessage(msg, Locales.Instance.LocaleCode))
+			{
+				ChatWidget.AddMessage(msg);
+			}
+		}
+
 		protected override void OnAwake()
 		{
 			base.OnAwake();
 			CurrentScene = this;
 			openWidgetContainers.Insert(0, this);
+			MenuMetroButton = GetChildButton("MenuMetroButton");
+			if (GetChatWidgetName() != null)
+			{
+				ChatWidget = GetChildWidget<WidgetChat>(GetChatWidgetName());
+			}
 			Traveler.Arrived();
 		}
 
@@ -140,6 +174,15 @@ namespace TaldaRio
 		{
 			base.RegisterServerCommands();
 			SubscribeToServerExtension("campaign.list", p => campaignList = new List<ISFSObject>(p.GetSFSArray("c").Cast<ISFSObject>()));
+			SubscribeToServerExtension("dailyBonus", p =>
+			{
+				dailyBonus = p;
+				ShowDailyBonus();
+			});
+			if (ChatWidget != null)
+			{
+				SubscribeToServerExtension(WidgetChat.MESSAGE, OnReceivedChatMessage);
+			}
 			SubscribeToServerEvent(SFSEvent.ROOM_JOIN, command =>
 			{
 				if (((Room)command.SmartFoxEvent.Params["room"]).IsGame)
@@ -153,6 +196,17 @@ namespace TaldaRio
 			});
 			// Before the widgets under the scene hear it, so that they read the flag of this answer
 			SubscribeToServerEvent("tournament.next", command => HasTournamentNext = ((ISFSObject)command.SmartFoxEvent.Params["params"]).ContainsKey("tournament"));
+		}
+
+		// The lobby opens the server's daily bonus
+		private void ShowDailyBonus()
+		{
+			if (dailyBonus != null && GetSceneType() == SceneType.Lobby)
+			{
+				ISFSObject data = dailyBonus;
+				dailyBonus = null;
+				OpenPopup<PopupDailyBonus>(p => p.Init(data));
+			}
 		}
 
 		// A promotion the server granted to the player
@@ -177,11 +231,6 @@ namespace TaldaRio
 
 		public virtual void OnReceivedLobbyPong(int games, int players, int gifts)
 		{
-		}
-
-		protected virtual string GetChatWidgetName()
-		{
-			return null;
 		}
 
 		protected virtual void PlayWelcome(bool initialLogin)
@@ -277,6 +326,7 @@ namespace TaldaRio
 			{
 				ShowFrontendError();
 			}
+			ShowDailyBonus();
 			StartCoroutine(CompleteTravel());
 		}
 
@@ -304,12 +354,6 @@ namespace TaldaRio
 		protected virtual bool OnReceivedDeleteCurrency(string reason, long amount)
 		{
 			return false;
-		}
-
-		// Whether the scene's chat shows the message (by default the messages in the chat's language)
-		protected virtual bool OnCheckValidMessage(WidgetChat.LoggedChatMessage msg, string chatLocale)
-		{
-			return msg.Locale == chatLocale;
 		}
 
 		public T GetWidget<T>(string name)
