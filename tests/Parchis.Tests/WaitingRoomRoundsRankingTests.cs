@@ -113,7 +113,7 @@ public class WaitingRoomRoundsRankingTests : GameHostTests
 	}
 
 	[Fact]
-	public void PairsOwnerChoosesAPartnerWithItsCheckBoxAndThatPlayerTakesTheOppositeSeat()
+	public void PairsOwnerChoosesAPartnerWithItsCheckBoxThatPlayerTakesTheOppositeSeatAndTheGameStartClosesTheWait()
 	{
 		JoinRoom(4, true, Player(2, "bob"), Player(3, "cid"), Player(4, "dan"));
 		WaitingUsersPlayerBoxWidget[] seats = Seats();
@@ -124,6 +124,10 @@ public class WaitingRoomRoundsRankingTests : GameHostTests
 		Assert.True(Engine.RunUntil(() => Received("game.partner")));
 		Assert.Equal(102L, server.WaitingRoomRequests.Last().Value.GetLong("tid"));
 		Assert.True(Engine.RunUntil(() => seats[2].GetChildLabel("LabelNickname").text == "bob" && seats[1].GetChildLabel("LabelNickname").text == "cid"));
+
+		// The game's first step ends the wait
+		server.PushStep(user, ParchisGameStep.DECOMPRESS_BYTES, ParchisTableTests.Step(1, 1, ParchisGameStep.State.MOVE));
+		Assert.True(Engine.RunUntil(() => !scene.IsPopupOpen<PopupWaitingUsers>() && !scene.IsWaitingForUsers && scene.IsGameStarted()));
 	}
 
 	[Fact]
