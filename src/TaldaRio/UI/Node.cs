@@ -49,16 +49,28 @@ namespace TaldaRio
 			OnStart();
 		}
 
+		// The delegates are registered at the node's first frame (after its popup's init and the start of the widgets
+		// made there) and again on each later enable
+		private bool running;
+
 		void Update()
 		{
 			WidgetContainer.ProcessInput();
+			if (!running)
+			{
+				running = true;
+				RegisterDelegates();
+			}
 			OnUpdate();
 		}
 
 		void OnEnable()
 		{
 			RegisterServerCommands();
-			RegisterDelegates();
+			if (running)
+			{
+				RegisterDelegates();
+			}
 		}
 
 		void OnDisable()
@@ -254,6 +266,20 @@ namespace TaldaRio
 		public Avatar GetChildAvatar(string name)
 		{
 			return GetChildWidget<Avatar>(name);
+		}
+
+		public Button GetButton(string name)
+		{
+			return GetChildButton(name);
+		}
+
+		// Brings the renderers under the node, also those added after it started, up to the node's order (defaultZ)
+		public void UpdateSortingOrder()
+		{
+			foreach (Renderer renderer in gameObject.GetComponentsInChildren<Renderer>(true))
+			{
+				renderer.sortingOrder = Math.Max(renderer.sortingOrder, defaultZ);
+			}
 		}
 
 		public List<T> GetAllChildrenWidget<T>(GameObject parent)
