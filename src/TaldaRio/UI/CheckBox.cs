@@ -68,6 +68,11 @@ namespace TaldaRio
 			Checked = false;
 		}
 
+		public void Uncheck(bool immediate)
+		{
+			Checked = false;
+		}
+
 		public void ToggleChecked()
 		{
 			Checked = !Checked;
