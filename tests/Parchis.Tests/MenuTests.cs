@@ -135,6 +135,7 @@ public class MenuTests : GameHostTests
 				+ "{\"id\":\"f2\",\"name\":\"Luis\",\"picture\":{\"data\":{\"url\":\"" + server.HttpUrl + "/luis.png\"}}}]}";
 			foreach (string name in new[] { "coins_store", "invite_friends", "more_games", "profile", "powerup_store" })
 				AddTile("popup", name);
+			AddTile("popup", "notifications", "has_notifications", true, "notification_type", "inbox");
 			AddTile("link", "help", "link", "https://example.org/help");
 			AddTile("checkbox", "effects");
 			AddTile("checkbox", "music");
@@ -178,6 +179,16 @@ public class MenuTests : GameHostTests
 			Touch(Tile(menu, "powerup_store"));
 			Assert.True(Engine.RunUntil(() => lobby.FindPopup<PopupPowerUps>() != null && lobby.FindPopup<PopupPowerUps>().GetChildLabel("LabelName") != null));
 			Assert.Equal("Double dice", lobby.FindPopup<PopupPowerUps>().GetChildLabel("LabelName").text);
+
+			// The inbox tile's badge shows the unread messages until the inbox is read
+			PSPluginController.Instance.InboxController.UnreadCount = 2;
+			lobby.UpdateNotifications();
+			NotificationIcon badge = Tile(menu, "notifications").GetChildWidget<NotificationIcon>("notifications_IconPosition");
+			Assert.True(badge.gameObject.activeSelf);
+			Assert.Equal("2", badge.GetChildLabel("LabelCount").text);
+			Touch(Tile(menu, "notifications"));
+			Assert.True(lobby.IsPopupOpen<PopupInbox>());
+			Assert.False(badge.gameObject.activeSelf);
 
 			Touch(Tile(menu, "help"));
 			Assert.Equal("https://example.org/help", WebViewStandIn.Of(lobby.FindPopup<PopupWebview>().GetChildWidget<WidgetWebview>("WidgetWebview")).Url);
@@ -247,6 +258,7 @@ public class MenuTests : GameHostTests
 		Assert.False(menu.GetChildGameObject("ButtonGetSocial").activeSelf);
 		Assert.False(menu.NotifyIcon.gameObject.activeSelf);
 		Assert.Contains(menu.GetComponent<CornerMenu.CornerMenuMagicEnglish>(), Node.openWidgetContainers);
+		Assert.Equal(new Vector3(Screen.width, Screen.height, 1), GameObject.Find("DIM").transform.localScale);
 
 		Touch(menu);
 		Engine.Frames(30);
