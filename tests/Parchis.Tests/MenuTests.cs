@@ -219,9 +219,11 @@ public class MenuTests : GameHostTests
 	}
 
 	[Fact]
-	public void CornerMenuFansItsButtonsOutInRowsFoldsOnATouchOrBackHidesWhatItsFlagsTurnOffAndCountsTheUnread()
+	public void GameViewCornerMenuFansOutInRowsFoldsOnATouchOrBackHidesWhatItsFlagsTurnOffCountsTheUnreadAndTheMenuExits()
 	{
 		server.UseGameTable();
+		AddTile("popup", "invite_friends", "scene", "lobby");
+		AddTile("action", "exit", "scene", "game");
 		PSPluginController.Instance.PushController.EnableInAppNotifications = true;
 		LoadEntryScene();
 		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is BaseLobbyScene));
@@ -279,6 +281,15 @@ public class MenuTests : GameHostTests
 		Touch(menu.GetChildButton("ButtonExitGame"));
 		Engine.Frames(30);
 		Assert.All(distances(), d => Assert.Equal(0, d));
+		Assert.True(scene.IsPopupOpen<PopupExitGame>());
+
+		// The game view's menu holds the game's tiles; its exit asks through the exit popup too
+		scene.ClosePopup<PopupExitGame>();
+		Touch(scene.GetChildButton("ButtonMenu"));
+		Engine.Frame();
+		PopupMenuOptions options = scene.FindPopup<PopupMenuOptions>();
+		Assert.Single(options.GetAllChildrenWidget<MenuOptionWidget>(options.gameObject));
+		Touch(Tile(options, "exit"));
 		Assert.True(scene.IsPopupOpen<PopupExitGame>());
 	}
 }
