@@ -101,7 +101,7 @@ public class WebViewTests : GameHostTests
 		Assert.Equal(ProjectSettings.GetCDNUrl() + "/html5/minislots/index.html", new Uri(web.Url).GetLeftPart(UriPartial.Path));
 		Assert.EndsWith(string.Format("?talsavikToken={0}&gameID={1}&sound=true&version={2}&serverVersion={3}&gameVersion={4}&locale=en&animations=false&context=false",
 			GameClient.Instance.TalsavikToken, GameClient.Instance.IdVideoGame, DownloadController.CacheVersion,
-			GameController.Instance.DownloadController.CacheServerVersion, GameClient.Instance.GameVersion), Uri.UnescapeDataString(web.Url));
+			GameController.Instance.DownloadController.CacheServerVersion, GameClient.Instance.GameVersion), web.Url);
 		Assert.False(lobby.GetChildButton("ButtonEditUrl").gameObject.activeSelf);
 
 		popup.CleanUpAndClose();

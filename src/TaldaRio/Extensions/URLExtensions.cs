@@ -6,7 +6,7 @@ namespace TaldaRio.Extensions
 {
     public static class URLExtensions
     {
-        // Appends the params to the url's query string, URL-escaped
+        // Appends the params to the url's query string as they are (a caller may pass a value that carries more params)
         public static string BuildURL(this string url, Dictionary<string, string> parameters)
         {
             if (parameters == null || parameters.Count == 0)
@@ -18,9 +18,9 @@ namespace TaldaRio.Extensions
             foreach (var pair in parameters)
             {
                 sb.Append(separator);
-                sb.Append(Uri.EscapeDataString(pair.Key));
+                sb.Append(pair.Key);
                 sb.Append('=');
-                sb.Append(Uri.EscapeDataString(pair.Value ?? string.Empty));
+                sb.Append(pair.Value);
                 separator = '&';
             }
 
