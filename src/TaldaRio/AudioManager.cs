@@ -1,7 +1,11 @@
+using TaldaRio.Model.UserConfig;
+using UnityEngine;
+
 namespace TaldaRio
 {
 	/// <summary>
-	/// Plays the game's sounds by name; this build plays no audio.
+	/// Plays the game's sounds by name; this build plays no audio. The player's sound settings live in the user
+	/// config ("audio") and are posted to the server when they change.
 	/// </summary>
 	public class AudioManager : PersistentSingleton<AudioManager, ReuseGameObject>
 	{
@@ -9,11 +13,40 @@ namespace TaldaRio
 		{
 		}
 
-		// Sound effects are on unless the user config turns them off
 		public bool IsSfxEnabled()
 		{
-			var config = UserConfigManager.Instance.UserConfig;
-			return config == null || config.Audio.Fx;
+			return Audio == null || Audio.Fx;
+		}
+
+		public bool IsMusicEnabled()
+		{
+			return Audio == null || Audio.Music;
+		}
+
+		public void SetSfxEnabled(bool enabled)
+		{
+			SetAudio(IsMusicEnabled(), enabled);
+		}
+
+		public void SetMusicEnabled(bool enabled)
+		{
+			SetAudio(enabled, IsSfxEnabled());
+		}
+
+		// The audio of the player's config (null until the server sent it)
+		private static Audio Audio
+		{
+			get
+			{
+				UserConfig config = UserConfigManager.GetInstance().UserConfig;
+				return config == null ? null : config.Audio;
+			}
+		}
+
+		private static void SetAudio(bool music, bool fx)
+		{
+			UserConfigManager.GetInstance().UserConfig.SetAudio(music, fx);
+			UserConfigApiRequests.PostUserPrefs(s => { }, e => Debug.LogWarning(":AudioManager: posting the audio settings failed - error: " + e));
 		}
 	}
 }

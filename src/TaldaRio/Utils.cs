@@ -55,6 +55,12 @@ namespace TaldaRio
 			return url;
 		}
 
+		// The store page of another game
+		public static void OpenAppStore(string storeId)
+		{
+			Application.OpenURL("market://details?id=" + storeId);
+		}
+
 		public static long GetCurrentUnixTimestampSeconds()
 		{
 			return System.DateTimeOffset.UtcNow.ToUnixTimeSeconds();

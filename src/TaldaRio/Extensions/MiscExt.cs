@@ -142,12 +142,6 @@ namespace TaldaRio.Extensions
         {
             obj.GetComponent<Renderer>().Map(r => r.sortingOrder = order);
         }
-
-        public static void SetSortingLayerRecursively(this GameObject obj, string layer)
-        {
-            foreach (Renderer renderer in obj.GetComponentsInChildren<Renderer>(true))
-                renderer.sortingLayerName = layer;
-        }
     }
 
     public static class TimeDateExt

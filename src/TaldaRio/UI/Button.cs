@@ -15,6 +15,12 @@ namespace TaldaRio
 
 		public bool Disabled { get; private set; }
 
+		// The sprite the button is drawn with
+		public tk2dBaseSprite CurrentSprite
+		{
+			get { return GetComponent<tk2dBaseSprite>(); }
+		}
+
 		// The touch does not reach what is under the button (a button always keeps it)
 		public bool BlockInput { get; set; }
 

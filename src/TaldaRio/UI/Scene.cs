@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -54,11 +55,27 @@ namespace TaldaRio
 			get { return GetSceneType() == SceneType.Entry; }
 		}
 
+		public bool IsLobby
+		{
+			get { return GetSceneType() == SceneType.Lobby; }
+		}
+
 		// A pause popup is on screen (the game does not reconnect behind it); no scene of the game pauses yet
 		public bool IsPaused
 		{
 			get { return false; }
 		}
+
+		// The badge that menus copy to show unread notifications
+		public GameObject NotifyIconTemplate;
+
+		// Sorting orders the corner menu rises by over the chat while it is open
+		public int ChatBaseSortlingLayer = 100;
+
+		// Each counter gives its unread notifications; UpdateNotifications tells the total
+		public event Func<int> OnGatherUnreadCount;
+
+		public event Action<int> OnNoticicationsUpdated;
 
 		// The error the login scene shows once it is up
 		private static string frontendError;
@@ -263,6 +280,33 @@ namespace TaldaRio
 			{
 				ShowFrontendError();
 			}
+		}
+
+		public void UpdateNotifications()
+		{
+			int count = 0;
+			if (OnGatherUnreadCount != null)
+			{
+				foreach (Func<int> counter in OnGatherUnreadCount.GetInvocationList())
+				{
+					count += counter();
+				}
+			}
+			if (OnNoticicationsUpdated != null)
+			{
+				OnNoticicationsUpdated(count);
+			}
+		}
+
+		// The store of power-ups, which asks the server for them
+		public void RequestPowerUpItems()
+		{
+			OpenPopupUnique<PopupPowerUps>();
+		}
+
+		public void OpenInbox()
+		{
+			OpenPopup<PopupInbox>();
 		}
 
 		// Loads the current scene again

@@ -57,6 +57,30 @@ public class WidgetChat : Node
 		GetChildGameObject("MessageBox").SetActive(!unrolled && CurrentMessageBox != null);
 	}
 
+	// The roll button's own sorting order while another widget (the corner menu) sets it
+	private int? rollButtonSortingOrder;
+
+	// Draws the roll button at the order (under the corner menu's dim while the menu is open)
+	public void SetRollButtonSortingOrder(int order)
+	{
+		Renderer renderer = GetChildButton("WidgetChatRollButton").GetComponent<Renderer>();
+		if (renderer != null)
+		{
+			rollButtonSortingOrder = rollButtonSortingOrder ?? renderer.sortingOrder;
+			renderer.sortingOrder = order;
+		}
+	}
+
+	public void ResetRollButtonSortingOrder()
+	{
+		Renderer renderer = GetChildButton("WidgetChatRollButton").GetComponent<Renderer>();
+		if (renderer != null && rollButtonSortingOrder.HasValue)
+		{
+			renderer.sortingOrder = rollButtonSortingOrder.Value;
+			rollButtonSortingOrder = null;
+		}
+	}
+
 	public void AddMessage(LoggedChatMessage msg)
 	{
 		string line = msg.Sender + ": " + msg.Text;

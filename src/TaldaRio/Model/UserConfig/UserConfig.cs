@@ -26,6 +26,15 @@ namespace TaldaRio.Model.UserConfig
 		    UpdateRawHashWithClassValues();
 	    }
 	    
+	    public void SetAudio(bool music, bool fx)
+	    {
+		    Audio.Music = music;
+		    Audio.Fx = fx;
+		    Audio.UpdateHashKey("music", music);
+		    Audio.UpdateHashKey("fx", fx);
+		    UpdateRawHashWithClassValues();
+	    }
+
 	    private void UpdateRawHashWithClassValues()
 	    {
 		    if (!rawHash.Contains("tutorial"))

@@ -166,7 +166,7 @@ public class MenuOptionWidget : Button
                             DownloadController.CacheType.VersionMem);
                     }
 
-                    this.spriteIconCheckBox.SetChecked( UserSettings.UserSettingsManager.GetSettingsValue<bool>( name, def.ToBool() ) , true);
+                    this.spriteIconCheckBox.SetChecked( TaldaRio.UserSettings.UserSettingsManager.GetSettingsValue<bool>( name, def.ToBool() ) , true);
                     break;
             }
             
@@ -443,7 +443,7 @@ public class MenuOptionWidget : Button
                  AudioManager.Instance.SetMusicEnabled( this.spriteIconCheckBox.IsChecked() );
                 break;
             default:
-                UserSettings.UserSettingsManager.SetSettingsValue(name, this.spriteIconCheckBox.IsChecked());
+                TaldaRio.UserSettings.UserSettingsManager.SetSettingsValue(name, this.spriteIconCheckBox.IsChecked());
                 break;
         }
     }
