@@ -254,7 +254,7 @@ namespace UnityEngine
 		{
 			o.destroyed = true;
 			MonoBehaviour mb = o as MonoBehaviour;
-			if (mb == null) return;
+			if (ReferenceEquals(mb, null)) return; // not ==, which takes the object just marked destroyed for null
 			behaviours.Remove(mb);
 			StopCoroutines(mb, c => true);
 			invokes.RemoveAll(i => i.owner == mb);

@@ -195,6 +195,8 @@ public class MenuTests : GameHostTests
 
 			Assert.True(AudioManager.Instance.IsSfxEnabled());
 			Touch(Tile(menu, "effects"));
+			// Each switch posts the prefs; the second post waits for the first, which could land after it
+			Assert.True(Engine.RunUntil(() => server.UserPrefs["tok-ana"].Contains("\\\"fx\\\":false")));
 			Touch(Tile(menu, "music"));
 			Assert.False(AudioManager.Instance.IsSfxEnabled());
 			Assert.False(AudioManager.Instance.IsMusicEnabled());
