@@ -51,7 +51,7 @@ public class ParchisLobbyScene : BaseLobbyScene
 					p.Init(objects, type);
 					p.OnPreDestroy += _ =>
 					{
-						if (CurrentScene == this)
+						if (this && CurrentScene == this)
 						{
 							OpenLobbyTutorial(type + 1);
 						}
