@@ -14,12 +14,7 @@ public class DailyBonusChatQuizTests : GameHostTests
 	{
 		server.UseLobbyZone();
 		server.UseLobbyExtensions();
-		server.Data.Accounts["ana"] = "secret";
-		server.Data.Tokens["tok-ana"] = "ana";
-		server.UserPrefs["tok-ana"] = "{\"tutorial\":\"{\\\"step\\\":3}\"}";
-		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
-		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
-		PlayerPrefs.SetString(TalsavikAuthentication.TOKEN_KEY, "tok-ana");
+		SaveReturningAna();
 	}
 
 	// The start: connected, in the lobby room and the lobby scene, the player's prefs loaded

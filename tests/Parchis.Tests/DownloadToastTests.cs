@@ -13,13 +13,7 @@ public class DownloadToastTests : GameHostTests
 	public DownloadToastTests()
 	{
 		server.UseLobbyZone();
-		server.Data.Accounts["ana"] = "secret";
-		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
-		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
-		// A returning player, past the lobby tutorial
-		PlayerPrefs.SetString(TalsavikAuthentication.TOKEN_KEY, "tok-ana");
-		server.Data.Tokens["tok-ana"] = "ana";
-		server.UserPrefs["tok-ana"] = "{\"tutorial\":\"{\\\"step\\\":3}\"}";
+		SaveReturningAna();
 		LoadEntryScene();
 		Assert.True(Engine.RunUntil(Ready));
 		Engine.Frame();

@@ -29,6 +29,17 @@ public abstract class GameHostTests : IDisposable
 		ProjectSettings.ResetCache();
 	}
 
+	// "ana", a returning player past the lobby tutorial: her user name, password and token saved on the device
+	protected void SaveReturningAna()
+	{
+		server.Data.Accounts["ana"] = "secret";
+		server.Data.Tokens["tok-ana"] = "ana";
+		server.UserPrefs["tok-ana"] = "{\"tutorial\":\"{\\\"step\\\":3}\"}";
+		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
+		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
+		PlayerPrefs.SetString(TalsavikAuthentication.TOKEN_KEY, "tok-ana");
+	}
+
 	protected static TalsavikConnection Connection { get { return GameController.Instance.Connection; } }
 
 	// Connected, and the travel to the lobby that the room join started is over

@@ -22,10 +22,7 @@ public class MenuTests : GameHostTests
 		server.UseLobbyZone();
 		server.UseStore();
 		server.UseMenuRequests();
-		server.Data.Accounts["ana"] = "secret";
-		PlayerPrefs.SetString(TalsavikAuthentication.TOKEN_KEY, "tok-ana");
-		server.Data.Tokens["tok-ana"] = "ana";
-		server.UserPrefs["tok-ana"] = "{\"tutorial\":\"{\\\"step\\\":3}\"}";
+		SaveReturningAna();
 		server.Data.GlobalProperties["metro_properties"] = new Dictionary<string, object> { { "version", 2 }, { "height", 3 }, { "elements", tiles } };
 	}
 

@@ -17,13 +17,7 @@ public class TournamentTests : GameHostTests
 	{
 		server.UseLobbyZone();
 		server.UseTournaments();
-		server.Data.Accounts["ana"] = "secret";
-		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
-		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
-		// A returning player, past the lobby tutorial
-		PlayerPrefs.SetString(TalsavikAuthentication.TOKEN_KEY, "tok-ana");
-		server.Data.Tokens["tok-ana"] = "ana";
-		server.UserPrefs["tok-ana"] = "{\"tutorial\":\"{\\\"step\\\":3}\"}";
+		SaveReturningAna();
 	}
 
 	private static SFSObject Obj(params object[] keyValues)
