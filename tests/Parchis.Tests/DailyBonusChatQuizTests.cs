@@ -17,15 +17,6 @@ public class DailyBonusChatQuizTests : GameHostTests
 		SaveReturningAna();
 	}
 
-	// The start: connected, in the lobby room and the lobby scene, the player's prefs loaded
-	private static Scene StartInLobby()
-	{
-		LoadEntryScene();
-		Assert.True(Engine.RunUntil(() => Ready() && GameController.GetCurrentScene() is BaseLobbyScene && UserConfigManager.Instance.UserConfig != null));
-		Engine.Frames(2);
-		return Node.CurrentScene;
-	}
-
 	private static void Tap(float x)
 	{
 		Engine.Touch(new Vector2(x, 0f));

@@ -134,20 +134,12 @@ public class ParchisTableTests : GameHostTests
 	{
 		server.UseLobbyZone();
 		server.UseGameTable();
-		server.Data.Accounts["ana"] = "secret";
-		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
-		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
-		LoadEntryScene();
-		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is BaseLobbyScene));
-		user = server.Users[0];
 		var vars = new SFSObject();
 		vars.PutBool("pairs", pairs);
 		vars.PutLong("bet", 100);
 		vars.PutLong("bag", 400);
-		server.JoinGameRoom(user, "game1", vars);
-		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is ParchisGameScene));
+		user = JoinGameRoomFromLobby(vars);
 		scene = (ParchisGameScene)GameController.GetCurrentScene();
-		Engine.Frame();
 		Spread(scene.gameObject);
 		var players = new SFSArray();
 		for (int i = 0; i < 4; i++) players.AddSFSObject(Player(i + 1, 100 + i, "player" + i));

@@ -32,20 +32,12 @@ public class WaitingRoomRoundsRankingTests : GameHostTests
 		server.UseGameTable();
 		server.UseWaitingRoom();
 		server.OnLoggedIn = u => { var v = new SFSObject(); v.PutLong("idUser", 101L); server.PushEvent(u, "UserVariablesInitialized", v); };
-		server.Data.Accounts["ana"] = "secret";
-		PlayerPrefs.SetString(TalsavikAuthentication.USERNAME_KEY, "ana");
-		PlayerPrefs.SetString(TalsavikAuthentication.PASSWORD_KEY, "secret");
-		LoadEntryScene();
-		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is BaseLobbyScene));
-		user = server.Users[0];
 		var vars = new SFSObject();
 		vars.PutBool("pairs", pairs);
 		vars.PutLong("bet", 100);
 		vars.PutInt("owner", 1);
-		server.JoinGameRoom(user, "game1", vars);
-		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is GameScene));
+		user = JoinGameRoomFromLobby(vars);
 		scene = (GameScene)GameController.GetCurrentScene();
-		Engine.Frame();
 		server.SitDown("game1", seats, Player(1, "ana", 7, 4, 2), user);
 		foreach (SFSObject other in others)
 			server.SitDown("game1", seats, other);

@@ -29,14 +29,6 @@ public class WebViewTests : GameHostTests
 		server.UserPrefs["tok-ana"] = "{\"tutorial\":\"{\\\"step\\\":3}\"}";
 	}
 
-	private static Scene StartInLobby()
-	{
-		LoadEntryScene();
-		Assert.True(Engine.RunUntil(() => Ready() && GameController.GetCurrentScene() is ParchisLobbyScene && UserConfigManager.Instance.UserConfig != null));
-		Engine.Frames(2);
-		return GameController.GetCurrentScene();
-	}
-
 	private static WebViewStandIn WebViewOf(PopupWebview popup)
 	{
 		return WebViewStandIn.Of(popup.GetChildWidget<WidgetWebview>("WidgetWebview"));
