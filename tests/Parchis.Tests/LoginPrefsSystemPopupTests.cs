@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using FacebookAccountKit;
 using Facebook.Unity;
+using Google;
 using Sfs2X.Entities.Data;
 using TaldaRio;
 using TaldaRio.Extensions;
@@ -17,6 +18,8 @@ public class LoginPrefsSystemPopupTests : GameHostTests
 	public LoginPrefsSystemPopupTests()
 	{
 		AccountKitStandIn.Codes.Clear();
+		GoogleSignInStandIn.User = null;
+		GoogleSignIn.DefaultInstance.Disconnect();
 		server.UseLobbyZone();
 		server.UseStore();
 		server.Data.Accounts["ana"] = "secret";
@@ -37,15 +40,31 @@ public class LoginPrefsSystemPopupTests : GameHostTests
 		Assert.True(Engine.RunUntil(Ready));
 	}
 
-	// The start with no account saved ends on the login scene, where the login popup opens
-	private static PopupLogin OpenLoginPopup()
+	// The start with no account saved ends on the login scene, whose error is closed
+	private static void StartOnLoginScene()
 	{
 		LoadEntryScene();
 		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is LoginScene && !Connection.HasRunningJob()));
 		GameController.GetCurrentScene().ClosePopup<PopupError>();
-		PopupLogin popup = GameController.GetCurrentScene().OpenPopup<PopupLogin>();
+	}
+
+	private static void Press(string button)
+	{
+		GameController.GetCurrentScene().GetChildButton(button).OnTouched(null);
 		Engine.Frame();
-		return popup;
+	}
+
+	// The login scene's email or phone button opens the login popup
+	private static PopupLogin OpenLoginPopup()
+	{
+		StartOnLoginScene();
+		Press("ButtonEmail");
+		return UnityEngine.Object.FindObjectOfType<PopupLogin>();
+	}
+
+	private bool InLobbyAs(string user)
+	{
+		return Ready() && GameController.GetCurrentScene() is BaseLobbyScene && server.GetUser(user) != null;
 	}
 
 	private static void Login(PopupLogin popup, string text)
@@ -73,14 +92,16 @@ public class LoginPrefsSystemPopupTests : GameHostTests
 		Login(popup, "600000000");
 		Assert.Equal("ES-600000000", PlayerPrefs.GetString("savedEmailOrPhone"));
 		Assert.Equal(1, PlayerPrefs.GetInt("savedIsPhone"));
-		Assert.True(Engine.RunUntil(() => Ready() && server.GetUser("cai") != null));
+		Assert.True(Engine.RunUntil(() => InLobbyAs("cai")));
 		Assert.Equal(TalsavikConnection.LoginType.AccountKit, Connection.CurrentLoginType);
 	}
 
 	[Fact]
-	public void LoginRefusesTextsThatAreNoAddressAndForgetsAFailedPhoneAttempt()
+	public void LoginRefusesTextsThatAreNoAddressForgetsAFailedPhoneAttemptAndLogsInWithAnEmail()
 	{
 		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		AccountKitStandIn.Codes["bea@mail.com"] = "ak-2";
+		server.Data.AccountKitCodes["ak-2"] = "bea";
 		PopupLogin popup = OpenLoginPopup();
 
 		foreach (string text in new[] { "", "ana.mail" })
@@ -102,6 +123,40 @@ public class LoginPrefsSystemPopupTests : GameHostTests
 		Login(popup, "bea@mail.com");
 		Assert.Equal("bea@mail.com", PlayerPrefs.GetString("savedEmailOrPhone"));
 		Assert.Equal(0, PlayerPrefs.GetInt("savedIsPhone"));
+		Assert.True(Engine.RunUntil(() => InLobbyAs("bea")));
+	}
+
+	[Fact]
+	public void FacebookButtonShowsTheErrorWithNoAccountAndLogsInWithTheDevicesAccount()
+	{
+		ProjectSettings.GetInstance().FacebookSettings.DevAppId = "4242";
+		ProjectSettings.ResetCache();
+		StartOnLoginScene();
+		Press("ButtonFacebook");
+		Assert.True(Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<PopupError>() != null && !Connection.HasRunningJob()));
+		Assert.Equal(Locales.Instance.Get("LoginScene.FacebookError"), UnityEngine.Object.FindObjectOfType<PopupError>().GetChildLabel("LabelText").text);
+		GameController.GetCurrentScene().ClosePopup<PopupError>();
+
+		FacebookStandIn.SetUpAccount("10", "fb-cai", DateTime.UtcNow.AddDays(60));
+		server.Data.FacebookTokens["fb-cai"] = "cai";
+		Press("ButtonFacebook");
+		Assert.True(Engine.RunUntil(() => InLobbyAs("cai")));
+		Assert.Equal(TalsavikConnection.LoginType.Facebook, Connection.CurrentLoginType);
+	}
+
+	[Fact]
+	public void GoogleButtonStaysOnTheLoginSceneWhenCancelledAndLogsInWithTheDevicesAccount()
+	{
+		StartOnLoginScene();
+		Press("ButtonGooglePlus");
+		Assert.True(Engine.RunUntil(() => !Connection.HasRunningJob()));
+		Assert.True(GameController.GetCurrentScene() is LoginScene);
+
+		GoogleSignInStandIn.User = new GoogleSignInUser { IdToken = "g-cai" };
+		server.Data.GoogleTokens["g-cai"] = "cai";
+		Press("ButtonGooglePlus");
+		Assert.True(Engine.RunUntil(() => InLobbyAs("cai")));
+		Assert.Equal(TalsavikConnection.LoginType.GooglePlus, Connection.CurrentLoginType);
 	}
 
 	[Fact]
