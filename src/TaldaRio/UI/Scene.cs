@@ -196,6 +196,7 @@ namespace TaldaRio
 				dailyBonus = p;
 				ShowDailyBonus();
 			});
+			SubscribeToServerExtension("currency.delete", p => OnReceivedDeleteCurrency(p.GetUtfString("reason"), p.GetLong("amount")));
 			if (ChatWidget != null)
 			{
 				SubscribeToServerExtension(WidgetChat.MESSAGE, OnReceivedChatMessage);
