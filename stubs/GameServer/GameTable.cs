@@ -1,6 +1,7 @@
 // Stands in for the game server's Parchis table extension (part of the game server stand-in). It plays no rules: it
 // pushes the player status, the steps (packed from the fields handed to it) and the game over it is given, tells a
-// player that the server plays for them (manual absent), and keeps the table requests the players send.
+// player that the server plays for them (manual absent), answers a tip to the stewardess ("palomas.tips") with the
+// currency taken ("currency.delete", its global "palomas_tip_price"), and keeps the table requests the players send.
 using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
@@ -10,7 +11,7 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		private static readonly string[] tableRequests = { "o.s", "game.manualAbsent", "game.repeat", "room.exit" };
+		private static readonly string[] tableRequests = { "o.s", "game.manualAbsent", "game.repeat", "room.exit", "palomas.tips" };
 		private readonly List<KeyValuePair<string, ISFSObject>> tableRequestsReceived = new List<KeyValuePair<string, ISFSObject>>();
 
 		// The table requests received, in order: (cmd, params); o.s carries the move [step, pawn, die] in "m"
@@ -32,6 +33,13 @@ namespace GameServer
 				}
 				tableRequestsReceived.Add(new KeyValuePair<string, ISFSObject>(cmd, p));
 				if (cmd == "room.exit") JoinRoom(user, LOBBY_ROOM);
+				if (cmd == "palomas.tips")
+				{
+					var taken = new SFSObject();
+					taken.PutUtfString("reason", "tipsStewardess");
+					taken.PutLong("amount", Convert.ToInt64(Data.GlobalProperties["palomas_tip_price"]));
+					Push(user, "currency.delete", taken);
+				}
 			};
 		}
 
