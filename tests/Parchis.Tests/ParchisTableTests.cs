@@ -158,6 +158,18 @@ public class ParchisTableTests : GameHostTests
 		Assert.Equal("player2", scene.GetChildLabel("PlayerBox2/LabelNick").text);
 		Assert.NotNull(GameObject.Find("ParchisDice1").GetComponent<ParchisDice>());
 		Assert.False(scene.IsPopupOpen<PopupLoading>());
+		Assert.False(scene.GetChildButton("ButtonTips").IsActive); // no tip price
+	}
+
+	[Fact]
+	public void TheTipButtonSendsTheTipAndTheServersTakingOfItShowsTheThanksToast()
+	{
+		server.Data.GlobalProperties["palomas_tip_price"] = 50;
+		JoinTable();
+		Tap(scene.GetChildButton("ButtonTips"));
+		Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<WidgetToast>() != null));
+		Assert.Equal("Thank you!", Object.FindObjectOfType<WidgetToast>().GetChildLabel("LabelTitle").text);
+		Assert.Contains(server.TableRequests, r => r.Key == "palomas.tips");
 	}
 
 	[Fact]
