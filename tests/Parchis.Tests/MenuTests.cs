@@ -141,9 +141,6 @@ public class MenuTests : GameHostTests
 			AddTile("action", "exit");
 			PopupMenuOptions menu = OpenMenu();
 			Scene lobby = GameController.GetCurrentScene();
-			bool facebook = false;
-			FacebookAuthentication.WithLoggedInAccount(token => facebook = true, e => { });
-			Assert.True(Engine.RunUntil(() => facebook));
 
 			Touch(Tile(menu, "coins_store"));
 			Assert.True(Engine.RunUntil(() => lobby.FindPopup<PopupStore>() != null));
@@ -153,9 +150,10 @@ public class MenuTests : GameHostTests
 			PopupInviteFriends invite = lobby.FindPopup<PopupInviteFriends>();
 			var friends = invite.GetAllChildrenWidget<InviteFriendsFriendWidget>(invite.gameObject);
 			Assert.Equal(new[] { "Eva", "Luis" }, friends.Select(f => f.GetChildLabel("LabelName").text));
+			friends[0].GetComponent<CheckBox>().ToggleChecked();
 			friends[1].GetComponent<CheckBox>().ToggleChecked();
 			Touch(invite.GetChildButton("ButtonInvite"));
-			Assert.Equal(new[] { "f2" }, FacebookStandIn.AppRequests.Single().To);
+			Assert.Equal(new[] { "f1", "f2" }, FacebookStandIn.AppRequests.Single().To);
 
 			Touch(Tile(menu, "more_games"));
 			Assert.True(Engine.RunUntil(() => lobby.FindPopup<PopupMoreGames>() != null));

@@ -37,7 +37,7 @@ namespace TaldaRio
 			}
 			else
 			{
-				GameController.Instance.FBController.ListInvitableFriends(OnFriendsListed, Close);
+				FacebookAuthentication.WithInitializedSDK(delegate { GameController.Instance.FBController.ListInvitableFriends(OnFriendsListed, Close); });
 			}
 		}
 
