@@ -102,6 +102,15 @@ public class WebViewTests : GameHostTests
 	}
 
 	[Fact]
+	public void TheMiniGameOfAPlayerWhoseSavedPrefsHaveEffectsOffOpensWithoutSound()
+	{
+		server.Data.GlobalProperties["game.conf.lobby_webview_show"] = true;
+		server.UserPrefs["tok-ana"] = "{\"tutorial\":\"{\\\"step\\\":3}\",\"audio\":\"{\\\"fx\\\":false}\"}";
+		Scene lobby = StartInLobby();
+		Assert.Contains("&sound=false&", WebViewOf(lobby.FindPopup<PopupMiniGameWebview>()).Url);
+	}
+
+	[Fact]
 	public void AnAdminEditsTheMiniGameUrl()
 	{
 		server.Data.GlobalProperties["game.conf.lobby_webview_show"] = true;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using TaldaRio.Extensions;
 using TaldaRio.Scripts.Popups;
 using UnityEngine;
@@ -57,9 +58,19 @@ namespace TaldaRio
             {
                 if (!newPlayerWelcomePopup && !is1x)
                 {
-                    Utils.OpenMiniGameView(Type, base.transform);
+                    StartCoroutine(OpenMiniGameView());
                 }
             }
+        }
+
+        // The mini game's URL carries the player's prefs (the sound), so it opens once they are there
+        private IEnumerator OpenMiniGameView()
+        {
+            while (UserConfigManager.Instance.UserConfig == null)
+            {
+                yield return null;
+            }
+            Utils.OpenMiniGameView(Type, base.transform);
         }
 
         protected override void OnUpdate()
