@@ -139,6 +139,12 @@ public class ParchisTableTests : GameHostTests
 		vars.PutLong("bet", 100);
 		vars.PutLong("bag", 400);
 		user = JoinGameRoomFromLobby(vars);
+		StartGame();
+	}
+
+	// The table of the room joined: four players seated and the game's first step in
+	void StartGame()
+	{
 		scene = (ParchisGameScene)GameController.GetCurrentScene();
 		Spread(scene.gameObject);
 		var players = new SFSArray();
@@ -237,16 +243,9 @@ public class ParchisTableTests : GameHostTests
 	public void GameOverShowsTheWinnerPointsCoinsAndARowPerPlayerContinueAsksToRepeatCloseGoesBackToTheLobby()
 	{
 		JoinTable();
-		var w = new SFSObject();
-		w.PutByte("w", 0);
-		w.PutInt("p", 25);
-		server.PushGameOver(user, w);
-		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupEndGame>()));
-		PopupEndGame popup = scene.FindPopup<PopupEndGame>();
-		Engine.Frame();
+		PopupEndGame popup = WinGame();
 		Assert.Equal(("You win!", "+400", "+25"), (popup.GetChildLabel("LabelTitle").text, popup.GetChildLabel("LabelCoins").text, popup.GetChildLabel("LabelPoints").text));
 		Assert.Equal(new[] { "player0", "player1", "player2", "player3" }, popup.GetComponentsInChildren<EndRoundPlayerWidget>().Select(r => r.Player.Nickname).OrderBy(n => n));
-		Spread(popup.gameObject);
 		Tap(popup.GetChildButton("ButtonContinue"));
 		Assert.True(Engine.RunUntil(() => server.TableRequests.Any(r => r.Key == "game.repeat")));
 		scene.ClosePopup<PopupLoading>("PopupCreatingGame"); // what the repeated game's room join does
@@ -254,6 +253,37 @@ public class ParchisTableTests : GameHostTests
 		Tap(popup.GetChildButton("ButtonClose"));
 		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is BaseLobbyScene && !Traveler.IsTraveling));
 		Assert.DoesNotContain(Node.openWidgetContainers, c => ReferenceEquals(c, scene));
+	}
+
+	// The local player (seat 0) wins for 25 points: the end popup, spread out
+	PopupEndGame WinGame()
+	{
+		var w = new SFSObject();
+		w.PutByte("w", 0);
+		w.PutInt("p", 25);
+		server.PushGameOver(user, w);
+		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupEndGame>()));
+		Engine.Frame();
+		PopupEndGame popup = scene.FindPopup<PopupEndGame>();
+		Spread(popup.gameObject);
+		return popup;
+	}
+
+	[Fact]
+	public void ContinueAfterAWonGameAndTheServersNewRoomLoadTheTableAgainWhoseDiceRollOnATap()
+	{
+		JoinTable();
+		Tap(WinGame().GetChildButton("ButtonContinue"));
+		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupLoading>("PopupCreatingGame")));
+		server.JoinGameRoom(user, "game2", new SFSObject());
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() != scene && !Traveler.IsTraveling));
+		StartGame();
+		Assert.False(scene.IsPopupOpen<PopupLoading>());
+		server.PushStep(user, W, Step(2, 0, ParchisGameStep.State.MOVE, 5, 3, movable: 0b0001, needsRoll: true));
+		Button roll = scene.GetChildButton("select_roll_btn");
+		Assert.True(Engine.RunUntil(() => roll.IsActive));
+		Tap(roll);
+		Assert.True(GameObject.Find("ParchisDice1").GetComponent<ParchisDice>().IsRolling());
 	}
 
 	[Fact]

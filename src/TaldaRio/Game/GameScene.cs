@@ -69,6 +69,13 @@ namespace TaldaRio
 			}
 		}
 
+		// A game room joined at the table (the game repeated) loads the table again for that room
+		protected override void OnRoomJoin()
+		{
+			base.OnRoomJoin();
+			TravelToScene(GetSceneName());
+		}
+
 		protected override void RegisterServerCommands()
 		{
 			base.RegisterServerCommands();
