@@ -1,6 +1,7 @@
 // Stands in for the game server's Parchis table extension (part of the game server stand-in). It plays no rules: it
 // pushes the player status, the steps (packed from the fields handed to it) and the game over it is given, tells a
-// player that the server plays for them (manual absent), and keeps the table requests the players send.
+// player that the server plays for them (manual absent), and keeps the table requests the players send; it answers
+// double or nothing with the prize and the result handed to it.
 using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
@@ -10,7 +11,7 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		private static readonly string[] tableRequests = { "o.s", "game.manualAbsent", "game.repeat", "room.exit" };
+		private static readonly string[] tableRequests = { "o.s", "game.manualAbsent", "game.repeat", "room.exit", "doubleOrNothing.status", "doubleOrNothing.execute" };
 		private readonly List<KeyValuePair<string, ISFSObject>> tableRequestsReceived = new List<KeyValuePair<string, ISFSObject>>();
 
 		// The table requests received, in order: (cmd, params); o.s carries the move [step, pawn, die] in "m"
@@ -18,6 +19,11 @@ namespace GameServer
 		{
 			get { lock (sync) return new List<KeyValuePair<string, ISFSObject>>(tableRequestsReceived); }
 		}
+
+		// Double or nothing: the prize offered ("nextWinl" of both answers, 0 offers none) and what a play gives ("result", "winl")
+		public long DoubleOrNothingOffer;
+		public bool DoubleOrNothingWon;
+		public long DoubleOrNothingWin;
 
 		// Adds the table's extension to the zone's handler (after UseLobbyZone); leaving the room goes back to the lobby.
 		public void UseGameTable()
@@ -32,6 +38,17 @@ namespace GameServer
 				}
 				tableRequestsReceived.Add(new KeyValuePair<string, ISFSObject>(cmd, p));
 				if (cmd == "room.exit") JoinRoom(user, LOBBY_ROOM);
+				else if (cmd.StartsWith("doubleOrNothing."))
+				{
+					var answer = new SFSObject();
+					if (cmd == "doubleOrNothing.execute")
+					{
+						answer.PutBool("result", DoubleOrNothingWon);
+						answer.PutLong("winl", DoubleOrNothingWin);
+					}
+					answer.PutLong("nextWinl", DoubleOrNothingOffer);
+					Push(user, cmd, answer);
+				}
 			};
 		}
 

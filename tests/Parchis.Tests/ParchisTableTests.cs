@@ -287,6 +287,33 @@ public class ParchisTableTests : GameHostTests
 	}
 
 	[Fact]
+	public void AWonGameWithAPrizeOfferedOpensDoubleOrNothingWhosePlayShowsTheNextOfferIfWonAndNoPlayIfLost()
+	{
+		JoinTable();
+		server.DoubleOrNothingOffer = 400;
+		WinGame();
+		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupDoubleOrNothing>()));
+		PopupDoubleOrNothing popup = scene.FindPopup<PopupDoubleOrNothing>();
+		Spread(popup.gameObject);
+		Assert.Equal("400", popup.GetChildLabel("LabelPrize").text);
+
+		server.DoubleOrNothingWon = true;
+		server.DoubleOrNothingWin = 800;
+		server.DoubleOrNothingOffer = 1600;
+		Tap(popup.GetChildButton("ButtonPlay"));
+		Assert.True(Engine.RunUntil(() => popup.GetChildLabel("LabelResult").text == "You doubled it!"));
+		Assert.Equal(("800", "1,600"), (popup.GetChildLabel("LabelPrize").text, popup.GetChildLabel("LabelNextPrize").text));
+		Assert.True(popup.GetChildButton("ButtonPlay").IsActive);
+
+		server.DoubleOrNothingWon = false;
+		server.DoubleOrNothingWin = 0;
+		Tap(popup.GetChildButton("ButtonPlay"));
+		Assert.True(Engine.RunUntil(() => popup.GetChildLabel("LabelResult").text == "You lost it"));
+		Assert.False(popup.GetChildButton("ButtonPlay").IsActive);
+		Assert.Equal(2, server.TableRequests.Count(r => r.Key == "doubleOrNothing.execute"));
+	}
+
+	[Fact]
 	public void ManualAbsentOpensWhenTheServerSaysAndReadyTellsTheServerThePlayerIsBackExitAsksFirst()
 	{
 		JoinTable();
