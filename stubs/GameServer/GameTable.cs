@@ -1,7 +1,8 @@
 // Stands in for the game server's Parchis table extension (part of the game server stand-in). It plays no rules: it
 // pushes the player status, the steps (packed from the fields handed to it) and the game over it is given, tells a
 // player that the server plays for them (manual absent), answers a tip to the stewardess ("palomas.tips") with the
-// currency taken ("currency.delete", its global "palomas_tip_price"), and keeps the table requests the players send.
+// currency taken ("currency.delete", its global "palomas_tip_price"), and keeps the table requests the players send;
+// it answers double or nothing with the prize and the result handed to it.
 using System;
 using System.Collections.Generic;
 using Sfs2X.Entities.Data;
@@ -11,7 +12,7 @@ namespace GameServer
 {
 	public partial class Server
 	{
-		private static readonly string[] tableRequests = { "o.s", "game.manualAbsent", "game.repeat", "room.exit", "palomas.tips" };
+		private static readonly string[] tableRequests = { "o.s", "game.manualAbsent", "game.repeat", "room.exit", "palomas.tips", "doubleOrNothing.status", "doubleOrNothing.execute" };
 		private readonly List<KeyValuePair<string, ISFSObject>> tableRequestsReceived = new List<KeyValuePair<string, ISFSObject>>();
 
 		// The table requests received, in order: (cmd, params); o.s carries the move [step, pawn, die] in "m"
@@ -19,6 +20,11 @@ namespace GameServer
 		{
 			get { lock (sync) return new List<KeyValuePair<string, ISFSObject>>(tableRequestsReceived); }
 		}
+
+		// Double or nothing: the prize offered ("nextWinl" of both answers, 0 offers none) and what a play gives ("result", "winl")
+		public long DoubleOrNothingOffer;
+		public bool DoubleOrNothingWon;
+		public long DoubleOrNothingWin;
 
 		// Adds the table's extension to the zone's handler (after UseLobbyZone); leaving the room goes back to the lobby.
 		public void UseGameTable()
@@ -33,12 +39,23 @@ namespace GameServer
 				}
 				tableRequestsReceived.Add(new KeyValuePair<string, ISFSObject>(cmd, p));
 				if (cmd == "room.exit") JoinRoom(user, LOBBY_ROOM);
-				if (cmd == "palomas.tips")
+				else if (cmd == "palomas.tips")
 				{
 					var taken = new SFSObject();
 					taken.PutUtfString("reason", "tipsStewardess");
 					taken.PutLong("amount", Convert.ToInt64(Data.GlobalProperties["palomas_tip_price"]));
 					Push(user, "currency.delete", taken);
+				}
+				else if (cmd.StartsWith("doubleOrNothing."))
+				{
+					var answer = new SFSObject();
+					if (cmd == "doubleOrNothing.execute")
+					{
+						answer.PutBool("result", DoubleOrNothingWon);
+						answer.PutLong("winl", DoubleOrNothingWin);
+					}
+					answer.PutLong("nextWinl", DoubleOrNothingOffer);
+					Push(user, cmd, answer);
 				}
 			};
 		}

@@ -139,6 +139,12 @@ public class ParchisTableTests : GameHostTests
 		vars.PutLong("bet", 100);
 		vars.PutLong("bag", 400);
 		user = JoinGameRoomFromLobby(vars);
+		StartGame();
+	}
+
+	// The table of the room joined: four players seated and the game's first step in
+	void StartGame()
+	{
 		scene = (ParchisGameScene)GameController.GetCurrentScene();
 		Spread(scene.gameObject);
 		var players = new SFSArray();
@@ -249,16 +255,9 @@ public class ParchisTableTests : GameHostTests
 	public void GameOverShowsTheWinnerPointsCoinsAndARowPerPlayerContinueAsksToRepeatCloseGoesBackToTheLobby()
 	{
 		JoinTable();
-		var w = new SFSObject();
-		w.PutByte("w", 0);
-		w.PutInt("p", 25);
-		server.PushGameOver(user, w);
-		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupEndGame>()));
-		PopupEndGame popup = scene.FindPopup<PopupEndGame>();
-		Engine.Frame();
+		PopupEndGame popup = WinGame();
 		Assert.Equal(("You win!", "+400", "+25"), (popup.GetChildLabel("LabelTitle").text, popup.GetChildLabel("LabelCoins").text, popup.GetChildLabel("LabelPoints").text));
 		Assert.Equal(new[] { "player0", "player1", "player2", "player3" }, popup.GetComponentsInChildren<EndRoundPlayerWidget>().Select(r => r.Player.Nickname).OrderBy(n => n));
-		Spread(popup.gameObject);
 		Tap(popup.GetChildButton("ButtonContinue"));
 		Assert.True(Engine.RunUntil(() => server.TableRequests.Any(r => r.Key == "game.repeat")));
 		scene.ClosePopup<PopupLoading>("PopupCreatingGame"); // what the repeated game's room join does
@@ -266,6 +265,64 @@ public class ParchisTableTests : GameHostTests
 		Tap(popup.GetChildButton("ButtonClose"));
 		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() is BaseLobbyScene && !Traveler.IsTraveling));
 		Assert.DoesNotContain(Node.openWidgetContainers, c => ReferenceEquals(c, scene));
+	}
+
+	// The local player (seat 0) wins for 25 points: the end popup, spread out
+	PopupEndGame WinGame()
+	{
+		var w = new SFSObject();
+		w.PutByte("w", 0);
+		w.PutInt("p", 25);
+		server.PushGameOver(user, w);
+		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupEndGame>()));
+		Engine.Frame();
+		PopupEndGame popup = scene.FindPopup<PopupEndGame>();
+		Spread(popup.gameObject);
+		return popup;
+	}
+
+	[Fact]
+	public void ContinueAfterAWonGameAndTheServersNewRoomLoadTheTableAgainWhoseDiceRollOnATap()
+	{
+		JoinTable();
+		Tap(WinGame().GetChildButton("ButtonContinue"));
+		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupLoading>("PopupCreatingGame")));
+		server.JoinGameRoom(user, "game2", new SFSObject());
+		Assert.True(Engine.RunUntil(() => GameController.GetCurrentScene() != scene && !Traveler.IsTraveling));
+		StartGame();
+		Assert.False(scene.IsPopupOpen<PopupLoading>());
+		server.PushStep(user, W, Step(2, 0, ParchisGameStep.State.MOVE, 5, 3, movable: 0b0001, needsRoll: true));
+		Button roll = scene.GetChildButton("select_roll_btn");
+		Assert.True(Engine.RunUntil(() => roll.IsActive));
+		Tap(roll);
+		Assert.True(GameObject.Find("ParchisDice1").GetComponent<ParchisDice>().IsRolling());
+	}
+
+	[Fact]
+	public void AWonGameWithAPrizeOfferedOpensDoubleOrNothingWhosePlayShowsTheNextOfferIfWonAndNoPlayIfLost()
+	{
+		JoinTable();
+		server.DoubleOrNothingOffer = 400;
+		WinGame();
+		Assert.True(Engine.RunUntil(() => scene.IsPopupOpen<PopupDoubleOrNothing>()));
+		PopupDoubleOrNothing popup = scene.FindPopup<PopupDoubleOrNothing>();
+		Spread(popup.gameObject);
+		Assert.Equal("400", popup.GetChildLabel("LabelPrize").text);
+
+		server.DoubleOrNothingWon = true;
+		server.DoubleOrNothingWin = 800;
+		server.DoubleOrNothingOffer = 1600;
+		Tap(popup.GetChildButton("ButtonPlay"));
+		Assert.True(Engine.RunUntil(() => popup.GetChildLabel("LabelResult").text == "You doubled it!"));
+		Assert.Equal(("800", "1,600"), (popup.GetChildLabel("LabelPrize").text, popup.GetChildLabel("LabelNextPrize").text));
+		Assert.True(popup.GetChildButton("ButtonPlay").IsActive);
+
+		server.DoubleOrNothingWon = false;
+		server.DoubleOrNothingWin = 0;
+		Tap(popup.GetChildButton("ButtonPlay"));
+		Assert.True(Engine.RunUntil(() => popup.GetChildLabel("LabelResult").text == "You lost it"));
+		Assert.False(popup.GetChildButton("ButtonPlay").IsActive);
+		Assert.Equal(2, server.TableRequests.Count(r => r.Key == "doubleOrNothing.execute"));
 	}
 
 	[Fact]
