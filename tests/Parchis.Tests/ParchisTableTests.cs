@@ -267,6 +267,18 @@ public class ParchisTableTests : GameHostTests
 		Assert.DoesNotContain(Node.openWidgetContainers, c => ReferenceEquals(c, scene));
 	}
 
+	[Fact]
+	public void APairGameEndingWithTheMostPointsFirstKeepsThePartnersAcrossTheTableTogether()
+	{
+		JoinTable(true);
+		List<GameObject> boxes = Enumerable.Range(0, 4).Select(i => scene.GetChildGameObject("PlayerBox" + i)).ToList();
+		PopupEndGame popup = scene.OpenPopup<PopupEndGame>(p => p.Init(true, 100, 25, boxes, new[] { 10, 40, 20, 30 }, 100, 400, true, true));
+		Engine.Frame();
+		Assert.Equal(("70", "30"), (popup.GetChildLabel("PairsResult/Pair0/LabelPairPoints").text, popup.GetChildLabel("PairsResult/Pair1/LabelPairPoints").text));
+		Assert.Equal(new[] { "player1", "player3", "player0", "player2" }, Enumerable.Range(1, 4).Select(i =>
+			popup.GetChildTransform("VirtualPlayerPairPosition" + i).GetComponentInChildren<EndRoundPlayerWidget>().Player.Nickname));
+	}
+
 	// The local player (seat 0) wins for 25 points: the end popup, spread out
 	PopupEndGame WinGame()
 	{

@@ -128,7 +128,7 @@ public class PopupEndRound : Popup
                 GetPlayerPointsPerRound(count, finalPointsPerRound), finalPoints[count]));
             ++count;
         }
-        if (inverseSort)
+        if (sort && inverseSort)
             players.Sort((x, y) => y.FinalPoints.CompareTo(x.FinalPoints));
         else if (sort)
             players.Sort((x, y) => x.FinalPoints.CompareTo(y.FinalPoints));

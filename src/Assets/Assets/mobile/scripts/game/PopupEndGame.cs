@@ -171,7 +171,7 @@ public class PopupEndGame : PopupEndGameBase
             ++count;
         }
 
-        if (inverseSort)
+        if (sort && inverseSort)
             players.Sort((x, y) => y.FinalPoints.CompareTo(x.FinalPoints));
         else if (sort)
             players.Sort((x, y) => x.FinalPoints.CompareTo(y.FinalPoints));
