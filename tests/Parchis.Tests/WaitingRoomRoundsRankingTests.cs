@@ -194,5 +194,19 @@ public class WaitingRoomRoundsRankingTests : GameHostTests
 		var teams = ranking.GetComponentsInChildren<MiniGameRankingPairBand>();
 		Assert.Equal(new[] { "bob dan 70", "ana cid 30" }, teams.Select(t => string.Join(" ", t.GetChildLabel("LabelUserName0").text,
 			t.GetChildLabel("LabelUserName1").text, t.GetChildLabel("LabelPoints").text)));
+
+		// Not in pairs with seat 1 empty: cid's box updated keeps its one band, bob sitting down in seat 1 gets his
+		ranking.ClearGameState();
+		Engine.Frame();
+		var seat1 = boxes[1].GetComponent<WidgetSmallPlayerBox>();
+		seat1.UserVars = new UserVariables(0);
+		ranking.Init(boxes, false, false, false);
+		ranking.UpdatePlayerBoxesData(boxes[2].GetComponent<WidgetSmallPlayerBox>(), 2);
+		ranking.UpdateData(new[] { 10, 20, 30 });
+		Assert.Equal(new[] { "dan 30", "cid 20", "ana 10" }, bands().Select(b => b.Remove(b.LastIndexOf(' '))));
+		seat1.UserVars = scene.PlayerList[1];
+		ranking.UpdatePlayerBoxesData(seat1, 1);
+		ranking.UpdateData(new[] { 10, 40, 20, 30 });
+		Assert.Equal(new[] { "bob 40", "dan 30", "cid 20", "ana 10" }, bands().Select(b => b.Remove(b.LastIndexOf(' '))));
 	}
 }

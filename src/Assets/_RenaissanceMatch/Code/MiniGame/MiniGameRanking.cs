@@ -303,18 +303,25 @@ public class MiniGameRanking : Node
 
     public void UpdatePlayerBoxesData(WidgetSmallPlayerBox playerBox, int pos)
     {
-        if (pos >= this.players.Count || playerBox.UserVars.TalsavikId == 0)
+        // Not in pairs, the players are only the seated ones in seat order, and a player new to them gets a band
+        int index = this.pairsGame ? pos : this.playerBoxes.Take(pos).Count(box => box.GetComponent<WidgetSmallPlayerBox>().UserVars.TalsavikId != 0);
+        bool newPlayer = !this.pairsGame && !this.players.Exists(player => player.UserVars.TalsavikId == playerBox.UserVars.TalsavikId);
+        if (index >= this.players.Count + (newPlayer ? 1 : 0) || playerBox.UserVars.TalsavikId == 0)
         {
             return;
         }
 
-        this.players[pos] = CreatePlayerFromUserVars(playerBox.UserVars, pos);
-
-        if (!this.pairsGame)
+        if (newPlayer)
         {
-            AddBand(this.players[pos]);
+            this.players.Insert(index, null);
         }
-        else if (NumValidPlayers() == 4)
+        this.players[index] = CreatePlayerFromUserVars(playerBox.UserVars, pos);
+
+        if (newPlayer)
+        {
+            AddBand(this.players[index]);
+        }
+        else if (this.pairsGame && NumValidPlayers() == 4)
         {
             this.ClearPairRankings();
 
