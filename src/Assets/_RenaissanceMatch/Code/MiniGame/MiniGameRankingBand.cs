@@ -40,7 +40,7 @@ public class MiniGameRankingBand : MonoBehaviour {
     private void SetInfo (int r, bool rankingUp){
         if (r != Player.Position || init) {
             spriteArrow.SetSprite (rankingUp ? "arrow-up" : "arrow-down");
-            spriteRank.SetSprite ("rank-" + (rank + 1).ToString ("00"));
+            spriteRank.SetSprite ("rank-" + (r + 1).ToString ("00"));
         }
 
         UpdateLabelsAndAvatar ();
