@@ -185,7 +185,7 @@ namespace TaldaRio
                 OnReceivedPalomasTips(amount);
                 return true;
             }
-            return false;
+            return warn;
         }
 
         protected virtual void UpdatePalomasMessages()
