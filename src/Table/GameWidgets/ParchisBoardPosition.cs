@@ -96,6 +96,7 @@ public class ParchisBoardPosition
 
 	public static bool operator==(ParchisBoardPosition x, ParchisBoardPosition y)
 	{
+		if (ReferenceEquals(x, null) || ReferenceEquals(y, null)) return ReferenceEquals(x, y);
 		return x.PositionIndex == y.PositionIndex && x.PositionType == y.PositionType && x.PositionColor == y.PositionColor;
 	}
 
@@ -116,7 +117,7 @@ public class ParchisBoardPosition
 
 	public override int GetHashCode()
 	{
-		return base.GetHashCode() ^ boardIndex.GetHashCode();
+		return (PositionIndex * 31 + (int)PositionType) * 31 + (int)PositionColor;
 	}
 
 	public static int Distance (ParchisBoardPosition x, ParchisBoardPosition y, PlayerColor pawnColor)
