@@ -44,5 +44,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return touch; }
 		public static bool GetMouseButton(int button) { return button == 0 && touching && touch.phase != TouchPhase.Ended; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && touching && touch.phase == TouchPhase.Began; }
+		public static Vector3 mousePosition { get { return touch.position; } }
 	}
 }

@@ -139,6 +139,9 @@ public class ParchisGameScene : GameScene
 						Touch touch = Input.GetTouch (0);
 						Vector3 pos = Camera.main.ScreenToWorldPoint (touch.position);
 						currentPos = new Vector2 (pos.x, pos.y);
+					} else if (Input.GetMouseButton (0)) {
+						Vector3 pos = Camera.main.ScreenToWorldPoint (Input.mousePosition);
+						currentPos = new Vector2 (pos.x, pos.y);
 					}
 				}
 			}
