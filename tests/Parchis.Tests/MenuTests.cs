@@ -272,6 +272,14 @@ public class MenuTests : GameHostTests
 		Engine.Frames(30);
 		Assert.All(distances(), d => Assert.Equal(0, d));
 
+		// Back while the menu still fans out folds it, and the menu takes touches again
+		Touch(menu);
+		Engine.Frames(5);
+		Engine.PressKey(KeyCode.Escape);
+		Engine.Frames(30);
+		Assert.All(distances(), d => Assert.Equal(0, d));
+		Assert.True(menu.ContainsPoint(menu.transform.position));
+
 		// An option button folds the menu and does what the scene wires it to
 		Touch(menu);
 		Engine.Frames(30);

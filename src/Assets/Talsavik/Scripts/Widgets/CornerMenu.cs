@@ -306,7 +306,7 @@ public class CornerMenu : Button
 	{
 		SortDrawOrder ();
 
-		transitionMutex = optionButtons.Count + 1;
+		transitionMutex += optionButtons.Count + 1;
 
 		widgetContainer.enabled = false;
 
