@@ -138,4 +138,21 @@ public class PopupTests
 		Assert.Equal(1, retries);
 		Assert.False(scene.IsPopupOpen<PopupMaintenance>());
 	}
+
+	[Fact]
+	public void MaskCentresOnTheWorldBoxOfItsScaledSprites()
+	{
+		NewScene();
+		GameObject mask = new GameObject("Mask");
+		mask.AddComponent<tk2dSprite>();
+		mask.AddComponent<TaldaRio.UI.ProceduralBounds>();
+		GameObject child = new GameObject("Sprite");
+		child.AddComponent<tk2dSprite>();
+		child.transform.parent = mask.transform;
+		child.transform.localPosition = new Vector3(10f, 0f, 0f);
+		child.transform.localScale = new Vector3(2f, 2f, 1f);
+		mask.AddComponent<WidgetMaskDinamic>();
+		Engine.Frame();
+		Assert.Equal(5.475f, mask.transform.position.x, 3);
+	}
 }

@@ -14,8 +14,10 @@ namespace TaldaRio.UI
 			foreach (tk2dBaseSprite sprite in GetComponentsInChildren<tk2dBaseSprite>())
 			{
 				Bounds local = sprite.GetBounds();
-				max.Encapsulate(sprite.transform.position + local.min);
-				max.Encapsulate(sprite.transform.position + local.max);
+				max.Encapsulate(sprite.transform.TransformPoint(local.min));
+				max.Encapsulate(sprite.transform.TransformPoint(local.max));
+				max.Encapsulate(sprite.transform.TransformPoint(new Vector3(local.min.x, local.max.y, local.center.z)));
+				max.Encapsulate(sprite.transform.TransformPoint(new Vector3(local.max.x, local.min.y, local.center.z)));
 			}
 			return max;
 		}
