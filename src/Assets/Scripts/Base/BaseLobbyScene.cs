@@ -71,7 +71,7 @@ namespace TaldaRio
                 yield return null;
                 timer += Time.deltaTime;
             }
-            if (campaignList == null && timer < 4f)
+            if (campaignList == null)
             {
                 campaignList = new List<ISFSObject>();
             }
