@@ -118,9 +118,11 @@ namespace TaldaRio
             var handled = base.OnBackButtonPressed();
             if (handled == false)
             {
-                AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-                bool result = currentActivity.Call<bool>("moveTaskToBack", true);
+                using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+                using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+                {
+                    bool result = currentActivity.Call<bool>("moveTaskToBack", true);
+                }
                 handled = true;
             }
             return handled;
