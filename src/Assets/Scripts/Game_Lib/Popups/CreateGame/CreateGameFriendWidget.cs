@@ -74,7 +74,6 @@ public class CreateGameFriendWidget: Node {
     }
 
     private void OnFriendsUpdated() {
-        gameClient.Player.OnFriendsUpdated -= OnFriendsUpdated;
         for (int i = 0; i < gameClient.Player.Friends.Count; i++) {
             Friend updated = gameClient.Player.Friends[i];
             if (updated.TalsavikId == friend.TalsavikId) {
