@@ -100,6 +100,7 @@ namespace TaldaRio.Tournaments
 			}
 			else
 			{
+				ActivateButton(false);
 				activeTournament = null;
 			}
 			UpdateTournamentInfo();
