@@ -96,6 +96,10 @@ internal class WidgetAchievementsBar : Node {
           if (!achievement.Achieved) {
             ((SpriteRenderer) remoteSprite.RemoteRenderer).color = new Color(1f, 1f, 1f, 0.33f);
           }
+        } else {
+          elements.Spinner.Stop();
+          elements.Spinner.SetActive(false);
+          spritesDownloaded = false;
         }
       } catch (Exception e) {
         Debug.LogError("Failed to download achievemnt image.");
