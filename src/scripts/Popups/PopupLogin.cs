@@ -68,7 +68,7 @@ public class PopupLogin : Popup
 			PhoneUtils.GetUsersCountryCode (delegate(string error, string countryCode) {
 				if (!string.IsNullOrEmpty (error)) {
 					CloseLoadingPopup ();
-					OpenErrorPopup (Locales.GetInstance ().Get ("PopupLoading.connecting"));
+					OpenErrorPopup (error);
 					return;
 				}
 				emailOrPhone = string.Format ("{0}-{1}", countryCode, emailOrPhone);
