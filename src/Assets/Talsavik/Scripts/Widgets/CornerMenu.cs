@@ -381,9 +381,13 @@ public class CornerMenu : Button
 	{
 		Component auxDim = this.GetComponent ("DIM");
 		Node node = dim.GetComponent<Node> ();
+		SpriteRenderer renderer = dim.GetComponent<SpriteRenderer> ();
 		node.RunAction (new NodeActionFadeOut (0.4f).OnFinish((NodeAction a) => {
 			Destroy(dim);
 			Destroy(auxDim);
+			Destroy(renderer.sprite.texture);
+			Destroy(renderer.sprite);
+			Destroy(renderer.material);
 
 			transitionMutex--;
 		}));
