@@ -35,6 +35,10 @@ namespace TaldaRio
                         b.OnBeginTouch += bb =>
                         {
                             minigamePopup = GameController.Instance.CurrentScene.FindPopup<PopupMiniGameWebview>();
+                            if (minigamePopup == null)
+                            {
+                                return;
+                            }
                             kb = TouchScreenKeyboard.Open(minigamePopup.CurrentUrl);
                             kb.text = minigamePopup.CurrentUrl;
                         };
