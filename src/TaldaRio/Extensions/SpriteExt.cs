@@ -9,8 +9,9 @@ namespace TaldaRio.Extensions
 		/// </summary>
 		public static Bounds GetMaxBounds(this GameObject obj)
 		{
-			Bounds bounds = new Bounds(obj.transform.position, Vector3.zero);
-			foreach (tk2dBaseSprite sprite in obj.GetComponentsInChildren<tk2dBaseSprite>())
+			tk2dBaseSprite[] sprites = obj.GetComponentsInChildren<tk2dBaseSprite>();
+			Bounds bounds = new Bounds(sprites.Length > 0 ? sprites[0].transform.position + sprites[0].GetBounds().center : obj.transform.position, Vector3.zero);
+			foreach (tk2dBaseSprite sprite in sprites)
 			{
 				Bounds local = sprite.GetBounds();
 				bounds.Encapsulate(sprite.transform.position + local.min);
