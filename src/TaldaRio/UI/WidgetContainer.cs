@@ -43,8 +43,8 @@ namespace TaldaRio
 				return;
 			}
 			inputFrame = Time.frameCount;
-			// The device's back button goes to the topmost container
-			if (Input.GetKeyDown(KeyCode.Escape) && openWidgetContainers.Count > 0)
+			// The device's back button goes to the topmost container, unless input is blocked
+			if (!InputBlocked && Input.GetKeyDown(KeyCode.Escape) && openWidgetContainers.Count > 0)
 			{
 				openWidgetContainers[openWidgetContainers.Count - 1].OnBackButtonPressed();
 			}
