@@ -41,7 +41,10 @@ public class ToastManager : PersistentSingleton<ToastManager>
 	{
 		if (toasts.Remove(toast))
 		{
-			Destroy(toast.gameObject);
+			if (toast)
+			{
+				Destroy(toast.gameObject);
+			}
 			Restack();
 		}
 	}
