@@ -71,7 +71,7 @@ namespace TaldaRio
                 yield return null;
                 timer += Time.deltaTime;
             }
-            if (campaignList == null && timer < 4f)
+            if (campaignList == null)
             {
                 campaignList = new List<ISFSObject>();
             }
@@ -118,9 +118,11 @@ namespace TaldaRio
             var handled = base.OnBackButtonPressed();
             if (handled == false)
             {
-                AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-                bool result = currentActivity.Call<bool>("moveTaskToBack", true);
+                using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+                using (AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
+                {
+                    bool result = currentActivity.Call<bool>("moveTaskToBack", true);
+                }
                 handled = true;
             }
             return handled;

@@ -306,7 +306,7 @@ public class CornerMenu : Button
 	{
 		SortDrawOrder ();
 
-		transitionMutex = optionButtons.Count + 1;
+		transitionMutex += optionButtons.Count + 1;
 
 		widgetContainer.enabled = false;
 
@@ -381,9 +381,13 @@ public class CornerMenu : Button
 	{
 		Component auxDim = this.GetComponent ("DIM");
 		Node node = dim.GetComponent<Node> ();
+		SpriteRenderer renderer = dim.GetComponent<SpriteRenderer> ();
 		node.RunAction (new NodeActionFadeOut (0.4f).OnFinish((NodeAction a) => {
 			Destroy(dim);
 			Destroy(auxDim);
+			Destroy(renderer.sprite.texture);
+			Destroy(renderer.sprite);
+			Destroy(renderer.material);
 
 			transitionMutex--;
 		}));
