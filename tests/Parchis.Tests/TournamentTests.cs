@@ -138,7 +138,8 @@ public class TournamentTests : GameHostTests
 	{
 		server.Tournaments.Tournament = Cup("Spring Cup", 8, Round(11, false, now + HOUR, now + 2 * HOUR));
 		SetStanding("free", true);
-		PopupTournamentInfo popup = OpenInfo(StartButton());
+		WidgetTournamentButton button = StartButton();
+		PopupTournamentInfo popup = OpenInfo(button);
 		Assert.Equal("Free", Text(popup, "LabelPrice"));
 		Assert.Equal("The tournament is full", Text(popup, "LabelNoButton"));
 		Assert.False(Shown(popup, "ButtonRegister"));
@@ -153,6 +154,13 @@ public class TournamentTests : GameHostTests
 		Assert.Equal("Train for the next tournament", Text(popup, "LabelTrainNumRound"));
 		Assert.True(Shown(popup, "ButtonTrain"));
 		Assert.False(Shown(popup, "LabelTournamentBases"));
+
+		// No tournament at all while the info is open: the button hides and the open info is not handed a null one
+		var exceptions = new List<string>();
+		Application.logMessageReceived += (text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+		server.PushTournamentInfo(server.GetUser("ana"), 11);
+		Assert.True(Engine.RunUntil(() => !button.gameObject.activeSelf));
+		Assert.Empty(exceptions);
 	}
 
 	[Fact]

@@ -148,7 +148,7 @@ namespace TaldaRio.Tournaments
 		{
 			tournamentDataRequested = false;
 			nextRound = GetNextRound();
-			if (this.IsPopupOpen<PopupTournamentInfo>())
+			if (activeTournament != null && this.IsPopupOpen<PopupTournamentInfo>())
 			{
 				PopupTournamentInfo popupTournamentInfo = Node.CurrentScene.FindPopup<PopupTournamentInfo>();
 				popupTournamentInfo.Init(activeTournament, joined, playing, winner, free, nextRound);

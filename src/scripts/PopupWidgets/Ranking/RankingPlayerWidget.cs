@@ -148,7 +148,6 @@ public class RankingPlayerWidget : Node
 
     void OnFriendsUpdated()
     {
-        this.gameClient.Player.OnFriendsUpdated -= this.OnFriendsUpdated;
         for(int i = 0; i < this.gameClient.Player.Friends.Count; i++)
         {
             Friend friend = gameClient.Player.Friends[i];
