@@ -67,6 +67,18 @@ public class DownloadToastTests : GameHostTests
 	}
 
 	[Fact]
+	public void AMemoryCacheShrunkBelowItsEntriesStillAnswersFromMemory()
+	{
+		foreach (string name in new[] { "a", "b", "c" })
+			server.CdnFiles["logos/" + name + "/1x/image.png"] = Png(2, 2);
+		Download(Downloads, "logos/a", CacheType.VersionMem);
+		Download(Downloads, "logos/b", CacheType.VersionMem);
+		Downloads.ResizeMemCache(1);
+		Texture2D c = Download(Downloads, "logos/c", CacheType.VersionMem);
+		Assert.Same(c, Download(Downloads, "logos/c", CacheType.VersionMem));
+	}
+
+	[Fact]
 	public void ExpiredEntriesAndChangesOfTheServerOrControllerCacheVersionFetchAgain()
 	{
 		server.CdnFiles["logos/lobby/1x/image.png"] = Png(3, 4);

@@ -661,6 +661,7 @@ namespace TaldaRio
         public void ResizeMemCache(int newSize)
         {
             MemCacheSize = Math.Max(0, newSize);
+            memCacheHead = Math.Min(memCacheHead, MemCacheSize);
 
             if (memCache.Length != MemCacheSize)
             {
