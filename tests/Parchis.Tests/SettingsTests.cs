@@ -30,6 +30,30 @@ namespace Parchis.Tests
         }
 
         [Fact]
+        public void ACopyOfTheGameSettingsKeepsAVerticalGameAndItsCompany()
+        {
+            Engine.Reset();
+            var game = ProjectSettings.GetInstance().GameSettings;
+            game.IsHorizontal = false;
+            game.CompanyName = "Parchis Games";
+            var copy = game.GenerateCopy();
+            Assert.False(copy.IsHorizontal);
+            Assert.Equal("Parchis Games", copy.CompanyName);
+        }
+
+        [Fact]
+        public void ACopyOfTheFacebookSettingsKeepsTheClientTokens()
+        {
+            Engine.Reset();
+            var facebook = ProjectSettings.GetInstance().FacebookSettings;
+            facebook.ProdClientToken = "prod-token";
+            facebook.DemoClientToken = "demo-token";
+            facebook.DevClientToken = "dev-token";
+            var copy = facebook.GenerateCopy();
+            Assert.Equal(new[] { "prod-token", "demo-token", "dev-token" }, new[] { copy.ProdClientToken, copy.DemoClientToken, copy.DevClientToken });
+        }
+
+        [Fact]
         public void AdminMenuListsItsCategoriesOnceHoweverOftenItOpens()
         {
             Engine.Reset();

@@ -1177,6 +1177,7 @@ namespace TaldaRio
 				entry.BuildNumber = BuildNumber;
 				entry.PropertiesVersionCode = PropertiesVersionCode;
 
+				entry.CompanyName = CompanyName.Copy();
 				entry.MaxRounds = MaxRounds;
 				entry.MaxPointsRounds = MaxPointsRounds;
 				entry.MinCoinsGame = MinCoinsGame;
@@ -1185,6 +1186,8 @@ namespace TaldaRio
 				entry.ProdGameHost = ProdGameHost.Copy();
 				entry.DemoGameHost = DemoGameHost.Copy();
 				entry.DevGameHost = DevGameHost.Copy();
+
+				entry.IsHorizontal = IsHorizontal;
 
 				entry.MaxActiveDownloads = MaxActiveDownloads;
 				entry.PurgeRate = PurgeRate;
@@ -1417,8 +1420,11 @@ namespace TaldaRio
 			{
 				var entry = new FacebookSettingsEntry();
 				entry.ProdAppId = ProdAppId.Copy();
+				entry.ProdClientToken = ProdClientToken.Copy();
 				entry.DemoAppId = DemoAppId.Copy();
+				entry.DemoClientToken = DemoClientToken.Copy();
 				entry.DevAppId = DevAppId.Copy();
+				entry.DevClientToken = DevClientToken.Copy();
 				entry.LoginPermissions = LoginPermissions.Copy();
 				entry.GraphAPIVersion = GraphAPIVersion.Copy();
 				return entry;
