@@ -824,7 +824,7 @@ namespace TaldaRio
 
         private IEnumerator DownloadFile(string url, FileType fileType, CacheType cacheType, string cacheValue, Func<bool, object, object> OnCompleted)
         {
-            while (activeDownloads > MaxActiveDownloads && MaxActiveDownloads > 0 || PauseDownloads)
+            while (activeDownloads >= MaxActiveDownloads && MaxActiveDownloads > 0 || PauseDownloads)
             {
                 yield return new WaitForEndOfFrame();
             }
