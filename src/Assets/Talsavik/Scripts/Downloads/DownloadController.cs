@@ -327,6 +327,7 @@ namespace TaldaRio
             }
 
             // make sure to remove invalid cache entries (types not present anymore)
+            if (!HasDiskErrors)
             {
                 string[] invalidSubDirs = Directory.GetDirectories(GetDownloadBasePath());
 
