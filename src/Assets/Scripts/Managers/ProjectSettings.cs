@@ -372,9 +372,12 @@ namespace TaldaRio
 		{
 			cachedEnvironmentType = -1;
 			cachedEnvironmentLabel = null;
+			cachedPlatformLabel = null;
 			cachedFacebookAppId = null;
 			cachedFacebookRuntimeAppId = null;
+			cachedFacebookAPIVersion = null;
 			cachedHameHost = null;
+			cachedGameVersionLabel = null;
 		}
 
 		/*! @brief Based on the current environment it will provide the Facebook AppId.
@@ -499,7 +502,7 @@ namespace TaldaRio
 						return settings.GameSettings.ProdGameHost;
 				}
 			}
-			return settings.GameSettings.ProdGameHost;
+			return null;
 		}
 
 		/*! @brief Obtains the game version for the current platform instance.
@@ -1010,7 +1013,7 @@ namespace TaldaRio
 				var entry = new LocalizationSettingsEntry();
 				entry.FallbackLocaleCode = FallbackLocaleCode.Copy();
 				entry.FallbackLangCultureName = FallbackLangCultureName.Copy();
-				entry.AllowedCultures = AllowedCultures;
+				entry.AllowedCultures = new List<string>(AllowedCultures);
 				entry.LocaleFileSettings = LocaleFileSettings.GenerateListCopy();
 				return entry;
 			}
