@@ -100,6 +100,7 @@ namespace TaldaRio
 			    {
                     currentSpawnedCategory.OnClose();
                     Utils.DestroyNow(currentSpawnedCategory.GetGameObject());
+                    currentSpawnedCategory = null;
 			    }
 
 			    categoryTitle.text = category.Title; // Set the Title to the new category
@@ -692,8 +693,8 @@ namespace TaldaRio
 
                 var logCat = logSettings.LogCategories[c];
                 Toggle toggle = GetChild<Toggle>(itemObject, "LogCategoryToggle");
-                toggle.onValueChanged.AddListener((b) => { this.EnableLogCat(logCat, b); });
                 toggle.isOn = PSLog.IsEnabled(logCat.Category);
+                toggle.onValueChanged.AddListener((b) => { this.EnableLogCat(logCat, b); });
 
                 Text text = GetChild<Text>(toggle.gameObject, "LogCategoryText");
                 text.text = string.Format("<b>{0}</b> <i>({1})</i>", logCat.FriendlyName, logCat.Category);
