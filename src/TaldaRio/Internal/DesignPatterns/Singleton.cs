@@ -88,8 +88,10 @@ namespace TaldaRio
 
         public static void InitializeStatic()
         {
+            bool existed = instance != null;
             var _inst = Instance;
-            _inst.Initialize();
+            if (existed)
+                _inst.Initialize();
         }
 
         protected virtual void Initialize()
