@@ -372,9 +372,12 @@ namespace TaldaRio
 		{
 			cachedEnvironmentType = -1;
 			cachedEnvironmentLabel = null;
+			cachedPlatformLabel = null;
 			cachedFacebookAppId = null;
 			cachedFacebookRuntimeAppId = null;
+			cachedFacebookAPIVersion = null;
 			cachedHameHost = null;
+			cachedGameVersionLabel = null;
 		}
 
 		/*! @brief Based on the current environment it will provide the Facebook AppId.
@@ -499,7 +502,7 @@ namespace TaldaRio
 						return settings.GameSettings.ProdGameHost;
 				}
 			}
-			return settings.GameSettings.ProdGameHost;
+			return null;
 		}
 
 		/*! @brief Obtains the game version for the current platform instance.
@@ -1010,7 +1013,7 @@ namespace TaldaRio
 				var entry = new LocalizationSettingsEntry();
 				entry.FallbackLocaleCode = FallbackLocaleCode.Copy();
 				entry.FallbackLangCultureName = FallbackLangCultureName.Copy();
-				entry.AllowedCultures = AllowedCultures;
+				entry.AllowedCultures = new List<string>(AllowedCultures);
 				entry.LocaleFileSettings = LocaleFileSettings.GenerateListCopy();
 				return entry;
 			}
@@ -1177,6 +1180,7 @@ namespace TaldaRio
 				entry.BuildNumber = BuildNumber;
 				entry.PropertiesVersionCode = PropertiesVersionCode;
 
+				entry.CompanyName = CompanyName.Copy();
 				entry.MaxRounds = MaxRounds;
 				entry.MaxPointsRounds = MaxPointsRounds;
 				entry.MinCoinsGame = MinCoinsGame;
@@ -1185,6 +1189,8 @@ namespace TaldaRio
 				entry.ProdGameHost = ProdGameHost.Copy();
 				entry.DemoGameHost = DemoGameHost.Copy();
 				entry.DevGameHost = DevGameHost.Copy();
+
+				entry.IsHorizontal = IsHorizontal;
 
 				entry.MaxActiveDownloads = MaxActiveDownloads;
 				entry.PurgeRate = PurgeRate;
@@ -1417,8 +1423,11 @@ namespace TaldaRio
 			{
 				var entry = new FacebookSettingsEntry();
 				entry.ProdAppId = ProdAppId.Copy();
+				entry.ProdClientToken = ProdClientToken.Copy();
 				entry.DemoAppId = DemoAppId.Copy();
+				entry.DemoClientToken = DemoClientToken.Copy();
 				entry.DevAppId = DevAppId.Copy();
+				entry.DevClientToken = DevClientToken.Copy();
 				entry.LoginPermissions = LoginPermissions.Copy();
 				entry.GraphAPIVersion = GraphAPIVersion.Copy();
 				return entry;

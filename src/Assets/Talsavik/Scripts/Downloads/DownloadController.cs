@@ -327,6 +327,7 @@ namespace TaldaRio
             }
 
             // make sure to remove invalid cache entries (types not present anymore)
+            if (!HasDiskErrors)
             {
                 string[] invalidSubDirs = Directory.GetDirectories(GetDownloadBasePath());
 
@@ -661,6 +662,7 @@ namespace TaldaRio
         public void ResizeMemCache(int newSize)
         {
             MemCacheSize = Math.Max(0, newSize);
+            memCacheHead = Math.Min(memCacheHead, MemCacheSize);
 
             if (memCache.Length != MemCacheSize)
             {
@@ -823,7 +825,7 @@ namespace TaldaRio
 
         private IEnumerator DownloadFile(string url, FileType fileType, CacheType cacheType, string cacheValue, Func<bool, object, object> OnCompleted)
         {
-            while (activeDownloads > MaxActiveDownloads && MaxActiveDownloads > 0 || PauseDownloads)
+            while (activeDownloads >= MaxActiveDownloads && MaxActiveDownloads > 0 || PauseDownloads)
             {
                 yield return new WaitForEndOfFrame();
             }
