@@ -6,12 +6,16 @@ using System.Linq;
 
 namespace UnityEngine
 {
+	// Only held: nothing shows a hierarchy here.
+	public enum HideFlags { None = 0, HideInHierarchy = 1 }
+
 	public class Object
 	{
 		string m_Name = "";
 		internal bool destroyed;
 
 		public virtual string name { get { return m_Name; } set { m_Name = value; } }
+		public HideFlags hideFlags { get; set; }
 
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override bool Equals(object other) { return ReferenceEquals(this, other) || (other == null && destroyed); }

@@ -60,6 +60,8 @@ namespace TaldaRio
                 GameObject go = flag == typeof(ReuseGameObject) ? GameObject.Find(typeof(T).Name) : null;
                 if (go == null)
                     go = new GameObject(typeof(T).Name);
+                if (flag == typeof(HideInHierarchy))
+                    go.hideFlags = HideFlags.HideInHierarchy;
                 instance = go.AddComponent<T>();
             }
             if (instance != null)
