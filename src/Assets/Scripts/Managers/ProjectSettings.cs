@@ -951,7 +951,7 @@ namespace TaldaRio
 				entry.BasePath = BasePath.Copy();
 				entry.Category = Category.Copy();
 				entry.SubCaterogy = SubCaterogy.Copy();
-				entry.SuportedPlatforms = SuportedPlatforms;
+				entry.SuportedPlatforms = new List<SupportedPlatforms>(SuportedPlatforms);
 				return entry;
 			}
 		}
