@@ -80,10 +80,14 @@ namespace GameServer
 			});
 
 			Route("GET", "/api/platform/status/{game}/{env}", r => Session(Query(r, "talsavikToken")));
-			Route("GET", "/api/platform/login/{game}/{env}", r =>
+			// The user name and password come in the body (JSON), never in the URL
+			Route("POST", "/api/platform/login/{game}/{env}", r =>
 			{
-				string user = Query(r, "username"), password;
-				if (user == null || !Data.Accounts.TryGetValue(user, out password) || password != Query(r, "password"))
+				var body = JsonConvert.DeserializeObject<Dictionary<string, string>>(r.Body) ?? new Dictionary<string, string>();
+				string user, password, given;
+				body.TryGetValue("username", out user);
+				body.TryGetValue("password", out given);
+				if (string.IsNullOrEmpty(user) || !Data.Accounts.TryGetValue(user, out password) || password != given)
 					return Error(INVALID_USER_PASSWORD, "Invalid user or password");
 				return NewSession(user);
 			});

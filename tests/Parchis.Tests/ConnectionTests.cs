@@ -41,6 +41,9 @@ public class ConnectionTests : GameHostTests
 	[Fact]
 	public void StartConnectsTheSavedAccountToTheLobbyBehindALoadingPopup()
 	{
+		// The saved password goes in the login's body: no login URL (which the host's logs keep) reaches the host
+		int urlLogins = 0;
+		server.Route("GET", "/api/platform/login/{game}/{env}", r => { urlLogins++; return new HttpResponse(404, ""); });
 		LoadEntryScene();
 		Assert.NotNull(Open<PopupLoading>());
 
@@ -50,6 +53,7 @@ public class ConnectionTests : GameHostTests
 		Assert.Equal(7, GameController.GetGlobalInt("game.cache.version", 0));
 		Assert.Equal(Server.LOBBY_ROOM, server.GetUser("ana").Room.Name);
 		Assert.Equal(server.Data.Tokens.Keys, new[] { GameClient.Instance.TalsavikToken });
+		Assert.Equal(0, urlLogins);
 	}
 
 	[Fact]

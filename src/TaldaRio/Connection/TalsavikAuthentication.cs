@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using TaldaRio.Extensions;
@@ -30,13 +31,11 @@ namespace TaldaRio
 
             string host = GameController.PersistentInstance.GameHost;
             string url = string.Format("{0}/api/platform/login/{1}/{2}", host, BaseAuthentication.ExtraParams.GameName, BaseAuthentication.ExtraParams.Environment);
-            url = BaseAuthentication.ExtraParams.AddToUrl(url).BuildURL(new Dictionary<string, string>
-            {
-                { "username", username },
-                { "password", password }
-            });
+            url = BaseAuthentication.ExtraParams.AddToUrl(url);
+            // In the body, where no server, proxy or client log keeps them as it keeps a URL
+            string body = new Hashtable { { "username", username }, { "password", password } }.ToJSONString();
 
-            TalsavikCredentials.Request(url, TalsavikCredentials.SaveToken(TOKEN_KEY, onSuccess), onError);
+            TalsavikCredentials.Request(url, TalsavikCredentials.SaveToken(TOKEN_KEY, onSuccess), onError, body);
             return true;
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 
@@ -99,16 +100,20 @@ namespace TaldaRio
             return Either<Error, TalsavikCredentials>.Right(new TalsavikCredentials(token));
         }
 
-        /// <summary>Asks the game host at the url for credentials</summary>
-        public static void Request(string url, Action<TalsavikCredentials> onSuccess, Action<Error> onError)
+        /// <summary>Asks the game host at the url for credentials; with a body (JSON), in a POST</summary>
+        public static void Request(string url, Action<TalsavikCredentials> onSuccess, Action<Error> onError, string body = null)
         {
-            HTTPClient.GetInstance().Get(url, response =>
+            Action<HTTPClient.ResponseData> answer = response =>
             {
                 if (response.HasError)
                     onError(Error.HTTPError(response.Error));
                 else
                     Parse(response.Data).Match(onError, onSuccess);
-            });
+            };
+            if (body == null)
+                HTTPClient.GetInstance().Get(url, answer);
+            else
+                HTTPClient.GetInstance().Post(url, answer, body, new Dictionary<string, string> { { "Content-Type", "application/json" } }, null, 30f);
         }
 
         /// <summary>onSuccess, once the token of the credentials is saved on the device under the key</summary>
