@@ -152,5 +152,13 @@ public class ConnectionTests : GameHostTests
 		Connection.Retry(TalsavikConnection.LoginType.TalsaVik);
 		Assert.True(Engine.RunUntil(() => Ready() && server.GetUser("bea") != null));
 		Assert.Null(server.GetUser("ana"));
+
+		// With the game host out of reach, the credentials request fails again after a token refresh: the caller hears it
+		ProjectSettings.GetInstance().GameSettings.DevGameHost = "http://127.0.0.1:1";
+		ProjectSettings.ResetCache();
+		error = null;
+		FacebookAuthentication.RequestCredentials(AccessToken.CurrentAccessToken, c => { }, e => error = e);
+		Assert.True(Engine.RunUntil(() => error.HasValue));
+		Assert.Equal(TalsavikCredentials.ErrorCode.HTTPError, error.Value.ErrorCode);
 	}
 }

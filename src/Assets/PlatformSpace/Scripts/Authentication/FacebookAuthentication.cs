@@ -141,9 +141,10 @@ namespace TaldaRio
             RequestCredentials(token, talsavikToken, onSuccess, onError);
         }
 
+        // An HTTP error refreshes the token and asks once more; a second one goes to onError
         static void RequestCredentials(AccessToken token, string talsavikToken,
                                        System.Action<TalsavikCredentials> onSuccess,
-                                       System.Action<TalsavikCredentials.Error> onError)
+                                       System.Action<TalsavikCredentials.Error> onError, bool refreshed = false)
         {
             string host = GameController.PersistentInstance.GameHost;
             var expDate = token.ExpirationTime;
@@ -165,10 +166,14 @@ namespace TaldaRio
 
             HTTPClient.GetInstance().Get(url, response =>
             {
-                if(response.HasError)
+                if(response.HasError && !refreshed)
                 {
-                    TryRefreshToken(newToken => RequestCredentials(newToken, talsavikToken, onSuccess, onError),
+                    TryRefreshToken(newToken => RequestCredentials(newToken, talsavikToken, onSuccess, onError, true),
                                     credentialsError => onError(credentialsError));
+                }
+                else if(response.HasError)
+                {
+                    onError(TalsavikCredentials.Error.HTTPError(response.Error));
                 }
                 else
                 {
