@@ -144,6 +144,10 @@ public class ConnectionTests : GameHostTests
 		Assert.True(Engine.RunUntil(() => Connection.CurrentLoginType == TalsavikConnection.LoginType.Facebook && Ready()));
 		Assert.Equal("ana", server.Data.FacebookTokens["fb-ana"]);
 		Assert.NotNull(server.GetUser("ana"));
+		// Init of the SDK already initialized completes at once
+		bool initialized = false;
+		GameController.Instance.FBController.Init(() => initialized = true, "4242");
+		Assert.True(initialized);
 
 		// Switching to another login type while connected reconnects under that account.
 		server.Data.Accounts["bea"] = "pw";

@@ -104,6 +104,7 @@ namespace TaldaRio.FacebookSDK
             if (FacebookController.IsInitialized)
             {
                 FBWrapper.ActivateApp();
+                onComplete();
                 return;
             }
             FacebookController.GameName = ProjectSettings.GetGameName();
