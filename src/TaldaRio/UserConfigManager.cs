@@ -25,6 +25,7 @@ public class UserConfigManager : SingletonDefault<UserConfigManager>
 			OnReceivedUserPrefs,
 			delegate(string e) {
 				Debug.LogWarning(":UserConfigManager: Get User Prefs didn't success - error: " + e);
+				UserConfig = new UserConfig("{}");
 			}
 		);
 	}

@@ -174,6 +174,14 @@ public class LoginPrefsSystemPopupTests : GameHostTests
 		UserConfigManager.Instance.InitUserConfig();
 		Assert.True(Engine.RunUntil(() => UserConfigManager.Instance.UserConfig.Tutorial.Step == 2));
 		Assert.Equal("{\"tutorial\":\"{\\\"step\\\":2}\"}", server.UserPrefs[token]);
+
+		// A request that fails (the game host out of reach) leaves the default prefs, which the mini game and tutorial wait for
+		typeof(UserConfigManager).GetProperty("UserConfig").SetValue(UserConfigManager.Instance, null);
+		ProjectSettings.GetInstance().GameSettings.DevGameHost = "http://127.0.0.1:1";
+		ProjectSettings.ResetCache();
+		UserConfigManager.Instance.InitUserConfig();
+		Assert.True(Engine.RunUntil(() => UserConfigManager.Instance.UserConfig != null));
+		Assert.Equal(0, UserConfigManager.Instance.UserConfig.Tutorial.Step);
 	}
 
 	[Fact]
