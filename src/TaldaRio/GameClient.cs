@@ -171,8 +171,10 @@ namespace TaldaRio
             object listener = new object();
             RegisterServerListener(listener, "user.profile", command =>
             {
-                UnregisterServerListener(listener, "user.profile");
                 ISFSObject profile = (ISFSObject)command.SmartFoxEvent.Params["params"];
+                if (profile.GetLong("idUser") != idUser)
+                    return;
+                UnregisterServerListener(listener, "user.profile");
                 if (onProfile != null)
                     onProfile(profile);
                 else

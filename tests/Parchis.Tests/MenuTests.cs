@@ -171,6 +171,17 @@ public class MenuTests : GameHostTests
 			Touch(Tile(menu, "profile"));
 			Assert.True(Engine.RunUntil(() => lobby.FindPopup<PopupProfile>() != null));
 			Assert.Equal("Ana", lobby.FindPopup<PopupProfile>().GetChildLabel("LabelNickname").text);
+			// Two profiles asked at once: each answer goes to its own request
+			var eva = new SFSObject();
+			eva.PutLong("idUser", 7);
+			eva.PutUtfString("nick", "Eva");
+			server.Profiles[7] = eva;
+			ISFSObject first = null, second = null;
+			GameClient.Instance.RequestUserProfile(7, p => first = p);
+			GameClient.Instance.RequestUserProfile(GameClient.Instance.GetPlayerTalsavikId(), p => second = p);
+			Assert.True(Engine.RunUntil(() => first != null && second != null));
+			Assert.Equal("Eva", first.GetUtfString("nick"));
+			Assert.Equal("Ana", second.GetUtfString("nick"));
 			Touch(Tile(menu, "powerup_store"));
 			Assert.True(Engine.RunUntil(() => lobby.FindPopup<PopupPowerUps>() != null && lobby.FindPopup<PopupPowerUps>().GetChildLabel("LabelName") != null));
 			Assert.Equal("Double dice", lobby.FindPopup<PopupPowerUps>().GetChildLabel("LabelName").text);
