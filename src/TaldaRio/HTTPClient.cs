@@ -64,10 +64,11 @@ namespace TaldaRio
 
             string error = request.isNetworkError || request.isHttpError ? request.error : null;
             string data = request.downloadHandler != null ? request.downloadHandler.text : null;
-            request.Dispose();
 
             if (callback != null)
                 callback(new ResponseData(error, data));
+            // Once the callback has read the raw reply (bytes, texture) from Get's WWW
+            request.Dispose();
         }
     }
 }

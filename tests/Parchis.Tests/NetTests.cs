@@ -61,6 +61,13 @@ public class NetTests : GameHostTests
 		Assert.All(requests, r => Assert.False(r.Headers.ContainsKey("talsavikToken")));
 		Assert.Equal("PUT", requests[2].Headers["X-HTTP-Method-Override"]);
 		Assert.Equal("DELETE", requests[3].Headers["X-HTTP-Method-Override"]);
+
+		// Get's WWW holds the raw reply for the callback
+		WWW www = null;
+		string text = null;
+		www = HTTPClient.Instance.Get(server.HttpUrl + "/api/items/9", r => text = www.text);
+		Assert.True(Engine.RunUntil(() => text != null));
+		Assert.Equal("GET 9 ", text);
 	}
 
 	[Fact]

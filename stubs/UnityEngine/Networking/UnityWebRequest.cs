@@ -27,7 +27,8 @@ namespace UnityEngine.Networking
 		internal byte[] m_Data = new byte[0];
 		public string text { get { return System.Text.Encoding.UTF8.GetString(m_Data); } }
 		public bool isDone { get; internal set; }
-		public void Dispose() { }
+		// As in the engine, a disposed handler's reply is gone
+		public void Dispose() { m_Data = null; }
 	}
 
 	public sealed class DownloadHandlerBuffer : DownloadHandler { }
@@ -107,6 +108,10 @@ namespace UnityEngine.Networking
 			operation.Complete();
 		}
 
-		public void Dispose() { }
+		// As in the engine, disposing a request disposes its download handler
+		public void Dispose()
+		{
+			if (downloadHandler != null) downloadHandler.Dispose();
+		}
 	}
 }
