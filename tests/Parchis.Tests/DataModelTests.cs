@@ -44,6 +44,26 @@ public class DataModelTests
 	}
 
 	[Fact]
+	public void UserVariablesListTheStoreBenefitsAsItemsWithTheirDescriptionAndValue()
+	{
+		var benefit = new SFSObject();
+		benefit.PutInt("d", (int)Benefit.BenefitDesc.ParchisPawnColor);
+		benefit.PutUtfString("v", "FF0000");
+		var benefits = new SFSArray();
+		benefits.AddSFSObject(benefit);
+		var update = new SFSObject();
+		update.PutSFSArray("benefits", benefits);
+		var vars = new UserVariables(new Hashtable());
+		vars.UpdateUser(update);
+
+		Benefit listed = Assert.Single(vars.Benefits);
+		Assert.True(listed.IsItem());
+		Assert.False(listed.IsCoins());
+		Assert.Equal(Benefit.BenefitDesc.ParchisPawnColor, listed.Description);
+		Assert.Equal("FF0000", listed.GetValue());
+	}
+
+	[Fact]
 	public void RangeInfoReadsSfsDataWithDefaultsAndTheSpecialMultiplierOfTheCurrentGame()
 	{
 		Engine.Reset();

@@ -35,6 +35,7 @@ namespace TaldaRio
 
 		public Benefit(ISFSObject obj)
 		{
+			Type = BenefitType.Item;
 			Description = (BenefitDesc)obj.GetInt("d");
 			Value = obj.GetUtfString("v");
 		}
