@@ -53,7 +53,8 @@ namespace TaldaRio
             {
                 if (response.HasError)
                 {
-                    onError(response.HasData ? response.Data : response.Error);
+                    if (onError != null)
+                        onError(response.HasData ? response.Data : response.Error);
                 }
                 else
                 {
@@ -104,7 +105,8 @@ namespace TaldaRio
             {
                 if (response.HasError)
                 {
-                    onError(response.HasData ? response.Data : response.Error);
+                    if (onError != null)
+                        onError(response.HasData ? response.Data : response.Error);
                 }
                 else
                 {

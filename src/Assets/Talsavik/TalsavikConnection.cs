@@ -512,6 +512,7 @@ namespace TaldaRio {
 				});
 			}, maintenance => {
 				ConnectionUI.NotifyConfigurationFailed(maintenance);
+				callback(false);
 			}, target.Host, target.Port);
 		}
 

@@ -708,8 +708,8 @@ namespace TaldaRio.FacebookSDK
                     };
                     Dictionary<string, string> dictionary = new Dictionary<string, string>();
                     dictionary.Add("link", url);
-                    dictionary.Add("caption", description);
-                    dictionary.Add("description", title);
+                    dictionary.Add("caption", title);
+                    dictionary.Add("description", description);
                     dictionary.Add("picture", text);
                     facebookController.API_Me(query, method, onResult, dictionary);
                 }, null, true, false, null);
