@@ -41,6 +41,9 @@ public class ConnectionTests : GameHostTests
 	[Fact]
 	public void StartConnectsTheSavedAccountToTheLobbyBehindALoadingPopup()
 	{
+		// The saved password goes in the login's body: no login URL (which the host's logs keep) reaches the host
+		int urlLogins = 0;
+		server.Route("GET", "/api/platform/login/{game}/{env}", r => { urlLogins++; return new HttpResponse(404, ""); });
 		LoadEntryScene();
 		Assert.NotNull(Open<PopupLoading>());
 
@@ -50,6 +53,7 @@ public class ConnectionTests : GameHostTests
 		Assert.Equal(7, GameController.GetGlobalInt("game.cache.version", 0));
 		Assert.Equal(Server.LOBBY_ROOM, server.GetUser("ana").Room.Name);
 		Assert.Equal(server.Data.Tokens.Keys, new[] { GameClient.Instance.TalsavikToken });
+		Assert.Equal(0, urlLogins);
 	}
 
 	[Fact]
@@ -140,6 +144,10 @@ public class ConnectionTests : GameHostTests
 		Assert.True(Engine.RunUntil(() => Connection.CurrentLoginType == TalsavikConnection.LoginType.Facebook && Ready()));
 		Assert.Equal("ana", server.Data.FacebookTokens["fb-ana"]);
 		Assert.NotNull(server.GetUser("ana"));
+		// Init of the SDK already initialized completes at once
+		bool initialized = false;
+		GameController.Instance.FBController.Init(() => initialized = true, "4242");
+		Assert.True(initialized);
 
 		// Switching to another login type while connected reconnects under that account.
 		server.Data.Accounts["bea"] = "pw";
@@ -148,5 +156,13 @@ public class ConnectionTests : GameHostTests
 		Connection.Retry(TalsavikConnection.LoginType.TalsaVik);
 		Assert.True(Engine.RunUntil(() => Ready() && server.GetUser("bea") != null));
 		Assert.Null(server.GetUser("ana"));
+
+		// With the game host out of reach, the credentials request fails again after a token refresh: the caller hears it
+		ProjectSettings.GetInstance().GameSettings.DevGameHost = "http://127.0.0.1:1";
+		ProjectSettings.ResetCache();
+		error = null;
+		FacebookAuthentication.RequestCredentials(AccessToken.CurrentAccessToken, c => { }, e => error = e);
+		Assert.True(Engine.RunUntil(() => error.HasValue));
+		Assert.Equal(TalsavikCredentials.ErrorCode.HTTPError, error.Value.ErrorCode);
 	}
 }
