@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using CacheType = TaldaRio.DownloadController.CacheType;
 
-// Issue 8: remote images through the DownloadController and its cache, avatars, and toasts; the account "ana" is
+// Remote images through the DownloadController and its cache, avatars, and toasts; the account "ana" is
 // connected to the game server stand-in, which is also the CDN.
 public class DownloadToastTests : GameHostTests
 {

@@ -11,7 +11,7 @@ using TalsaVikPlugin;
 using UnityEngine;
 using Xunit;
 
-// Issue 15: the options menu of the lobby and its tiles from the server's metro_properties, the popups they open,
+// The options menu of the lobby and its tiles from the server's metro_properties, the popups they open,
 // and the corner menu of the game view; "ana" is a returning player past the lobby tutorial.
 public class MenuTests : GameHostTests
 {

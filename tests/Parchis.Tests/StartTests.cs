@@ -7,7 +7,7 @@ using Xunit;
 
 public class StartTests
 {
-	// A singleton of the first commit's kind that asks for both updates
+	// A singleton that asks for both updates
 	private class Ticker : Singleton<Ticker, SingletonFeaturesAllUpdates>
 	{
 		public int Updates, LateUpdates;

@@ -6,7 +6,7 @@ using TaldaRio;
 using UnityEngine;
 using Xunit;
 
-// Issue 12: the waiting room of a game room (ana, TalsaVik id 101, is player 1 of the room "game1"), the end-of-round
+// The waiting room of a game room (ana, TalsaVik id 101, is player 1 of the room "game1"), the end-of-round
 // popups and the in-game ranking panel, called on the game scene's player boxes as a game in rounds would.
 public class WaitingRoomRoundsRankingTests : GameHostTests
 {
