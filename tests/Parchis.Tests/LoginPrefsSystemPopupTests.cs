@@ -165,7 +165,7 @@ public class LoginPrefsSystemPopupTests : GameHostTests
 		StartAsAna();
 		string token = GameClient.Instance.TalsavikToken;
 		Assert.True(Engine.RunUntil(() => server.UserPrefs.ContainsKey(token)));
-		Hashtable posted = (Hashtable)server.UserPrefs[token].FromJSONString();
+		Hashtable posted = server.UserPrefs[token].FromJSONString();
 		Assert.Equal(UserConfigManager.Instance.UserConfig.GetRawHash().ToJSONString(), server.UserPrefs[token]);
 		Assert.True(posted.ContainsKey("tutorial") && posted.ContainsKey("audio"));
 

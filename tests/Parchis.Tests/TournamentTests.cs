@@ -231,7 +231,7 @@ public class TournamentTests : GameHostTests
 	{
 		server.CdnFiles["avatars/42/1x/image.png"] = DownloadToastTests.Png(8, 8);
 		LogIn();
-		var card = ((GameObject)Object.Instantiate(Resources.Load<GameObject>("Widgets/GameDuelPlayerWidget"))).GetComponent<GameDuelPlayerWidget>();
+		var card = Object.Instantiate(Resources.Load<GameObject>("Widgets/GameDuelPlayerWidget")).GetComponent<GameDuelPlayerWidget>();
 		card.Init(42, "Ana", 7);
 		Assert.Equal("Ana", Text(card, "LabelNickname"));
 		Assert.Equal("7", Text(card, "LabelLevel"));

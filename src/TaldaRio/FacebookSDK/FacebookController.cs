@@ -143,7 +143,7 @@ namespace TaldaRio.FacebookSDK
             IDictionary<string, string> dictionary = new Dictionary<string, string>();
             if (string.IsNullOrEmpty(FacebookController.AccessToken))
             {
-                PSLog.E((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "RequestFacebookAppInfo failed because access token is empty", new object[0]));
+                PSLog.E(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "RequestFacebookAppInfo failed because access token is empty", new object[0]));
                 Callback(false);
                 return;
             }
@@ -151,7 +151,7 @@ namespace TaldaRio.FacebookSDK
             {
                 if (!string.IsNullOrEmpty(result.Error))
                 {
-                    PSLog.E((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "RequestFacebookAppInfo failed with HTTP Error {0}", new object[]
+                    PSLog.E(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "RequestFacebookAppInfo failed with HTTP Error {0}", new object[]
                     {
                     result.Error
                     }));
@@ -161,7 +161,7 @@ namespace TaldaRio.FacebookSDK
                 object obj;
                 if (!result.ResultDictionary.TryGetValue("namespace", out obj) || !(obj is string))
                 {
-                    PSLog.E((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "RequestFacebookAppInfo missing namespace, RawResult:{0}", new object[]
+                    PSLog.E(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "RequestFacebookAppInfo missing namespace, RawResult:{0}", new object[]
                     {
                     result.RawResult
                     }));
@@ -182,7 +182,7 @@ namespace TaldaRio.FacebookSDK
         {
             FBWrapper.GetAppLink(delegate (IAppLinkResult fbResult)
             {
-                PSLog.L((Enum)CommonLogCategories.FacebookDeepLink, true)(PSLog.Format((Enum)CommonLogCategories.FacebookDeepLink, "Deep link received. TargetUrl:{0} RawResult:{1}", new object[]
+                PSLog.L(CommonLogCategories.FacebookDeepLink, true)(PSLog.Format(CommonLogCategories.FacebookDeepLink, "Deep link received. TargetUrl:{0} RawResult:{1}", new object[]
                 {
                 fbResult.TargetUrl,
                 fbResult.RawResult
@@ -204,13 +204,13 @@ namespace TaldaRio.FacebookSDK
                         FacebookController.DeepLink = text.NullChain((string url) => UriUtils.TryParseUri(url));
                         FacebookController.DeepLinkArgs = FacebookController.DeepLink.NullChain((Uri link) => UriUtils.TryParseQueryArgs(link, true));
                     }
-                    PSLog.L((Enum)CommonLogCategories.FacebookDeepLink, true)(PSLog.Format((Enum)CommonLogCategories.FacebookDeepLink, "Parsed deep link: {0}", new object[]
+                    PSLog.L(CommonLogCategories.FacebookDeepLink, true)(PSLog.Format(CommonLogCategories.FacebookDeepLink, "Parsed deep link: {0}", new object[]
                     {
                     FacebookController.DeepLink
                     }));
                     if (deepLink != FacebookController.DeepLink)
                     {
-                        PSLog.L((Enum)CommonLogCategories.FacebookDeepLink, true)(PSLog.Format((Enum)CommonLogCategories.FacebookDeepLink, "Deep link changed, emitting OnDeepLinkChanged", new object[0]));
+                        PSLog.L(CommonLogCategories.FacebookDeepLink, true)(PSLog.Format(CommonLogCategories.FacebookDeepLink, "Deep link changed, emitting OnDeepLinkChanged", new object[0]));
                         if (FacebookController.OnDeepLinkChanged != null)
                         {
                             FacebookController.OnDeepLinkChanged(deepLink, FacebookController.DeepLink);
@@ -219,7 +219,7 @@ namespace TaldaRio.FacebookSDK
                 }
                 catch (Exception ex)
                 {
-                    PSLog.E((Enum)CommonLogCategories.FacebookDeepLink, true)(PSLog.Format((Enum)CommonLogCategories.FacebookDeepLink, "Deep fbResult:{0} Exception:{1}", new object[]
+                    PSLog.E(CommonLogCategories.FacebookDeepLink, true)(PSLog.Format(CommonLogCategories.FacebookDeepLink, "Deep fbResult:{0} Exception:{1}", new object[]
                     {
                     fbResult.Error,
                     ex.ToString()
@@ -251,7 +251,7 @@ namespace TaldaRio.FacebookSDK
                     }
                     else
                     {
-                        PSLog.E((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "Couldn't get app info, aborting login", new object[0]));
+                        PSLog.E(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Couldn't get app info, aborting login", new object[0]));
                     }
                     if (callback != null)
                     {
@@ -282,7 +282,7 @@ namespace TaldaRio.FacebookSDK
 
         private void OnInitComplete()
         {
-            PSLog.L((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "Facebook init complete.", new object[0]));
+            PSLog.L(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Facebook init complete.", new object[0]));
             if (FacebookController.IsLoggedIn)
             {
                 this.OnLoggedIn();
@@ -302,7 +302,7 @@ namespace TaldaRio.FacebookSDK
 
         private void OnLoggedIn()
         {
-            PSLog.L((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "Logged in. ID:{0}", new object[]
+            PSLog.L(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Logged in. ID:{0}", new object[]
             {
             FacebookController.UserId
             }));
@@ -318,7 +318,7 @@ namespace TaldaRio.FacebookSDK
             {
                 if (!string.IsNullOrEmpty(result.Error))
                 {
-                    PSLog.E((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "API request ({0}) '{1}' failed with error '{2}'", new object[]
+                    PSLog.E(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "API request ({0}) '{1}' failed with error '{2}'", new object[]
                     {
                     method,
                     query,
@@ -580,7 +580,7 @@ namespace TaldaRio.FacebookSDK
                         HttpMethod method = HttpMethod.POST;
                         FacebookDelegate<IGraphResult> callback = delegate (IGraphResult r)
                         {
-                            PSLog.D((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "Result[SCR] - RawResult:{0} Error:{1}", new object[]
+                            PSLog.D(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Result[SCR] - RawResult:{0} Error:{1}", new object[]
                             {
                             r.RawResult,
                             r.Error
@@ -608,7 +608,7 @@ namespace TaldaRio.FacebookSDK
                         HttpMethod method = HttpMethod.POST;
                         FacebookDelegate<IGraphResult> callback = delegate (IGraphResult r)
                         {
-                            PSLog.D((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "Result[ACH] - RawResult:{0} Error:{1}", new object[]
+                            PSLog.D(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Result[ACH] - RawResult:{0} Error:{1}", new object[]
                             {
                             r.RawResult,
                             r.Error
@@ -633,7 +633,7 @@ namespace TaldaRio.FacebookSDK
                     {
                         fbController.API_Me(action, HttpMethod.POST, delegate (IGraphResult r)
                         {
-                            PSLog.D((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "Result[OG] - RawResult:{0} Error:{1}", new object[]
+                            PSLog.D(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Result[OG] - RawResult:{0} Error:{1}", new object[]
                             {
                             r.RawResult,
                             r.Error
@@ -663,7 +663,7 @@ namespace TaldaRio.FacebookSDK
                 }
                 else if (!r.RawResult.Contains("\"cancelled\":true") && string.IsNullOrEmpty(r.Error))
                 {
-                    PersistentSingleton<GameClient, ShowInHierarchyNoSpawn>.Instance.RequestLobbyAction("social.share", new int?(1), new int?(-1));
+                    PersistentSingleton<GameClient, ShowInHierarchyNoSpawn>.Instance.RequestLobbyAction("social.share", 1, -1);
                 }
             });
         }
@@ -685,7 +685,7 @@ namespace TaldaRio.FacebookSDK
                     {
                         if (string.IsNullOrEmpty(result.Error))
                         {
-                            PSLog.D((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "Successfully posted feed. Result: {0}", new object[]
+                            PSLog.D(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Successfully posted feed. Result: {0}", new object[]
                             {
                             result.RawResult
                             }));
@@ -696,7 +696,7 @@ namespace TaldaRio.FacebookSDK
                         }
                         else
                         {
-                            PSLog.E((Enum)CommonLogCategories.Facebook, true)(PSLog.Format((Enum)CommonLogCategories.Facebook, "Error posting feed. Error: {0}", new object[]
+                            PSLog.E(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Error posting feed. Error: {0}", new object[]
                             {
                             result.Error
                             }));

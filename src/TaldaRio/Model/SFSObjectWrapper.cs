@@ -149,7 +149,7 @@ public abstract class SFSObjectWrapper<T> : DataProvider where T : class
 		for (var i = 0; i < array.Size(); i++)
 		{
 			var sfsObj = array.GetObject(i, null);
-			yield return sfsObj != null ? (T)System.Activator.CreateInstance(typeof(T), sfsObj) : (T)null;
+			yield return sfsObj != null ? (T)System.Activator.CreateInstance(typeof(T), sfsObj) : null;
 		}
 	}
 

@@ -37,7 +37,7 @@ namespace TaldaRio
 			for (int i = 0; i < days.Size(); i++)
 			{
 				ISFSObject day = days.GetSFSObject(i);
-				GameObject widget = (GameObject)Instantiate(DayWidget, GetChildTransform("Calendar"));
+				GameObject widget = Instantiate(DayWidget, GetChildTransform("Calendar"));
 				widget.name = "Day" + (i + 1);
 				widget.GetComponent<DailyBonusDayWidget>().updateInfo(i + 1 - today, day.GetInt("v"), day.GetUtfString("t"), i + 1);
 			}

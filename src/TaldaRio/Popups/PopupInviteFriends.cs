@@ -63,7 +63,7 @@ namespace TaldaRio
 			Transform content = GetChildTransform("Content");
 			foreach (FacebookFriend friend in friends)
 			{
-				GameObject row = (GameObject)Instantiate(InviteFriendsFriendWidget, content);
+				GameObject row = Instantiate(InviteFriendsFriendWidget, content);
 				row.transform.localPosition = new Vector3(0f, -rows.Count * ROW_HEIGHT, 0f);
 				InviteFriendsFriendWidget widget = row.GetComponent<InviteFriendsFriendWidget>();
 				widget.Init(friend, 0, rows.Count);

@@ -22,7 +22,7 @@ namespace TaldaRio
 			for (int i = 0; i < games.Count; i++)
 			{
 				Hashtable game = (Hashtable)games[i];
-				GameObject tile = (GameObject)Instantiate(MoreGamesWidget, content);
+				GameObject tile = Instantiate(MoreGamesWidget, content);
 				tile.transform.localPosition = new Vector3(i * TILE_WIDTH, 0f, 0f);
 				tile.GetComponent<MoreGamesWidget>().Init(game.GetString("name", string.Empty), game.GetString("storeId", string.Empty), background);
 			}

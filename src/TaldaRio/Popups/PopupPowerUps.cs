@@ -28,7 +28,7 @@ namespace TaldaRio
 			for (int i = 0; i < items.Size(); i++)
 			{
 				ISFSObject item = items.GetSFSObject(i);
-				Node row = ((GameObject)Instantiate(PowerUpItem, content)).GetComponent<Node>();
+				Node row = Instantiate(PowerUpItem, content).GetComponent<Node>();
 				row.transform.localPosition = new Vector3(0f, -i * ROW_HEIGHT, 0f);
 				row.GetChildLabel("LabelName").text = item.GetUtfString("name");
 				row.GetChildLabel("LabelPrice").text = item.GetLong("price").ToString();

@@ -19,7 +19,7 @@ namespace TaldaRio
 			Transform bands = GetChildTransform("Bands");
 			for (int i = 0; i < packs.Size(); i++)
 			{
-				GameObject band = (GameObject)Instantiate(BandPrefab, bands);
+				GameObject band = Instantiate(BandPrefab, bands);
 				band.GetComponent<StoreBandWidget>().Init(answer.GetString("pm", null), answer.GetArray("paymentMethods", new SFSArray()), packs.GetSFSObject(i), i + 1);
 			}
 		}

@@ -260,7 +260,7 @@ namespace TaldaRio
 		// A copy of the prefab under the parent (this node when none is given)
 		public GameObject InstantiateObject(GameObject prefab, Transform parent = null)
 		{
-			return (GameObject)Instantiate(prefab, parent == null ? transform : parent);
+			return Instantiate(prefab, parent == null ? transform : parent);
 		}
 
 		public Avatar GetChildAvatar(string name)

@@ -73,7 +73,7 @@ namespace TaldaRio
 
 		internal static T Open<T>(Action<T> init, Transform parent, string tag, string folder = "Popups") where T : Popup
 		{
-			GameObject view = (GameObject)Instantiate(Resources.Load<GameObject>(folder + "/" + typeof(T).Name));
+			GameObject view = Instantiate(Resources.Load<GameObject>(folder + "/" + typeof(T).Name));
 			view.name = typeof(T).Name;
 			if (parent == null && CurrentScene != null)
 			{

@@ -24,7 +24,7 @@ namespace TaldaRio
 			int i = 0;
 			foreach (Friend friend in FriendListManager.Instance.MatchList)
 			{
-				Node row = ((GameObject)Instantiate(FriendRow, content)).GetComponent<Node>();
+				Node row = Instantiate(FriendRow, content).GetComponent<Node>();
 				row.transform.localPosition = new Vector3(0f, -i++ * ROW_HEIGHT, 0f);
 				row.GetChildLabel("LabelName").text = friend.GetDisplayName();
 				row.GetChildLabel("LabelState").text = Locales.Instance.Get(friend.Online ? "WidgetFriendList.Online" : "WidgetFriendList.Offline");

@@ -40,7 +40,7 @@ namespace TaldaRio
                 if (widgetFriendList == null)
                 {
                     GameObject view = Resources.Load<GameObject>("Widgets/WidgetFriendList");
-                    widgetFriendList = ((GameObject)Object.Instantiate(view, Node.CurrentScene.transform)).GetComponent<WidgetFriendList>();
+                    widgetFriendList = Object.Instantiate(view, Node.CurrentScene.transform).GetComponent<WidgetFriendList>();
                 }
                 return widgetFriendList;
             }

@@ -20,7 +20,7 @@ public class ToastManager : PersistentSingleton<ToastManager>
 
 	public WidgetToast Show<T>(T data) where T : WidgetToastData
 	{
-		GameObject view = (GameObject)Instantiate(Resources.Load<GameObject>(ToastView));
+		GameObject view = Instantiate(Resources.Load<GameObject>(ToastView));
 		view.transform.parent = Node.CurrentScene.transform;
 		WidgetToast toast = view.GetComponent<WidgetToast>();
 		toast.InitData(this, data);

@@ -96,7 +96,7 @@ public class WidgetToast : Widget
 			return false;
 		}
 		GameScene gameScene = Node.CurrentScene as GameScene;
-		if ((bool)gameScene && (gameScene.ManualAbsentActive || gameScene.IsWaitingForUsers))
+		if (gameScene && (gameScene.ManualAbsentActive || gameScene.IsWaitingForUsers))
 		{
 			return false;
 		}

@@ -181,8 +181,8 @@ public class MenuOptionWidget : Button
 		{
 			if( Scene.CurrentScene.NotifyIconTemplate != null )
 			{
-				GameObject notificationIcon = ((GameObject)GameObject.Instantiate(
-					Scene.CurrentScene.NotifyIconTemplate));
+				GameObject notificationIcon = GameObject.Instantiate(
+					Scene.CurrentScene.NotifyIconTemplate);
 				notificationIcon.name = name + "_IconPosition";
 				notificationIcon.transform.parent = transform;
 				if(CurrentSprite != null)

@@ -111,7 +111,7 @@ public class MiniGameRanking : Node
             return;
         }
 
-        var rankBand = (GameObject)Instantiate(RankingBandWidget);
+        var rankBand = Instantiate(RankingBandWidget);
 
         rankBand.transform.parent = vPosition;
         this.UpdateSortingOrder();
@@ -128,7 +128,7 @@ public class MiniGameRanking : Node
     private void AddPairBand(Pair<RankingPlayer, RankingPlayer> bandPlayers)
     {
         var vPosition = GetChildTransform("RVirtualBandPair" + this.rankingPairBands.Count);
-        var rankBand = (GameObject)Instantiate(RankingPairBandWidget);
+        var rankBand = Instantiate(RankingPairBandWidget);
 
         rankBand.transform.parent = vPosition;
         this.UpdateSortingOrder();
@@ -275,7 +275,7 @@ public class MiniGameRanking : Node
 
     private void ToggleWidget()
     {
-        Vector3 moveTo = visible ? originalPosition : (GameObject.Find("MiniGameRankingPosition") as GameObject).transform.localPosition;
+        Vector3 moveTo = visible ? originalPosition : GameObject.Find("MiniGameRankingPosition").transform.localPosition;
 
         var action = new NodeActionMoveTo(0.3f, moveTo);
         action.Interpolator = new TaldaRio.Interpolator.Fade();
