@@ -85,7 +85,7 @@ public class ParchisGameScene : GameScene
 	{
 		switch(changedEvent.Name)
 		{
-		case "user.config.parchis.newmode":
+		case ParchisGameClient.PARCHIS_PLAYER_CONFIG_NEWMODE:
 			UpdatePlayerState();
 			break;
 		}
@@ -371,7 +371,7 @@ public class ParchisGameScene : GameScene
 			break;
 		}
 
-		oldTurn = (int)this.currentState.GetTurnPlayerIndex();
+		oldTurn = this.currentState.GetTurnPlayerIndex();
 
 		CheckForOutHomeAnimation();
 	}
@@ -409,12 +409,12 @@ public class ParchisGameScene : GameScene
 	{
 		base.StartGame();
 
-		bool newModeSet = gameClient.GetRoomFast();
+		bool fastSet = gameClient.GetRoomFast();
 		
 		bool pairsSet = gameClient.GetRoomPairs();
 		long totalBagCoins = gameClient.GetRoomBagCoins();
 
-		miniGameInfo.UpdateLabels(newModeSet, pairsSet, totalBagCoins);
+		miniGameInfo.UpdateLabels(fastSet, pairsSet, totalBagCoins);
 		
 		UpdateTableColors();
 	}
@@ -500,7 +500,7 @@ public class ParchisGameScene : GameScene
 		
 		if(boardPos.PositionType == ParchisBoardPosition.Type.GOAL)
 		{
-			direction = (int) boardPos.PositionColor == 0 || boardPos.PositionColor == PlayerColor.RED ? Vector2.right : Vector2.up;
+			direction = boardPos.PositionColor == PlayerColor.YELLOW || boardPos.PositionColor == PlayerColor.RED ? Vector2.right : Vector2.up;
 		}
 		else if(boardPos.PositionIndex >= 0 && boardPos.PositionIndex <= 7)
 		{
@@ -532,13 +532,13 @@ public class ParchisGameScene : GameScene
 			return (Vector2)gameCells.FindChild("cell_" + (boardPos.PositionIndex+1).ToString("00")).position + distSign * direction;
 
 		case ParchisBoardPosition.Type.HOME: 
-			return (Vector2)gameCells.FindChild("cell_home_" + boardPos.PositionColor.ToString().ToLower() + "/pawn_start_" + pawnIndex).position;
+			return gameCells.FindChild("cell_home_" + boardPos.PositionColor.ToString().ToLower() + "/pawn_start_" + pawnIndex).position;
 			
 		case ParchisBoardPosition.Type.GOAL: 
 			return (Vector2)gameCells.FindChild("goal_" + boardPos.PositionColor.ToString().ToLower() + "/" + "cell_goal_" + (boardPos.PositionIndex+1)).position + distSign * direction;
 			
 		case ParchisBoardPosition.Type.FINAL: 
-			return (Vector2)gameCells.FindChild("goal_" + boardPos.PositionColor.ToString().ToLower() + "/" + "cell_final_" + pawnIndex).position;
+			return gameCells.FindChild("goal_" + boardPos.PositionColor.ToString().ToLower() + "/" + "cell_final_" + pawnIndex).position;
 		}
 		
 		return Vector2.zero;
@@ -698,7 +698,7 @@ public class ParchisGameScene : GameScene
 
 			for(int pawnIdx = 0; pawnIdx < 4; pawnIdx++)
 			{
-				GameObject pawn = (GameObject) InstantiateObject(ParchisPawn, pawnsParent.transform);
+				GameObject pawn = InstantiateObject(ParchisPawn, pawnsParent.transform);
 				pawn.transform.position += 0.01f * pawnIdx * Vector3.forward;
 				
 				int localPawnPos = pawnIdx;
@@ -1162,9 +1162,9 @@ public class ParchisGameScene : GameScene
 
 	protected override void PerformTurn()
 	{
-		if(oldTurn != (int)currentState.GetTurnPlayerIndex())
+		if(oldTurn != currentState.GetTurnPlayerIndex())
 		{
-			if(IsLocalPlayerTurn((int)currentTurn))
+			if(IsLocalPlayerTurn(currentTurn))
 			{
 				PerformPlayerTurn();
 			}
@@ -1513,8 +1513,7 @@ public class ParchisGameScene : GameScene
 		posBounds.center = posSelTransform.position;
 		posBounds.extents = posSelTransform.rotation * posBounds.extents;
 
-		var extents = posBounds.extents;
-		posBounds.extents = new Vector3(Mathf.Abs(extents.x), Mathf.Abs(posBounds.extents.y), 500.0f);
+		posBounds.extents = new Vector3(Mathf.Abs(posBounds.extents.x), Mathf.Abs(posBounds.extents.y), 500.0f);
 
 		if(posBounds.Intersects(pawnBounds))
 		{
