@@ -140,7 +140,7 @@ namespace TaldaRio.FacebookSDK
                 {
                 };
             }
-            IDictionary<string, string> dictionary = new Dictionary<string, string>();
+            IDictionary<string, string> formData = new Dictionary<string, string>();
             if (string.IsNullOrEmpty(FacebookController.AccessToken))
             {
                 PSLog.E(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "RequestFacebookAppInfo failed because access token is empty", new object[0]));
@@ -170,7 +170,7 @@ namespace TaldaRio.FacebookSDK
                 }
                 FacebookController.Namespace = (obj as string);
                 Callback(true);
-            }, dictionary);
+            }, formData);
         }
 
         public static void ClearDeepLinkData()
@@ -199,9 +199,9 @@ namespace TaldaRio.FacebookSDK
                     {
                         string targetUrl = fbResult.TargetUrl;
                         Uri targetLink = targetUrl.NullChain((string url) => UriUtils.TryParseUri(url));
-                        Dictionary<string, string> dictionary = targetLink.NullChain((Uri link) => UriUtils.TryParseQueryArgs(link, true));
-                        string text = dictionary.NullChain((Dictionary<string, string> args) => args.GetOrDefault("target_url", null));
-                        FacebookController.DeepLink = text.NullChain((string url) => UriUtils.TryParseUri(url));
+                        Dictionary<string, string> targetLinkArgs = targetLink.NullChain((Uri link) => UriUtils.TryParseQueryArgs(link, true));
+                        string deepLinkUrl = targetLinkArgs.NullChain((Dictionary<string, string> args) => args.GetOrDefault("target_url", null));
+                        FacebookController.DeepLink = deepLinkUrl.NullChain((string url) => UriUtils.TryParseUri(url));
                         FacebookController.DeepLinkArgs = FacebookController.DeepLink.NullChain((Uri link) => UriUtils.TryParseQueryArgs(link, true));
                     }
                     PSLog.L(CommonLogCategories.FacebookDeepLink, true)(PSLog.Format(CommonLogCategories.FacebookDeepLink, "Parsed deep link: {0}", new object[]
@@ -288,8 +288,7 @@ namespace TaldaRio.FacebookSDK
                 this.OnLoggedIn();
                 return;
             }
-            ProjectSettings instance = BaseSettings<ProjectSettings>.GetInstance();
-            this.Login(instance.FacebookSettings.LoginPermissions, true, new FacebookDelegate<ILoginResult>(this.LoginCallback));
+            this.Login(BaseSettings<ProjectSettings>.GetInstance().FacebookSettings.LoginPermissions, true, new FacebookDelegate<ILoginResult>(this.LoginCallback));
         }
 
         private void LoginCallback(ILoginResult result)
@@ -344,19 +343,19 @@ namespace TaldaRio.FacebookSDK
 
         public List<string> SplitScope(string scope)
         {
-            List<string> list = new List<string>();
-            list.AddRange(scope.Split(new char[]
+            List<string> scopes = new List<string>();
+            scopes.AddRange(scope.Split(new char[]
             {
             ','
             }, StringSplitOptions.RemoveEmptyEntries));
-            return list;
+            return scopes;
         }
 
         public bool ShouldAskForPermission(string scope)
         {
-            List<string> list = this.SplitScope(scope);
+            List<string> scopes = this.SplitScope(scope);
             bool result = false;
-            foreach (string key in list)
+            foreach (string key in scopes)
             {
                 if (!PlayerPrefs.HasKey(string.Format("facebook.reminder.permissions.{0}", key)))
                 {
@@ -369,8 +368,8 @@ namespace TaldaRio.FacebookSDK
 
         public void RememberScopePermission(string scope)
         {
-            List<string> list = this.SplitScope(scope);
-            foreach (string str in list)
+            List<string> scopes = this.SplitScope(scope);
+            foreach (string str in scopes)
             {
                 PlayerPrefs.SetInt(string.Format("facebook.reminder.permissions.{0}", str), 1);
             }
@@ -378,26 +377,25 @@ namespace TaldaRio.FacebookSDK
 
         public string MergeScope(string scope)
         {
-            ProjectSettings instance = BaseSettings<ProjectSettings>.GetInstance();
-            List<string> list = this.SplitScope(instance.FacebookSettings.LoginPermissions);
-            List<string> list2 = this.SplitScope(scope);
-            foreach (string item in list2)
+            List<string> mergedScopes = this.SplitScope(BaseSettings<ProjectSettings>.GetInstance().FacebookSettings.LoginPermissions);
+            List<string> requestedScopes = this.SplitScope(scope);
+            foreach (string item in requestedScopes)
             {
-                if (!list.Contains(item))
+                if (!mergedScopes.Contains(item))
                 {
-                    list.Add(item);
+                    mergedScopes.Add(item);
                 }
             }
-            return string.Join(",", list.ToArray());
+            return string.Join(",", mergedScopes.ToArray());
         }
 
         public void CheckScope(string scope, bool read, Action<bool, List<string>> result)
         {
             bool isSuccess = true;
-            List<string> list = this.SplitScope(scope);
+            List<string> scopes = this.SplitScope(scope);
             if (FBWrapper.Permissions != null)
             {
-                foreach (string value in list)
+                foreach (string value in scopes)
                 {
                     if (!FBWrapper.Permissions.Contains(value))
                     {
@@ -410,7 +408,7 @@ namespace TaldaRio.FacebookSDK
             {
                 isSuccess = false;
             }
-            result.SafeInvoke(isSuccess, list);
+            result.SafeInvoke(isSuccess, scopes);
         }
 
         public void CheckAndRunPostPermission(Action action, string verifyMessage = null)
@@ -451,15 +449,15 @@ namespace TaldaRio.FacebookSDK
                     action();
                     return;
                 }
-                Action a = delegate ()
+                Action loginAndRecheck = delegate ()
                 {
                     this.Login(scope, read, delegate (ILoginResult fbResult)
                     {
                         if (string.IsNullOrEmpty(fbResult.Error))
                         {
-                            this.CheckScope(scope, read, delegate (bool result2, List<string> permissions2)
+                            this.CheckScope(scope, read, delegate (bool recheckResult, List<string> recheckPermissions)
                             {
-                                if (result2)
+                                if (recheckResult)
                                 {
                                     action();
                                     return;
@@ -487,24 +485,24 @@ namespace TaldaRio.FacebookSDK
                 };
                 if (verify)
                 {
-                    this.CheckAndRunRemember(scope, verifyMessage, a, onFail);
+                    this.CheckAndRunRemember(scope, verifyMessage, loginAndRecheck, onFail);
                     return;
                 }
-                a();
+                loginAndRecheck();
             });
         }
 
         public void ShowScopeError(string scope)
         {
-            List<string> source = this.SplitScope(scope);
-            List<string> list = new List<string>();
-            foreach (string key in source)
+            List<string> scopes = this.SplitScope(scope);
+            List<string> errorMessages = new List<string>();
+            foreach (string key in scopes)
             {
-                list.Add(Singleton<Locales, SingletonNoFeatures>.GetInstance().Get(string.Format("Facebook.PermissionError.{0}", key), new object[0]));
+                errorMessages.Add(Singleton<Locales, SingletonNoFeatures>.GetInstance().Get(string.Format("Facebook.PermissionError.{0}", key), new object[0]));
             }
             PersistentSingleton<GameController, ShowInHierarchyNoSpawn>.GetInstance().CurrentScene.ShowMessage(Singleton<Locales, SingletonNoFeatures>.GetInstance().Get("Facebook.PermissionError", new object[]
             {
-            string.Join(", ", list.ToArray())
+            string.Join(", ", errorMessages.ToArray())
             }), null, null, null, true, null, false);
         }
 
@@ -558,8 +556,8 @@ namespace TaldaRio.FacebookSDK
                     fbController.CheckAndRunPostPermission(delegate ()
                 {
                     string url = "https://apps.facebook.com/" + FacebookController.Namespace;
-                    string globalString = GameController.GetGlobalString("static_content_server_url", string.Empty, null, null);
-                    string link = globalString + "/images/logos/" + FacebookController.GameName + ".png";
+                    string staticContentUrl = GameController.GetGlobalString("static_content_server_url", string.Empty, null, null);
+                    string link = staticContentUrl + "/images/logos/" + FacebookController.GameName + ".png";
                     FBWrapper.ShareLink(UriUtils.TryParseUri(url), title, description, UriUtils.TryParseUri(link), fDelegate);
                 }, null);
                 }, null, true, false, null);
@@ -575,9 +573,6 @@ namespace TaldaRio.FacebookSDK
                 {
                     if (success)
                     {
-                        FacebookController facebookController = fbController;
-                        string query = "scores";
-                        HttpMethod method = HttpMethod.POST;
                         FacebookDelegate<IGraphResult> callback = delegate (IGraphResult r)
                         {
                             PSLog.D(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Result[SCR] - RawResult:{0} Error:{1}", new object[]
@@ -586,9 +581,9 @@ namespace TaldaRio.FacebookSDK
                             r.Error
                             }));
                         };
-                        Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                        dictionary.Add("score", score.ToString());
-                        facebookController.API_Me(query, method, callback, dictionary);
+                        Dictionary<string, string> formData = new Dictionary<string, string>();
+                        formData.Add("score", score.ToString());
+                        fbController.API_Me("scores", HttpMethod.POST, callback, formData);
                     }
                 });
             }
@@ -603,9 +598,6 @@ namespace TaldaRio.FacebookSDK
                 {
                     if (success)
                     {
-                        FacebookController facebookController = fbController;
-                        string query = "achievements";
-                        HttpMethod method = HttpMethod.POST;
                         FacebookDelegate<IGraphResult> callback = delegate (IGraphResult r)
                         {
                             PSLog.D(CommonLogCategories.Facebook, true)(PSLog.Format(CommonLogCategories.Facebook, "Result[ACH] - RawResult:{0} Error:{1}", new object[]
@@ -614,9 +606,9 @@ namespace TaldaRio.FacebookSDK
                             r.Error
                             }));
                         };
-                        Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                        dictionary.Add("achievement", achievement);
-                        facebookController.API_Me(query, method, callback, dictionary);
+                        Dictionary<string, string> formData = new Dictionary<string, string>();
+                        formData.Add("achievement", achievement);
+                        fbController.API_Me("achievements", HttpMethod.POST, callback, formData);
                     }
                 });
             }
@@ -646,14 +638,14 @@ namespace TaldaRio.FacebookSDK
 
         public static void ShareStandard(FacebookDelegate<IShareResult> fDelegate = null)
         {
-            string text = StringUtils.Capitalize((!FacebookController.GameName.Equals("chupate")) ? FacebookController.GameName : "luno");
+            string gameName = StringUtils.Capitalize((!FacebookController.GameName.Equals("chupate")) ? FacebookController.GameName : "luno");
             string title = Singleton<Locales, SingletonNoFeatures>.Instance.Get("FacebookFeed.placeholder1-title", new object[]
             {
-            text
+            gameName
             });
             string description = Singleton<Locales, SingletonNoFeatures>.Instance.Get("FacebookFeed.placeholder1-body", new object[]
             {
-            text
+            gameName
             });
             FacebookController.PostFeed(title, description, delegate (IShareResult r)
             {
@@ -676,11 +668,8 @@ namespace TaldaRio.FacebookSDK
                 fbController.CheckScopeAndRun("publish_actions", false, delegate ()
                 {
                     string url = "https://apps.facebook.com/" + FacebookController.Namespace;
-                    string globalString = GameController.GetGlobalString("static_content_server_url", string.Empty, null, null);
-                    string text = globalString + "/images/logos/" + FacebookController.GameName + ".png";
-                    FacebookController facebookController = fbController;
-                    string query = "feed";
-                    HttpMethod method = HttpMethod.POST;
+                    string staticContentUrl = GameController.GetGlobalString("static_content_server_url", string.Empty, null, null);
+                    string pictureUrl = staticContentUrl + "/images/logos/" + FacebookController.GameName + ".png";
                     FacebookDelegate<IGraphResult> onResult = delegate (IGraphResult result)
                     {
                         if (string.IsNullOrEmpty(result.Error))
@@ -706,12 +695,12 @@ namespace TaldaRio.FacebookSDK
                             }
                         }
                     };
-                    Dictionary<string, string> dictionary = new Dictionary<string, string>();
-                    dictionary.Add("link", url);
-                    dictionary.Add("caption", title);
-                    dictionary.Add("description", description);
-                    dictionary.Add("picture", text);
-                    facebookController.API_Me(query, method, onResult, dictionary);
+                    Dictionary<string, string> formData = new Dictionary<string, string>();
+                    formData.Add("link", url);
+                    formData.Add("caption", title);
+                    formData.Add("description", description);
+                    formData.Add("picture", pictureUrl);
+                    fbController.API_Me("feed", HttpMethod.POST, onResult, formData);
                 }, null, true, false, null);
             }
         }
