@@ -267,7 +267,7 @@ public class MenuTests : GameHostTests
 		Assert.False(menu.GetChildGameObject("ButtonTutorial").activeSelf);
 		Assert.False(menu.GetChildGameObject("ButtonGetSocial").activeSelf);
 		Assert.False(menu.NotifyIcon.gameObject.activeSelf);
-		Assert.Contains(menu.GetComponent<CornerMenu.CornerMenuMagicEnglish>(), Node.openWidgetContainers);
+		Assert.Contains(menu.GetComponent<CornerMenu.CornerMenuWidgetContainer>(), Node.openWidgetContainers);
 		Assert.Equal(new Vector3(Screen.width, Screen.height, 1), GameObject.Find("DIM").transform.localScale);
 
 		Touch(menu);

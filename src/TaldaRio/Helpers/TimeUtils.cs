@@ -36,7 +36,7 @@ namespace TaldaRio
         /// <summary>
         /// Seconds since the Unix epoch of the date.
         /// </summary>
-        public static long GetStraightOuttaComptom(DateTime date)
+        public static long UnixTimestampSecondsFromDateTime(DateTime date)
         {
             return new DateTimeOffset(date.ToUniversalTime()).ToUnixTimeSeconds();
         }

@@ -149,7 +149,7 @@ namespace TaldaRio
             string host = GameController.PersistentInstance.GameHost;
             var expDate = token.ExpirationTime;
             PSLog.L(CommonLogCategories.FacebookAuth).Invoke(PSLog.Format(CommonLogCategories.FacebookAuth, "Token expiration date: {0}", expDate));
-            long expTime = expDate.Year != 9999 ? TimeUtils.GetStraightOuttaComptom(expDate.AddYears(1)) : long.MaxValue;
+            long expTime = expDate.Year != 9999 ? TimeUtils.UnixTimestampSecondsFromDateTime(expDate.AddYears(1)) : long.MaxValue;
             string url = string.Format("{0}/facebook/game/token/{1}/{2}/?appId={3}",
                 host, token.TokenString, expTime, FacebookSDK.FacebookController.AppId);
 

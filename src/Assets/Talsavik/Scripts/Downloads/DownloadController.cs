@@ -466,22 +466,22 @@ namespace TaldaRio
 
         private bool FlushWorker()
         {
-            int i=0;
+            int purged=0;
             {
-                for (int i2=pendingToBeRemoved.Count()-1; i2 >= 0; i2--)
+                for (int i=pendingToBeRemoved.Count()-1; i >= 0; i--)
                 {
-                    if (PurgeRate > 0 && i > PurgeRate)
+                    if (PurgeRate > 0 && purged > PurgeRate)
                     {
                         break;
                     }
 
                     try
                     {
-                        if (File.Exists(pendingToBeRemoved[i2]))
+                        if (File.Exists(pendingToBeRemoved[i]))
                         {
-                            File.Delete(pendingToBeRemoved[i2]);
+                            File.Delete(pendingToBeRemoved[i]);
 
-                            i++;
+                            purged++;
                         }
                     }
                     catch (Exception e)
@@ -494,7 +494,7 @@ namespace TaldaRio
                     }
                     finally
                     {
-                        pendingToBeRemoved.RemoveAt(i2);
+                        pendingToBeRemoved.RemoveAt(i);
                     }
                 }
             }

@@ -5,7 +5,7 @@ using TaldaRio;
 
 public class CornerMenu : Button
 {
-	public class CornerMenuMagicEnglish : WidgetContainer
+	public class CornerMenuWidgetContainer : WidgetContainer
 	{
 		public override bool OnBackButtonPressed()
 		{
@@ -160,7 +160,7 @@ public class CornerMenu : Button
 			}
 		};
 
-		widgetContainer = this.GetOrAddComponent<CornerMenuMagicEnglish> ();
+		widgetContainer = this.GetOrAddComponent<CornerMenuWidgetContainer> ();
 		widgetContainer.enabled = false;
 
 		readyToProcessNotifications = true;
