@@ -13,11 +13,11 @@ public class VidCoinAndroid : MonoBehaviour {
         using (AndroidJavaClass cls_VidCoin = new AndroidJavaClass ("com.vidcoin.sdkandroid.extensions.VidCoin")) {
         AndroidJavaObject obj_VidCoin = cls_VidCoin.CallStatic<AndroidJavaObject>("getInstance");
 
-            using (AndroidJavaClass cls_11VCUnityBridge = new AndroidJavaClass ("com.vidcoin.unitybridge.VCUnityBridge")) {
-                cls_11VCUnityBridge.CallStatic ("InitializeInstance");
-                AndroidJavaObject obj_11VCUnityBridge = cls_11VCUnityBridge.GetStatic<AndroidJavaObject> ("INSTANCE");
+            using (AndroidJavaClass cls_VCUnityBridge = new AndroidJavaClass ("com.vidcoin.unitybridge.VCUnityBridge")) {
+                cls_VCUnityBridge.CallStatic ("InitializeInstance");
+                AndroidJavaObject obj_VCUnityBridge = cls_VCUnityBridge.GetStatic<AndroidJavaObject> ("INSTANCE");
                 obj_VidCoin.Call ("init", jo, GameId);
-                obj_VidCoin.Call("setVidCoinCallBack", obj_11VCUnityBridge);
+                obj_VidCoin.Call("setVidCoinCallBack", obj_VCUnityBridge);
             }
 
         }
@@ -27,11 +27,9 @@ public class VidCoinAndroid : MonoBehaviour {
 
   public static bool VideoIsAvailableForPlacement(string placementCode)
   {
-    bool available = false;
       using (AndroidJavaClass cls_VidCoin = new AndroidJavaClass ("com.vidcoin.sdkandroid.extensions.VidCoin")) {
         AndroidJavaObject obj_VidCoin = cls_VidCoin.CallStatic<AndroidJavaObject>("getInstance");
-        available = obj_VidCoin.Call<bool>("videoIsAvailableForPlacement", placementCode);
-        return available;
+        return obj_VidCoin.Call<bool>("videoIsAvailableForPlacement", placementCode);
       }
   }
 
@@ -64,7 +62,7 @@ public class VidCoinAndroid : MonoBehaviour {
   {
     using (AndroidJavaClass jc = new AndroidJavaClass ("com.unity3d.player.UnityPlayer"))
     {
-        using (AndroidJavaClass cls_11VCUnityBridge = new AndroidJavaClass ("com.vidcoin.unitybridge.VCUnityBridge")) {
+        using (AndroidJavaClass cls_VCUnityBridge = new AndroidJavaClass ("com.vidcoin.unitybridge.VCUnityBridge")) {
 
           string userGameId = string.Empty;
           string gender = string.Empty;
@@ -77,7 +75,7 @@ public class VidCoinAndroid : MonoBehaviour {
             
           if(userDictionary.ContainsKey("gender"))
             gender = userDictionary["gender"];
-          cls_11VCUnityBridge.CallStatic("UpdateUserInfos", userGameId, birthYear, gender);
+          cls_VCUnityBridge.CallStatic("UpdateUserInfos", userGameId, birthYear, gender);
         }
     }
   }

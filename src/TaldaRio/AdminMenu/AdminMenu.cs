@@ -161,14 +161,12 @@ namespace TaldaRio
 
 		public static bool CanOpen()
 		{
-			bool open = (instance == null);
-			return open;
+			return instance == null;
 		}
 
 		public static bool CanShowMenuButton()
 		{
-            bool showBtn = PersistentSingleton<GameClient>.GetInstance().IsPlayerAdmin();
-			return showBtn;
+            return PersistentSingleton<GameClient>.GetInstance().IsPlayerAdmin();
 		}
 
 		public static bool IsOpen()
@@ -265,7 +263,7 @@ namespace TaldaRio
         {
             if (cachedPropRoot == null)
             {
-                cachedPropRoot = string.Format("game.admin.{0}.", typeof(T));
+                cachedPropRoot = string.Format(AdminMenu.ADMIN_PROP_FORMAT, typeof(T));
             }
 
             return cachedPropRoot + key;

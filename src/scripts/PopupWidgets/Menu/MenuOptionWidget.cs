@@ -232,16 +232,14 @@ public class MenuOptionWidget : Button
 
 	int GetFriendsNotifications()
 	{
-		int count = GameClient.Instance.FeaturesFriends() ? 
+		return GameClient.Instance.FeaturesFriends() ? 
 				  FriendListManager.Instance.ReceivedRequestList.Count() 
 				+ FriendListManager.Instance.SentRequestList.Count() : 0;
-		return count; 
 	}
 
 	int GetInboxNotifications()
 	{
-		int count = PSPluginController.Instance.InboxController.UnreadCount;
-		return count; 
+		return PSPluginController.Instance.InboxController.UnreadCount;
 	}
 	
     void ConfigurePressed(Hashtable optionData)

@@ -74,9 +74,7 @@ namespace TaldaRio
 
             public static string AddToUrl(string url)
             {
-                var dict = Dict;
-                string newUrl = url.BuildURL(dict);
-                return newUrl;
+                return url.BuildURL(Dict);
             }
 
         }
