@@ -11,11 +11,11 @@ public class WidgetMaskDinamic : TaldaRio.Node
 
 	private void InitializeMaskRegion()
 	{
-		tk2dSprite component = GetComponent<tk2dSprite>();
-		component.scale = new Vector2(0.1f, 0.1f);
-		ProceduralBounds component2 = GetComponent<ProceduralBounds>();
-		global::UnityEngine.Bounds maxBounds = component2.GetMaxBounds();
-		component.ReshapeBounds(maxBounds.min, maxBounds.max);
+		tk2dSprite sprite = GetComponent<tk2dSprite>();
+		sprite.scale = new Vector2(0.1f, 0.1f);
+		ProceduralBounds proceduralBounds = GetComponent<ProceduralBounds>();
+		global::UnityEngine.Bounds maxBounds = proceduralBounds.GetMaxBounds();
+		sprite.ReshapeBounds(maxBounds.min, maxBounds.max);
 		base.transform.position = maxBounds.center;
 	}
 }

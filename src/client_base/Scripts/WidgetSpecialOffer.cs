@@ -80,8 +80,8 @@ namespace TaldaRio.UI.Widgets
 				else
 				{
 					int max = Mathf.Min(2, currencyPacks.Length);
-					int num = Random.Range(0, max);
-					selectedPack = currencyPacks[num];
+					int packIndex = Random.Range(0, max);
+					selectedPack = currencyPacks[packIndex];
 					product = new PlatformPayments.GenericProduct(selectedPack.Sku);
 					UpdateReadyStatus();
 				}
@@ -91,7 +91,7 @@ namespace TaldaRio.UI.Widgets
 		protected override void OnStart()
 		{
 			base.OnStart();
-			buttonOffer.GetComponent<RemoteSprite>().SetSprite(string.Format("graphicsResources/mobile/{0}/widgets/special_offer_bg", ProjectSettings.GetGameName()), delegate(bool success)
+			buttonOffer.GetComponent<RemoteSprite>().SetSprite(string.Format(REMOTE_BG_URL, ProjectSettings.GetGameName()), delegate(bool success)
 			{
 				if (success)
 				{
@@ -164,8 +164,8 @@ namespace TaldaRio.UI.Widgets
 
 		private void DeltaDNAEvent(EventType eventType)
 		{
-			string str = ((eventType == EventType.Show) ? "SHOW" : ((eventType == EventType.Hide) ? "HIDE" : ((eventType != EventType.Press) ? "BUY" : "PRESS")));
-			EventBuilder eventBuilder = new EventBuilder().AddParam("specialOfferInteractionType", str).AddParam("userType", isTestABPlayerA ? "A" : "B");
+			string interactionType = ((eventType == EventType.Show) ? "SHOW" : ((eventType == EventType.Hide) ? "HIDE" : ((eventType != EventType.Press) ? "BUY" : "PRESS")));
+			EventBuilder eventBuilder = new EventBuilder().AddParam("specialOfferInteractionType", interactionType).AddParam("userType", isTestABPlayerA ? "A" : "B");
 			PersistentSingleton<PSDeltaDNA, HideInHierarchy>.Instance.SendEvent("specialOfferButton", eventBuilder);
 		}
 

@@ -31,10 +31,10 @@ public class WidgetToast : Widget
 
 	private void GetSortingOrderRecursively(GameObject go)
 	{
-		global::UnityEngine.Renderer component = go.GetComponent<global::UnityEngine.Renderer>();
-		if (component != null)
+		global::UnityEngine.Renderer goRenderer = go.GetComponent<global::UnityEngine.Renderer>();
+		if (goRenderer != null)
 		{
-			RendersWithOriginalSortingOrder.Add(component, component.sortingOrder);
+			RendersWithOriginalSortingOrder.Add(goRenderer, goRenderer.sortingOrder);
 		}
 		foreach (Transform item in go.transform)
 		{

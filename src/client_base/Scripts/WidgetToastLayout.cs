@@ -23,15 +23,15 @@ public class WidgetToastLayout
 
 	public void InitAchievementLayout()
 	{
-		Node orAddComponent = toast.transform.Find("LayoutAchievement").GetOrAddComponent<Node>();
-		OnlyShow(orAddComponent.transform);
-		GameObject spriteAchievement = orAddComponent.GetChildGameObject("SpriteAchievement");
-		tk2dTextMesh labelAchievementName = orAddComponent.GetChildLabel("LabelAchievementName");
-		tk2dTextMesh labelPoints = orAddComponent.GetChildLabel("LeftPoints/LabelPoints");
-		tk2dTextMesh labelCoins = orAddComponent.GetChildLabel("RightCoins/LabelCoins");
+		Node layout = toast.transform.Find(AchievementLayoutRoot).GetOrAddComponent<Node>();
+		OnlyShow(layout.transform);
+		GameObject spriteAchievement = layout.GetChildGameObject("SpriteAchievement");
+		tk2dTextMesh labelAchievementName = layout.GetChildLabel("LabelAchievementName");
+		tk2dTextMesh labelPoints = layout.GetChildLabel("LeftPoints/LabelPoints");
+		tk2dTextMesh labelCoins = layout.GetChildLabel("RightCoins/LabelCoins");
 		labelCoins.text = string.Empty;
-		var transform = orAddComponent.GetChildTransform("RightCoins");
-		transform.SetActive(false);
+		var rightCoins = layout.GetChildTransform("RightCoins");
+		rightCoins.SetActive(false);
 		AchievementToastData achievementToastData = toast.Data as AchievementToastData;
 		Achievement achievement = achievementToastData.Achievement;
 		toast.DownloadImage(achievement.ImageUrl, spriteAchievement, DownloadController.CacheType.ExpireTime, null, default(Vector2), delegate(bool completedWithNoErrors, GameObject go)
@@ -44,7 +44,7 @@ public class WidgetToastLayout
 			{
 				if (achievement.benefits[i].IsCoins())
 				{
-					transform.SetActive(true);
+					rightCoins.SetActive(true);
 					labelCoins.text = achievement.benefits[i].GetValue().ToString();
 				}
 			}
@@ -53,33 +53,33 @@ public class WidgetToastLayout
 
 	public void InitMessageLayout()
 	{
-		Node component = toast.transform.Find("LayoutMessage").GetOrAddComponent<Node>();
-		OnlyShow(component.transform);
-		tk2dSprite childSprite = component.GetChildSprite("SpriteIcon");
-		tk2dTextMesh childLabel = component.GetChildLabel("LabelTitle");
-		tk2dTextMesh childLabel2 = component.GetChildLabel("LabelMessage");
+		Node layout = toast.transform.Find(MessageLayoutRoot).GetOrAddComponent<Node>();
+		OnlyShow(layout.transform);
+		tk2dSprite spriteIcon = layout.GetChildSprite("SpriteIcon");
+		tk2dTextMesh labelTitle = layout.GetChildLabel("LabelTitle");
+		tk2dTextMesh labelMessage = layout.GetChildLabel("LabelMessage");
 		MessageToastData messageToastData = toast.Data as MessageToastData;
-		childSprite.SetSprite(messageToastData.IconName);
-		childLabel.text = messageToastData.Title;
-		childLabel2.text = messageToastData.Message;
+		spriteIcon.SetSprite(messageToastData.IconName);
+		labelTitle.text = messageToastData.Title;
+		labelMessage.text = messageToastData.Message;
 	}
 
 	public void InitFriendLayout()
 	{
-		Node component = toast.transform.Find("LayoutFriend").GetOrAddComponent<Node>();
-		OnlyShow(component.transform);
-		tk2dTextMesh childLabel = component.GetChildLabel("LabelFriendName");
-		Button childButton = component.GetChildButton("ButtonProfile");
-		AvatarRemoteSprite component2 = component.GetChildTransform("SpriteRemoteUserAvatar").GetComponent<AvatarRemoteSprite>();
+		Node layout = toast.transform.Find(FriendLayoutRoot).GetOrAddComponent<Node>();
+		OnlyShow(layout.transform);
+		tk2dTextMesh labelFriendName = layout.GetChildLabel("LabelFriendName");
+		Button buttonProfile = layout.GetChildButton("ButtonProfile");
+		AvatarRemoteSprite spriteRemoteUserAvatar = layout.GetChildTransform("SpriteRemoteUserAvatar").GetComponent<AvatarRemoteSprite>();
 		FriendToastData data = toast.Data as FriendToastData;
-		childLabel.text = data.friendNickname;
-		component2.SetAvatarSprite(data.friendId);
+		labelFriendName.text = data.friendNickname;
+		spriteRemoteUserAvatar.SetAvatarSprite(data.friendId);
 		GameClient gameClient = Object.FindObjectOfType<GameClient>();
-		component2.GetComponent<global::TaldaRio.Button>().OnTouched = delegate
+		spriteRemoteUserAvatar.GetComponent<global::TaldaRio.Button>().OnTouched = delegate
 		{
 			gameClient.RequestUserProfile(data.friendId);
 		};
-		childButton.OnTouched = delegate
+		buttonProfile.OnTouched = delegate
 		{
 			gameClient.RequestUserProfile(data.friendId);
 		};

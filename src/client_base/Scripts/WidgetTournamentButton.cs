@@ -45,11 +45,11 @@ namespace TaldaRio.Tournaments
 		protected override void OnUpdate()
 		{
 			base.OnUpdate();
-			long num = 0L;
+			long timeRemaining = 0L;
 			if (Node.CurrentScene.HasTournamentNext && nextRound > -1 && nextRound < activeTournament.Rounds.Count && !tournamentDataRequested)
 			{
-				num = (activeTournament.Rounds[nextRound].Active ? activeTournament.Rounds[nextRound].End : activeTournament.Rounds[nextRound].Start) - gameClient.AdjustedServerTime;
-				if (num <= 0)
+				timeRemaining = (activeTournament.Rounds[nextRound].Active ? activeTournament.Rounds[nextRound].End : activeTournament.Rounds[nextRound].Start) - gameClient.AdjustedServerTime;
+				if (timeRemaining <= 0)
 				{
 					RequestTournamentData();
 				}
@@ -75,28 +75,28 @@ namespace TaldaRio.Tournaments
 
 		private void OnTournamentNext(ServerCommand command)
 		{
-			SFSObject sFSObject = (SFSObject)command.SmartFoxEvent.Params["params"];
-			ISFSObject sFSObject2 = sFSObject.GetSFSObject("tournament");
-			if (sFSObject2 != null)
+			SFSObject data = (SFSObject)command.SmartFoxEvent.Params["params"];
+			ISFSObject tournamentData = data.GetSFSObject("tournament");
+			if (tournamentData != null)
 			{
 				ActivateButton(true);
-				activeTournament = new Tournament(sFSObject2);
+				activeTournament = new Tournament(tournamentData);
 			}
-			joined = sFSObject.GetBool("joined");
-			playing = sFSObject.GetBool("playing");
-			winner = sFSObject.GetBool("winner");
-			free = sFSObject.GetBool("free");
+			joined = data.GetBool("joined");
+			playing = data.GetBool("playing");
+			winner = data.GetBool("winner");
+			free = data.GetBool("free");
 			UpdateTournamentInfo();
 		}
 
 		private void OnTournamentInfo(ServerCommand command)
 		{
-			SFSObject sFSObject = (SFSObject)command.SmartFoxEvent.Params["params"];
-			ISFSObject sFSObject2 = sFSObject.GetSFSObject("tournament");
-			if (sFSObject2 != null)
+			SFSObject data = (SFSObject)command.SmartFoxEvent.Params["params"];
+			ISFSObject tournamentData = data.GetSFSObject("tournament");
+			if (tournamentData != null)
 			{
 				ActivateButton(true);
-				activeTournament = new Tournament(sFSObject2);
+				activeTournament = new Tournament(tournamentData);
 			}
 			else
 			{
@@ -108,40 +108,40 @@ namespace TaldaRio.Tournaments
 
 		private void OnTournamentJoin(ServerCommand command)
 		{
-			SFSObject sFSObject = (SFSObject)command.SmartFoxEvent.Params["params"];
-			Debug.LogWarning("Tournament.join" + sFSObject.GetDump());
-			ISFSObject sFSObject2 = sFSObject.GetSFSObject("tournament");
-			if (sFSObject2 != null)
+			SFSObject data = (SFSObject)command.SmartFoxEvent.Params["params"];
+			Debug.LogWarning("Tournament.join" + data.GetDump());
+			ISFSObject tournamentData = data.GetSFSObject("tournament");
+			if (tournamentData != null)
 			{
-				activeTournament = new Tournament(sFSObject2);
+				activeTournament = new Tournament(tournamentData);
 			}
 			else
 			{
 				activeTournament = null;
 			}
-			joined = sFSObject.GetBool("joined");
-			playing = sFSObject.GetBool("playing");
+			joined = data.GetBool("joined");
+			playing = data.GetBool("playing");
 			UpdateTournamentInfo();
 		}
 
 		private void OnTournamentLoseRound(ServerCommand command)
 		{
-			SFSObject sFSObject = (SFSObject)command.SmartFoxEvent.Params["params"];
-			Debug.LogWarning("Tournament.loseRound" + sFSObject.GetDump());
+			SFSObject data = (SFSObject)command.SmartFoxEvent.Params["params"];
+			Debug.LogWarning("Tournament.loseRound" + data.GetDump());
 			RequestTournamentData();
 		}
 
 		private void OnTournamentWinRound(ServerCommand command)
 		{
-			SFSObject sFSObject = (SFSObject)command.SmartFoxEvent.Params["params"];
-			Debug.LogWarning("Tournament.winRound" + sFSObject.GetDump());
+			SFSObject data = (SFSObject)command.SmartFoxEvent.Params["params"];
+			Debug.LogWarning("Tournament.winRound" + data.GetDump());
 			RequestTournamentData();
 		}
 
 		private void OnTournamentWinTournament(ServerCommand command)
 		{
-			SFSObject sFSObject = (SFSObject)command.SmartFoxEvent.Params["params"];
-			Debug.LogWarning("Tournament.winTournament" + sFSObject.GetDump());
+			SFSObject data = (SFSObject)command.SmartFoxEvent.Params["params"];
+			Debug.LogWarning("Tournament.winTournament" + data.GetDump());
 		}
 
 		private void UpdateTournamentInfo()

@@ -46,14 +46,14 @@ public class PopupMenuOptions : Popup
 	{
 		int version = GameController.GetGlobalInt ("version", 1, METRO_PROPERTIES);
 		int height = GameController.GetGlobalInt ("height", 3, METRO_PROPERTIES);
-		ArrayList ar = GameController.GetGlobalArray ("elements", null, METRO_PROPERTIES);
+		ArrayList elements = GameController.GetGlobalArray ("elements", null, METRO_PROPERTIES);
 
-		if (ar == null || ar.Count == 0) {
+		if (elements == null || elements.Count == 0) {
 			Debug.LogError ("No se han encontrado las propiedades en el admin para: " + METRO_PROPERTIES);
 			return;
 		}
 
-		int numSpaces = Mathf.CeilToInt ((float)GetNumSpaces (ar) / (float)height);
+		int numSpaces = Mathf.CeilToInt ((float)GetNumSpaces (elements) / (float)height);
 		
 		Button adminButton = GetChildButton ("ButtonAdminMenu");
 		if (adminButton != null) {
@@ -72,8 +72,8 @@ public class PopupMenuOptions : Popup
 		GameObject content = GetChildGameObject ("ItemsVirtualPosition/Content");
 		int addSpaces = 0;
 
-		for (int i = 0; i < ar.Count; i++) {
-			Hashtable menuWrapper = ar [i] as Hashtable;
+		for (int i = 0; i < elements.Count; i++) {
+			Hashtable menuWrapper = elements [i] as Hashtable;
 			string platform = menuWrapper.GetString ("platform", "all");
 			string scene = menuWrapper.GetString ("scene", "all");
 			bool admin = menuWrapper.GetBool ("admin", false);

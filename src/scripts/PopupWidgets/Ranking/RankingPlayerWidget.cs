@@ -18,11 +18,11 @@ public class RankingPlayerWidget : Node
 
         heightAvatar = this.GetComponent<UnityEngine.Renderer>().bounds.size.y;
         
-        this.GetChildButton("ButtonChallenge").OnTouched += delegate(Button ButtonScrollBar) { 
+        this.GetChildButton("ButtonChallenge").OnTouched += delegate(Button b) { 
                                                                        this.RequestChallenge(); 
                                                                    };
 
-        this.GetChildButton("ButtonInvite").OnTouched += delegate(Button ButtonScrollBar) { this.RequestInvite(); };
+        this.GetChildButton("ButtonInvite").OnTouched += delegate(Button b) { this.RequestInvite(); };
 
         {
             Button button = GetChildButton("ButtonChangeRoom");

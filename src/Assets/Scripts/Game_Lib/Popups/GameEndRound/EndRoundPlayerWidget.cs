@@ -15,13 +15,13 @@ public class EndRoundPlayerWidget: Node {
         GetChildGameObject("SpriteAvatar").GetComponent<AvatarRemoteSprite>().SetAvatarSprite(player.TalsavikId, AvatarRemoteSprite.AvatarType.Auto);
 
 
-        tk2dSprite label_number = GetChildSprite("SpriteIconPosition");
+        tk2dSprite spriteIconPosition = GetChildSprite("SpriteIconPosition");
 
         if (!pairs && position < 4) {
-            label_number.SetSprite(position == 1 ? "avatar_oro" : position == 2 ? "avatar_plata" : "avatar_bronce");
+            spriteIconPosition.SetSprite(position == 1 ? "avatar_oro" : position == 2 ? "avatar_plata" : "avatar_bronce");
 
         } else {
-            label_number.gameObject.SetActive(false);
+            spriteIconPosition.gameObject.SetActive(false);
         }
 
         if (pairs || !hasPoints) {

@@ -10,7 +10,7 @@ public class InviteFriendsFriendWidget : Node {
 		base.OnAwake();
 		checkBoxSelect = GetComponent<CheckBox>();
 		avatar = GetChildAvatar("Avatar");
-		checkBoxSelect.OnTouched += delegate(Button CheckBox) {
+		checkBoxSelect.OnTouched += delegate(Button b) {
 			friend.ToggleSelected();
 		};
 	}
