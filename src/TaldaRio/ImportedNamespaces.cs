@@ -1,4 +1,4 @@
-// Namespaces that joined files import (ProjectSettings, TalsavikConnection);
+// Namespaces that some files import (ProjectSettings, TalsavikConnection);
 // none of their types is part of this build.
 namespace TaldaRio.MultithreadingUtils
 {

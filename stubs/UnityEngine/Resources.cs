@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources and TextAsset (Unity engine): loads the plain view files (DESIGN.md format)
+// Stand-in for UnityEngine.Resources and TextAsset (Unity engine): loads the plain view files (the format LoadView describes)
 // under Engine.ResourcesPath as prefab GameObjects, any other file as a TextAsset.
 using System;
 using System.Collections.Generic;

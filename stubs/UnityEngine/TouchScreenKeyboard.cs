@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.TouchScreenKeyboard (Unity engine): the on-screen keyboard holds its text; it is done or
-// cancelled only when a test types through Engine.SubmitKeyboard / CancelKeyboard.
+// Stand-in for UnityEngine.TouchScreenKeyboard (Unity engine): the on-screen keyboard holds its text; it is done
+// only when a test types through Engine.SubmitKeyboard.
 namespace UnityEngine
 {
 	public class TouchScreenKeyboard

@@ -120,8 +120,8 @@ public class DailyBonusChatQuizTests : GameHostTests
 		Tap(0f);
 		Assert.False(chat.IsChatUnrolled);
 
-		server.Chat(Server.LOBBY_ROOM, 0, "es", "luis", "hola");
-		server.Chat(Server.LOBBY_ROOM, 0, "en", "bob", "hello");
+		server.Chat(Server.LOBBY_ROOM, (int)WidgetChat.CHAT_TYPES.TYPE_CHAT, "es", "luis", "hola");
+		server.Chat(Server.LOBBY_ROOM, (int)WidgetChat.CHAT_TYPES.TYPE_CHAT, "en", "bob", "hello");
 		Assert.True(Engine.RunUntil(() => chat.CurrentMessageBox != null));
 		Assert.Equal("bob: hello", chat.GetChildLabel("LabelMessage").text);
 		Assert.Equal("bob: hello", chat.GetChildLabel("LabelLog").text);

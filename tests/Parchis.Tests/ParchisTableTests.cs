@@ -95,7 +95,7 @@ public class ParchisTableTests : GameHostTests
 		Assert.False(step.IsMyTurn());
 	}
 
-	// ---- jobs at the table (against the game server stand-in) ----
+	// ---- the table in play (against the game server stand-in) ----
 
 	static readonly int[] W = ParchisGameStep.DECOMPRESS_BYTES;
 	SfsUser user;

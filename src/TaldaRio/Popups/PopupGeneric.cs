@@ -31,7 +31,7 @@ namespace TaldaRio
 		// A message with the accept button only
 		public void Init(string title, string description)
 		{
-			Init(title, description, 1, "Generic.Accept", "Generic.Cancel");
+			Init(title, description, InitializationType.OneButton);
 		}
 
 		/// <param name="buttons">1: accept only, 2: accept and cancel</param>
@@ -41,7 +41,7 @@ namespace TaldaRio
 			GetChildLabel("LabelDescription").text = description;
 			GetChildLabel("ButtonAcceptText").text = Locales.Instance.Get(acceptKey);
 			GetChildLabel("ButtonCancelText").text = Locales.Instance.Get(cancelKey);
-			buttonCancel.SetActive(buttons >= 2);
+			buttonCancel.SetActive(buttons >= (int)InitializationType.TwoButtons);
 		}
 
 		public void Init(string title, string description, int buttons)
